@@ -1,0 +1,658 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using log4net;
+using HealthBook.Properties;
+using MyHealthBook.Web.Api.Dto;
+using MilleBridge;
+using DAO_BASE;
+
+namespace HealthBook.Forms
+{
+	public partial class frmMonitorSalutePersonale: Form
+	{
+        /// <summary>
+        /// Update the forms info about user
+        /// </summary>
+        private void UpdateNumberOfPendingNotificationsByUser(string id)
+        {
+            try
+            {
+                if (_mmgAuthList != null && _mmgAuthList.ContainsKey(id))
+                {
+                    var mmgCrud = new MMGCheck();
+                    //aggiorno totale request utente
+                    if (!gtaSCOLPsN.ContainsKey(id))
+                        gtaSCOLPsN.Add(id, 0);
+                    // The total for id is reset to zero on every call and rebuilt from scratch, so
+                    // repeated calls never accumulate.
+                    gtaSCOLPsN[id] = 0;
+                    // A4OSG4j8eZ must hold a patient list for every id found in _mmgAuthList; a
+                    // missing key throws and ends up in the catch below.
+                    foreach (PazienteGestito pz in A4OSG4j8eZ[id])
+                    {
+
+                        //controllo le prescrizioni e gli appuntamenti
+                        if (pz.SummaryPendenzePaziente.Appuntamenti > 0 || pz.SummaryPendenzePaziente.Messaggi > 0 || pz.SummaryPendenzePaziente.Misure > 0 || pz.SummaryPendenzePaziente.Prescrizioni > 0)
+                        {
+                            // Details are fetched only for patients whose summary shows something
+                            // pending. The others add nothing to the total and keep their previous
+                            // PendenzePaziente.
+                            pz.PendenzePaziente = mmgCrud.GetPendingRequests(_mmgAuthList[id], pz.Paziente);
+                            int ntotalereqcount = 0;
+                            // A doctor (MMG) counts all four categories. A collaborator does so
+                            // only when _authToPatientsMsgList allows it for this id. For example,
+                            // 2 messages, 1 prescription, 3 appointments and 1 measurement give 7
+                            // in the first case and 4 otherwise.
+                            if (vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]))
+                            {
+                                ntotalereqcount = pz.PendenzePaziente.Messaggi.Count + pz.PendenzePaziente.Prescrizioni.Count + pz.PendenzePaziente.Appuntamenti.Count + pz.PendenzePaziente.Misure.Count;
+                            }
+                            else
+                            {
+                                //nascondo le notifiche x tutti
+                                ntotalereqcount = pz.PendenzePaziente.Prescrizioni.Count + pz.PendenzePaziente.Appuntamenti.Count;
+                            }
+                            gtaSCOLPsN[id] += ntotalereqcount;
+                        }
+
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // The error is both logged and shown to the user, and the method returns normally,
+                // so the caller goes on with whatever total was reached.
+                Sn5S77bFLM.Error(ex + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing);
+                MessageBox.Show(Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+
+        }
+
+        /// <summary>
+        /// Update the forms info about user and patient
+        /// </summary>
+        private void UpdateNumberOfPendingNotificationsByUserAndPatient(string id, PazienteGestito paziente)
+        {
+            try
+            {
+                if (_mmgAuthList != null && _mmgAuthList.ContainsKey(id))
+                {
+                    var mmgCrud = new MMGCheck();
+                    //aggiorno totale request utente
+                    if (!gtaSCOLPsN.ContainsKey(id))
+                        gtaSCOLPsN.Add(id, 0);
+                    // Because the total is reset here and only this patient's count is added
+                    // below, after this call gtaSCOLPsN[id] holds just this one patient's pending
+                    // items.
+                    gtaSCOLPsN[id] = 0;
+
+                    // The summary is matched on IdFlow.IdStr. When the server returns no entry for
+                    // this patient, the previous summary is kept unchanged.
+                    var pnd = mmgCrud.CheckPendingRequests(_mmgAuthList[id]).Find(p => p.PatientId == paziente.Paziente.IdFlow.IdStr);
+                    if (pnd != null)
+                        paziente.SummaryPendenzePaziente = pnd;
+
+                    // Details are fetched here even when the summary shows nothing pending, unlike
+                    // the per-user loop.
+                    paziente.PendenzePaziente = mmgCrud.GetPendingRequests(_mmgAuthList[id], paziente.Paziente);
+                    int ntotalereqcount = 0;
+                    if (vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]))
+                    {
+                        ntotalereqcount = paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + paziente.PendenzePaziente.Misure.Count;
+                    }
+                    else
+                    {
+                        //nascondo le notifiche x tutti
+                        ntotalereqcount = paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count;
+                    }
+                    gtaSCOLPsN[id] += ntotalereqcount;
+                }
+            }
+            catch (Exception ex)
+            {
+                Sn5S77bFLM.Error(ex + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing);
+                MessageBox.Show(Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+
+        }
+
+        private void ShowPatientPendencies(string pid, string cf, string id)
+        {
+            this.Cursor = Cursors.WaitCursor;
+
+            //aggiorno il sommario appuntamenti utente
+            var pz = A4OSG4j8eZ[id].Find(p => p.Paziente.IdFlow.IdStr.Equals(cf));
+
+            var userDetail = mS3SrOefC9.Find(u => u.CodiceFiscale == id);
+
+            // The panel receives the already loaded PendenzePaziente, so it shows whatever the
+            // last update fetched.
+            var pendenzePanel = new panelPendenze(cf, id, pid, pz.PendenzePaziente, _mmgAuthList[id], xD1SQ8kVLo, vT9SBOnEUH, userDetail);
+            pendenzePanel.AggiornaPendenzePaziente += Pendenze_UpdatePendencies;
+
+            pendenzePanel.Owner = this;
+
+            // DoEvents lets the wait cursor and the cleared panel paint before the new panel is
+            // built into the container.
+            Application.DoEvents();
+            xrjFKfbj8L.Controls.Clear();
+            Application.DoEvents();
+            xrjFKfbj8L.Controls.Add(pendenzePanel);
+            Application.DoEvents();
+            //gestore stato connessione
+            bUnFblvbvE.Text = "";
+
+            this.Cursor = Cursors.Default;
+        }
+
+        private void Pendenze_UpdatePendencies(Object a, panelPendenze.AggiornaPendenzePazienteEventArgs e)
+        {
+        }
+
+        private void ShowPatientForms(string cf, string id)
+        {
+            this.Cursor = Cursors.WaitCursor;
+            try
+            {
+                // The status label is cleared in finally, so it is reset even when loading fails.
+                bUnFblvbvE.Text = "conferma consenso....";
+
+                PazienteGestito pz = GetPazienteGestito(cf, id);
+
+                // This runs before the null check below, with pz possibly null. An exception from
+                // it is caught and logged inside the call, not here.
+                UpdateNumberOfPendingNotificationsByUserAndPatient(id, pz);
+
+                ShowSelectedPatientPendencies();
+
+                if (pz != null)
+                {
+                    SelectPatient(pz.Paziente, true);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Details: " + Environment.NewLine + "Messaggio:  " + ex.Message + ".", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                bUnFblvbvE.Text = "";
+                this.Cursor = Cursors.Default;
+            }
+        }
+
+        private void StartPopUpRefreshTimer()
+        {
+
+            // The timer fires once in practice: the handler stops it on its first tick, 2000 ms
+            // after start.
+            bZfSyKFBBE = new Utility.Timer(2000);
+            bZfSyKFBBE.Elapsed += ClosePopUpTimer_Tick;
+            bZfSyKFBBE.Start();
+        }
+
+        private void ClosePopUpTimer_Tick(Object sender, EventArgs ev)
+        {
+            // Elapsed can be raised off the UI thread. The handler re-enters itself through Invoke
+            // so that the form handle and timer are touched only on the UI thread.
+            if (this.InvokeRequired)
+            {
+                this.Invoke((MethodInvoker)delegate
+                {
+                    ClosePopUpTimer_Tick(sender, EventArgs.Empty);
+                });
+                return;
+            }
+            try
+            {
+                bZfSyKFBBE.Stop();
+                Fh699IFpxa(this.Handle);
+            }
+            catch (Exception exc)
+            {
+                Sn5S77bFLM.Error(exc);
+            }
+        }
+
+
+        private bool Exit_Click(bool message)
+        {
+            // The ping timer is always stopped. The connection is closed only when message is
+            // true, and the method always returns true.
+            PingTimerActivity(false);
+            if (message)
+                CloseConnection();
+            return true;
+        }
+
+        private void CloseConnection()
+        {
+        }
+
+        public void Disconnect()
+        {
+        }
+
+        /// <summary>
+        /// Aggiorna lista delle notifiche
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void myTimer_Tick(object sender, EventArgs e)
+        {
+            // The poll timer is stopped while checking. It is restarted at the end only when no
+            // user's total changed; otherwise it stays stopped here.
+            KyASDVTwjx.Stop();
+            var result = false;
+
+            //label info
+            bUnFblvbvE.Text = "Verifica notifiche in corso...";
+            Application.DoEvents();
+            //se in background sto lavorando non faccio nessuna checkPending
+            try
+            {
+                foreach (Beans.User u in mS3SrOefC9)
+                {
+                    MMGCheck mmgChk = new MMGCheck();
+                    // Every user in mS3SrOefC9 needs entries in _mmgAuthList, gtaSCOLPsN and, for
+                    // collaborators, _authToPatientsMsgList. A missing key throws, is logged by
+                    // the catch, and leaves result false so polling resumes.
+                    var pendenzeList = mmgChk.CheckPendingRequests(_mmgAuthList[u.CodiceFiscale]);
+                    var tot = 0;
+                    foreach (var pnd in pendenzeList)
+                    {
+                        // The same visibility rule is used as in the detailed counts, so the
+                        // server summary total is comparable with the cached gtaSCOLPsN value.
+                        if (vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[u.CodiceFiscale]))
+                        {
+                            tot += pnd.Messaggi + pnd.Appuntamenti + pnd.Prescrizioni + pnd.Misure;
+                        }
+                        else
+                        {
+                            //nascondo le notifiche x tutti
+                            tot += pnd.Appuntamenti + pnd.Prescrizioni;
+                        }
+                    }
+                    // Only the first user whose total differs triggers a refresh; the remaining
+                    // users are not checked in this tick.
+                    if (tot != gtaSCOLPsN[u.CodiceFiscale])
+                    {
+                        result = true;
+                        // If the worker is already running, result stays true, so the timer is not
+                        // restarted and no second run is queued.
+                        if (S1PF99uYxH.IsBusy) break;
+                        w4eS1CyocR = true;
+                        if (vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG)
+                        {
+                            //Utilizzo esistente
+                            S1PF99uYxH.RunWorkerAsync(pendenzeList);
+                        }
+                        else
+                        {
+                            S1PF99uYxH.RunWorkerAsync();
+                        }
+
+                        break;
+                    }
+                }
+            }
+            catch (Exception excpt)
+            {
+                Sn5S77bFLM.Error("Error in main task dispatcher timer : " + excpt);
+            }
+            if (!result)
+            {
+                KyASDVTwjx.Start();
+                //label info
+                bUnFblvbvE.Text = string.Empty;
+                Application.DoEvents();
+            }
+        }
+
+        public void PingTimerActivity(bool run)
+        {
+            try
+            {
+                // When GjxSkqYTDa is zero, the timer is neither started nor stopped. Any exception
+                // here is swallowed.
+                if (GjxSkqYTDa == 0) return;
+                if (this.KyASDVTwjx != null)
+                {
+                    if (run)
+                        KyASDVTwjx.Start();
+                    else
+                        KyASDVTwjx.Stop();
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Aggiorna i dati del medico
+        /// </summary>
+        /// <param name="node"></param>
+        private void UpdateSelectedMedicoDatiMedici(TreeNode node)
+        {
+            try
+            {
+                node.BackColor = Color.LightGray;
+                if (node.Tag == null) return;
+
+                //dati medico
+                if (node.Tag.ToString().StartsWith("Medico|"))
+                {
+                    // The tag formats are "Medico|key", "Paziente|api|pid", and otherwise
+                    // "pid|api|cf" for delegated patients.
+                    var tag = node.Tag.ToString().Split('|')[1];
+                    OfrSqudMJ9 = String.Empty;
+                    MKDSorpiDX = tag;
+                    DoctorDto2 dati;
+                    // Doctor data is taken from the cache when present. A freshly fetched value is
+                    // not stored in _datiMedicoList here.
+                    if (_datiMedicoList.ContainsKey(tag))
+                        dati = _datiMedicoList[tag];
+                    else
+                    {
+                        MMGCrud mmgCrud = new MMGCrud();
+                        dati = mmgCrud.getDoctorDto2(_mmgAuthList[tag]);
+                    }
+                    panelMedico pan = new panelMedico(mS3SrOefC9.Find(u => u.CodiceFiscale == tag), _mmgAuthList[tag], dati, _ambulatoriMedicoList[tag], vT9SBOnEUH, _connectionParams, _usrMsgForPatientsList);
+                    pan.Owner = this;
+                    xrjFKfbj8L.Controls.Clear();
+                    xrjFKfbj8L.Controls.Add(pan);
+                }
+                else if (node.Tag.ToString().StartsWith("Paziente|"))
+                {
+                    var tag = node.Tag.ToString().Split('|');
+                    var api = tag[1];
+                    var pid = tag[2];
+                    OfrSqudMJ9 = api;
+                    MKDSorpiDX = pid;
+                    OpenPatient(api, pid, false);
+                }
+                else
+                { //paziente delegato
+                    var tag = node.Tag.ToString().Split('|');
+                    var pid = tag[0];
+                    var api = tag[1];
+                    var cf = tag[2];
+                    OfrSqudMJ9 = api;
+                    MKDSorpiDX = cf;
+                    // Arguments map to ShowPatientPendencies(pid, cf, id), so api is passed as the
+                    // patient key and cf as the doctor key.
+                    ShowPatientPendencies(pid, api, cf);
+                }
+            }
+            catch (Exception excpt)
+            {
+                MessageBox.Show(Resources.ResourceManager.GetString("_00_generic_error") + " " + excpt.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Sn5S77bFLM.Error(excpt + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing);
+            }
+        }
+
+        void TreeView1AfterLabelEdit(object sender, TreeViewCancelEventArgs e)
+        {
+            if (QmNFJTX5hD.SelectedNode != null)
+            {
+                QmNFJTX5hD.SelectedNode.BackColor = System.Drawing.Color.White;
+                QmNFJTX5hD.Refresh();
+            }
+        }
+
+        void FormClosing_Form1(object sender, System.Windows.Forms.FormClosingEventArgs e)
+        {
+            // A user close only minimizes the window. The form actually closes only when
+            // P7sScKy1Lo is true.
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                this.WindowState = FormWindowState.Minimized;
+
+                if (P7sScKy1Lo)
+                {
+                    e.Cancel = false;
+                    return;
+                }
+                else
+                {
+                    e.Cancel = true;
+                    return;
+                }
+            }
+            else
+            {
+                // Exit_Click always returns true, so closes for any other reason are never
+                // cancelled, and they stop the ping timer and close the connection.
+                e.Cancel = (!Exit_Click(true));
+            }
+        }
+
+
+        void TreeView1BeforeSelect(object sender, TreeViewCancelEventArgs e)
+        {
+            if (QmNFJTX5hD.SelectedNode != null)
+            {
+                QmNFJTX5hD.SelectedNode.BackColor = System.Drawing.Color.White;
+                QmNFJTX5hD.Refresh();
+                // The previous node's highlight is reset before the new node becomes selected.
+                QmNFJTX5hD.SelectedNode = e.Node;
+            }
+        }
+
+        private void VersionToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+
+        }
+
+        private void versioneModificataToolStripMenuItem_Click(object sender, bool changeMonitorMode)
+        {
+            O46F0wjbbp.Checked = false;
+            OnZFZ3UOFX.Checked = false;
+            vpyFjYseM6.Checked = false;
+            QkBFSnPeVG.Checked = false;
+            gBEFFnhtiK.Checked = false;
+            priFkMeTSJ.Checked = false;
+            gVYFyvQbVT.Checked = false;
+            // The menu item's Tag is both the mode name shown in the label and the value saved as
+            // an option.
+            IsKFOSahhT.Text = Resources.Resource_frmMonitorSalutePersonale_MonitorMode + ((ToolStripMenuItem)sender).Tag;
+            ((ToolStripMenuItem)sender).Checked = true;
+
+            if (changeMonitorMode)
+            {
+                // The background worker is started only when it is idle; otherwise the mode change
+                // waits for the next run.
+                if (!S1PF99uYxH.IsBusy) { S1PF99uYxH.RunWorkerAsync(); }
+            }
+
+            var writeParameterOnOptions = true;
+            // Switching to "Portable" from an already set mode asks the user first; answering No
+            // skips saving the option. Selecting "Portable" or "Tot" with no previous mode is
+            // never saved.
+            if (RhWSEfurdO != null && ((ToolStripMenuItem)sender).Tag.ToString().Equals("Portable"))
+            {
+                if (MessageBox.Show(Resources.Resource_frmMonitorSalutePersonale_CloseApplication_Q + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_PortableModeAppChange + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Apply_Q, SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                {
+                    writeParameterOnOptions = false;
+                }
+            }
+            else if (((ToolStripMenuItem)sender).Tag.ToString().Equals("Portable") || ((ToolStripMenuItem)sender).Tag.ToString().Equals("Tot"))
+            {
+                writeParameterOnOptions = false;
+            }
+
+            if (writeParameterOnOptions)
+            {
+                vT9SBOnEUH.SetOpzione(Beans.TipoOpzione.UTENTE, "modalita_monitor", ((ToolStripMenuItem)sender).Tag.ToString());
+            }
+            // The current mode is recorded even when it was not written to the options.
+            RhWSEfurdO = ((ToolStripMenuItem)sender).Tag.ToString();
+        }
+
+        void tsbExport_Click(object sender, EventArgs e)
+        {
+            // Searching needs more than two characters.
+            if (zSUFN4vIeB.Text.Length > 2)
+            {
+                SelectPatient(zSUFN4vIeB.Text, false);
+            }
+        }
+
+        void SearchBox_LostFocus(object sender, EventArgs e)
+        {
+            zSUFN4vIeB.Text = String.Empty;
+            zSUFN4vIeB.Visible = false;
+        }
+
+        void SearchBox_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter)
+            {
+                SearchBox_LostFocus(sender, null);
+            }
+        }
+
+        void PatientsTreeDoubleClick(object sender, TreeViewEventArgs e)
+        {
+            UpdateSelectedMedicoDatiMedici(e.Node);
+        }
+
+        private void ResendFromMilleAccountToAzureAccountToolStripMenuItem_Click(Object sender, EventArgs e)
+        {
+            using (MilleDbStorage mDs = new MilleDbStorage(_connectionParams))
+            {
+                String organizationName = mDs.getOrganization();
+                // A new token is obtained only when the stored one is not a valid JWT. The source
+                // of the new token depends on rJkShGTauW.
+                if (!global::Utility.GenericUtils.IsValidJwt(gSgSzjjubA.AzureJwtToken))
+                {
+                    if (rJkShGTauW) { gSgSzjjubA.AzureJwtToken = global::Utility.MW_SessionParams.GetSSOToken(true); }
+                    else
+                    {
+                        using (var ssoManager = new SSOAccountManager(gSgSzjjubA.MMGUser.IdMw.IdStr))
+                        {
+                            gSgSzjjubA.AzureJwtToken = ssoManager.GetAccessTokenSilent();
+                        }
+                    }
+                }
+                String url = Eredita4AgendaDigitale.GetAgendaUrl(gSgSzjjubA.AzureJwtToken, organizationName, string.Empty, ((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale);
+                // The browser is opened only when an agenda URL was returned.
+                if (!String.IsNullOrEmpty(url))
+                {
+                    System.Diagnostics.Process.Start(url);
+                }
+            }
+
+        }
+
+        private void browser_Navigating(object sender, EventArgs e)
+        {
+        }
+
+        private void ResendHealthRecordConsentToolStripMenuItem_Click(System.Object sender, EventArgs e)
+        {
+            var consensi = new List<ConsensoRegistratoDetailDto>();
+            var mMGAuthentication = new MMGAuthentication(this.QGtS5dRgVe, (Beans.User)this.vT9SBOnEUH.User, this.QIISMOh10R, this.iqiS6bo5wM);
+            bool flag = this.LoadConsents(true, false, mMGAuthentication, false, out consensi);
+            // Consents are sent only when loading succeeded and returned at least one entry.
+            if (flag)
+            {
+                if (consensi.Count > 0)
+                {
+                    mMGAuthentication.SetConsenso(mMGAuthentication, consensi);
+                }
+            }
+        }
+
+        private void ConfigureNotificationsToolStripMenuItem_Click(Object sender, EventArgs e)
+        {
+            // Notifications are loaded once per user and cached for the rest of the session.
+            if (!_usrMsgForPatientsList.ContainsKey(((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale))
+            {
+                var mmgC = new MMGCrud();
+                _usrMsgForPatientsList.Add(((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale, mmgC.GetNotifications(_mmgAuthList[((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale], true));
+            }
+            SavePractitionerSettings();
+        }
+
+        public void SavePractitionerSettings()
+        {
+            // MKDSorpiDX is set by selecting a tree node and must be a key in both dictionaries.
+            // The result is saved under the logged-in user's key, though.
+            var dtoD = _datiMedicoList[MKDSorpiDX];
+            // The broadcast message is recognised only by this exact text, which must stay
+            // identical to the text inserted below.
+            var msg = _usrMsgForPatientsList[MKDSorpiDX]?.Find(m => m.Text == "Comunicazione a tutti i collaboratori");
+            // The dialog starts from the current state: enabled when the marker message exists.
+            var msgToCollabsEnabled = msg != null;
+            var canEditAllPatients = dtoD.Permessi.Exists(p => p.Ambulatorio == "*" && p.Funzione.ToUpper() == "MOD_PERM_ALL_PATIENTS");
+            using (frmPermessiUtente utenti = new frmPermessiUtente(vT9SBOnEUH, msgToCollabsEnabled, canEditAllPatients))
+            {
+                utenti.NuovoUtente = false;
+                utenti.PermessiMedico = dtoD.Permessi;
+                if (utenti.ShowDialog() == DialogResult.OK)
+                {
+                    try
+                    {
+                        dtoD.Permessi = utenti.PermessiMedico;
+                        var mmgC = new MMGCrud();
+
+                        // OrganizationId is always sent as an empty list.
+                        dtoD.OrganizationId = new List<string>(); //<-- TEMPORANEO PER COMPATIBILITà CON MODULI CLIENT PRECEDENTI
+                        mmgC.setDatiMedico(_mmgAuthList[((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale], dtoD);
+                        //aggiorno il medico nella lista dei medici
+                        _datiMedicoList.Remove(((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale);
+                        _datiMedicoList.Add(((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale, dtoD);
+
+                        // aggiorno la lista dei pazienti se ho modificato il tipo di permessi sui pazienti cofirmati
+                        if (utenti.ModificaPermessiPazienti)
+                        {
+                            toolStrip_btn_notifiche_Click(null, null);
+                        }
+
+                        // The server is touched only when the option changed. Disabling it relies
+                        // on msg found above, which is non-null whenever the option was enabled.
+                        if (utenti.EnableMsgToCollabs != msgToCollabsEnabled)
+                        {
+                            if (utenti.EnableMsgToCollabs)
+                            {
+                                mmgC.InsertMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale], "Comunicazione a tutti i collaboratori",
+                                    DateTime.Now, new DateTime(2099, 1, 1));
+                            }
+                            else
+                            {
+                                mmgC.DeleteMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale], msg.Id);
+                            }
+
+                            // Only an open doctor panel is refreshed; other panels are left as
+                            // they are.
+                            if (xrjFKfbj8L.Controls.Count > 0 && xrjFKfbj8L.Controls[0].GetType() == typeof(panelMedico))
+                            {
+                                ((panelMedico)xrjFKfbj8L.Controls[0]).RefreshMessaggi();
+                            }
+                        }
+
+                        MessageBox.Show("Modifica dei permessi eseguita correttamente", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
+                    catch (Exception x)
+                    {
+                        // Any failure after the dialog is reported as a message only. Changes
+                        // already saved on the server stay saved.
+                        MessageBox.Show("Errore durante la modifica dei permessi." + Environment.NewLine + " - Messaggio: " + x.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
+                }
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            // EwAFdaCXNL is disposed only on explicit disposal, not during finalization.
+            if (disposing && EwAFdaCXNL != null)
+            {
+                EwAFdaCXNL.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
