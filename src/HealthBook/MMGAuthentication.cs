@@ -6,7 +6,6 @@ using MyHealthBook.Web.Api.Dto;
 using Utility;
 using DAO;
 using Eu.Dedalus.MilleCommons.Beans;
-using Millewin.Contract;
 using System.Net;
 using DAO_BASE;
 
@@ -191,7 +190,7 @@ namespace HealthBook
                     {
                         // The account manager is keyed by the program's user id and is disposed as
                         // soon as the token has been read.
-                        using (SSOAccountManager sSOAccountManager = new SSOAccountManager(mmgAuth.MMGUser.IdMw.IdStr))
+                        using (manageUserAccounts sSOAccountManager = new manageUserAccounts(mmgAuth.MMGUser.IdMw.IdStr))
                         {
                             mmgAuth.AzureJwtToken = sSOAccountManager.GetAccessTokenSilent();
                         }

@@ -5,7 +5,6 @@ using MyHealthBook.Client;
 using MyHealthBook.Web.Api.Dto;
 using Beans;
 using Eu.Dedalus.MilleCommons.Beans;
-using Log;
 using System.Net.Configuration;
 
 namespace HealthBook

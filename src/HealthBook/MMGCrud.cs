@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Beans;
 using Eu.Teltaza.MilleCommons.Beans;
-using MilleBridge.Reserved.Beans;
-using MilleBridge.Reserved.DBA;
 using MyHealthBook.Client;
 using MyHealthBook.Web.Api.Dto;
 

@@ -18,8 +18,7 @@ using System.Security.Cryptography;
 using System.Xml.XPath;
 using RestSharp.Authenticators;
 using log4net;
-using static HealthBook.MilleVetrina_ServiceFactory;
-using static HealthBook.MilleVetrina_ServiceFactory.Info;
+using MParameter = RequestParameters.RequestParameter;
 
 using Hl7.Fhir.Rest;
 using Hl7.Fhir.Model;
@@ -3095,7 +3094,7 @@ namespace HealthBook
             }
             else
             {
-                System.IdentityModel.Tokens.JwtSecurityToken oToken = new System.IdentityModel.Tokens.JwtSecurityToken(sJWTToken);
+                System.IdentityModel.Tokens.Jwt.JwtSecurityToken oToken = new System.IdentityModel.Tokens.Jwt.JwtSecurityToken(sJWTToken);
 
                 // The fiscal code comes from the extension_CodiceFiscale claim. If the claim is
                 // missing the value is null, and that null goes into the search parameter.

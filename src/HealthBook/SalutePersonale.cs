@@ -11,19 +11,17 @@ using System.IO;
 using System.Net;
 using System.Collections.Generic;
 using Millennium;
-using Millennium.PDS.Contract;
 using DAO;
 using DAO.Millewin;
 using MilleBridge;
 using MilleBridge.Adapter;
 using System.Linq;
-using HealthBook.Beans;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DAO_BASE;
-using MyHealthBook.Beans;
 using HealthBook.Utility;
 using HealthBook.Forms;
+using MyHealthBookConnection = HealthBook.MilleCalendar_Service;
 
 namespace HealthBook
 {
@@ -1513,7 +1511,7 @@ namespace HealthBook
             List<string> list = new List<string>();
             Logger.Debug("GetMwMessages: " + userid);
             global::Beans.User user = GetUserFromCod(userid);
-            using (DAO_BASE.SSOAccountManager ssoAccountManager = new DAO_BASE.SSOAccountManager(user.IdMw.IdStr))
+            using (manageUserAccounts ssoAccountManager = new manageUserAccounts(user.IdMw.IdStr))
             {
                 MMGAuthentication accessToken = new MMGAuthentication(strCloudUrl, user, intTimeout, webProxy);
                 if (!HealthBook.Utility.GenericUtility.ExistAccountForCF(_userExistence, user.CodiceFiscale, webProxy))
@@ -1785,7 +1783,7 @@ namespace HealthBook
             }
             if (!global::Utility.GenericUtils.IsValidJwt(mmgAuth.AzureJwtToken))
             {
-                using (DAO_BASE.SSOAccountManager ssoAccountManager = new DAO_BASE.SSOAccountManager(mmgAuth.MMGUser.IdMw.IdStr))
+                using (manageUserAccounts ssoAccountManager = new manageUserAccounts(mmgAuth.MMGUser.IdMw.IdStr))
                 {
                     mmgAuth.AzureJwtToken = ssoAccountManager.GetAccessTokenSilent();
                 }
@@ -1842,7 +1840,7 @@ namespace HealthBook
                     }
                     else
                     {
-                        using (DAO_BASE.SSOAccountManager ssoAccountManager = new DAO_BASE.SSOAccountManager(_mmgAuthAPIList[mbUserid].MMGUser.IdMw.IdStr))
+                        using (manageUserAccounts ssoAccountManager = new manageUserAccounts(_mmgAuthAPIList[mbUserid].MMGUser.IdMw.IdStr))
                         {
                             _mmgAuthAPIList[mbUserid].AzureJwtToken = ssoAccountManager.GetAccessTokenSilent();
                         }

@@ -240,7 +240,7 @@ namespace HealthBook
             {
                 try
                 {
-                    var claims = new System.IdentityModel.Tokens.JwtSecurityToken(result?.AccessToken).Claims;
+                    var claims = new System.IdentityModel.Tokens.Jwt.JwtSecurityToken(result?.AccessToken).Claims;
                     var cfClaim = claims.FirstOrDefault(c => c.Type.Equals("extension_CodiceFiscale"));
                     if (!cfClaim.Value.Equals(codiceFiscale))
                     {
@@ -259,7 +259,7 @@ namespace HealthBook
                     //get username from AccessToken JWT
                     try
                     {
-                        var token = new System.IdentityModel.Tokens.JwtSecurityToken(result?.AccessToken);
+                        var token = new System.IdentityModel.Tokens.Jwt.JwtSecurityToken(result?.AccessToken);
                         var upnClaim = token.Claims.FirstOrDefault(c => c.Type.Equals("emails"));
                         username = upnClaim.Value;
                     } catch (Exception ex)
@@ -306,7 +306,7 @@ namespace HealthBook
             {
                 try
                 {
-                    var claims = new System.IdentityModel.Tokens.JwtSecurityToken(result?.AccessToken).Claims;
+                    var claims = new System.IdentityModel.Tokens.Jwt.JwtSecurityToken(result?.AccessToken).Claims;
                     var cfClaim = claims.FirstOrDefault(c => c.Type.Equals("extension_CodiceFiscale"));
                     if (!cfClaim.Value.Equals(codiceFiscale))
                     {
@@ -325,7 +325,7 @@ namespace HealthBook
                     //get username from AccessToken JWT
                     try
                     {
-                        var token = new System.IdentityModel.Tokens.JwtSecurityToken(result?.AccessToken);
+                        var token = new System.IdentityModel.Tokens.Jwt.JwtSecurityToken(result?.AccessToken);
                         var upnClaim = token.Claims.FirstOrDefault(c => c.Type.Equals("emails"));
                         username = upnClaim.Value;
                     }

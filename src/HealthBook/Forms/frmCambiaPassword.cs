@@ -88,7 +88,7 @@ namespace HealthBook.Forms
             {
                 // A new manager is built for each request and disposed right after, so no state is
                 // kept between sending the email, checking the code and saving.
-                using(SSOAccountManager sam = new SSOAccountManager(currentUser.IdStr))
+                using(manageUserAccounts sam = new manageUserAccounts(currentUser.IdStr))
                 {
                     sam.CheckControlCode(txtUsername.Text, txtControlCode.Text, webProxy);
                 }
@@ -111,7 +111,7 @@ namespace HealthBook.Forms
             {
                 if (ValidateFields(ValidationType.AZURE_USERNAME))
                 {
-                    using (SSOAccountManager sam = new SSOAccountManager(currentUser.IdStr))
+                    using (manageUserAccounts sam = new manageUserAccounts(currentUser.IdStr))
                     {
                         sam.SendVerifyMail(txtUsername.Text, webProxy);
                     }
@@ -182,14 +182,14 @@ namespace HealthBook.Forms
             try
             {
                 Cursor = Cursors.WaitCursor;
-                using (SSOAccountManager sam = new SSOAccountManager(currentUser.IdStr))
+                using (manageUserAccounts sam = new manageUserAccounts(currentUser.IdStr))
                 {
                     sam.ChangePwd(txtUsername.Text, txtNewPassword.Text, txtControlCode.Text, webProxy);
                     MessageBox.Show(Resources.frmCambioPassword_msgOK, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     // The token is requested only after ChangePwd returns, using the new password,
                     // with Force_cleaning. If ChangePwd throws, AzureToken keeps its previous
                     // value and the dialog stays open.
-                    AzureToken = sam.GetAccessTokenByUserAndPwd(txtUsername.Text, txtNewPassword.Text, SSOAccountManager.CachingMode.Force_cleaning, out _);
+                    AzureToken = sam.GetAccessTokenByUserAndPwd(txtUsername.Text, txtNewPassword.Text, manageUserAccounts.CachingMode.Force_cleaning, out _);
 
                     // Callers should read AzureToken only when the result is OK; on Cancel it has
                     // not been set here.

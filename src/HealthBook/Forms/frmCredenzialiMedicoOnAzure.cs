@@ -94,7 +94,7 @@ namespace HealthBook.Forms
             {
                 // A new account manager is created for each call and is disposed when the block
                 // ends.
-                using (var accountManager = new DAO_BASE.SSOAccountManager(_user.IdMw.IdStr))
+                using (var accountManager = new manageUserAccounts(_user.IdMw.IdStr))
                 {
                     accountManager.CheckControlCode(txtEMail.Text, txtCodice.Text, _webProxy);
                 }
@@ -197,7 +197,7 @@ namespace HealthBook.Forms
                 // A code is requested only for an address that passes the first-step checks.
                 if (ValidateData(ValidationStep.First))
                 {
-                    using (var accountManager = new DAO_BASE.SSOAccountManager(_user.IdMw.IdStr))
+                    using (var accountManager = new manageUserAccounts(_user.IdMw.IdStr))
                     {
                         accountManager.SendVerifyMail(txtEMail.Text, _webProxy);
                     }
@@ -297,7 +297,7 @@ namespace HealthBook.Forms
             try
             {
                 Cursor = Cursors.WaitCursor;
-                using (var accountManager = new DAO_BASE.SSOAccountManager(_user.IdMw.IdStr))
+                using (var accountManager = new manageUserAccounts(_user.IdMw.IdStr))
                 {
                     using (MilleDbStorage mDb = new MilleDbStorage(_connectionParams))
                     {
@@ -358,7 +358,7 @@ namespace HealthBook.Forms
                     string _unused;
                     // The out value is discarded. The call runs with the new username and password
                     // just after the account is created.
-                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text, DAO_BASE.SSOAccountManager.CachingMode.ChechOnline, out _unused);
+                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text, manageUserAccounts.CachingMode.ChechOnline, out _unused);
 
                     DialogResult = DialogResult.OK;
                     Close();

@@ -530,7 +530,7 @@ namespace HealthBook.Forms
                     if (rJkShGTauW) { gSgSzjjubA.AzureJwtToken = global::Utility.MW_SessionParams.GetSSOToken(true); }
                     else
                     {
-                        using (var ssoManager = new SSOAccountManager(gSgSzjjubA.MMGUser.IdMw.IdStr))
+                        using (var ssoManager = new manageUserAccounts(gSgSzjjubA.MMGUser.IdMw.IdStr))
                         {
                             gSgSzjjubA.AzureJwtToken = ssoManager.GetAccessTokenSilent();
                         }

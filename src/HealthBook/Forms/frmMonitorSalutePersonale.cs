@@ -45,7 +45,7 @@ namespace HealthBook.Forms
             List<ConsensoRegistratoDetailDto> consensoChange = new List<ConsensoRegistratoDetailDto>();
             // The associated list is rebuilt from empty on each login.
             _tempListaAssociati.Clear();
-            using (var mgr = new SSOAccountManager(_millewin.User.IdMw.IdStr))
+            using (var mgr = new manageUserAccounts(_millewin.User.IdMw.IdStr))
             {
                 _MmgAuthentication = new MMGAuthentication(_redirect_uri, (Beans.User)_millewin.User, _timeoutpost, _wp);
 
@@ -182,7 +182,7 @@ namespace HealthBook.Forms
                     if (!isDoctor)
                     {
                         string msg;
-                        msEntraToken = mgr.GetAccessTokenByUserAndPwd(ssoEmail, ssoToken, SSOAccountManager.CachingMode.USE_CACHE, out msg);
+                        msEntraToken = mgr.GetAccessTokenByUserAndPwd(ssoEmail, ssoToken, manageUserAccounts.CachingMode.USE_CACHE, out msg);
                         MW_SessionParams.Put("AZURETOKEN", msEntraToken);
                         MW_SessionParams.Put("AZUREINTERACTIVEERROR", msg);
                     }
@@ -209,7 +209,7 @@ namespace HealthBook.Forms
                         try
                         {
                             _log.Debug("Authentication by username interactive: " + _millewin.User.IdMw.IdStr);
-                            msEntraToken = mgr.GetAccessTokenInteractiveByUsername(ref ssoEmail, _millewin.User.CodiceFiscale, Handle, SSOAccountManager.CachingMode.NO_CACHE, ref microsoftAccountId);
+                            msEntraToken = mgr.GetAccessTokenInteractiveByUsername(ref ssoEmail, _millewin.User.CodiceFiscale, Handle, manageUserAccounts.CachingMode.NO_CACHE, ref microsoftAccountId);
                         }
                         catch (Exception e)
                         {
@@ -425,7 +425,7 @@ namespace HealthBook.Forms
             try
             {
                 this.Cursor = Cursors.WaitCursor;
-                using (var mgr = new SSOAccountManager(_millewin.User.IdMw.IdStr))
+                using (var mgr = new manageUserAccounts(_millewin.User.IdMw.IdStr))
                 {
                     using (var connection = new MilleDbStorage(_connectionParams))
                     {

@@ -1,4 +1,3 @@
-using Teltaza.GSP.MilleGSP;
 using DAO;
 using DAO.Millewin;
 using DAO_BASE;
@@ -7,7 +6,6 @@ using HealthBook.Forms;
 using log4net;
 using MilleBridge;
 using MilleBridge.DBModel;
-using MilleCommons.Beans.Beans;
 using Millennium.Millewin.Contract;
 using MyHealthBook.Manager;
 using MyHealthBook.Web.Api.Dto;
@@ -569,7 +567,7 @@ namespace HealthBook.Utility
         {
             MMGAuthentication auth = null;
 
-            using (SSOAccountManager mngAcc = new SSOAccountManager(utente.IdMw.IdStr))
+            using (manageUserAccounts mngAcc = new manageUserAccounts(utente.IdMw.IdStr))
             {
                 auth = new MMGAuthentication(url, utente, timeout, proxy);
 
@@ -619,7 +617,7 @@ namespace HealthBook.Utility
 			}
 			if (!userExistence.ContainsKey(cfUser))
 			{
-				using (SSOAccountManager ssoaccountManager = new SSOAccountManager())
+				using (manageUserAccounts ssoaccountManager = new manageUserAccounts())
 				{
 					bool flag = ssoaccountManager.ExistAccountForCF(cfUser, proxy);
 					userExistence.Add(cfUser, flag);

@@ -1,0 +1,57 @@
+// The host stand-in's data: what the host program (Millewin) keeps in its database and settings
+// (users, patients with their clinical data, options, registries, settings), held in memory and
+// loaded from one JSON file. The stand-ins of the host's libraries read and write it, so a later
+// read sees an earlier write.
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace HostStandIn
+{
+    public class HostData
+    {
+        /// <summary>The data every host stand-in works on.</summary>
+        public static HostData Current = new HostData();
+
+        /// <summary>Id of the user logged into the host.</summary>
+        public string LoggedUserId;
+        public List<Beans.User> Users = new List<Beans.User>();
+        public List<Beans.PazienteMW> Patients = new List<Beans.PazienteMW>();
+        /// <summary>National settings, keyed "section|key".</summary>
+        public Dictionary<string, string> Nation = new Dictionary<string, string>();
+        /// <summary>Regional settings, keyed "section|key".</summary>
+        public Dictionary<string, string> Region = new Dictionary<string, string>();
+        /// <summary>Host options, keyed "user id|option" (user id empty for the workstation's).</summary>
+        public Dictionary<string, string> Options = new Dictionary<string, string>();
+        /// <summary>Registries: registry code to the patient ids inside it.</summary>
+        public Dictionary<string, List<string>> Registries = new Dictionary<string, List<string>>();
+        public string OrganizationId;
+        public string OrganizationAlias;
+        public string CurrentPatientId;
+        /// <summary>Messages the host shows about MyHealthBook: type, region, text.</summary>
+        public List<string[]> MwMessages = new List<string[]>();
+        /// <summary>Patient data last sent to the cloud, keyed "user|patient|kind".</summary>
+        public Dictionary<string, string> SentPatientData = new Dictionary<string, string>();
+        /// <summary>Folder where the host's mail client drops the mails it sends.</summary>
+        public string MailPickupFolder;
+        /// <summary>Token of the host's single sign-on session.</summary>
+        public string SSOToken;
+
+        public static HostData Load(string path)
+        {
+            Current = JsonConvert.DeserializeObject<HostData>(File.ReadAllText(path));
+            return Current;
+        }
+
+        public string Setting(Dictionary<string, string> settings, string section, string key)
+        {
+            string value;
+            return settings.TryGetValue(section + "|" + key, out value) ? value : null;
+        }
+
+        public Beans.User FindUser(System.Predicate<Beans.User> match)
+        {
+            return Users.Find(match);
+        }
+    }
+}
