@@ -824,9 +824,9 @@ namespace HealthBook
             // The flag is a local constant set to false, so only the RestSharp block below runs.
             if (bUseRestSharp == true)
             {
-                FhirClient oClient = new FhirClient(FHIRBaseURL, false);
-                oClient.PreferredFormat = ResourceFormat.Json;
-                oClient.Timeout = 60000;
+                FhirClient oClient = new FhirClient(FHIRBaseURL);
+                oClient.Settings.PreferredFormat = ResourceFormat.Json;
+                oClient.Settings.Timeout = 60000;
 
                 UriBuilder oUriBuilder = new UriBuilder(FHIRBaseURL);
                 oUriBuilder.Path = "Location";
@@ -1002,9 +1002,9 @@ namespace HealthBook
 
             if (bUseRestSharp == true)
             {
-                FhirClient oClient = new FhirClient(FHIRBaseURL, false);
-                oClient.PreferredFormat = ResourceFormat.Json;
-                oClient.Timeout = 60000;
+                FhirClient oClient = new FhirClient(FHIRBaseURL);
+                oClient.Settings.PreferredFormat = ResourceFormat.Json;
+                oClient.Settings.Timeout = 60000;
 
                 UriBuilder oUriBuilder = new UriBuilder(FHIRBaseURL);
                 oUriBuilder.Path = "Schedule";
@@ -1191,9 +1191,9 @@ namespace HealthBook
 
             if (bUseRestSharp == true)
             {
-                FhirClient oClient = new FhirClient(FHIRBaseURL, false);
-                oClient.PreferredFormat = ResourceFormat.Json;
-                oClient.Timeout = 60000;
+                FhirClient oClient = new FhirClient(FHIRBaseURL);
+                oClient.Settings.PreferredFormat = ResourceFormat.Json;
+                oClient.Settings.Timeout = 60000;
 
                 UriBuilder oUriBuilder = new UriBuilder(FHIRBaseURL);
                 oUriBuilder.Path = "Location";
@@ -1441,13 +1441,13 @@ namespace HealthBook
 
             if (bUseRestSharp == true)
             {
-                FhirClient oClient = new FhirClient(FHIRBaseURL, false);
+                FhirClient oClient = new FhirClient(FHIRBaseURL);
 
                 try
                 {
-                    oClient.PreferredFormat = ResourceFormat.Json;
-                    oClient.ParserSettings.PermissiveParsing = true;
-                    oClient.Timeout = 60000;
+                    oClient.Settings.PreferredFormat = ResourceFormat.Json;
+                    oClient.Settings.ParserSettings.PermissiveParsing = true;
+                    oClient.Settings.Timeout = 60000;
 
                     UriBuilder oUriBuilder = new UriBuilder(FHIRBaseURL);
                     oUriBuilder.Path = "Appointment";

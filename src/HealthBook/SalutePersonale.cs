@@ -771,7 +771,7 @@ namespace HealthBook
             string MasterRef = GetMasterRef(sUserID);
             try
             {
-                sRet = MyHealthBookConnection.GenereateSwapBookingURL(GetJwtTokenByUserid(sUserID), Organization, sNoteBookID, MasterRef);
+                sRet = MyHealthBookConnection.GetUrlForContestSwap(GetJwtTokenByUserid(sUserID), Organization, sNoteBookID, MasterRef);
             }
             catch (Exception ex)
             {
@@ -830,7 +830,7 @@ namespace HealthBook
                     != "true")
                 {
                     string sJwt = GetJWTFromUserID(sLoggedUserID);
-                    string fhirId = MyHealthBookConnection.RetrieveIDfromFhir_patientId(GetCodiceFiscaleFromUserId(sUserID), sJwt);
+                    string fhirId = MyHealthBookConnection.GetFHIRIDFromFiscalCode(GetCodiceFiscaleFromUserId(sUserID), sJwt);
                     _fhirlst.Add(sUserID, fhirId);
                     sRet = _fhirlst[sUserID];
                 }
@@ -1136,7 +1136,7 @@ namespace HealthBook
         /// </summary>
         public string ElencoMessaggiCloud(string sUserID, string sUserIDEmbodied, string sOperation)
         {
-            MyHealthBookConnection.Owner = this;
+            MyHealthBookConnection.oSalutePersonale = this;
             string strFuncName = "ISalutePersonale.ElencoMessaggiCloud";
             string sRet = "";
             string showApiMessages = (string)ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "URL-BookApiMessages");
