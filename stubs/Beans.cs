@@ -14,7 +14,8 @@ namespace Eu.Dedalus.MilleCommons.Beans
         MEDICO_SPEC_PS,
         MEDICO_SOST,
         SECRETARIO,
-        INFERMIERE
+        INFERMIERE,
+        SEGRETARIA = SECRETARIO
     }
 }
 
@@ -28,6 +29,9 @@ namespace Eu.Teltaza.MilleCommons.Beans
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente MEDICO_MMG_PLS = Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO_MMG_PLS;
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente MEDICO_SOST = Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO_SOST;
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente SECRETARIO = Eu.Dedalus.MilleCommons.Beans.TipoUtente.SECRETARIO;
+        public const Eu.Dedalus.MilleCommons.Beans.TipoUtente MMG = Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO;
+        public const Eu.Dedalus.MilleCommons.Beans.TipoUtente Collaboratore = Eu.Dedalus.MilleCommons.Beans.TipoUtente.SECRETARIO;
+        public const Eu.Dedalus.MilleCommons.Beans.TipoUtente CAREGIVER = Eu.Dedalus.MilleCommons.Beans.TipoUtente.SECRETARIO;
     }
 
     public enum Sesso
@@ -42,6 +46,8 @@ namespace Beans
     public class IdMwUser
     {
         public string IdStr { get; set; }
+        /// <summary>Id of the record in the host's registry of health data.</summary>
+        public string IdEsa { get; set; }
 
         public IdMwUser() { }
 
@@ -68,11 +74,17 @@ namespace Beans
         public string Provincia { get; set; }
     }
 
-    public class User
+    public interface IPdsUser
+    {
+        string CodiceFiscale { get; }
+    }
+
+    public class User : IPdsUser
     {
         public IdMwUser IdMw { get; set; } = new IdMwUser();
         public Eu.Dedalus.MilleCommons.Beans.TipoUtente Tipo { get; set; }
         public string CodiceFiscale { get; set; }
+        public string Matricola { get; set; }
         public string Cognome { get; set; }
         public string Nome { get; set; }
         public string CodiceAsl { get; set; }
@@ -93,7 +105,10 @@ namespace Beans
     public enum TipoOpzione
     {
         BASSO,
-        ALTO
+        ALTO,
+        STRING,
+        UTENTE,
+        Utente = UTENTE
     }
 
     public enum TipoAllergia
@@ -119,6 +134,8 @@ namespace Beans
     public class Problema
     {
         public string Id { get; set; }
+        /// <summary>The problem as coded in the host's dictionary.</summary>
+        public ProblemaDecodificato ProblemaDecodificato { get; set; } = new ProblemaDecodificato();
         public DateTime? DataInizio { get; set; }
         public string Icd9 { get; set; }
         public string Descrizione { get; set; }
@@ -182,9 +199,18 @@ namespace Beans
         public string Risultato { get; set; }
     }
 
+    public class ProblemaDecodificato
+    {
+        public int CodiceInterno { get; set; }
+    }
+
+    public class IdMwPatient : IdMwUser
+    {
+    }
+
     public interface IPaziente
     {
-        IdMwUser IdMw { get; }
+        IdMwPatient IdMw { get; }
         string Cognome { get; }
         string Nome { get; }
         string CodiceFiscale { get; }
@@ -194,15 +220,19 @@ namespace Beans
     }
 
     /// <summary>A patient of the host with his record.</summary>
-    public class PazienteMW : IPaziente
+    public class Paziente
     {
-        public IdMwUser IdMw { get; set; } = new IdMwUser();
-        /// <summary>Codice fiscale of the doctor the patient is registered with.</summary>
-        public string CfTitolare { get; set; }
+        public IdMwPatient IdMw { get; set; } = new IdMwPatient();
         public string Cognome { get; set; }
         public string Nome { get; set; }
         public string CodiceFiscale { get; set; }
         public DateTime? DataNascita { get; set; }
+    }
+
+    public class PazienteMW : Paziente, IPaziente
+    {
+        /// <summary>Codice fiscale of the doctor the patient is registered with.</summary>
+        public string CfTitolare { get; set; }
         public DateTime? Decesso { get; set; }
         public DateTime? MmgDataRevoca { get; set; }
         public Eu.Teltaza.MilleCommons.Beans.Sesso Sesso { get; set; }

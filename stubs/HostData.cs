@@ -36,6 +36,10 @@ namespace HostStandIn
         public string MailPickupFolder;
         /// <summary>Token of the host's single sign-on session.</summary>
         public string SSOToken;
+        /// <summary>Values kept for the host's session.</summary>
+        public Dictionary<string, string> Session = new Dictionary<string, string>();
+        /// <summary>The host's history of the users that used the cloud: user id and name.</summary>
+        public List<string[]> UtStory = new List<string[]>();
 
         public static HostData Load(string path)
         {

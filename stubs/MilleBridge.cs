@@ -36,6 +36,26 @@ namespace MilleBridge
             HostData.Current.Options[userId + "|" + key] = value;
         }
 
+        public void DeleteUserOpzioni(string userId, string key)
+        {
+            HostData.Current.Options.Remove(userId + "|" + key);
+        }
+
+        /// <summary>Codici fiscali of the patients of those doctors (by host user id).</summary>
+        public List<string> LoadPatientsFromPaMedi(List<string> idMedici)
+        {
+            List<string> result = new List<string>();
+            foreach (Beans.PazienteMW paziente in HostData.Current.Patients)
+            {
+                Beans.User medico = HostData.Current.FindUser(u => u.CodiceFiscale == paziente.CfTitolare);
+                if (medico != null && idMedici.Contains(medico.IdMw.IdStr))
+                {
+                    result.Add(paziente.CodiceFiscale);
+                }
+            }
+            return result;
+        }
+
         public string getOrganization()
         {
             return HostData.Current.OrganizationId;

@@ -9,6 +9,8 @@ namespace MyHealthBook.Web.Api.Dto
     public class Permesso
     {
         public string Nome { get; set; }
+        public string Ambulatorio { get; set; }
+        public string Funzione { get; set; }
 
         public Permesso() { }
 
@@ -335,6 +337,8 @@ namespace MyHealthBook.Web.Api.Dto
         public bool Obbligatorio { get; set; }
         public bool DefaultValue { get; set; }
         public DateTime? MandatoryDate { get; set; }
+        /// <summary>The consent is the one an adult gives for himself.</summary>
+        public bool IsAdult { get; set; }
     }
 
     public class ConsensoDto
@@ -360,6 +364,7 @@ namespace MyHealthBook.Web.Api.Dto
         public int Ordine { get; set; }
         public DateTime? DataRegistrazione { get; set; }
         public DateTime? RegDataSet { get; set; }
+        public ConsensoDetailDto ConsensoDetail { get; set; }
         public List<ConsensoRegistratoDetailDto> Detail { get; set; }
     }
 

@@ -71,6 +71,11 @@ namespace Utility
             return sb.ToString();
         }
 
+        public static bool string2logic(string value)
+        {
+            return "true".Equals(value, StringComparison.OrdinalIgnoreCase) || "S".Equals(value, StringComparison.OrdinalIgnoreCase) || "1".Equals(value);
+        }
+
         public static string Truncate(this string text, int length)
         {
             return text == null || text.Length <= length ? text : text.Substring(0, length);
@@ -83,6 +88,12 @@ namespace Utility
         public static string GetSSOToken(bool refresh = false)
         {
             return HostData.Current.SSOToken;
+        }
+
+        /// <summary>Keeps a value for the rest of the host's session.</summary>
+        public static void Put(string key, string value)
+        {
+            HostData.Current.Session[key] = value;
         }
     }
 
@@ -202,5 +213,16 @@ namespace Utility.SMTPEmail
         public string Practitioner { get; set; }
         public string Country { get; set; }
         public Dictionary<string, string> KeyValues { get; set; }
+    }
+}
+
+namespace Utility
+{
+    /// <summary>The host's timer: raises Elapsed at each interval.</summary>
+    public class Timer : System.Timers.Timer
+    {
+        public Timer(double interval) : base(interval)
+        {
+        }
     }
 }

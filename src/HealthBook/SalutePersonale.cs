@@ -95,6 +95,8 @@ namespace HealthBook
         public const string REGISTRO_MILLEBOOK_ARRUOLAMENTO_INCOMPLETO = "REG0047";  // "MilleBook Onboarding"
         public const string MSG_TO_ENABLE_COLLABS_TO_SEE_PATIENTS_MSG = "AVVISO: il tuo medico ha attivato la condivisione dei messaggi e delle automisurazioni con i sostituti";
         public static string programName = "Millewin";
+        /// <summary>Section of the host's settings that belong to the plug-in.</summary>
+        public const string SystemPath = "SalutePersonale";
         private static string strDefaultCloudUrl = "https://dev2.agenda-cloud.example/apiportal/v2/milleBook";
         private static string strDefaultSiteUrl = "";
         private static string strCloudUrl;

@@ -137,6 +137,37 @@ namespace HealthBook
         }
 
         /// <summary>
+        /// Acquire Access token given a password. Force_cleaning first drops the token kept for
+        /// this user, USE_CACHE returns the kept one when still valid; a failure leaves the
+        /// token null and its reason in message.
+        /// </summary>
+        public string GetAccessTokenByUserAndPwd(string username, string password, CachingMode cachingMode, out string message)
+        {
+            message = string.Empty;
+            if (cachingMode == CachingMode.Force_cleaning)
+            {
+                File.Delete(CachePath(_userid, CachingMode.byUserAndPwd));
+            }
+            if (cachingMode == CachingMode.USE_CACHE)
+            {
+                string cached = GetAccessTokenSilent();
+                if (!string.IsNullOrEmpty(cached))
+                {
+                    return cached;
+                }
+            }
+            try
+            {
+                return GetAccessTokenByUserAndPwd(username, password);
+            }
+            catch (Exception ex)
+            {
+                message = (ex.InnerException ?? ex).Message;
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Acquire Access token silently given ClientId and Userid
         /// </summary>
         /// <returns></returns>
@@ -270,6 +301,11 @@ namespace HealthBook
             }
 
             return result?.AccessToken;
+        }
+
+        public string GetAccessTokenInteractiveByUsername(ref string username, string codiceFiscale, IntPtr hWnd, CachingMode cachingMode, ref string accountId)
+        {
+            return GetAccessTokenInteractive(ref username, codiceFiscale, hWnd);
         }
 
         public string ResetPassword(ref string username, string codiceFiscale, IntPtr hWnd)
@@ -736,6 +772,10 @@ namespace HealthBook
         {
             Interactive = 0,
             byUserAndPwd = 1,
+            Force_cleaning,
+            ChechOnline,
+            USE_CACHE,
+            NO_CACHE,
         }
     }
 }

@@ -5,19 +5,11 @@ using System.Data;
 using System.Windows.Forms;
 using Millennium.Millewin.Contract;
 using Beans;
-using HealthBook.Registry;
 using System.Xml;
-using HealthBook.DAOUtility.Dati;
-using HealthBook.DAOUtility.HDOC;
-using MMGClient;
-using HealthBook.WindowsUtility;
 using Eu.Teltaza.MilleCommons.Beans;
 using Eu.Teltaza.MilleCommons.Utility;
-using MyHealthBookBeans = MyHealthBook.Client.BeansCommons;
 using MyHealthBook.Web.Api.Dto;
-using BeansCommons;
 using System.Linq;
-using MyHealthBook.ApiClient.Api;
 using Hl7.Fhir.Rest;
 using Hl7.Fhir.Model;
 using Hl7.Fhir.Serialization;
@@ -97,7 +89,7 @@ namespace HealthBook.Forms
                 // with none, consensiList stays empty and no dialog opens.
                 if (consensiRegistratiList.Count > 0)
                 {
-                    consensiList = getUpgradedConsensi(consensiRegistratiList);
+                    consensiList = CriptaConsensoRegistrato(consensiRegistratiList);
                 }
             }
 
@@ -157,7 +149,7 @@ namespace HealthBook.Forms
 								// permissions does not link the doctor to the same organization a
 								// second time.
 								medico.OrganizationId = new List<string>();//setto la lista a zero così da evitare il doppio aggancio del medico all'aggiornameno permessi
-                                XmlDocument xmlRes = mMGCrud.setDatiMedico(_mmgAuthList[CodFiscMedSelezionato], medico);
+                                mMGCrud.setDatiMedico(_mmgAuthList[CodFiscMedSelezionato], medico);
 
                                 // The cached entry is removed and re-added under the same tax code
                                 // so later lookups in this form see the updated permissions.
@@ -183,7 +175,7 @@ namespace HealthBook.Forms
 
                 // The enrollment form is opened with the logged-in user's authentication, while
                 // the permissions come from the selected doctor.
-                frmArruolaPaziente frmArruolaPaziente = new frmArruolaPaziente(_mmgAuthList[_millewin.User.CodiceFiscale], _connectionParams, _millewin, lang, listUtenti, _datiMedicoList, _mmgAuthList);
+                frmArruolaPaziente frmArruolaPaziente = new frmArruolaPaziente(_mmgAuthList[_millewin.User.CodiceFiscale], _connectionParams, _millewin, lang, _medici, _datiMedicoList, _mmgAuthList);
                 frmArruolaPaziente.PermessiMedico = medico.Permessi;
                 frmArruolaPaziente.ShowDialog();
                
@@ -207,15 +199,15 @@ namespace HealthBook.Forms
                         paziente.SummaryPendenzePaziente.Misure = 0;
                         paziente.SummaryPendenzePaziente.Prescrizioni = 0;
 
-                        dicPazientiGestiti[_millewin.User.CodiceFiscale].Add(paziente);
+                        _pazienti_gestiti[_millewin.User.CodiceFiscale].Add(paziente);
                         // After the loop the selection points at the last enrolled patient.
                         CodFiscPazSelezionato = item.CodiceFiscale;
                     }
 
                     // The list is re-sorted by name after the additions so the display stays
                     // alphabetical, then the doctor view is reloaded.
-                    dicPazientiGestiti[_millewin.User.CodiceFiscale].Sort(delegate(PazienteGestito c1, PazienteGestito c2) { return c1.Nominativo.CompareTo(c2.Nominativo); });
-                    CaricaDatiMedico();
+                    _pazienti_gestiti[_millewin.User.CodiceFiscale].Sort(delegate(PazienteGestito c1, PazienteGestito c2) { return c1.Nominativo.CompareTo(c2.Nominativo); });
+                    CheckForPendingRequests();
                 }
 			}
 		}
@@ -267,7 +259,7 @@ namespace HealthBook.Forms
             // Patients are looked up under the logged-in user's tax code, not the selected
             // doctor's.
             PazienteGestito pazienteGestito = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
-            this.sincronizzaPazientePDS(pazienteGestito.DatiPaziente, _millewin.User.CodiceFiscale, false);
+            this.SetPatient(pazienteGestito.DatiPaziente, _millewin.User.CodiceFiscale, false);
 
             this.PingTimerActivity(true);
 		}
@@ -275,28 +267,28 @@ namespace HealthBook.Forms
 		public void toolStripMenuItem_impostazioni_Click(object sender, EventArgs e)
 		{
 			this.PingTimerActivity(false);
-            ModificaImpostazioniUtente(CodFiscPazSelezionato, CodFiscMedSelezionato);
+            ApriPermessiPaziente(CodFiscPazSelezionato, CodFiscMedSelezionato);
             this.PingTimerActivity(true);
 		}
 
 		public void toolStripMenuItem_cartella_Click(object sender, EventArgs e)
 		{
 			this.PingTimerActivity(false);
-            ApriCartellaPazienteInMonitor(CodFiscPazSelezionato);
+            ApriPazienteInGestionaleClinico(CodFiscPazSelezionato);
             this.PingTimerActivity(true);
 		}
 
 		public void toolStripMenuItem_aggiorna_Click(object sender, EventArgs e)
 		{
 			this.PingTimerActivity(false);
-            AggiornaPazienteInMonitor(CodFiscPazSelezionato, CodFiscMedSelezionato);
+            LoadSectionGroupAppointment(CodFiscPazSelezionato, CodFiscMedSelezionato, true);
             this.PingTimerActivity(true);
 		}
 
         private void toolStripButton_cerca_Click(object sender, EventArgs e)
         {
-            toolStripTextBox_otp_mmg.Visible = true;
-            toolStripTextBox_otp_mmg.Focus();
+            toolStripTextBox_cerca.Visible = true;
+            toolStripTextBox_cerca.Focus();
             // DoEvents lets the text box paint and take focus before the handler returns.
             Application.DoEvents();
         }
@@ -307,11 +299,11 @@ namespace HealthBook.Forms
             frmInviaMessaggio.ShowDialog();
             // Only a doctor panel gets its messages refreshed after sending; other panels are left
             // as they are.
-            if(panel_corpo.Controls.Count > 0)
+            if(rightPanel.Controls.Count > 0)
             {
-                if (panel_corpo.Controls[0].GetType() == typeof(panelMedico))
+                if (rightPanel.Controls[0].GetType() == typeof(panelMedico))
                 {
-                    ((panelMedico)panel_corpo.Controls[0]).RefreshMessaggi();
+                    ((panelMedico)rightPanel.Controls[0]).RefreshMessaggi();
                 }
             }
         }
@@ -375,7 +367,7 @@ namespace HealthBook.Forms
                 PingTimerActivity(false);
                 foreach (PatientDto3 item in pazientiNonRevocatiAncoraRevocati)
                 {
-                    sincronizzaPazientePDS(item, _millewin.User.CodiceFiscale, true);
+                    SetPatient(item, _millewin.User.CodiceFiscale, true);
                 }
                 PingTimerActivity(true);
                 MessageBox.Show("Riattivazione terminata.", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -401,7 +393,7 @@ namespace HealthBook.Forms
                 PazienteGestito pazienteGestito = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
                 // The success message appears only when synchronization reports true; a false
                 // result shows nothing.
-                if (sincronizzaPazientePDS(pazienteGestito.DatiPaziente, CodFiscMedSelezionato, true))
+                if (SetPatient(pazienteGestito.DatiPaziente, CodFiscMedSelezionato, true))
                 {
                     MessageBox.Show("Sincronizzazione effettuata.", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
@@ -430,7 +422,7 @@ namespace HealthBook.Forms
                   System.Environment.NewLine + System.Environment.NewLine + "Continuare?", SalutePersonale.programName,
                   MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
-                Process_setArruolabileDaRevocato();
+                toolStripMenuItem_cmd_esci_Click(sender, e);
             }
 
         }
@@ -438,7 +430,7 @@ namespace HealthBook.Forms
         public void toolStripMenuItem_riattiva_Click(object sender, EventArgs e)
         {
             this.PingTimerActivity(false);
-            Process_Esci();
+            AttivaPaziente();
             this.PingTimerActivity(true);
         }
 
@@ -481,7 +473,7 @@ namespace HealthBook.Forms
         private void toolStripMenuItem_procedura_Click(object sender, EventArgs e)
         {
             this.PingTimerActivity(false);
-            EseguiProcedura();
+            ElencoPazientiSalute();
             this.PingTimerActivity(true);
         }
 
@@ -498,20 +490,20 @@ namespace HealthBook.Forms
 				frmDisattivaPazienti.ShowDialog();
                 // After the dialog closes, the checked link item is refreshed through the
                 // notification handler.
-                toolStrip_btn_notifiche_Click(toolStrip_btn_notifiche, null);
+                toolStrip_btn_notifiche_Click(toolStripButton_nuovo, null);
             }
 		}
 
 		private void cambiaPassword_Click(object sender, EventArgs e)
 		{
-			frmCambiaPassword frmCambiaPassword = new frmCambiaPassword(_millewin.User.IdMw, _connectionParams, wp);
+			frmCambiaPassword frmCambiaPassword = new frmCambiaPassword(_millewin.User.IdMw, _connectionParams, _wp);
 			// Tokens are updated only when the password change ends with OK.
 			if (frmCambiaPassword.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{   
                 //update a tutti gli utenti. 
                 //Nel caso un user gestisca più condizioni portatore di pazienti nel pds.
-                myAuth.AzureJwtToken = frmCambiaPassword.AzureToken;
-				listUtenti.ForEach(delegate(User u) { u.PdsAuth.AzureJwtToken = frmCambiaPassword.AzureToken; });
+                _MmgAuthentication.AzureJwtToken = frmCambiaPassword.AzureToken;
+				_medici.ForEach(delegate(User u) { _mmgAuthList[u.CodiceFiscale].AzureJwtToken = frmCambiaPassword.AzureToken; });
             }
 		}
 	}

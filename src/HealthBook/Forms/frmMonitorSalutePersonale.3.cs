@@ -6,25 +6,15 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Beans;
-using Beans.Controls;
 using Beans.Utility;
 using Eu.Dedalus.MilleCommons.Beans;
-using Eu.Dedalus.MilleCommons.Beans.Utility;
-using HealthBook.UserControls;
 using HealthBook.Utility;
-using LibAuthentication;
 using log4net;
-using Manager;
-using Millan.Infrastructure.MilleBridgeProxy.Utility;
 using MilleBridge;
 using Millennium.Millewin.Contract;
-using MilleSSOEngine.Classes;
 using MyHealthBook;
-using MyHealthBook.Client.WebUtility;
 using MyHealthBook.Manager;
 using MyHealthBook.Web.Api.Dto;
-using MyHealthBookBeans;
-using MyHealthBookBeens;
 using Newtonsoft.Json;
 using Utility;
 
@@ -66,7 +56,7 @@ namespace HealthBook.Forms
             }
             catch (Exception ex)
             {
-                logger.Error("CheckForPendingRequests: " + ex);
+                _logger.Error("CheckForPendingRequests: " + ex);
                 MessageBox.Show("Si è verificato un errore durante la communicazione con il server\r\n\r\nErrore " + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
@@ -87,7 +77,7 @@ namespace HealthBook.Forms
                 }
                 catch (Exception ex)
                 {
-                    logger.Error("CheckForPendingRequests: " + ex);
+                    _logger.Error("CheckForPendingRequests: " + ex);
                     MessageBox.Show("Si è verificato un errore durante la communicazione con il server\r\n\r\nErrore " + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
@@ -210,7 +200,7 @@ namespace HealthBook.Forms
             }
             catch (Exception ex)
             {
-                logger.Error(ex);
+                _logger.Error(ex);
                 MessageBox.Show("Si è verificato un errore durante la communicazione con il server\r\n\r\nErrore " + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
@@ -222,42 +212,43 @@ namespace HealthBook.Forms
         /// </summary>
         private void CheckForPendingRequests()
         {
-            if (trePazienti.InvokeRequired)
+            if (treeView.InvokeRequired)
             {
                 this.BeginInvoke((MethodInvoker)CheckForPendingRequests);
                 return;
             }
 
-            trePazienti.Nodes.Clear();
+            treeView.Nodes.Clear();
             string maxText = string.Empty;
-            Font _bold = new Font(trePazienti.Font, FontStyle.Bold);
-            Font _italic = new Font(trePazienti.Font, FontStyle.Italic);
-            Font _strike = new Font(trePazienti.Font, FontStyle.Strikeout);
+            Font _bold = new Font(treeView.Font, FontStyle.Bold);
+            Font _italic = new Font(treeView.Font, FontStyle.Italic);
+            Font _strike = new Font(treeView.Font, FontStyle.Strikeout);
             // The selection is saved before the rebuild because clearing the nodes and the
             // simulated click below can overwrite it. It is restored afterwards.
-            string save_pazienteSelezionato = this._pazSelected;
-            string save_medicoSelezionato = _medicoSelected;
+            string save_pazienteSelezionato = this.CodFiscPazSelezionato;
+            string save_medicoSelezionato = CodFiscMedSelezionato;
             foreach (Beans.User _medico in _medici)
             {
                 bool showPatientsMsgs = false; // flag per visualizzare sempre le pendenze messaggi v8.5.1
                 try
                 {
-                    if (this.millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.SEGRETARIA)
+                    if (this._millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.SEGRETARIA)
                         showPatientsMsgs = _authToPatientsMsgList[_medico.CodiceFiscale];
                 }
                 catch(Exception ex)
                 {
-                    logger.Error("_authToPatientsMsgList: medico non presente in dizionario -> " + _medico.CodiceFiscale+"   |"+ex.Message);
+                    _logger.Error("_authToPatientsMsgList: medico non presente in dizionario -> " + _medico.CodiceFiscale+"   |"+ex.Message);
                 }
                 // Nodo medico
                 //v3.0
 
                 TreeNode tn = new TreeNode(_medico.Cognome + @" " + _medico.Nome, 0, 0);
-                // Tag formats: "M|doctor", "P|patient|doctor" and "N|patient|doctor". The click
-                // handler and expandPatientNode parse them by prefix and by splitting on '|'.
+                // Tag formats: "M|doctor", "P|patient|doctor" and "<pending type>|patient|doctor".
+                // The selection handler and expandPatientNode parse them by prefix and by
+                // splitting on '|'.
                 tn.Tag = @"M|" + _medico.CodiceFiscale;
-                trePazienti.Nodes.Add(tn);
-                trePazienti.ShowNodeToolTips = true;
+                treeView.Nodes.Add(tn);
+                treeView.ShowNodeToolTips = true;
 
                 // Nodi paziente
                 if (_pazienti_gestiti.ContainsKey(_medico.CodiceFiscale))
@@ -270,7 +261,7 @@ namespace HealthBook.Forms
                         // kinds. Other users count prescriptions and appointments only. Example: 2
                         // messages, 1 request, 0 appointments, 3 measurements gives 6 for a doctor
                         // and 1 otherwise.
-                        if ((this.millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO) || showPatientsMsgs)
+                        if ((this._millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO) || showPatientsMsgs)
                             SpesaTotale = paziente.SummaryPendenzePaziente.Messaggi + paziente.SummaryPendenzePaziente.Prescrizioni + paziente.SummaryPendenzePaziente.Appuntamenti + paziente.SummaryPendenzePaziente.Misure;
                         else
                             SpesaTotale = paziente.SummaryPendenzePaziente.Prescrizioni + paziente.SummaryPendenzePaziente.Appuntamenti;
@@ -306,29 +297,29 @@ namespace HealthBook.Forms
                         if (paziente.DatiPaziente.Disabilitato == false) //non gestisco tutte le notifiche per paz disabilitati
                         {
                             // messaggi
-                            if ((this.millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO) || showPatientsMsgs)
+                            if ((this._millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO) || showPatientsMsgs)
                             {
                                 SpesaTotale = paziente.SummaryPendenzePaziente.Messaggi;
                                 TreeNode tn2_1 = new TreeNode("Messaggi: " + SpesaTotale.ToString() + " nuovi", 2, 2);
-                                tn2_1.Tag = @"N|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
+                                tn2_1.Tag = @"messaggio|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
                                 tn2.Nodes.Add(tn2_1);
                             }
                             // richieste
                             SpesaTotale = paziente.SummaryPendenzePaziente.Prescrizioni;
                             TreeNode tn2_2 = new TreeNode("Richieste: " + SpesaTotale.ToString() + " nuove", 3, 3);
-                            tn2_2.Tag = @"N|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
+                            tn2_2.Tag = @"prescrizione|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
                             tn2.Nodes.Add(tn2_2);
                             // appuntamenti
                             SpesaTotale = paziente.SummaryPendenzePaziente.Appuntamenti;
                             TreeNode tn2_3 = new TreeNode("Appuntamenti: " + SpesaTotale.ToString() + " nuovi", 4, 4);
-                            tn2_3.Tag = @"N|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
+                            tn2_3.Tag = @"appuntamento|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
                             tn2.Nodes.Add(tn2_3);
                             // misure
-                            if ((this.millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO) || showPatientsMsgs)
+                            if ((this._millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO) || showPatientsMsgs)
                             {
                                 SpesaTotale = paziente.SummaryPendenzePaziente.Misure;
                                 TreeNode tn2_4 = new TreeNode("Misure: " + SpesaTotale.ToString() + " nuove", 5, 5);
-                                tn2_4.Tag = @"N|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
+                                tn2_4.Tag = @"misura|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
                                 tn2.Nodes.Add(tn2_4);
                             }
                         }
@@ -342,25 +333,25 @@ namespace HealthBook.Forms
             // is simulated so the detail panel loads.
             if (_medici.Count == 1)
             {
-                trePazienti.Nodes[0].Expand();
-                trePazienti.SelectedNode = trePazienti.Nodes[0];
-                TreeNodeMouseClickEventArgs ee = new TreeNodeMouseClickEventArgs(trePazienti.SelectedNode, System.Windows.Forms.MouseButtons.Left, 1, 0, 0);
+                treeView.Nodes[0].Expand();
+                treeView.SelectedNode = treeView.Nodes[0];
+                TreeNodeMouseClickEventArgs ee = new TreeNodeMouseClickEventArgs(treeView.SelectedNode, System.Windows.Forms.MouseButtons.Left, 1, 0, 0);
                 trePazienti_MouseClick(null, ee);
             }
 
             // Adds a 50 px margin and grows the form only by the shortfall. Example: text 300 px,
             // tree 280 px gives form width +70 and splitter 350.
-            SizeF textSize = Graphics.FromHwnd(trePazienti.Handle).MeasureString(maxText, _bold);
-            if (trePazienti.Width < textSize.Width + 50)
+            SizeF textSize = Graphics.FromHwnd(treeView.Handle).MeasureString(maxText, _bold);
+            if (treeView.Width < textSize.Width + 50)
             {
-                Width += (int)textSize.Width + 50 - trePazienti.Width;
-                this.splitContainer1.SplitterDistance = (int)textSize.Width + 50;
+                Width += (int)textSize.Width + 50 - treeView.Width;
+                this.splitContainer.SplitterDistance = (int)textSize.Width + 50;
             }
-            this._pazSelected = save_pazienteSelezionato;
-            this._medicoSelected = save_medicoSelezionato;
-            if (!string.IsNullOrEmpty(_pazSelected))
+            this.CodFiscPazSelezionato = save_pazienteSelezionato;
+            this.CodFiscMedSelezionato = save_medicoSelezionato;
+            if (!string.IsNullOrEmpty(CodFiscPazSelezionato))
             {
-                expandPatientNode(_pazSelected,true);
+                expandPatientNode(CodFiscPazSelezionato,true);
             }
 
             if (this.WindowState == FormWindowState.Minimized)
@@ -369,55 +360,49 @@ namespace HealthBook.Forms
                 WindowsHelper.FlashWindow(Handle, WindowsHelper.FlashWindowFlags.FLASHW_TRAY, 1000, 1000);
             }
 
-            toolStripButton2.Enabled = true;
 
             this.Cursor = Cursors.Default;
         }
 
         private void trePazienti_MouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
-            lblInfo.Visible = false;
+            label2.Visible = false;
             if (e.Button == MouseButtons.Right)
             {
-                // Only patient nodes open the menu. An existing _pazSelected takes priority over
-                // the clicked node's tag. The doctor always comes from _medicoSelected.
+                // Only patient nodes open the menu. An existing CodFiscPazSelezionato takes priority over
+                // the clicked node's tag. The doctor always comes from CodFiscMedSelezionato.
                 if (e.Node.Tag.ToString().StartsWith(@"P|"))
                 {
-                    if (string.IsNullOrEmpty(_pazSelected))
+                    if (string.IsNullOrEmpty(CodFiscPazSelezionato))
                     {
                         string[] stringSeparators = new string[] { @"|" };
                         string[] array = e.Node.Tag.ToString().Split(stringSeparators, StringSplitOptions.None);
-                        _pazSelected = array[1];
+                        CodFiscPazSelezionato = array[1];
                     }
-                    PazienteGestito selectedPaziente = this.GetPazienteGestito(_pazSelected, _medicoSelected);
+                    PazienteGestito selectedPaziente = this.GetPazienteGestito(CodFiscPazSelezionato, CodFiscMedSelezionato);
 
                     if (selectedPaziente == null)
                     {
                         return;
                     }
 
-                    mnxAutorizzazione.Visible = !selectedPaziente.DatiPaziente.UtenteCreato;
-                    mnxNuovoPaziente.Visible = !selectedPaziente.DatiPaziente.Disabilitato;
-                    mnxAttivaPaziente.Visible = selectedPaziente.DatiPaziente.Disabilitato;
+                    toolStripMenuItem_disattiva.Visible = !selectedPaziente.DatiPaziente.Disabilitato;
+                    toolStripMenuItem_riattiva.Visible = selectedPaziente.DatiPaziente.Disabilitato;
                     // For a disabled patient this overrides the visibility set just above and
                     // hides every item that would modify the patient.
                     if (selectedPaziente.DatiPaziente.Disabilitato)
                     {
                         //v3.0 se paziente disabilitato non possibile fare modifiche
-                        mnxInvitaPaziente.Visible = false;
-                        mnxResetPassword.Visible = false;
-                        mnxFarmaci.Visible = false;
-                        mnxAutorizzazione.Visible = false;
                     }
 
-                    menuPaziente_medici.Show(trePazienti, e.X, e.Y);
+                    contextMenuStrip1.Show(treeView, e.X, e.Y);
                     return;
                 }
             }
             else
             {
                 // Any non-right click closes an open context menu.
-                menuPaziente_medici.Visible = false;
+                contextMenuStrip1.Visible = false;
             }
         }
 
@@ -438,10 +423,10 @@ namespace HealthBook.Forms
         {
             bool waitSelectPatientToSendPrescriptions = false;
             //controllo se pannellopendezne per sezione prescrizioni è attiva
-            if (panelPatient.Controls.Count>0 && panelPatient.Controls[0].GetType() == typeof(panelPendenze))
+            if (rightPanel.Controls.Count>0 && rightPanel.Controls[0].GetType() == typeof(panelPendenze))
             {
-                ((panelPendenze)panelPatient.Controls[0]).StoptWaitForSelectPatient();
-                if (((panelPendenze)panelPatient.Controls[0]).SelectPatientForSendPrescriptions)
+                ((panelPendenze)rightPanel.Controls[0]).StoptWaitForSelectPatient();
+                if (((panelPendenze)rightPanel.Controls[0]).SelectPatientForSendPrescriptions)
                 {
                     waitSelectPatientToSendPrescriptions= true;
                 }
@@ -451,14 +436,14 @@ namespace HealthBook.Forms
             if (waitSelectPatientToSendPrescriptions)
             {
                 //verifico se paziente da finestra focus è giusto
-                Paziente p = millewin.GetUltimoPazienteSelezionatoLight();
+                Paziente p = _millewin.GetUltimoPazienteSelezionatoLight();
 
                 // Contains is a substring match on the whole tag, so it matches whether the code
                 // is in the patient or the doctor position.
-                if (p != null && trePazienti.SelectedNode.Tag.ToString().Contains(p.CodiceFiscale))
+                if (p != null && treeView.SelectedNode.Tag.ToString().Contains(p.CodiceFiscale))
                 {
-                    ((panelPendenze)panelPatient.Controls[0]).SelectPatientForSendPrescriptions = false;
-                    SetWindowOnTop(Handle);
+                    ((panelPendenze)rightPanel.Controls[0]).SelectPatientForSendPrescriptions = false;
+                    SalutePersonale_Shown();
                     // Lets the window come to the front and repaint before the data refresh.
                     Application.DoEvents();
 
@@ -480,13 +465,13 @@ namespace HealthBook.Forms
                     return;
 
                 //v7.8
-                Paziente p = millewin.GetPazientePerFlussi(_selectPatientIdMedico);
+                Paziente p = _millewin.GetPazientePerFlussi(_selectPatientIdMedico);
                 if (p == null)
                     return;
 
                 // Expands only when the current selection is not already this patient, avoiding a
                 // repeated click and panel reload.
-                if (trePazienti.SelectedNode == null || (trePazienti.SelectedNode != null && trePazienti.SelectedNode.Tag != null && !trePazienti.SelectedNode.Tag.ToString().Contains(p.CodiceFiscale)))
+                if (treeView.SelectedNode == null || (treeView.SelectedNode != null && treeView.SelectedNode.Tag != null && !treeView.SelectedNode.Tag.ToString().Contains(p.CodiceFiscale)))
                 {
                     expandPatientNode(p.CodiceFiscale,true);
                 }
@@ -496,7 +481,7 @@ namespace HealthBook.Forms
         {
             bool trovato = false;
             {
-                foreach (TreeNode tn in trePazienti.Nodes)
+                foreach (TreeNode tn in treeView.Nodes)
                 {
                     foreach (TreeNode child in tn.Nodes)
                     {
@@ -507,11 +492,11 @@ namespace HealthBook.Forms
                             (!searchByTag && child.Text.ToLower().StartsWith(cfPatient.ToLower())))
                         {
                             tn.Expand();
-                            trePazienti.SelectedNode = child;
+                            treeView.SelectedNode = child;
                             child.Expand();
                             // Selection alone does not load the panel, so a left click is
                             // simulated.
-                            TreeNodeMouseClickEventArgs ee = new TreeNodeMouseClickEventArgs(trePazienti.SelectedNode, System.Windows.Forms.MouseButtons.Left, 1, 0, 0);
+                            TreeNodeMouseClickEventArgs ee = new TreeNodeMouseClickEventArgs(treeView.SelectedNode, System.Windows.Forms.MouseButtons.Left, 1, 0, 0);
                             trePazienti_MouseClick(null, ee);
                             trovato = true;
                             break;
@@ -537,7 +522,7 @@ namespace HealthBook.Forms
         private void LoadSectionGroupAppointment(string patientCID, string medicCID, bool forceReload)
         {
             this.Cursor = Cursors.WaitCursor;
-            toolStripStatusLabel1.Text = @"Caricamento informazioni relative al paziente per " + SalutePersonale.programName + @", attendere prego...";
+            toolStripStatusLabel.Text = @"Caricamento informazioni relative al paziente per " + SalutePersonale.programName + @", attendere prego...";
             Application.DoEvents();
 
             // Verifica dati paziente
@@ -560,17 +545,17 @@ namespace HealthBook.Forms
             User selectedMedico = _medici.FirstOrDefault(m => m.CodiceFiscale == medicCID);
 
 
-            panelPaziente panelPaziente = new panelPaziente(pazienteGestito,millewin, selectedMedico);
+            panelPaziente panelPaziente = new panelPaziente(pazienteGestito,_millewin, selectedMedico);
             panelPaziente.Owner = this;
 
-            // The old panel is removed before the new one is added, so panelPatient.Controls[0] is
+            // The old panel is removed before the new one is added, so rightPanel.Controls[0] is
             // always the current panel.
-            this.panelPatient.Controls.Clear();
+            this.rightPanel.Controls.Clear();
             Application.DoEvents();
 
             try
             {
-                this.panelPatient.Controls.Add(panelPaziente);
+                this.rightPanel.Controls.Add(panelPaziente);
             }
             catch (Exception ex)
             {
@@ -578,7 +563,7 @@ namespace HealthBook.Forms
             }
             Application.DoEvents();
 
-            toolStripStatusLabel1.Text = string.Empty;
+            toolStripStatusLabel.Text = string.Empty;
             this.Cursor = Cursors.Default;
         }
     }

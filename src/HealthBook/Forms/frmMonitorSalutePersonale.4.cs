@@ -4,8 +4,6 @@ using System.Windows.Forms;
 
 using Millennium.Millewin.Contract;
 using Beans;
-using Beans.Interface;
-using Beans.Beans;
 
 using HealthBook.Utility;
 using HealthBook.Manager.Services;
@@ -35,7 +33,7 @@ namespace HealthBook.Forms
 
             try
             {
-                bUnFblvbvE.Text = "Aggiornamento Paziente";
+                toolStripStatusLabel.Text = "Aggiornamento Paziente";
 
                 PazienteService pazService = new PazienteService(_connectionParams);
                 // If the local lookup by fiscal code fails, nothing is sent to the portal and the
@@ -43,11 +41,11 @@ namespace HealthBook.Forms
                 // hand.
                 try
                 {
-                    pazEst.Paziente = pazService.GetPazienteByCodiceFiscale(vT9SBOnEUH.User.IdMw, patient.CodiceFiscale);
+                    pazEst.Paziente = pazService.GetPazienteByCodiceFiscale(_millewin.User.IdMw, patient.CodiceFiscale);
                 }
                 catch (Exception ex)
                 {
-                    Sn5S77bFLM.Error("Impossibile salvare il paziente: " + patient.Cognome + " " + patient.Nome +"." + System.Environment.NewLine + ex);
+                    _logger.Error("Impossibile salvare il paziente: " + patient.Cognome + " " + patient.Nome +"." + System.Environment.NewLine + ex);
                     MessageBox.Show("Impossibile salvare il paziente: " + patient.Cognome + " " + patient.Nome + System.Environment.NewLine +
                         "La registrazione del paziente e' avvenuta, ma bisogna associarlo manualmente su DedicatedPortalSocial.", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return false;
@@ -58,7 +56,7 @@ namespace HealthBook.Forms
                 // user is told, setPatient is not called, and the result stays false.
                 if (pazEst.Paziente.IdMw == null || string.IsNullOrEmpty(pazEst.Paziente.IdMw.IdEsa))
                 {
-                    Sn5S77bFLM.Error(new Exception("Impossibile non e' stato possibile registrare il paziente: " + patient.Cognome + " " + patient.Nome + " sul p/c"));
+                    _logger.Error(new Exception("Impossibile non e' stato possibile registrare il paziente: " + patient.Cognome + " " + patient.Nome + " sul p/c"));
                     MessageBox.Show("Impossibile salvare il paziente: " + patient.Cognome + " " + patient.Nome + System.Environment.NewLine +
                         "Sul DedicatedPortalSocial viene registrato, ma non viene associato aldottore selezionato.", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
@@ -136,7 +134,7 @@ namespace HealthBook.Forms
                     {
                         MessageBox.Show(message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         
-                        ElencoPazientiSalute(patient.CodiceFiscale, selectedUser, true);
+                        ElencoPazientiSalute();
                     }
                 }
             }
@@ -158,14 +156,14 @@ namespace HealthBook.Forms
                 }
                 else
                     MessageBox.Show("Impossibile salvare il paziente." + System.Environment.NewLine + "Messaggio Errore: " + e.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                Sn5S77bFLM.Error("Impossibile salvare il paziente:" + patient.CodiceFiscale);
-                Sn5S77bFLM.Error(e);
+                _logger.Error("Impossibile salvare il paziente:" + patient.CodiceFiscale);
+                _logger.Error(e);
             }
             finally
             {
                 // Runs on every exit, including the early returns, so the status label and cursor
                 // are always reset.
-                bUnFblvbvE.Text = "";
+                toolStripStatusLabel.Text = "";
                 Cursor = Cursors.Default;
             }
             return result;
@@ -204,13 +202,13 @@ namespace HealthBook.Forms
         /// </summary>
         private void ApriPazienteInGestionaleClinico(String codiceFiscale)
         {
-            PazienteGestito paziente = GetPazienteGestito(codiceFiscale, MKDSorpiDX);
+            PazienteGestito paziente = GetPazienteGestito(codiceFiscale, CodFiscMedSelezionato);
 
             if (GenericUtility.IsProcessRunning(@"Millennium.Millegpi"))
             {
-                IdMwUser idMwUser = vT9SBOnEUH.GetIdMwProfessionistaByCodiceFiscale(MKDSorpiDX);
+                IdMwUser idMwUser = _millewin.GetIdMwProfessionistaByCodiceFiscale(CodFiscMedSelezionato);
 
-                String idMwPatient = vT9SBOnEUH.GetIdPazienteByCodiceFiscaleAndTitolare(paziente.Paziente, idMwUser);
+                String idMwPatient = _millewin.GetIdPazienteByCodiceFiscaleAndTitolare(paziente.Paziente, idMwUser);
 
                 // An empty id means no chart is linked to this patient for the chosen
                 // professional, so there is nothing to open.
@@ -224,7 +222,7 @@ namespace HealthBook.Forms
                 // The form is minimised before switching the current patient, so the clinical
                 // software's chart is not hidden behind it.
                 this.WindowState = FormWindowState.Minimized;
-                vT9SBOnEUH.SetCurrentPatient(idMwPatient);
+                _millewin.SetCurrentPatient(idMwPatient);
             }
         }
 
@@ -248,7 +246,7 @@ namespace HealthBook.Forms
                 dott = mmgCrud.getDoctor(_mmgAuthList[utente]);
             }
 
-            using (frmPermessiPaziente frmPP = new frmPermessiPaziente(paziente.Nominativo, vT9SBOnEUH))
+            using (frmPermessiPaziente frmPP = new frmPermessiPaziente(paziente.Nominativo, _millewin))
             {
                 frmPP.NuovoPaziente = false;
                 frmPP.PermessiMedico = dott.Permessi;
@@ -263,7 +261,7 @@ namespace HealthBook.Forms
                     try
                     {
                         Cursor = Cursors.WaitCursor;
-                        bUnFblvbvE.Text = "Modifica Permessi";
+                        toolStripStatusLabel.Text = "Modifica Permessi";
 
                         // The new permissions are written into the in-memory patient before the
                         // portal call. If that call fails, the object keeps the edited values.
@@ -275,7 +273,7 @@ namespace HealthBook.Forms
 
                         // Reloads this patient from the portal so the grid shows the saved
                         // permissions.
-                        ElencoPazientiSalute(paziente.DatiPaziente.CodiceFiscale, utente, true);
+                        ElencoPazientiSalute();
 
                         System.Windows.Forms.Application.DoEvents();
 
@@ -288,7 +286,7 @@ namespace HealthBook.Forms
                     }
                     finally
                     {
-                        bUnFblvbvE.Text = "";
+                        toolStripStatusLabel.Text = "";
                         Cursor = Cursors.Default;
                     }
                 }
@@ -312,9 +310,9 @@ namespace HealthBook.Forms
             try
             {
                 Cursor = Cursors.WaitCursor;
-                lista_mw = mmgCheck.GetListaPazienti(_mmgAuthList[MKDSorpiDX]);
+                lista_mw = mmgCheck.GetListaPazienti(_mmgAuthList[CodFiscMedSelezionato]);
 
-                lista_pp = vT9SBOnEUH.GetPazientiPerRegistro(vT9SBOnEUH.User.IdMw, "USt5gQDj");
+                lista_pp = _millewin.GetPazientiPerRegistro(_millewin.User.IdMw, "USt5gQDj");
 
                 //Registro il paziente su DP se non ce
                 foreach (PatientDto4 pat in lista_mw)
@@ -327,14 +325,14 @@ namespace HealthBook.Forms
                         {
                             PazienteService pazService = new PazienteService(_connectionParams);
 
-                            Paziente paz = pazService.GetPazienteByCodiceFiscale(vT9SBOnEUH.User.IdMw, pat.CodiceFiscale);
+                            Paziente paz = pazService.GetPazienteByCodiceFiscale(_millewin.User.IdMw, pat.CodiceFiscale);
                             IdMwPatient id_mw_paz_new = paz.IdMw;
 
-                            vT9SBOnEUH.InserisciInRegistro(true, id_mw_paz_new, "USt5gQDj");
+                            _millewin.InserisciInRegistro(true, id_mw_paz_new, "USt5gQDj");
                         }
                         catch (Exception ex)
                         {
-                            Sn5S77bFLM.Error("Inserimento nuovo paziente nel Registro non riuscito. " + pat.CodiceFiscale + System.Environment.NewLine + ex);
+                            _logger.Error("Inserimento nuovo paziente nel Registro non riuscito. " + pat.CodiceFiscale + System.Environment.NewLine + ex);
                         }
                     }
                 }
@@ -347,14 +345,14 @@ namespace HealthBook.Forms
                     // empty portal list removes every registry entry.
                     if (lista_mw.Find(q => q.CodiceFiscale.ToLower() == paz.CodiceFiscale.ToLower()) == null)
                     {
-                        vT9SBOnEUH.RimuoviDaRegistro(true, paz.IdMw, "USt5gQDj");
+                        _millewin.RimuoviDaRegistro(true, paz.IdMw, "USt5gQDj");
                     }
                 }
 
 
 
                 // Set only after both passes finish without an exception.
-                vT9SBOnEUH.SetOpzione(TipoOpzione.Utente, "PrimaCura", "no");
+                _millewin.SetOpzione(TipoOpzione.Utente, "PrimaCura", "no");
 
 
                 MessageBox.Show("Aggiornamento completato.", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -362,7 +360,7 @@ namespace HealthBook.Forms
             }
             catch (Exception ex)
             {
-                Sn5S77bFLM.Error("Elenco Pazienti non scaricato" + System.Environment.NewLine + ex);
+                _logger.Error("Elenco Pazienti non scaricato" + System.Environment.NewLine + ex);
                 MessageBox.Show("Elenco Pazienti non scaricato" + System.Environment.NewLine + "Messaggio Errore: " + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
@@ -383,30 +381,30 @@ namespace HealthBook.Forms
             this.Cursor = Cursors.WaitCursor;
             try
             {
-                PazienteGestito paziente = GetPazienteGestito(OfrSqudMJ9, vT9SBOnEUH.User.CodiceFiscale);
+                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
                 DialogResult dr = MessageBox.Show("Disattivare il paziente" + Environment.NewLine + paziente.Nominativo + Environment.NewLine + "visibile al gestionale Dedicated PortaleSociale?",
                         SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (dr == DialogResult.No) return;
 
                 MMGCrud mmgCrud = new MMGCrud();
-                mmgCrud.DeactivatePatient(_mmgAuthList[vT9SBOnEUH.User.CodiceFiscale], OfrSqudMJ9);
+                mmgCrud.DeactivatePatient(_mmgAuthList[_millewin.User.CodiceFiscale], CodFiscPazSelezionato);
 
                 try
                 {
                     PazienteService pazService = new PazienteService(_connectionParams);
-                    Paziente pat = pazService.GetPazienteByCodiceFiscale(vT9SBOnEUH.User.IdMw, OfrSqudMJ9);
+                    Paziente pat = pazService.GetPazienteByCodiceFiscale(_millewin.User.IdMw, CodFiscPazSelezionato);
                     IdMwPatient id_mw_paz_new = pat.IdMw;
 
-                    vT9SBOnEUH.RimuoviDaRegistro(true, id_mw_paz_new, "USt5gQDj");
+                    _millewin.RimuoviDaRegistro(true, id_mw_paz_new, "USt5gQDj");
                 }
                 catch (Exception ex)
                 {
-                    Sn5S77bFLM.Error("Rimozione Paziente da Registro non riuscita. " + OfrSqudMJ9 + System.Environment.NewLine + ex);
+                    _logger.Error("Rimozione Paziente da Registro non riuscita. " + CodFiscPazSelezionato + System.Environment.NewLine + ex);
                 }
 
                 // Refreshes notifications after the change. The patient list is left for the user
                 // to reload, as the message says.
-                toolStrip_btn_notifiche_Click(nKCFA3ypJ5, null);
+                toolStrip_btn_notifiche_Click(toolStripButton_nuovo, null);
                 MessageBox.Show("Paziente" + Environment.NewLine + paziente.Nominativo + Environment.NewLine + "disattivato" +
                     Environment.NewLine + Environment.NewLine + "Aggiornare elenco pazienti", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
@@ -432,28 +430,28 @@ namespace HealthBook.Forms
             this.Cursor = Cursors.WaitCursor;
             try
             {
-                PazienteGestito paziente = GetPazienteGestito(OfrSqudMJ9, vT9SBOnEUH.User.CodiceFiscale);
+                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
                 DialogResult dr = MessageBox.Show("Attivare il paziente" + Environment.NewLine + paziente.Nominativo + Environment.NewLine + "visibile al gestionale Dedicated PortaleSociale?",
                         SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (dr == DialogResult.No) return;
 
                 MMGCrud mmgCrud = new MMGCrud();
-                mmgCrud.ActivatePatient(_mmgAuthList[vT9SBOnEUH.User.CodiceFiscale], OfrSqudMJ9);
+                mmgCrud.ActivatePatient(_mmgAuthList[_millewin.User.CodiceFiscale], CodFiscPazSelezionato);
 
                 try
                 {
                     PazienteService pazService = new PazienteService(_connectionParams);
-                    Paziente pat = pazService.GetPazienteByCodiceFiscale(vT9SBOnEUH.User.IdMw, OfrSqudMJ9);
+                    Paziente pat = pazService.GetPazienteByCodiceFiscale(_millewin.User.IdMw, CodFiscPazSelezionato);
                     IdMwPatient id_mw_paz_new = pat.IdMw;
 
-                    vT9SBOnEUH.InserisciInRegistro(true, id_mw_paz_new, "USt5gQDj");
+                    _millewin.InserisciInRegistro(true, id_mw_paz_new, "USt5gQDj");
                 }
                 catch (Exception ex)
                 {
-                    Sn5S77bFLM.Error("Inserimento paziente in Registro non riuscito. " + OfrSqudMJ9 + System.Environment.NewLine + ex);
+                    _logger.Error("Inserimento paziente in Registro non riuscito. " + CodFiscPazSelezionato + System.Environment.NewLine + ex);
                 }
 
-                toolStrip_btn_notifiche_Click(nKCFA3ypJ5, null);
+                toolStrip_btn_notifiche_Click(toolStripButton_nuovo, null);
                 MessageBox.Show("Paziente" + Environment.NewLine + paziente.Nominativo + Environment.NewLine + "attivato" +
                     Environment.NewLine + Environment.NewLine + "Aggiornare elenco pazienti", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;

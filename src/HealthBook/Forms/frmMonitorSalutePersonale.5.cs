@@ -28,9 +28,9 @@ namespace HealthBook.Forms
                     // The total for id is reset to zero on every call and rebuilt from scratch, so
                     // repeated calls never accumulate.
                     gtaSCOLPsN[id] = 0;
-                    // A4OSG4j8eZ must hold a patient list for every id found in _mmgAuthList; a
+                    // _pazienti_gestiti must hold a patient list for every id found in _mmgAuthList; a
                     // missing key throws and ends up in the catch below.
-                    foreach (PazienteGestito pz in A4OSG4j8eZ[id])
+                    foreach (PazienteGestito pz in _pazienti_gestiti[id])
                     {
 
                         //controllo le prescrizioni e gli appuntamenti
@@ -45,7 +45,7 @@ namespace HealthBook.Forms
                             // only when _authToPatientsMsgList allows it for this id. For example,
                             // 2 messages, 1 prescription, 3 appointments and 1 measurement give 7
                             // in the first case and 4 otherwise.
-                            if (vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]))
+                            if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]))
                             {
                                 ntotalereqcount = pz.PendenzePaziente.Messaggi.Count + pz.PendenzePaziente.Prescrizioni.Count + pz.PendenzePaziente.Appuntamenti.Count + pz.PendenzePaziente.Misure.Count;
                             }
@@ -64,7 +64,7 @@ namespace HealthBook.Forms
             {
                 // The error is both logged and shown to the user, and the method returns normally,
                 // so the caller goes on with whatever total was reached.
-                Sn5S77bFLM.Error(ex + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing);
+                _logger.Error(ex + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing);
                 MessageBox.Show(Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
@@ -88,9 +88,9 @@ namespace HealthBook.Forms
                     // items.
                     gtaSCOLPsN[id] = 0;
 
-                    // The summary is matched on IdFlow.IdStr. When the server returns no entry for
-                    // this patient, the previous summary is kept unchanged.
-                    var pnd = mmgCrud.CheckPendingRequests(_mmgAuthList[id]).Find(p => p.PatientId == paziente.Paziente.IdFlow.IdStr);
+                    // The summary is matched on the patient's codice fiscale. When the server
+                    // returns no entry for this patient, the previous summary is kept unchanged.
+                    var pnd = mmgCrud.CheckPendingRequests(_mmgAuthList[id]).Find(p => p.CodiceFiscale == paziente.Paziente);
                     if (pnd != null)
                         paziente.SummaryPendenzePaziente = pnd;
 
@@ -98,7 +98,7 @@ namespace HealthBook.Forms
                     // the per-user loop.
                     paziente.PendenzePaziente = mmgCrud.GetPendingRequests(_mmgAuthList[id], paziente.Paziente);
                     int ntotalereqcount = 0;
-                    if (vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]))
+                    if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]))
                     {
                         ntotalereqcount = paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + paziente.PendenzePaziente.Misure.Count;
                     }
@@ -112,7 +112,7 @@ namespace HealthBook.Forms
             }
             catch (Exception ex)
             {
-                Sn5S77bFLM.Error(ex + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing);
+                _logger.Error(ex + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing);
                 MessageBox.Show(Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
@@ -123,13 +123,13 @@ namespace HealthBook.Forms
             this.Cursor = Cursors.WaitCursor;
 
             //aggiorno il sommario appuntamenti utente
-            var pz = A4OSG4j8eZ[id].Find(p => p.Paziente.IdFlow.IdStr.Equals(cf));
+            var pz = _pazienti_gestiti[id].Find(p => p.Paziente.Equals(cf));
 
-            var userDetail = mS3SrOefC9.Find(u => u.CodiceFiscale == id);
+            var userDetail = _medici.Find(u => u.CodiceFiscale == id);
 
             // The panel receives the already loaded PendenzePaziente, so it shows whatever the
             // last update fetched.
-            var pendenzePanel = new panelPendenze(cf, id, pid, pz.PendenzePaziente, _mmgAuthList[id], xD1SQ8kVLo, vT9SBOnEUH, userDetail);
+            var pendenzePanel = new panelPendenze(cf, id, pid, pz.PendenzePaziente, _mmgAuthList[id], xD1SQ8kVLo, _millewin, userDetail);
             pendenzePanel.AggiornaPendenzePaziente += Pendenze_UpdatePendencies;
 
             pendenzePanel.Owner = this;
@@ -137,12 +137,12 @@ namespace HealthBook.Forms
             // DoEvents lets the wait cursor and the cleared panel paint before the new panel is
             // built into the container.
             Application.DoEvents();
-            xrjFKfbj8L.Controls.Clear();
+            rightPanel.Controls.Clear();
             Application.DoEvents();
-            xrjFKfbj8L.Controls.Add(pendenzePanel);
+            rightPanel.Controls.Add(pendenzePanel);
             Application.DoEvents();
             //gestore stato connessione
-            bUnFblvbvE.Text = "";
+            toolStripStatusLabel.Text = "";
 
             this.Cursor = Cursors.Default;
         }
@@ -157,7 +157,7 @@ namespace HealthBook.Forms
             try
             {
                 // The status label is cleared in finally, so it is reset even when loading fails.
-                bUnFblvbvE.Text = "conferma consenso....";
+                toolStripStatusLabel.Text = "conferma consenso....";
 
                 PazienteGestito pz = GetPazienteGestito(cf, id);
 
@@ -165,11 +165,11 @@ namespace HealthBook.Forms
                 // it is caught and logged inside the call, not here.
                 UpdateNumberOfPendingNotificationsByUserAndPatient(id, pz);
 
-                ShowSelectedPatientPendencies();
+                UpdateSelectedMedicoDatiMedici(treeView.SelectedNode);
 
                 if (pz != null)
                 {
-                    SelectPatient(pz.Paziente, true);
+                    expandPatientNode(pz.Paziente, true);
                 }
             }
             catch (Exception ex)
@@ -178,7 +178,7 @@ namespace HealthBook.Forms
             }
             finally
             {
-                bUnFblvbvE.Text = "";
+                toolStripStatusLabel.Text = "";
                 this.Cursor = Cursors.Default;
             }
         }
@@ -188,7 +188,7 @@ namespace HealthBook.Forms
 
             // The timer fires once in practice: the handler stops it on its first tick, 2000 ms
             // after start.
-            bZfSyKFBBE = new Utility.Timer(2000);
+            bZfSyKFBBE = new global::Utility.Timer(2000);
             bZfSyKFBBE.Elapsed += ClosePopUpTimer_Tick;
             bZfSyKFBBE.Start();
         }
@@ -208,11 +208,11 @@ namespace HealthBook.Forms
             try
             {
                 bZfSyKFBBE.Stop();
-                Fh699IFpxa(this.Handle);
+                SalutePersonale_Shown();
             }
             catch (Exception exc)
             {
-                Sn5S77bFLM.Error(exc);
+                _logger.Error(exc);
             }
         }
 
@@ -244,19 +244,19 @@ namespace HealthBook.Forms
         {
             // The poll timer is stopped while checking. It is restarted at the end only when no
             // user's total changed; otherwise it stays stopped here.
-            KyASDVTwjx.Stop();
+            _timer.Stop();
             var result = false;
 
             //label info
-            bUnFblvbvE.Text = "Verifica notifiche in corso...";
+            toolStripStatusLabel.Text = "Verifica notifiche in corso...";
             Application.DoEvents();
             //se in background sto lavorando non faccio nessuna checkPending
             try
             {
-                foreach (Beans.User u in mS3SrOefC9)
+                foreach (Beans.User u in _medici)
                 {
                     MMGCheck mmgChk = new MMGCheck();
-                    // Every user in mS3SrOefC9 needs entries in _mmgAuthList, gtaSCOLPsN and, for
+                    // Every user in _medici needs entries in _mmgAuthList, gtaSCOLPsN and, for
                     // collaborators, _authToPatientsMsgList. A missing key throws, is logged by
                     // the catch, and leaves result false so polling resumes.
                     var pendenzeList = mmgChk.CheckPendingRequests(_mmgAuthList[u.CodiceFiscale]);
@@ -265,7 +265,7 @@ namespace HealthBook.Forms
                     {
                         // The same visibility rule is used as in the detailed counts, so the
                         // server summary total is comparable with the cached gtaSCOLPsN value.
-                        if (vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[u.CodiceFiscale]))
+                        if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[u.CodiceFiscale]))
                         {
                             tot += pnd.Messaggi + pnd.Appuntamenti + pnd.Prescrizioni + pnd.Misure;
                         }
@@ -282,16 +282,16 @@ namespace HealthBook.Forms
                         result = true;
                         // If the worker is already running, result stays true, so the timer is not
                         // restarted and no second run is queued.
-                        if (S1PF99uYxH.IsBusy) break;
+                        if (reloadManager.IsBusy) break;
                         w4eS1CyocR = true;
-                        if (vT9SBOnEUH.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG)
+                        if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG)
                         {
                             //Utilizzo esistente
-                            S1PF99uYxH.RunWorkerAsync(pendenzeList);
+                            reloadManager.RunWorkerAsync(pendenzeList);
                         }
                         else
                         {
-                            S1PF99uYxH.RunWorkerAsync();
+                            reloadManager.RunWorkerAsync();
                         }
 
                         break;
@@ -300,13 +300,13 @@ namespace HealthBook.Forms
             }
             catch (Exception excpt)
             {
-                Sn5S77bFLM.Error("Error in main task dispatcher timer : " + excpt);
+                _logger.Error("Error in main task dispatcher timer : " + excpt);
             }
             if (!result)
             {
-                KyASDVTwjx.Start();
+                _timer.Start();
                 //label info
-                bUnFblvbvE.Text = string.Empty;
+                toolStripStatusLabel.Text = string.Empty;
                 Application.DoEvents();
             }
         }
@@ -315,15 +315,15 @@ namespace HealthBook.Forms
         {
             try
             {
-                // When GjxSkqYTDa is zero, the timer is neither started nor stopped. Any exception
+                // When _tempoRefreshNotifiche is zero, the timer is neither started nor stopped. Any exception
                 // here is swallowed.
-                if (GjxSkqYTDa == 0) return;
-                if (this.KyASDVTwjx != null)
+                if (_tempoRefreshNotifiche == 0) return;
+                if (this._timer != null)
                 {
                     if (run)
-                        KyASDVTwjx.Start();
+                        _timer.Start();
                     else
-                        KyASDVTwjx.Stop();
+                        _timer.Stop();
                 }
             }
             catch { }
@@ -341,13 +341,13 @@ namespace HealthBook.Forms
                 if (node.Tag == null) return;
 
                 //dati medico
-                if (node.Tag.ToString().StartsWith("Medico|"))
+                if (node.Tag.ToString().StartsWith("M|"))
                 {
-                    // The tag formats are "Medico|key", "Paziente|api|pid", and otherwise
-                    // "pid|api|cf" for delegated patients.
+                    // The tag formats are "M|key", "P|api|pid", and otherwise "type|api|cf"
+                    // for a patient's pending items of one type.
                     var tag = node.Tag.ToString().Split('|')[1];
-                    OfrSqudMJ9 = String.Empty;
-                    MKDSorpiDX = tag;
+                    CodFiscPazSelezionato = String.Empty;
+                    CodFiscMedSelezionato = tag;
                     DoctorDto2 dati;
                     // Doctor data is taken from the cache when present. A freshly fetched value is
                     // not stored in _datiMedicoList here.
@@ -358,19 +358,19 @@ namespace HealthBook.Forms
                         MMGCrud mmgCrud = new MMGCrud();
                         dati = mmgCrud.getDoctorDto2(_mmgAuthList[tag]);
                     }
-                    panelMedico pan = new panelMedico(mS3SrOefC9.Find(u => u.CodiceFiscale == tag), _mmgAuthList[tag], dati, _ambulatoriMedicoList[tag], vT9SBOnEUH, _connectionParams, _usrMsgForPatientsList);
+                    panelMedico pan = new panelMedico(_medici.Find(u => u.CodiceFiscale == tag), _mmgAuthList[tag], dati, _ambulatoriMedicoList[tag], _millewin, _connectionParams, _usrMsgForPatientsList);
                     pan.Owner = this;
-                    xrjFKfbj8L.Controls.Clear();
-                    xrjFKfbj8L.Controls.Add(pan);
+                    rightPanel.Controls.Clear();
+                    rightPanel.Controls.Add(pan);
                 }
-                else if (node.Tag.ToString().StartsWith("Paziente|"))
+                else if (node.Tag.ToString().StartsWith("P|"))
                 {
                     var tag = node.Tag.ToString().Split('|');
                     var api = tag[1];
                     var pid = tag[2];
-                    OfrSqudMJ9 = api;
-                    MKDSorpiDX = pid;
-                    OpenPatient(api, pid, false);
+                    CodFiscPazSelezionato = api;
+                    CodFiscMedSelezionato = pid;
+                    LoadSectionGroupAppointment(api, pid, false);
                 }
                 else
                 { //paziente delegato
@@ -378,8 +378,8 @@ namespace HealthBook.Forms
                     var pid = tag[0];
                     var api = tag[1];
                     var cf = tag[2];
-                    OfrSqudMJ9 = api;
-                    MKDSorpiDX = cf;
+                    CodFiscPazSelezionato = api;
+                    CodFiscMedSelezionato = cf;
                     // Arguments map to ShowPatientPendencies(pid, cf, id), so api is passed as the
                     // patient key and cf as the doctor key.
                     ShowPatientPendencies(pid, api, cf);
@@ -388,28 +388,28 @@ namespace HealthBook.Forms
             catch (Exception excpt)
             {
                 MessageBox.Show(Resources.ResourceManager.GetString("_00_generic_error") + " " + excpt.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                Sn5S77bFLM.Error(excpt + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing);
+                _logger.Error(excpt + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Error_During_Data_Processing);
             }
         }
 
         void TreeView1AfterLabelEdit(object sender, TreeViewCancelEventArgs e)
         {
-            if (QmNFJTX5hD.SelectedNode != null)
+            if (treeView.SelectedNode != null)
             {
-                QmNFJTX5hD.SelectedNode.BackColor = System.Drawing.Color.White;
-                QmNFJTX5hD.Refresh();
+                treeView.SelectedNode.BackColor = System.Drawing.Color.White;
+                treeView.Refresh();
             }
         }
 
         void FormClosing_Form1(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             // A user close only minimizes the window. The form actually closes only when
-            // P7sScKy1Lo is true.
+            // _istErrorExit is true.
             if (e.CloseReason == CloseReason.UserClosing)
             {
                 this.WindowState = FormWindowState.Minimized;
 
-                if (P7sScKy1Lo)
+                if (_istErrorExit)
                 {
                     e.Cancel = false;
                     return;
@@ -431,12 +431,12 @@ namespace HealthBook.Forms
 
         void TreeView1BeforeSelect(object sender, TreeViewCancelEventArgs e)
         {
-            if (QmNFJTX5hD.SelectedNode != null)
+            if (treeView.SelectedNode != null)
             {
-                QmNFJTX5hD.SelectedNode.BackColor = System.Drawing.Color.White;
-                QmNFJTX5hD.Refresh();
+                treeView.SelectedNode.BackColor = System.Drawing.Color.White;
+                treeView.Refresh();
                 // The previous node's highlight is reset before the new node becomes selected.
-                QmNFJTX5hD.SelectedNode = e.Node;
+                treeView.SelectedNode = e.Node;
             }
         }
 
@@ -463,7 +463,7 @@ namespace HealthBook.Forms
             {
                 // The background worker is started only when it is idle; otherwise the mode change
                 // waits for the next run.
-                if (!S1PF99uYxH.IsBusy) { S1PF99uYxH.RunWorkerAsync(); }
+                if (!reloadManager.IsBusy) { reloadManager.RunWorkerAsync(); }
             }
 
             var writeParameterOnOptions = true;
@@ -484,7 +484,7 @@ namespace HealthBook.Forms
 
             if (writeParameterOnOptions)
             {
-                vT9SBOnEUH.SetOpzione(Beans.TipoOpzione.UTENTE, "modalita_monitor", ((ToolStripMenuItem)sender).Tag.ToString());
+                _millewin.SetOpzione(Beans.TipoOpzione.UTENTE, "modalita_monitor", ((ToolStripMenuItem)sender).Tag.ToString());
             }
             // The current mode is recorded even when it was not written to the options.
             RhWSEfurdO = ((ToolStripMenuItem)sender).Tag.ToString();
@@ -493,16 +493,16 @@ namespace HealthBook.Forms
         void tsbExport_Click(object sender, EventArgs e)
         {
             // Searching needs more than two characters.
-            if (zSUFN4vIeB.Text.Length > 2)
+            if (toolStripTextBox_cerca.Text.Length > 2)
             {
-                SelectPatient(zSUFN4vIeB.Text, false);
+                expandPatientNode(toolStripTextBox_cerca.Text, false);
             }
         }
 
         void SearchBox_LostFocus(object sender, EventArgs e)
         {
-            zSUFN4vIeB.Text = String.Empty;
-            zSUFN4vIeB.Visible = false;
+            toolStripTextBox_cerca.Text = String.Empty;
+            toolStripTextBox_cerca.Visible = false;
         }
 
         void SearchBox_KeyUp(object sender, KeyEventArgs e)
@@ -524,19 +524,19 @@ namespace HealthBook.Forms
             {
                 String organizationName = mDs.getOrganization();
                 // A new token is obtained only when the stored one is not a valid JWT. The source
-                // of the new token depends on rJkShGTauW.
-                if (!global::Utility.GenericUtils.IsValidJwt(gSgSzjjubA.AzureJwtToken))
+                // of the new token depends on isIntegrato.
+                if (!global::Utility.GenericUtils.IsValidJwt(_MmgAuthentication.AzureJwtToken))
                 {
-                    if (rJkShGTauW) { gSgSzjjubA.AzureJwtToken = global::Utility.MW_SessionParams.GetSSOToken(true); }
+                    if (isIntegrato) { _MmgAuthentication.AzureJwtToken = global::Utility.MW_SessionParams.GetSSOToken(true); }
                     else
                     {
-                        using (var ssoManager = new manageUserAccounts(gSgSzjjubA.MMGUser.IdMw.IdStr))
+                        using (var ssoManager = new manageUserAccounts(_MmgAuthentication.MMGUser.IdMw.IdStr))
                         {
-                            gSgSzjjubA.AzureJwtToken = ssoManager.GetAccessTokenSilent();
+                            _MmgAuthentication.AzureJwtToken = ssoManager.GetAccessTokenSilent();
                         }
                     }
                 }
-                String url = Eredita4AgendaDigitale.GetAgendaUrl(gSgSzjjubA.AzureJwtToken, organizationName, string.Empty, ((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale);
+                String url = MilleCalendar_Service.GetUrlForContestSwap(_MmgAuthentication.AzureJwtToken, organizationName, string.Empty, ((Beans.IPdsUser)_millewin.User).CodiceFiscale);
                 // The browser is opened only when an agenda URL was returned.
                 if (!String.IsNullOrEmpty(url))
                 {
@@ -553,8 +553,8 @@ namespace HealthBook.Forms
         private void ResendHealthRecordConsentToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
             var consensi = new List<ConsensoRegistratoDetailDto>();
-            var mMGAuthentication = new MMGAuthentication(this.QGtS5dRgVe, (Beans.User)this.vT9SBOnEUH.User, this.QIISMOh10R, this.iqiS6bo5wM);
-            bool flag = this.LoadConsents(true, false, mMGAuthentication, false, out consensi);
+            var mMGAuthentication = new MMGAuthentication(this._redirect_uri, (Beans.User)this._millewin.User, this._timeoutpost, this._wp);
+            bool flag = this.registraConsenso(true, false, mMGAuthentication, false, out consensi);
             // Consents are sent only when loading succeeded and returned at least one entry.
             if (flag)
             {
@@ -568,26 +568,26 @@ namespace HealthBook.Forms
         private void ConfigureNotificationsToolStripMenuItem_Click(Object sender, EventArgs e)
         {
             // Notifications are loaded once per user and cached for the rest of the session.
-            if (!_usrMsgForPatientsList.ContainsKey(((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale))
+            if (!_usrMsgForPatientsList.ContainsKey(((Beans.IPdsUser)_millewin.User).CodiceFiscale))
             {
                 var mmgC = new MMGCrud();
-                _usrMsgForPatientsList.Add(((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale, mmgC.GetNotifications(_mmgAuthList[((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale], true));
+                _usrMsgForPatientsList.Add(((Beans.IPdsUser)_millewin.User).CodiceFiscale, mmgC.GetNotifications(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], true));
             }
             SavePractitionerSettings();
         }
 
         public void SavePractitionerSettings()
         {
-            // MKDSorpiDX is set by selecting a tree node and must be a key in both dictionaries.
+            // CodFiscMedSelezionato is set by selecting a tree node and must be a key in both dictionaries.
             // The result is saved under the logged-in user's key, though.
-            var dtoD = _datiMedicoList[MKDSorpiDX];
+            var dtoD = _datiMedicoList[CodFiscMedSelezionato];
             // The broadcast message is recognised only by this exact text, which must stay
             // identical to the text inserted below.
-            var msg = _usrMsgForPatientsList[MKDSorpiDX]?.Find(m => m.Text == "Comunicazione a tutti i collaboratori");
+            var msg = _usrMsgForPatientsList[CodFiscMedSelezionato]?.Find(m => m.Message == "Comunicazione a tutti i collaboratori");
             // The dialog starts from the current state: enabled when the marker message exists.
             var msgToCollabsEnabled = msg != null;
             var canEditAllPatients = dtoD.Permessi.Exists(p => p.Ambulatorio == "*" && p.Funzione.ToUpper() == "MOD_PERM_ALL_PATIENTS");
-            using (frmPermessiUtente utenti = new frmPermessiUtente(vT9SBOnEUH, msgToCollabsEnabled, canEditAllPatients))
+            using (frmPermessiUtente utenti = new frmPermessiUtente(_millewin, msgToCollabsEnabled, canEditAllPatients))
             {
                 utenti.NuovoUtente = false;
                 utenti.PermessiMedico = dtoD.Permessi;
@@ -600,10 +600,10 @@ namespace HealthBook.Forms
 
                         // OrganizationId is always sent as an empty list.
                         dtoD.OrganizationId = new List<string>(); //<-- TEMPORANEO PER COMPATIBILITà CON MODULI CLIENT PRECEDENTI
-                        mmgC.setDatiMedico(_mmgAuthList[((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale], dtoD);
+                        mmgC.setDatiMedico(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], dtoD);
                         //aggiorno il medico nella lista dei medici
-                        _datiMedicoList.Remove(((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale);
-                        _datiMedicoList.Add(((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale, dtoD);
+                        _datiMedicoList.Remove(((Beans.IPdsUser)_millewin.User).CodiceFiscale);
+                        _datiMedicoList.Add(((Beans.IPdsUser)_millewin.User).CodiceFiscale, dtoD);
 
                         // aggiorno la lista dei pazienti se ho modificato il tipo di permessi sui pazienti cofirmati
                         if (utenti.ModificaPermessiPazienti)
@@ -617,19 +617,19 @@ namespace HealthBook.Forms
                         {
                             if (utenti.EnableMsgToCollabs)
                             {
-                                mmgC.InsertMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale], "Comunicazione a tutti i collaboratori",
+                                mmgC.InsertMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], "Comunicazione a tutti i collaboratori",
                                     DateTime.Now, new DateTime(2099, 1, 1));
                             }
                             else
                             {
-                                mmgC.DeleteMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)vT9SBOnEUH.User).CodiceFiscale], msg.Id);
+                                mmgC.DeleteMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], msg.Id);
                             }
 
                             // Only an open doctor panel is refreshed; other panels are left as
                             // they are.
-                            if (xrjFKfbj8L.Controls.Count > 0 && xrjFKfbj8L.Controls[0].GetType() == typeof(panelMedico))
+                            if (rightPanel.Controls.Count > 0 && rightPanel.Controls[0].GetType() == typeof(panelMedico))
                             {
-                                ((panelMedico)xrjFKfbj8L.Controls[0]).RefreshMessaggi();
+                                ((panelMedico)rightPanel.Controls[0]).RefreshMessaggi();
                             }
                         }
 
@@ -647,10 +647,10 @@ namespace HealthBook.Forms
 
         protected override void Dispose(bool disposing)
         {
-            // EwAFdaCXNL is disposed only on explicit disposal, not during finalization.
-            if (disposing && EwAFdaCXNL != null)
+            // components is disposed only on explicit disposal, not during finalization.
+            if (disposing && components != null)
             {
-                EwAFdaCXNL.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -21,31 +21,29 @@ namespace HealthBook.Forms
             this.imageListIconaPaziente = new System.Windows.Forms.ImageList(this.components);
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
             this.toolStripButton_aggiorna = new System.Windows.Forms.ToolStripButton();
-            this.toolStripButton_stampa = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton_cartella = new System.Windows.Forms.ToolStripButton();
-            this.toolStripButton_eliminaconferma = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripButton_guardaMMG = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton_nuovo = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator6 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripSeparator15 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripDropDownButton_altro = new System.Windows.Forms.ToolStripDropDownButton();
-            this.toolStripMenuItem_dismissionecartellavisual = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem_aggiornacartellametodo = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem_nascontimostragruppoaziendale = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem_rimoziondoublite = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem_apricartellODOOCartellaCovid = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem_sanmarino_desiderio = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem_nuovomyhealthbook = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_arruola = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_disattivaPazienti = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_invia_messaggi = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_reinviaConsenso = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_cmd_home = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_cmd_mhb = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_cmd_mhb_Pro = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_cmd_pds = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_cmd_recupera = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_cmd_priretor = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItem_cmd_video = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripTextBox1 = new System.Windows.Forms.ToolStripTextBox();
-            this.toolStripButton_RichiediPassword = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton_cambiaPasswordSospettoRelogin = new System.Windows.Forms.ToolStripButton();
             this.toolStripTextBox_cerca = new System.Windows.Forms.ToolStripTextBox();
             this.toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
-            this.toolStripButton_loginSSO = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
-            this.toolStripButton_apricartellamedicale = new System.Windows.Forms.ToolStripButton();
-            this.toolStripButton_carica_medicina_territorio = new System.Windows.Forms.ToolStripButton();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
             this.toolStripStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
@@ -53,7 +51,6 @@ namespace HealthBook.Forms
             this.toolStripMenuItem_sincronzza = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem_impostazioni = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem_cartella = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem_sceltarepartoutente = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripMenuItem_disattiva = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem_riattiva = new System.Windows.Forms.ToolStripMenuItem();
@@ -90,9 +87,7 @@ namespace HealthBook.Forms
             // 
             this.toolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripButton_aggiorna,
-            this.toolStripButton_stampa,
             this.toolStripButton_cartella,
-            this.toolStripButton_eliminaconferma,
             this.toolStripSeparator4,
             this.toolStripButton_guardaMMG,
             this.toolStripButton_nuovo,
@@ -100,14 +95,10 @@ namespace HealthBook.Forms
             this.toolStripSeparator15,
             this.toolStripDropDownButton_altro,
             this.toolStripTextBox1,
-            this.toolStripButton_RichiediPassword,
             this.toolStripButton_cambiaPasswordSospettoRelogin,
             this.toolStripTextBox_cerca,
             this.toolStripSeparator5,
-            this.toolStripButton_loginSSO,
-            this.toolStripSeparator3,
-            this.toolStripButton_apricartellamedicale,
-            this.toolStripButton_carica_medicina_territorio});
+            this.toolStripSeparator3});
             this.toolStrip1.Location = new System.Drawing.Point(0, 0);
             this.toolStrip1.Name = "toolStrip1";
             this.toolStrip1.Size = new System.Drawing.Size(834, 25);
@@ -122,19 +113,7 @@ namespace HealthBook.Forms
             this.toolStripButton_aggiorna.Name = "toolStripButton_aggiorna";
             this.toolStripButton_aggiorna.Size = new System.Drawing.Size(23, 22);
             this.toolStripButton_aggiorna.ToolTipText = "Salva";
-            this.toolStripButton_aggiorna.Click += new System.EventHandler(this.toolStripButton_aggiorna_Click);
-            // 
-            // toolStripButton_stampa
-            // 
-            this.toolStripButton_stampa.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButton_stampa.Image = ((System.Drawing.Image)(resources.GetObject("toolStripButton_stampa.Image")));
-            this.toolStripButton_stampa.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton_stampa.Name = "toolStripButton_stampa";
-            this.toolStripButton_stampa.Size = new System.Drawing.Size(23, 22);
-            this.toolStripButton_stampa.Text = "toolStripButton2";
-            this.toolStripButton_stampa.ToolTipText = "Stampa";
-            this.toolStripButton_stampa.Visible = false;
-            this.toolStripButton_stampa.Click += new System.EventHandler(this.toolStripButton_stampa_Click);
+            this.toolStripButton_aggiorna.Click += new System.EventHandler(this.toolStripButton_aggiornaElenco_Click);
             // 
             // toolStripButton_cartella
             // 
@@ -145,17 +124,7 @@ namespace HealthBook.Forms
             this.toolStripButton_cartella.Size = new System.Drawing.Size(23, 22);
             this.toolStripButton_cartella.Text = "toolStripButton6";
             this.toolStripButton_cartella.ToolTipText = "Apri Cartella";
-            this.toolStripButton_cartella.Click += new System.EventHandler(this.toolStripButton_cartella_Click);
-            // 
-            // toolStripButton_eliminaconferma
-            // 
-            this.toolStripButton_eliminaconferma.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButton_eliminaconferma.Image = ((System.Drawing.Image)(resources.GetObject("toolStripButton_eliminaconferma.Image")));
-            this.toolStripButton_eliminaconferma.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton_eliminaconferma.Name = "toolStripButton_eliminaconferma";
-            this.toolStripButton_eliminaconferma.Size = new System.Drawing.Size(23, 22);
-            this.toolStripButton_eliminaconferma.ToolTipText = "Gestione cartella visual";
-            this.toolStripButton_eliminaconferma.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.toolStripButton_cartella.Click += new System.EventHandler(this.toolStripMenuItem_cartella_Click);
             // 
             // toolStripSeparator4
             // 
@@ -170,7 +139,7 @@ namespace HealthBook.Forms
             this.toolStripButton_guardaMMG.Name = "toolStripButton_guardaMMG";
             this.toolStripButton_guardaMMG.Size = new System.Drawing.Size(23, 22);
             this.toolStripButton_guardaMMG.ToolTipText = "Salva";
-            this.toolStripButton_guardaMMG.Click += new System.EventHandler(this.toolStripMenuItem_guardaMillewin_Click);
+            this.toolStripButton_guardaMMG.Click += new System.EventHandler(this.ResendFromMilleAccountToAzureAccountToolStripMenuItem_Click);
             // 
             // toolStripButton_nuovo
             // 
@@ -196,74 +165,99 @@ namespace HealthBook.Forms
             // 
             this.toolStripDropDownButton_altro.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.toolStripDropDownButton_altro.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.toolStripMenuItem_dismissionecartellavisual,
-            this.toolStripMenuItem_aggiornacartellametodo,
-            this.toolStripMenuItem_nascontimostragruppoaziendale,
-            this.toolStripMenuItem_rimoziondoublite,
-            this.toolStripMenuItem_apricartellODOOCartellaCovid,
-            this.toolStripMenuItem_sanmarino_desiderio,
-            this.toolStripMenuItem_nuovomyhealthbook});
+            this.toolStripMenuItem_arruola,
+            this.toolStripMenuItem_disattivaPazienti,
+            this.toolStripMenuItem_invia_messaggi,
+            this.toolStripMenuItem_reinviaConsenso,
+            this.toolStripMenuItem_cmd_home,
+            this.toolStripMenuItem_cmd_mhb,
+            this.toolStripMenuItem_cmd_mhb_Pro,
+            this.toolStripMenuItem_cmd_pds,
+            this.toolStripMenuItem_cmd_recupera,
+            this.toolStripMenuItem_cmd_priretor,
+            this.toolStripMenuItem_cmd_video});
             this.toolStripDropDownButton_altro.Image = ((System.Drawing.Image)(resources.GetObject("toolStripDropDownButton_altro.Image")));
             this.toolStripDropDownButton_altro.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.toolStripDropDownButton_altro.Name = "toolStripDropDownButton_altro";
             this.toolStripDropDownButton_altro.Size = new System.Drawing.Size(29, 22);
             this.toolStripDropDownButton_altro.ToolTipText = "Altre funzioni";
             // 
-            // toolStripMenuItem_dismissionecartellavisual
+            // toolStripMenuItem_arruola
             // 
-            this.toolStripMenuItem_dismissionecartellavisual.CheckOnClick = true;
-            this.toolStripMenuItem_dismissionecartellavisual.Name = "toolStripMenuItem_dismissionecartellavisual";
-            this.toolStripMenuItem_dismissionecartellavisual.Size = new System.Drawing.Size(285, 22);
-            this.toolStripMenuItem_dismissionecartellavisual.Text = "Dismissione Cartella Visual";
-            this.toolStripMenuItem_dismissionecartellavisual.Click += new System.EventHandler(this.toolStripMenuItem_dismissionecartellavisual_Click);
+            this.toolStripMenuItem_arruola.Name = "toolStripMenuItem_arruola";
+            this.toolStripMenuItem_arruola.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_arruola.Text = "Arruola pazienti";
+            this.toolStripMenuItem_arruola.Click += new System.EventHandler(this.aggiungiPazientiToolStripMenuItem_Click);
             // 
-            // toolStripMenuItem_aggiornacartellametodo
+            // toolStripMenuItem_disattivaPazienti
             // 
-            this.toolStripMenuItem_aggiornacartellametodo.Checked = true;
-            this.toolStripMenuItem_aggiornacartellametodo.CheckOnClick = true;
-            this.toolStripMenuItem_aggiornacartellametodo.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.toolStripMenuItem_aggiornacartellametodo.Name = "toolStripMenuItem_aggiornacartellametodo";
-            this.toolStripMenuItem_aggiornacartellametodo.Size = new System.Drawing.Size(285, 22);
-            this.toolStripMenuItem_aggiornacartellametodo.Text = "Aggiorna con Millewin Cartella Metodo";
-            this.toolStripMenuItem_aggiornacartellametodo.Click += new System.EventHandler(this.toolStripMenuItem_aggiornacartellametodo_Click);
+            this.toolStripMenuItem_disattivaPazienti.Name = "toolStripMenuItem_disattivaPazienti";
+            this.toolStripMenuItem_disattivaPazienti.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_disattivaPazienti.Text = "Disattiva pazienti";
+            this.toolStripMenuItem_disattivaPazienti.Click += new System.EventHandler(this.disattivaPazienteToolStripMenuItem_Click);
             // 
-            // toolStripMenuItem_nascontimostragruppoaziendale
+            // toolStripMenuItem_invia_messaggi
             // 
-            this.toolStripMenuItem_nascontimostragruppoaziendale.CheckOnClick = true;
-            this.toolStripMenuItem_nascontimostragruppoaziendale.Name = "toolStripMenuItem_nascontimostragruppoaziendale";
-            this.toolStripMenuItem_nascontimostragruppoaziendale.Size = new System.Drawing.Size(285, 22);
-            this.toolStripMenuItem_nascontimostragruppoaziendale.Text = "Mostra Cartelle Gruppo Aziendale";
-            this.toolStripMenuItem_nascontimostragruppoaziendale.Click += new System.EventHandler(this.toolStripMenuItem_nascontimostragruppoaziendale_Click);
+            this.toolStripMenuItem_invia_messaggi.Name = "toolStripMenuItem_invia_messaggi";
+            this.toolStripMenuItem_invia_messaggi.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_invia_messaggi.Text = "Invia messaggio a tutti i pazienti";
+            this.toolStripMenuItem_invia_messaggi.Click += new System.EventHandler(this.toolStripMenuItem_invia_messaggi_Click);
             // 
-            // toolStripMenuItem_rimoziondoublite
+            // toolStripMenuItem_reinviaConsenso
             // 
-            this.toolStripMenuItem_rimoziondoublite.Name = "toolStripMenuItem_rimoziondoublite";
-            this.toolStripMenuItem_rimoziondoublite.Size = new System.Drawing.Size(285, 22);
-            this.toolStripMenuItem_rimoziondoublite.Text = "AttivaTasto Partecipazione Covid";
-            this.toolStripMenuItem_rimoziondoublite.Visible = false;
-            this.toolStripMenuItem_rimoziondoublite.Click += new System.EventHandler(this.toolStripMenuItem_rimoziondoublite_Click);
+            this.toolStripMenuItem_reinviaConsenso.Name = "toolStripMenuItem_reinviaConsenso";
+            this.toolStripMenuItem_reinviaConsenso.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_reinviaConsenso.Text = "Reinvia consenso";
+            this.toolStripMenuItem_reinviaConsenso.Click += new System.EventHandler(this.ResendHealthRecordConsentToolStripMenuItem_Click);
             // 
-            // toolStripMenuItem_apricartellODOOCartellaCovid
+            // toolStripMenuItem_cmd_home
             // 
-            this.toolStripMenuItem_apricartellODOOCartellaCovid.Name = "toolStripMenuItem_apricartellODOOCartellaCovid";
-            this.toolStripMenuItem_apricartellODOOCartellaCovid.Size = new System.Drawing.Size(285, 22);
-            this.toolStripMenuItem_apricartellODOOCartellaCovid.Text = "Apri Cartella ODOO Cartella Covid";
-            this.toolStripMenuItem_apricartellODOOCartellaCovid.Visible = false;
-            this.toolStripMenuItem_apricartellODOOCartellaCovid.Click += new System.EventHandler(this.toolStripMenuItem_apricartellODOOCartellaCovid_Click);
+            this.toolStripMenuItem_cmd_home.Name = "toolStripMenuItem_cmd_home";
+            this.toolStripMenuItem_cmd_home.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_cmd_home.Text = "Sito internet";
+            this.toolStripMenuItem_cmd_home.Click += new System.EventHandler(this.toolStripMenuItem_cmd_home_Click);
             // 
-            // toolStripMenuItem_sanmarino_desiderio
+            // toolStripMenuItem_cmd_mhb
             // 
-            this.toolStripMenuItem_sanmarino_desiderio.Name = "toolStripMenuItem_sanmarino_desiderio";
-            this.toolStripMenuItem_sanmarino_desiderio.Size = new System.Drawing.Size(285, 22);
-            this.toolStripMenuItem_sanmarino_desiderio.Text = "Abilta assistito Esigenze Desiderio";
-            this.toolStripMenuItem_sanmarino_desiderio.Click += new System.EventHandler(this.toolStripMenuItem_sanmarino_desiderio_Click);
+            this.toolStripMenuItem_cmd_mhb.Name = "toolStripMenuItem_cmd_mhb";
+            this.toolStripMenuItem_cmd_mhb.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_cmd_mhb.Text = "MyHealthBook paziente";
+            this.toolStripMenuItem_cmd_mhb.Click += new System.EventHandler(this.toolStripMenuItem_cmd_mhb_Click);
             // 
-            // toolStripMenuItem_nuovomyhealthbook
+            // toolStripMenuItem_cmd_mhb_Pro
             // 
-            this.toolStripMenuItem_nuovomyhealthbook.Name = "toolStripMenuItem_nuovomyhealthbook";
-            this.toolStripMenuItem_nuovomyhealthbook.Size = new System.Drawing.Size(285, 22);
-            this.toolStripMenuItem_nuovomyhealthbook.Text = "Sicilia - MyHealthBook";
-            this.toolStripMenuItem_nuovomyhealthbook.Click += new System.EventHandler(this.toolStripMenuItem_nuovomyhealthbook_Click);
+            this.toolStripMenuItem_cmd_mhb_Pro.Name = "toolStripMenuItem_cmd_mhb_Pro";
+            this.toolStripMenuItem_cmd_mhb_Pro.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_cmd_mhb_Pro.Text = "MyHealthBook medico";
+            this.toolStripMenuItem_cmd_mhb_Pro.Click += new System.EventHandler(this.toolStripMenuItem_cmd_mhb_Pro_Click);
+            // 
+            // toolStripMenuItem_cmd_pds
+            // 
+            this.toolStripMenuItem_cmd_pds.Name = "toolStripMenuItem_cmd_pds";
+            this.toolStripMenuItem_cmd_pds.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_cmd_pds.Text = "MyHealthBook PDS";
+            this.toolStripMenuItem_cmd_pds.Click += new System.EventHandler(this.toolStripMenuItem_cmd_pds_seleziona_Click);
+            // 
+            // toolStripMenuItem_cmd_recupera
+            // 
+            this.toolStripMenuItem_cmd_recupera.Name = "toolStripMenuItem_cmd_recupera";
+            this.toolStripMenuItem_cmd_recupera.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_cmd_recupera.Text = "Recupera credenziali";
+            this.toolStripMenuItem_cmd_recupera.Click += new System.EventHandler(this.toolStripMenuItem_cmd_recupera_Click);
+            // 
+            // toolStripMenuItem_cmd_priretor
+            // 
+            this.toolStripMenuItem_cmd_priretor.Name = "toolStripMenuItem_cmd_priretor";
+            this.toolStripMenuItem_cmd_priretor.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_cmd_priretor.Text = "Cyvilin";
+            this.toolStripMenuItem_cmd_priretor.Click += new System.EventHandler(this.toolStripMenuItem_cmd_priretor_Click);
+            // 
+            // toolStripMenuItem_cmd_video
+            // 
+            this.toolStripMenuItem_cmd_video.Name = "toolStripMenuItem_cmd_video";
+            this.toolStripMenuItem_cmd_video.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_cmd_video.Text = "Video";
+            this.toolStripMenuItem_cmd_video.Click += new System.EventHandler(this.toolStripMenuItem_cmd_video_Click);
             // 
             // toolStripTextBox1
             // 
@@ -275,17 +269,6 @@ namespace HealthBook.Forms
             this.toolStripTextBox1.Size = new System.Drawing.Size(200, 25);
             this.toolStripTextBox1.Text = "WORKSTATION01 - Millewin";
             // 
-            // toolStripButton_RichiediPassword
-            // 
-            this.toolStripButton_RichiediPassword.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButton_RichiediPassword.Image = global::HealthBook.Properties.Resources.handshake1;
-            this.toolStripButton_RichiediPassword.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton_RichiediPassword.Name = "toolStripButton_RichiediPassword";
-            this.toolStripButton_RichiediPassword.Size = new System.Drawing.Size(23, 22);
-            this.toolStripButton_RichiediPassword.Text = "Richiedi password per accedere a MyWIn";
-            this.toolStripButton_RichiediPassword.ToolTipText = "Richiedi password per accedere a MyWin";
-            this.toolStripButton_RichiediPassword.Click += new System.EventHandler(this.toolStripButton_RichiediPassword_Click);
-            // 
             // toolStripButton_cambiaPasswordSospettoRelogin
             // 
             this.toolStripButton_cambiaPasswordSospettoRelogin.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
@@ -294,7 +277,7 @@ namespace HealthBook.Forms
             this.toolStripButton_cambiaPasswordSospettoRelogin.Name = "toolStripButton_cambiaPasswordSospettoRelogin";
             this.toolStripButton_cambiaPasswordSospettoRelogin.Size = new System.Drawing.Size(23, 22);
             this.toolStripButton_cambiaPasswordSospettoRelogin.ToolTipText = "Esci e richiedi password";
-            this.toolStripButton_cambiaPasswordSospettoRelogin.Click += new System.EventHandler(this.toolStripButton_cambiaPasswordSospettoRelogin_Click);
+            this.toolStripButton_cambiaPasswordSospettoRelogin.Click += new System.EventHandler(this.cambiaPassword_Click);
             // 
             // toolStripTextBox_cerca
             // 
@@ -302,49 +285,19 @@ namespace HealthBook.Forms
             this.toolStripTextBox_cerca.Name = "toolStripTextBox_cerca";
             this.toolStripTextBox_cerca.Size = new System.Drawing.Size(100, 25);
             this.toolStripTextBox_cerca.Visible = false;
-            this.toolStripTextBox_cerca.Leave += new System.EventHandler(this.toolStripTextBox1_Leave);
-            this.toolStripTextBox_cerca.KeyDown += new System.Windows.Forms.KeyEventHandler(this.toolStripTextBox1_KeyDown);
-            this.toolStripTextBox_cerca.TextChanged += new System.EventHandler(this.toolStripTextBox1_TextChanged);
+            this.toolStripTextBox_cerca.Leave += new System.EventHandler(this.SearchBox_LostFocus);
+            this.toolStripTextBox_cerca.KeyDown += new System.Windows.Forms.KeyEventHandler(this.SearchBox_KeyUp);
+            this.toolStripTextBox_cerca.TextChanged += new System.EventHandler(this.tsbExport_Click);
             // 
             // toolStripSeparator5
             // 
             this.toolStripSeparator5.Name = "toolStripSeparator5";
             this.toolStripSeparator5.Size = new System.Drawing.Size(6, 25);
             // 
-            // toolStripButton_loginSSO
-            // 
-            this.toolStripButton_loginSSO.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButton_loginSSO.Image = ((System.Drawing.Image)(resources.GetObject("toolStripButton_loginSSO.Image")));
-            this.toolStripButton_loginSSO.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton_loginSSO.Name = "toolStripButton_loginSSO";
-            this.toolStripButton_loginSSO.Size = new System.Drawing.Size(23, 22);
-            this.toolStripButton_loginSSO.ToolTipText = "Stampa SEACHILD";
-            this.toolStripButton_loginSSO.Click += new System.EventHandler(this.toolStripButton_loginSSO_Click);
-            // 
             // toolStripSeparator3
             // 
             this.toolStripSeparator3.Name = "toolStripSeparator3";
             this.toolStripSeparator3.Size = new System.Drawing.Size(6, 25);
-            // 
-            // toolStripButton_apricartellamedicale
-            // 
-            this.toolStripButton_apricartellamedicale.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButton_apricartellamedicale.Image = ((System.Drawing.Image)(resources.GetObject("toolStripButton_apricartellamedicale.Image")));
-            this.toolStripButton_apricartellamedicale.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton_apricartellamedicale.Name = "toolStripButton_apricartellamedicale";
-            this.toolStripButton_apricartellamedicale.Size = new System.Drawing.Size(23, 22);
-            this.toolStripButton_apricartellamedicale.ToolTipText = "toolStripButton9";
-            this.toolStripButton_apricartellamedicale.Click += new System.EventHandler(this.toolStripButton_apricartellamedicale_Click);
-            // 
-            // toolStripButton_carica_medicina_territorio
-            // 
-            this.toolStripButton_carica_medicina_territorio.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButton_carica_medicina_territorio.Image = ((System.Drawing.Image)(resources.GetObject("toolStripButton_carica_medicina_territorio.Image")));
-            this.toolStripButton_carica_medicina_territorio.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton_carica_medicina_territorio.Name = "toolStripButton_carica_medicina_territorio";
-            this.toolStripButton_carica_medicina_territorio.Size = new System.Drawing.Size(23, 22);
-            this.toolStripButton_carica_medicina_territorio.ToolTipText = "Carica Medicina del territorio";
-            this.toolStripButton_carica_medicina_territorio.Click += new System.EventHandler(this.toolStripButton_carica_medicina_territorio_Click_1);
             // 
             // statusStrip
             // 
@@ -368,7 +321,6 @@ namespace HealthBook.Forms
             this.toolStripMenuItem_sincronzza,
             this.toolStripMenuItem_impostazioni,
             this.toolStripMenuItem_cartella,
-            this.toolStripMenuItem_sceltarepartoutente,
             this.toolStripSeparator2,
             this.toolStripMenuItem_disattiva,
             this.toolStripMenuItem_riattiva});
@@ -406,14 +358,6 @@ namespace HealthBook.Forms
             this.toolStripMenuItem_cartella.Size = new System.Drawing.Size(197, 22);
             this.toolStripMenuItem_cartella.Text = "Cambia percorso cartella";
             this.toolStripMenuItem_cartella.Click += new System.EventHandler(this.toolStripMenuItem_cartella_Click);
-            // 
-            // toolStripMenuItem_sceltarepartoutente
-            // 
-            this.toolStripMenuItem_sceltarepartoutente.Image = ((System.Drawing.Image)(resources.GetObject("toolStripMenuItem_sceltarepartoutente.Image")));
-            this.toolStripMenuItem_sceltarepartoutente.Name = "toolStripMenuItem_sceltarepartoutente";
-            this.toolStripMenuItem_sceltarepartoutente.Size = new System.Drawing.Size(197, 22);
-            this.toolStripMenuItem_sceltarepartoutente.Text = "Sceglie reparto utente";
-            this.toolStripMenuItem_sceltarepartoutente.Click += new System.EventHandler(this.AquisisciAusiliariaSANMarinoRepartoSelezioneUtente_Click);
             // 
             // toolStripSeparator2
             // 
@@ -462,9 +406,8 @@ namespace HealthBook.Forms
             this.label2.Name = "label2";
             this.label2.Size = new System.Drawing.Size(214, 82);
             this.label2.TabIndex = 11;
-            this.label2.Text = "Desiderio";
+            this.label2.Text = "Dati di alcuni medici non disponibili";
             this.label2.Visible = false;
-            this.label2.Click += new System.EventHandler(this.label2_Click);
             // 
             // treeView
             // 
@@ -482,10 +425,9 @@ namespace HealthBook.Forms
             this.treeView.SelectedImageIndex = 0;
             this.treeView.Size = new System.Drawing.Size(237, 525);
             this.treeView.TabIndex = 10;
-            this.treeView.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeView_BeforeExpand);
-            this.treeView.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeView_BeforeSelect);
-            this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView_AfterSelect);
-            this.treeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeView_NodeMouseClick);
+            this.treeView.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.TreeView1BeforeSelect);
+            this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.PatientsTreeDoubleClick);
+            this.treeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.trePazienti_MouseClick);
             // 
             // rightPanel
             // 
@@ -501,7 +443,6 @@ namespace HealthBook.Forms
             this.reloadManager.WorkerReportsProgress = true;
             this.reloadManager.WorkerSupportsCancellation = true;
             this.reloadManager.DoWork += new System.ComponentModel.DoWorkEventHandler(this.reloadManager_DoWork);
-            this.reloadManager.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.reloadManager_ProgressChanged);
             this.reloadManager.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.reloadManager_RunWorkerCompleted);
             // 
             // frmMonitorSalutePersonale
@@ -516,9 +457,8 @@ namespace HealthBook.Forms
             this.Name = "frmMonitorSalutePersonale";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "MONITOR DOCTOR";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMonitorSalutePersonale_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormClosing_Form1);
             this.Shown += new System.EventHandler(this.frmMonitorSalutePersonale_Shown);
-            this.Resize += new System.EventHandler(this.frmMonitorSalutePersonale_Resize);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();
             this.statusStrip.ResumeLayout(false);
@@ -535,5 +475,49 @@ namespace HealthBook.Forms
         }
 
         #endregion
+
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.ImageList imageListIconaPaziente;
+        private System.Windows.Forms.ToolStrip toolStrip1;
+        private System.Windows.Forms.ToolStripButton toolStripButton_aggiorna;
+        private System.Windows.Forms.ToolStripButton toolStripButton_cartella;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
+        private System.Windows.Forms.ToolStripButton toolStripButton_guardaMMG;
+        private System.Windows.Forms.ToolStripButton toolStripButton_nuovo;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator6;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator15;
+        private System.Windows.Forms.ToolStripDropDownButton toolStripDropDownButton_altro;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_arruola;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_disattivaPazienti;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_invia_messaggi;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_reinviaConsenso;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_cmd_home;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_cmd_mhb;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_cmd_mhb_Pro;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_cmd_pds;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_cmd_recupera;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_cmd_priretor;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_cmd_video;
+        private System.Windows.Forms.ToolStripTextBox toolStripTextBox1;
+        private System.Windows.Forms.ToolStripButton toolStripButton_cambiaPasswordSospettoRelogin;
+        private System.Windows.Forms.ToolStripTextBox toolStripTextBox_cerca;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator5;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
+        private System.Windows.Forms.StatusStrip statusStrip;
+        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStrip1;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_aggiorna;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_sincronzza;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_impostazioni;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_cartella;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_disattiva;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_riattiva;
+        private System.Windows.Forms.SplitContainer splitContainer;
+        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.TreeView treeView;
+        private System.Windows.Forms.Panel rightPanel;
+        private System.ComponentModel.BackgroundWorker reloadManager;
+        private System.Windows.Forms.BindingSource bindingSource;
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using log4net;
-using Millennium.Common;
 using System.Data.SqlClient;
 using System.Threading;
 using Millennium.Millewin.Contract;
@@ -12,11 +11,8 @@ using Hl7.Fhir.Model;
 using Microsoft.Win32;
 using HealthBook.Utility;
 using System.Linq;
-using MyHealthBook.Web.ApiClient;
 using MyHealthBook.Web.Api.Dto;
-using HealthBook.Beans.Requests;
 using MyHealthBook.Manager;
-using HealthBook.Logic;
 using MilleBridge;
 using System.Diagnostics;
 using MilleSSO;
@@ -29,6 +25,149 @@ namespace HealthBook.Forms
 {
     public partial class frmMonitorSalutePersonale : System.Windows.Forms.Form
     {
+        private IMillewin _millewin;
+        public global::Utility.DBConnectionParams _connectionParams;
+        private System.Net.WebProxy _wp;
+        private string _redirect_uri;
+        private int _timeoutpost;
+        /// <summary>Address of the customer's site.</summary>
+        private string xD1SQ8kVLo;
+        public string user_id_mb;
+        public string nome_utente_mb;
+        private static readonly ILog _logger = LogManager.GetLogger("HealthBook", "frmMonitorSalutePersonale");
+        private MMGAuthentication _MmgAuthentication;
+        private Dictionary<string, MMGAuthentication> _mmgAuthList = new Dictionary<string, MMGAuthentication>();
+        public Dictionary<string, DoctorDto2> _datiMedicoList = new Dictionary<string, DoctorDto2>();
+        private Dictionary<string, List<MilleLocation>> _ambulatoriMedicoList = new Dictionary<string, List<MilleLocation>>();
+        private Dictionary<string, bool> _authToPatientsMsgList = new Dictionary<string, bool>();
+        private Dictionary<string, List<NotificationDto2>> _usrMsgForPatientsList = new Dictionary<string, List<NotificationDto2>>();
+        /// <summary>Patients of each doctor, keyed by the doctor's codice fiscale.</summary>
+        private Dictionary<string, List<PazienteGestito>> _pazienti_gestiti = new Dictionary<string, List<PazienteGestito>>();
+        /// <summary>Doctors shown in the tree: the logged doctor, or those a secretary works for.</summary>
+        private List<Beans.User> _medici = new List<Beans.User>();
+        /// <summary>Pending items of each doctor's patients, keyed by the doctor's codice fiscale.</summary>
+        private Dictionary<string, int> gtaSCOLPsN = new Dictionary<string, int>();
+        private string CodFiscMedSelezionato;
+        private string CodFiscPazSelezionato;
+        private string _selectPatientIdMedico;
+        private bool firstBaseView = true;
+        private bool isIntegrato;
+        private bool _istErrorExit;
+        private int _tempoRefreshNotifiche;
+        private global::Utility.Timer _timer;
+        private global::Utility.Timer bZfSyKFBBE;
+        private bool w4eS1CyocR;
+        private string RhWSEfurdO;
+        private string opzioneRegistrazione;
+        private string lang;
+        // Filters of the patient list: every patient of the doctor is listed.
+        private ToolStripMenuItem mnxPendenze = new ToolStripMenuItem { Checked = true };
+        private ToolStripMenuItem mnxDisabilitato = new ToolStripMenuItem();
+        private ToolStripMenuItem mnxUtenteNonCreato = new ToolStripMenuItem();
+        private ToolStripMenuItem mnxMieiPazienti = new ToolStripMenuItem();
+        private ToolStripMenuItem mnxMieiPazientiCovid = new ToolStripMenuItem();
+        private ToolStripMenuItem mnxPrescrizioni = new ToolStripMenuItem();
+        private ToolStripMenuItem mnxPrescrizioniSA = new ToolStripMenuItem();
+        // Items of the monitor-mode menu, which this window does not show.
+        private ToolStripMenuItem O46F0wjbbp, OnZFZ3UOFX, vpyFjYseM6, QkBFSnPeVG, gBEFFnhtiK, priFkMeTSJ, gVYFyvQbVT;
+        private ToolStripStatusLabel IsKFOSahhT;
+
+        /// <summary>
+        /// The doctor's monitor, created by the host for its logged user.
+        /// </summary>
+        public frmMonitorSalutePersonale(IMillewin millewin, global::Utility.DBConnectionParams connectionParams, ISalutePersonale salutePersonale)
+        {
+            _millewin = millewin;
+            _connectionParams = connectionParams;
+            _wp = GenericUtility.GetProxy(connectionParams);
+            _redirect_uri = salutePersonale.Url;
+            xD1SQ8kVLo = salutePersonale.SiteUrl;
+            _timeoutpost = salutePersonale.Timeout;
+            user_id_mb = millewin.User.IdMw.IdStr;
+            nome_utente_mb = millewin.User.Cognome + " " + millewin.User.Nome;
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Pending items of the selected doctor's patients; answering one in the pending panel
+        /// takes it off.
+        /// </summary>
+        public int PendenzeTotali
+        {
+            get { return PendenzeTotaliPerMedico(CodFiscMedSelezionato); }
+            set { gtaSCOLPsN[CodFiscMedSelezionato] = value; }
+        }
+
+        public int PendenzeTotaliPerMedico(string cfMedico)
+        {
+            return gtaSCOLPsN.ContainsKey(cfMedico) ? gtaSCOLPsN[cfMedico] : 0;
+        }
+
+        /// <summary>
+        /// Opening: sign-in and consents, then the tree of doctors and patients, then polling.
+        /// </summary>
+        private void frmMonitorSalutePersonale_Shown(object sender, EventArgs e)
+        {
+            SalutePersonale_Shown();
+            inizializzaVariabiliPulsanti();
+            if (managePrivacyConsensi())
+            {
+                AggiornaDati();
+                InitTimer();
+            }
+        }
+
+        /// <summary>
+        /// Reloads every doctor's patients with their pending requests and rebuilds the tree.
+        /// </summary>
+        private void AggiornaDati()
+        {
+            reloadManager_DoWork(reloadManager, new DoWorkEventArgs(null));
+            CheckForPendingRequests();
+        }
+
+        /// <summary>
+        /// The summaries handed in by the poll, when there are any, spare a second request.
+        /// </summary>
+        private void reloadManager_DoWork(object sender, DoWorkEventArgs e)
+        {
+            _pazienti_gestiti.Clear();
+            foreach (Beans.User medico in _medici)
+            {
+                SetPazientiGestiti(medico.CodiceFiscale, e.Argument as List<PendingRequestSummaryDto>);
+                UpdateNumberOfPendingNotificationsByUser(medico.CodiceFiscale);
+            }
+        }
+
+        private void reloadManager_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            CheckForPendingRequests();
+            PingTimerActivity(true);
+        }
+
+        private void toolStripMenuItem_disattiva_Click(object sender, EventArgs e)
+        {
+            this.PingTimerActivity(false);
+            DisattivaPaziente();
+            this.PingTimerActivity(true);
+        }
+
+        /// <summary>
+        /// Marks the chosen web link as the one the notifications button opens again, and opens
+        /// it when asked.
+        /// </summary>
+        private void UnHighlightBtnsMenu(object sender, bool apri)
+        {
+            foreach (ToolStripMenuItem item in new ToolStripMenuItem[] { toolStripMenuItem_cmd_home, toolStripMenuItem_cmd_mhb, toolStripMenuItem_cmd_mhb_Pro, toolStripMenuItem_cmd_pds, toolStripMenuItem_cmd_recupera, toolStripMenuItem_cmd_priretor, toolStripMenuItem_cmd_video })
+            {
+                item.Checked = item == sender;
+            }
+            if (apri)
+            {
+                toolStripMenuItem_cmd_corpo_Click(sender, EventArgs.Empty);
+            }
+        }
+
         /// <summary>
         /// Runs the whole login. It finds or creates the account, records consents, gets the cloud
         /// token and loads the linked doctors' data. It returns false after closing the form with
@@ -44,7 +183,7 @@ namespace HealthBook.Forms
                 _mmgAuthList = new Dictionary<string, MMGAuthentication>();
             List<ConsensoRegistratoDetailDto> consensoChange = new List<ConsensoRegistratoDetailDto>();
             // The associated list is rebuilt from empty on each login.
-            _tempListaAssociati.Clear();
+            _medici.Clear();
             using (var mgr = new manageUserAccounts(_millewin.User.IdMw.IdStr))
             {
                 _MmgAuthentication = new MMGAuthentication(_redirect_uri, (Beans.User)_millewin.User, _timeoutpost, _wp);
@@ -64,7 +203,7 @@ namespace HealthBook.Forms
 
                 try
                 {
-                    if (!HandleSSOSignUpAction(accountExist, isValidDoctor, _MmgAuthentication, true, out consensoChange))
+                    if (!registraConsenso(accountExist, isValidDoctor, _MmgAuthentication, true, out consensoChange))
                     {
                         _istErrorExit = true;
                         this.Close();
@@ -82,7 +221,7 @@ namespace HealthBook.Forms
                         // This reset also drives the creation dialog below and the welcome prompt
                         // at the end, because both test accountExist.
                         accountExist = false;
-                        if (!HandleSSOSignUpAction(accountExist, isValidDoctor, _MmgAuthentication, true, out consensoChange))
+                        if (!registraConsenso(accountExist, isValidDoctor, _MmgAuthentication, true, out consensoChange))
                         {
                             _istErrorExit = true;
                             this.Close();
@@ -101,7 +240,7 @@ namespace HealthBook.Forms
                 {
                     if (isIntegrato)
                     {
-                        frmCreaUtenzaMillebook creaUtenzaMillebook = new frmCreaUtenzaMillebook(_MmgAuthentication, _millewin.User, _connectionParams) { TopMost = true };
+                        frmCredenzialiMedicoOnAzure creaUtenzaMillebook = new frmCredenzialiMedicoOnAzure(_MmgAuthentication, _millewin.User.IdMw, _connectionParams, _wp) { TopMost = true };
                         var dlgCreaUtenza = creaUtenzaMillebook.ShowDialog();
                         if (dlgCreaUtenza != DialogResult.OK)
                         {
@@ -165,7 +304,7 @@ namespace HealthBook.Forms
                     catch (Exception ex)
                     {
                         MessageBox.Show("Si è verificato un errore: " + Environment.NewLine + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                        _log.Error(ex);
+                        _logger.Error(ex);
                         _istErrorExit = true;
                         this.Close();
                         return false;
@@ -208,13 +347,13 @@ namespace HealthBook.Forms
                         ssoEmail = GenericUtility.GetAzureUsername(_connectionParams, _millewin.User.IdMw);
                         try
                         {
-                            _log.Debug("Authentication by username interactive: " + _millewin.User.IdMw.IdStr);
+                            _logger.Debug("Authentication by username interactive: " + _millewin.User.IdMw.IdStr);
                             msEntraToken = mgr.GetAccessTokenInteractiveByUsername(ref ssoEmail, _millewin.User.CodiceFiscale, Handle, manageUserAccounts.CachingMode.NO_CACHE, ref microsoftAccountId);
                         }
                         catch (Exception e)
                         {
-                            _log.Error("Errore durante Authentication con username interactive:");
-                            _log.Error(e);
+                            _logger.Error("Errore durante Authentication con username interactive:");
+                            _logger.Error(e);
                             // Only a failure whose message starts with this code closes the form
                             // here with its own message. Other failures fall through to the
                             // empty-token check below.
@@ -282,8 +421,8 @@ namespace HealthBook.Forms
 
                     // Any earlier entry for the current user is removed first, so the list holds
                     // one entry for the doctor.
-                    _tempListaAssociati.RemoveAll(x => x.IdMw.IdStr.Equals(_millewin.User.IdMw.IdStr));
-                    _tempListaAssociati.Add(_millewin.GetProfessionista(_millewin.User.IdMw));
+                    _medici.RemoveAll(x => x.IdMw.IdStr.Equals(_millewin.User.IdMw.IdStr));
+                    _medici.Add(_millewin.GetProfessionista(_millewin.User.IdMw));
 
                     // The local map is replaced rather than added to, because Dictionary.Add
                     // throws on a duplicate key.
@@ -349,7 +488,7 @@ namespace HealthBook.Forms
                                     _mmgAuthList.Add(item.CodiceFiscale, temp);
                                 }
 
-                                _tempListaAssociati.Add(item);
+                                _medici.Add(item);
 
                                 var doctor = m.getDoctorDto2(temp);
                                 _datiMedicoList.Add(item.CodiceFiscale, doctor);
@@ -362,7 +501,7 @@ namespace HealthBook.Forms
                                     var response = m.GetNotifications(temp, true);
                                     // The value stored is true when any notification has no start
                                     // date.
-                                    _authToPatientsMsgList.Add(item.CodiceFiscale, response.Exists(notification => notification.StarDate == null));
+                                    _authToPatientsMsgList.Add(item.CodiceFiscale, response.Exists(notification => notification.StartDate == null));
                                 }
                             }
                         }
@@ -370,8 +509,8 @@ namespace HealthBook.Forms
                         {
                             // One failing doctor does not stop the loop. The label only tells the
                             // user that some data is missing.
-                            _lblErroreMedico.Visible = true;
-                            _log.Error("Impossibile recuperare dati medico: " + item.CodiceFiscale);
+                            label2.Visible = true;
+                            _logger.Error("Impossibile recuperare dati medico: " + item.CodiceFiscale);
                         }
                     }
                 }
@@ -383,7 +522,7 @@ namespace HealthBook.Forms
                     var connectionType = DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForRegion("", SenderInfo.RegionCode, _millewin.User.CodiceRegione);
                     if (connectionType == UTConstants.MMG1)
                         if (MessageBox.Show("Benvenuto sono arrivati nuovi messaggi\n Aprire la Chat?", "Benvenuto", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
-                            btnChat_Click(btnChat, null);
+                            toolStripMenuItem_invia_messaggi_Click(null, null);
                 }
                 else
                 {
@@ -475,7 +614,7 @@ namespace HealthBook.Forms
             {
                 this.Cursor = Cursors.Default;
                 MessageBox.Show("Refresh Token Error:" + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                _log.Error(ex);
+                _logger.Error(ex);
             }
             finally
             {
@@ -524,8 +663,9 @@ namespace HealthBook.Forms
         {
             if (this._tempoRefreshNotifiche != 0)
             {
-                _timer = new Utility.Timer(this._tempoRefreshNotifiche);
-                _timer.Elapsed += _timer_Elapsed;
+                _timer = new global::Utility.Timer(this._tempoRefreshNotifiche);
+                _timer.SynchronizingObject = this;
+                _timer.Elapsed += myTimer_Tick;
                 _timer.Start();
             }
         }
