@@ -41,9 +41,15 @@ namespace HostStandIn
         /// <summary>The host's history of the users that used the cloud: user id and name.</summary>
         public List<string[]> UtStory = new List<string[]>();
 
-        public static HostData Load(string path)
+        /// <summary>The user the host's single sign-on session signs in.</summary>
+        public string SSOUsername;
+        public string SSOPassword;
+
+        /// <summary>Loads the data; "{CLOUD}" in it stands for the cloud services' address.</summary>
+        public static HostData Load(string path, string cloudUrl)
         {
-            Current = JsonConvert.DeserializeObject<HostData>(File.ReadAllText(path));
+            Current = JsonConvert.DeserializeObject<HostData>(File.ReadAllText(path).Replace("{CLOUD}", cloudUrl));
+            Logging.Setup();
             return Current;
         }
 

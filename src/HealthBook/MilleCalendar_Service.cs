@@ -29,7 +29,7 @@ namespace HealthBook
 {
     internal static class MilleCalendar_Service
     {
-        private const string BaseURL = "https://calendar-backend.example/api";
+        private static string BaseURL = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForRegion("MilleBook", "CalendarBackendUrl", "https://calendar-backend.example/api");
 
         // Agenda Cloud
         public static SalutePersonale? oSalutePersonale = null;

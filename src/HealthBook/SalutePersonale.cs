@@ -443,7 +443,7 @@ namespace HealthBook
         }
 
         /// <summary>
-        /// Posts the command to the fixed redirect endpoint with a Guid.Empty UserId cookie and no
+        /// Posts the command to the redirect endpoint of the settings with a Guid.Empty UserId cookie and no
         /// proxy. The explicit rethrows reset the stack trace.
         /// </summary>
         private string HttpChiamataMMG(string rgRegeoleComd, int timeout)
@@ -452,7 +452,7 @@ namespace HealthBook
             string servizio = "/rgregole";
             try
             {
-                string reqUri = "https://mmg-redirect.example";
+                string reqUri = (string)ManagerProxy.getInstance().PropertiesManager.getResourceForRegion("MMGRedirect", "MMGRedirectURL", "https://mmg-redirect.example");
                 reqUri += servizio;
 
                 string cookieName = "UserId";
