@@ -32,7 +32,7 @@ namespace CloudServer
             string[] s = r.Segments;
             if (r.Is("POST", "Location", "$find")) return Searchset(FindLocations(ReadParameters(r)).Select(ToFhir));
             if (r.Is("GET", "Schedule")) { _server.Claims(r); return Searchset(SchedulesByActor(r.Q("actor")).Select(ToFhir)); }
-            if (r.Is("POST", "Schedule", "$find")) return Searchset(State.Schedules.Where(x => SameDoctor(x.PractitionerId, Id(ReadParameters(r), "practitioner-reference"))).Select(ToFhir));
+            if (r.Is("POST", "Schedule", "$find")) return Searchset(SchedulesOf(Id(ReadParameters(r), "practitioner-reference")).Select(ToFhir));
             if (r.Is("GET", "Schedule", "*")) { _server.Claims(r); return Response.Fhir(ToFhir(FindSchedule(s[1]))); }
             if (r.Is("POST", "Schedule", "$findPractitionerRole")) return Searchset(new[] { PractitionerRole(FindSchedule(Id(ReadParameters(r), "schedule-reference"))) });
             if (r.Is("POST", "Appointment", "$slotSummary")) return Response.Fhir(SlotSummary(ReadParameters(r)));
@@ -125,6 +125,11 @@ namespace CloudServer
             string organization = Id(parameters, "organization-reference");
             string practitioner = Id(parameters, "practitioner-reference");
             return State.Locations.Where(l => (organization == null || l.organizationId == organization) && (practitioner == null || SameDoctor(l.practitionerId, practitioner)));
+        }
+
+        private IEnumerable<ScheduleRecord> SchedulesOf(string practitioner)
+        {
+            return State.Schedules.Where(x => SameDoctor(x.PractitionerId, practitioner));
         }
 
         /// <summary>actor=A,B: the schedules with actor A or actor B (FHIR search "or").</summary>

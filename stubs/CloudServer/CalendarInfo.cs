@@ -4,7 +4,6 @@
 // locations (the same Locations the FHIR calendar lists).
 using System.Linq;
 using System.Xml.Linq;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace CloudServer

@@ -186,7 +186,9 @@ namespace CloudServer
                 }
                 catch (Exception ex)
                 {
-                    Console.Error.WriteLine("CloudServer: " + ex);
+                    // Mono's listener has already answered some calls itself (411 to a POST
+                    // without Content-Length) and closed them.
+                    Console.Error.WriteLine("CloudServer: could not answer " + context.Request.Url + ": " + ex.Message);
                 }
             }
         }
