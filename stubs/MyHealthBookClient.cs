@@ -87,6 +87,10 @@ namespace MyHealthBook.Client
                     stream.Write(data, 0, data.Length);
                 }
             }
+            else if (method == "POST" || method == "PUT")
+            {
+                request.ContentLength = 0;
+            }
             try
             {
                 using (WebResponse response = request.GetResponse())

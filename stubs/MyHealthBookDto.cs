@@ -423,12 +423,19 @@ namespace MyHealthBook.Web.Api.Dto
     {
         public string RichiestaID { get; set; }
         public bool? Accettata { get; set; }
+        public string FARMACO { get; set; }
+        public string MINSAN { get; set; }
+        public string Confezioni { get; set; }
+        public string TerapiaId { get; set; }
+        public string Nota { get; set; }
     }
 
     public class AppointmentRequest : BaseMessage
     {
         public string RichiestaID { get; set; }
         public bool? Accettata { get; set; }
+        public string Testo { get; set; }
+        public string Nota { get; set; }
     }
 
     public class Measure

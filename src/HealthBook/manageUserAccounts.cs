@@ -561,7 +561,7 @@ namespace HealthBook
                 client.Authenticator = new HttpBasicAuthenticator(BasicAuth_PwdKeyName, BasicAuth_UserKeyName);
                 client.Options.MaxTimeout = 60000;
                 request.Resource = "/user/register";
-                request.RequestFormat = DataFormat.None;
+                request.RequestFormat = DataFormat.Json;
                 request.AddBody(bodyReq);
                 _log.Debug("createUser Resource: " + client.Options.BaseUrl + request.Resource);
                 _log.Debug("jsonContent: " + jsonContent);
@@ -605,7 +605,7 @@ namespace HealthBook
 
                 client.Options.MaxTimeout = 60000;
                 request.Resource = "/user/changepwd";
-                request.RequestFormat = DataFormat.None;
+                request.RequestFormat = DataFormat.Json;
                 request.AddBody(bodyReq);
                 _log.Debug("changePwd Resource: " + client.Options.BaseUrl + request.Resource);
                 _log.Debug("jsonContent: " + jsonContent);

@@ -25,7 +25,7 @@ namespace Host
         public static int Main(string[] args)
         {
             string dataPath = Environment.GetEnvironmentVariable("HEALTHBOOK_HOSTDATA") ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "hostdata.json");
-            string cloudUrl = Environment.GetEnvironmentVariable("HEALTHBOOK_CLOUD") ?? "http://127.0.0.1:8765/";
+            string cloudUrl = Environment.GetEnvironmentVariable("HEALTHBOOK_CLOUD") ?? "http://127.0.0.1:8765";
             SalutePersonale salutePersonale = Start(dataPath, cloudUrl);
             if (args.Length == 0)
             {
@@ -55,7 +55,7 @@ namespace Host
             {
                 client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
                 string form = "grant_type=password&username=" + Uri.EscapeDataString(username) + "&password=" + Uri.EscapeDataString(password);
-                return (string)JObject.Parse(client.UploadString(cloudUrl + "token", form))["access_token"];
+                return (string)JObject.Parse(client.UploadString(cloudUrl + "/token", form))["access_token"];
             }
         }
 
