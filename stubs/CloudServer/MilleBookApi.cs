@@ -191,7 +191,7 @@ namespace CloudServer
                 return new ConsensoRegistratoDto
                 {
                     Id = c.Consent.Id, Descrizione = c.Consent.Descrizione, Url = c.Consent.Url, Ordine = c.Consent.Ordine,
-                    DataRegistrazione = date, RegDataSet = date, Detail = details
+                    DataRegistrazione = date, RegDataSet = date, ConsensoDetail = c.Consent.Detail.FirstOrDefault(), Detail = details
                 };
             }).ToList();
         }
