@@ -187,6 +187,10 @@ namespace HealthBook
         /// </summary>
         public SalutePersonale(global::Utility.DBConnectionParams dBConnectionParams, IMillewin dataManager)
         {
+            if (Logger == null)
+            {
+                InizializzaLogger();
+            }
             dbPars = dBConnectionParams;
             loggedUser = (global::Beans.User)dataManager.User;
             ManagerProxy.InitMW();
@@ -876,10 +880,10 @@ namespace HealthBook
                 string sFHIRID = this.GetFHIRIDFromUserID(sUserID, sUserID);
                 string sOrgCode = GetLocalOrganizationForUserid(sUserID);
 
-                // ListaAmbulatori runs without a JWT and passes sFHIRID, unlike the other calls.
+                sJWT = GetJwtTokenByUserid(sUserID);
+                // ListaAmbulatori takes no agenda or surgery id, unlike the other calls.
                 if (funcName != "ISalutePersonale.ListaAmbulatori")
                 {
-                    sJWT = GetJwtTokenByUserid(sUserID);
                     if (aParams.Length > 1)
                     {
                         sNoteBookId = aParams[1];
