@@ -45,10 +45,11 @@ namespace HostStandIn
         public string SSOUsername;
         public string SSOPassword;
 
-        /// <summary>Loads the data; "{CLOUD}" in it stands for the cloud services' address.</summary>
-        public static HostData Load(string path, string cloudUrl)
+        /// <summary>Loads the data; "{CLOUD}" in it stands for the cloud services' address and
+        /// "{SIGNIN}" for the sign-in service's host and port.</summary>
+        public static HostData Load(string path, string cloudUrl, string signIn)
         {
-            Current = JsonConvert.DeserializeObject<HostData>(File.ReadAllText(path).Replace("{CLOUD}", cloudUrl));
+            Current = JsonConvert.DeserializeObject<HostData>(File.ReadAllText(path).Replace("{CLOUD}", cloudUrl).Replace("{SIGNIN}", signIn));
             Logging.Setup();
             return Current;
         }

@@ -70,7 +70,11 @@ namespace HealthBook
             }
 
             TenantUrl = B2CBaseUrl + ".onmicrosoft.com";
-            AppTenant = B2CBaseUrl + ".b2clogin.com";
+            AppTenant = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("B2C_AppTenant", "IT");
+            if (string.IsNullOrEmpty(AppTenant))
+            {
+                AppTenant = B2CBaseUrl + ".b2clogin.com";
+            }
 
             AuthorityBase = $"https://{AppTenant}/tfp/{TenantUrl}/";
             ROPCPolicy = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("B2C_SignInPolicyROPC", "IT");

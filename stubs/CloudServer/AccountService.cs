@@ -7,6 +7,8 @@
 using System;
 using System.Collections.Specialized;
 using System.Web;
+using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace CloudServer
@@ -147,6 +149,61 @@ namespace CloudServer
                 ["access_token"] = _server.Tokens.SignIn(account, doctor),
                 ["token_type"] = "Bearer",
                 ["expires_in"] = Tokens.Lifetime
+            });
+        }
+
+        /// <summary>
+        /// MSAL's token request (POST &lt;authority&gt;/oauth2/v2.0/token): the password grant, then
+        /// the refresh grant MSAL uses to renew a token it keeps. The answer carries what MSAL
+        /// reads: the tokens, the id token with the user's claims and the client info naming the
+        /// account.
+        /// </summary>
+        public Response MsalToken(string body)
+        {
+            NameValueCollection form = HttpUtility.ParseQueryString(body);
+            Account account;
+            if (form["grant_type"] == "password")
+            {
+                account = State.AccountByLogin(form["username"]);
+                if (account == null || account.Password != form["password"])
+                {
+                    return OAuthError("invalid_grant", "AADB2C90225: The username or password provided in the request are invalid.");
+                }
+            }
+            else if (form["grant_type"] == "refresh_token")
+            {
+                string login;
+                State.RefreshTokens.TryGetValue(form["refresh_token"] ?? "", out login);
+                account = State.AccountByLogin(login);
+                if (account == null)
+                {
+                    return OAuthError("invalid_grant", "AADB2C90080: The provided grant has expired.");
+                }
+            }
+            else
+            {
+                return OAuthError("unsupported_grant_type", "only the password and refresh_token grants are served");
+            }
+            DoctorRecord doctor = State.FindDoctor(account.CodiceFiscale) ?? State.FindDoctor(account.WorksFor);
+            string refreshToken = Guid.NewGuid().ToString("N");
+            State.RefreshTokens[refreshToken] = account.Email;
+            JObject idClaims = new JObject
+            {
+                ["sub"] = account.CodiceFiscale,
+                ["aud"] = form["client_id"],
+                ["extension_CodiceFiscale"] = account.CodiceFiscale,
+                ["emails"] = new JArray(account.Email),
+                ["name"] = account.FirstName + " " + account.LastName
+            };
+            return Response.Json(new JObject
+            {
+                ["access_token"] = _server.Tokens.SignIn(account, doctor),
+                ["token_type"] = "Bearer",
+                ["expires_in"] = Tokens.Lifetime,
+                ["scope"] = form["scope"],
+                ["refresh_token"] = refreshToken,
+                ["id_token"] = _server.Tokens.Create(idClaims),
+                ["client_info"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(new JObject { ["uid"] = account.CodiceFiscale, ["utid"] = "tenant" }.ToString(Formatting.None))).TrimEnd('=').Replace('+', '-').Replace('/', '_')
             });
         }
 

@@ -3,7 +3,8 @@
 //   /apiportal/v2/milleBook/...       MilleBook API (MilleBookApi)
 //   /api/Dto/GetWritableRootDtos      the plug-in's probe of the MilleBook URL
 //   /restservices/...                 account service (AccountService)
-//   /token                            sign-in tokens (AccountService)
+//   /token                            sign-in tokens (AccountService); MSAL's own requests go
+//                                     over HTTPS to SignInService
 //   /rgregole                         redirect service (RedirectService)
 //   /fhir/...                         FHIR calendar (CalendarFhir) and its licence, organization
 //                                     and location calls (CalendarInfo)
@@ -125,7 +126,9 @@ namespace CloudServer
         private HttpListener _listener;
         private Thread _thread;
         private readonly MilleBookApi _milleBook;
-        private readonly AccountService _accounts;
+        public readonly AccountService Accounts;
+        /// <summary>MSAL's token endpoint over HTTPS, once started with a certificate.</summary>
+        public SignInService SignIn;
         private readonly RedirectService _redirect;
         private readonly CalendarFhir _fhir;
         private readonly CalendarInfo _calendarInfo;
@@ -136,16 +139,22 @@ namespace CloudServer
             State = State.Load(dataJsonPath);
             Tokens = new Tokens(State.TokenSecret);
             _milleBook = new MilleBookApi(this);
-            _accounts = new AccountService(this);
+            Accounts = new AccountService(this);
             _redirect = new RedirectService(this);
             _fhir = new CalendarFhir(this);
             _calendarInfo = new CalendarInfo(this);
             _webApi = new CalendarWebApi(this);
         }
 
-        /// <summary>Starts listening on the port; 0 picks a free one.</summary>
-        public void Start(int port)
+        /// <summary>Starts listening on the port (0 picks a free one) and, given a certificate,
+        /// MSAL's HTTPS endpoint on its own port.</summary>
+        public void Start(int port, string certificatePath = null, int signInPort = 0)
         {
+            if (certificatePath != null)
+            {
+                SignIn = new SignInService(this, certificatePath);
+                SignIn.Start(signInPort);
+            }
             if (port == 0)
             {
                 TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -163,6 +172,7 @@ namespace CloudServer
 
         public void Stop()
         {
+            SignIn?.Stop();
             _listener.Close();
             _thread.Join(5000);
         }
@@ -234,7 +244,7 @@ namespace CloudServer
             }
             if (path.StartsWith(AccountPrefix))
             {
-                return _accounts.Handle(MakeRequest(http, path, AccountPrefix));
+                return Accounts.Handle(MakeRequest(http, path, AccountPrefix));
             }
             if (path.StartsWith(FhirPrefix))
             {
@@ -248,7 +258,7 @@ namespace CloudServer
             Request root = MakeRequest(http, path, "/");
             if (root.Is("POST", "token"))
             {
-                return _accounts.Token(root);
+                return Accounts.Token(root);
             }
             if (root.Is("POST", "rgregole"))
             {

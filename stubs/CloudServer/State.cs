@@ -33,6 +33,8 @@ namespace CloudServer
         public List<SeedBooking> SeedBookings = new List<SeedBooking>();
         /// <summary>Control codes sent by e-mail, keyed by lower-case address.</summary>
         public Dictionary<string, string> ControlCodes = new Dictionary<string, string>();
+        /// <summary>Refresh tokens handed to MSAL, with the login they renew.</summary>
+        public Dictionary<string, string> RefreshTokens = new Dictionary<string, string>();
         /// <summary>Parameters of each RECALL_CALLONSINGLE_FUNC the redirect service received.</summary>
         public List<List<string>> RecallCalls = new List<List<string>>();
 

@@ -26,7 +26,8 @@ namespace Host
         {
             string dataPath = Environment.GetEnvironmentVariable("HEALTHBOOK_HOSTDATA") ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "hostdata.json");
             string cloudUrl = Environment.GetEnvironmentVariable("HEALTHBOOK_CLOUD") ?? "http://127.0.0.1:8765";
-            SalutePersonale salutePersonale = Start(dataPath, cloudUrl);
+            string signIn = Environment.GetEnvironmentVariable("HEALTHBOOK_SIGNIN") ?? "localhost:8766";
+            SalutePersonale salutePersonale = Start(dataPath, cloudUrl, signIn);
             if (args.Length == 0)
             {
                 Application.Run(OpenMonitor(salutePersonale, 60000));
@@ -37,9 +38,9 @@ namespace Host
         }
 
         /// <summary>Loads the host's data, signs its user in and creates the plug-in.</summary>
-        public static SalutePersonale Start(string dataPath, string cloudUrl)
+        public static SalutePersonale Start(string dataPath, string cloudUrl, string signIn)
         {
-            HostData data = HostData.Load(dataPath, cloudUrl);
+            HostData data = HostData.Load(dataPath, cloudUrl, signIn);
             data.SSOToken = SignIn(cloudUrl, data.SSOUsername, data.SSOPassword);
             return new SalutePersonale(Utility.GenericUtils.GetParamsFromMillePs_dsn(Utility.GenericUtils.MilleDbCnnString()), new Millewin());
         }

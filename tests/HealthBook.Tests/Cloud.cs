@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Xml.Linq;
 using Xunit;
@@ -22,13 +23,25 @@ namespace HealthBook.Tests
             if (Server == null)
             {
                 Server = new CloudServer.Server(Path.Combine(Dir, "data.json"));
-                Server.Start(0);
+                Server.Start(0, Certificate(), 0);
             }
             else
             {
                 Server.State = CloudServer.State.Load(Path.Combine(Dir, "data.json"));
             }
-            return Host.Program.Start(Path.Combine(Dir, "hostdata.json"), Server.Url.TrimEnd('/'));
+            return Host.Program.Start(Path.Combine(Dir, "hostdata.json"), Server.Url.TrimEnd('/'), Server.SignIn.Authority);
+        }
+
+        /// <summary>The sign-in certificate, made (and trusted by Mono) when missing.</summary>
+        private static string Certificate()
+        {
+            ProcessStartInfo certs = new ProcessStartInfo("bash", "\"" + Path.Combine(Dir, "certs.sh") + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process process = Process.Start(certs))
+            {
+                string path = process.StandardOutput.ReadToEnd().Trim();
+                process.WaitForExit();
+                return path;
+            }
         }
 
         public static XElement Xml(string text)
