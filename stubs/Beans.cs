@@ -9,12 +9,16 @@ namespace Eu.Dedalus.MilleCommons.Beans
     public enum TipoUtente
     {
         MEDICO,
+        Medico = MEDICO,
         MEDICO_MMG_PLS,
         MEDICO_AMB,
         MEDICO_SPEC_PS,
         MEDICO_SOST,
         SECRETARIO,
-        INFERMIERE
+        INFERMIERE,
+        DELEGATO,
+        ASSISTENTE,
+        TEST
     }
 }
 
@@ -28,6 +32,9 @@ namespace Eu.Teltaza.MilleCommons.Beans
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente MEDICO_MMG_PLS = Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO_MMG_PLS;
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente MEDICO_SOST = Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO_SOST;
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente SECRETARIO = Eu.Dedalus.MilleCommons.Beans.TipoUtente.SECRETARIO;
+        public const Eu.Dedalus.MilleCommons.Beans.TipoUtente Delegato = Eu.Dedalus.MilleCommons.Beans.TipoUtente.DELEGATO;
+        public const Eu.Dedalus.MilleCommons.Beans.TipoUtente Collaboratore = Eu.Dedalus.MilleCommons.Beans.TipoUtente.ASSISTENTE;
+        public const Eu.Dedalus.MilleCommons.Beans.TipoUtente Collaudo = Eu.Dedalus.MilleCommons.Beans.TipoUtente.TEST;
     }
 
     public enum Sesso
@@ -39,16 +46,37 @@ namespace Eu.Teltaza.MilleCommons.Beans
 
 namespace Beans
 {
-    public class IdMwUser
+    /// <summary>An id of the host's database; the stand-in keeps one form of it, so the
+    /// hexadecimal form IdEsa is the id itself.</summary>
+    public class IdMwGeneric
     {
         public string IdStr { get; set; }
 
-        public IdMwUser() { }
+        public string IdEsa
+        {
+            get { return IdStr; }
+        }
 
-        public IdMwUser(string id)
+        public IdMwGeneric() { }
+
+        public IdMwGeneric(string id)
         {
             IdStr = id;
         }
+    }
+
+    public class IdMwUser : IdMwGeneric
+    {
+        public IdMwUser() { }
+
+        public IdMwUser(string id) : base(id) { }
+    }
+
+    public class IdMwPatient : IdMwGeneric
+    {
+        public IdMwPatient() { }
+
+        public IdMwPatient(string id) : base(id) { }
     }
 
     public class Indirizzo
@@ -68,7 +96,19 @@ namespace Beans
         public string Provincia { get; set; }
     }
 
-    public class User
+    public interface IUser
+    {
+        IdMwUser IdMw { get; }
+        Eu.Dedalus.MilleCommons.Beans.TipoUtente Tipo { get; }
+        string CodiceFiscale { get; }
+        string Cognome { get; }
+        string Nome { get; }
+        string CodiceRegione { get; }
+        string Cellulare { get; }
+        string Email { get; set; }
+    }
+
+    public class User : IUser
     {
         public IdMwUser IdMw { get; set; } = new IdMwUser();
         public Eu.Dedalus.MilleCommons.Beans.TipoUtente Tipo { get; set; }
@@ -161,7 +201,20 @@ namespace Beans
         public DateTime? DataEsecuzione { get; set; }
         public string Valore { get; set; }
         public string Nota { get; set; }
+        public IdMwGeneric IdMedico { get; set; }
+        public IdMwGeneric IdPazienteMw { get; set; }
     }
+
+    public class Glicemia : Rilevazione
+    {
+        public string Risultato { get; set; }
+    }
+
+    public class Peso : Rilevazione { }
+
+    public class Altezza : Rilevazione { }
+
+    public class BMI : Rilevazione { }
 
     public class Pressione
     {
@@ -171,40 +224,84 @@ namespace Beans
         public string Minima { get; set; }
         public string FrequenzaCardiaca { get; set; }
         public string Nota { get; set; }
+        public IdMwGeneric IdMedico { get; set; }
+        public IdMwGeneric IdPazienteMw { get; set; }
     }
 
+    public class MisurePressione : Pressione { }
+
+    /// <summary>A test result in the patient's record (INR, temperature, saturation, ...).</summary>
     public class Accertamento
     {
         public string Id { get; set; }
         public string Nome { get; set; }
         public DateTime? DataRegistrazione { get; set; }
+        public DateTime? DataEsecuzione { get; set; }
         public string ValoreBreve { get; set; }
         public string Risultato { get; set; }
+        public IdMwGeneric IdMedico { get; set; }
+        public IdMwGeneric IdPazienteMw { get; set; }
+    }
+
+    public enum TipoAllegato
+    {
+        Documento,
+        Immagine
+    }
+
+    /// <summary>A file attached to the patient's record.</summary>
+    public class Allegato
+    {
+        public string Id { get; set; }
+        public IdMwPatient IdPazienteMw { get; set; }
+        public IdMwUser IdMedico { get; set; }
+        public DateTime DataInserimento { get; set; }
+        public DateTime DataAggiornamento { get; set; }
+        public string NomeFile { get; set; }
+        public string FullPathName { get; set; }
+        public string NomeDirectory { get; set; }
+        public TipoAllegato Tipo { get; set; }
+        public string Riferimento { get; set; }
+        public string Annotazione { get; set; }
+        public int Pagina { get; set; }
+        public string Titolo { get; set; }
+        public string Testo { get; set; }
+    }
+
+    /// <summary>The patient's death, when the host records one.</summary>
+    public class Morte
+    {
+        public DateTime Data { get; set; }
     }
 
     public interface IPaziente
     {
-        IdMwUser IdMw { get; }
+        IdMwPatient IdMw { get; }
         string Cognome { get; }
         string Nome { get; }
         string CodiceFiscale { get; }
         DateTime? DataNascita { get; }
-        DateTime? Decesso { get; }
+        Morte Decesso { get; }
         DateTime? MmgDataRevoca { get; }
     }
 
-    /// <summary>A patient of the host with his record.</summary>
-    public class PazienteMW : IPaziente
+    /// <summary>A patient of the host: who he is.</summary>
+    public class Paziente : IPaziente
     {
-        public IdMwUser IdMw { get; set; } = new IdMwUser();
-        /// <summary>Codice fiscale of the doctor the patient is registered with.</summary>
-        public string CfTitolare { get; set; }
+        public IdMwPatient IdMw { get; set; } = new IdMwPatient();
         public string Cognome { get; set; }
         public string Nome { get; set; }
         public string CodiceFiscale { get; set; }
         public DateTime? DataNascita { get; set; }
-        public DateTime? Decesso { get; set; }
+        public Morte Decesso { get; set; }
         public DateTime? MmgDataRevoca { get; set; }
+    }
+
+    /// <summary>A patient of the host with his record.</summary>
+    public class PazienteMW : Paziente
+    {
+        /// <summary>Codice fiscale of the doctor the patient is registered with.</summary>
+        public string CfTitolare { get; set; }
         public Eu.Teltaza.MilleCommons.Beans.Sesso Sesso { get; set; }
         public Asl Assistenza { get; set; } = new Asl();
         public Asl Appartenenza { get; set; } = new Asl();
@@ -225,6 +322,9 @@ namespace Beans
         public List<Rilevazione> RilevazioniGlicemia { get; set; } = new List<Rilevazione>();
         public List<Pressione> Pressioni { get; set; } = new List<Pressione>();
         public List<Accertamento> Accertamenti { get; set; } = new List<Accertamento>();
+        public List<Allegato> Allegati { get; set; } = new List<Allegato>();
+        /// <summary>The therapies prescribed again from the plug-in.</summary>
+        public List<Terapia> Prescrizioni { get; set; } = new List<Terapia>();
     }
 
     public static class Beans

@@ -1,6 +1,7 @@
 // Stand-in for the host's database bridge (namespaces MilleBridge, MilleBridge.Adapter,
-// MilleBridge.DBModel): users, per-user options, the organization and the MyHealthBook tables,
-// read from and written to the host stand-in's data.
+// MilleBridge.Adapter.Interface, MilleBridge.DBModel): users, patients with their measures and
+// attachments, per-user options, the organization and the MyHealthBook tables, read from and
+// written to the host stand-in's data.
 using System;
 using System.Collections.Generic;
 using HostStandIn;
@@ -12,6 +13,26 @@ namespace MilleBridge
     {
         public string chiave;
         public string valore;
+    }
+
+    public static class MilleBridgeUtility
+    {
+        private static readonly Random random = new Random();
+
+        /// <summary>A new six-character id for a row.</summary>
+        public static string getUid6()
+        {
+            const string chars = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+            char[] id = new char[6];
+            lock (random)
+            {
+                for (int i = 0; i < id.Length; i++)
+                {
+                    id[i] = chars[random.Next(chars.Length)];
+                }
+            }
+            return new string(id);
+        }
     }
 
     public class MilleDbStorage : IDisposable
@@ -79,6 +100,104 @@ namespace MilleBridge.Adapter
         public Beans.User GetUserFromCF(string codiceFiscale)
         {
             return HostData.Current.FindUser(u => u.CodiceFiscale == codiceFiscale);
+        }
+
+        /// <summary>The user's row as the database keeps it.</summary>
+        public Beans.User ConvertToUsers(Beans.IUser user, bool completo)
+        {
+            return (Beans.User)user;
+        }
+
+        public void UpdateUserByUserid(Beans.User user, bool aggiornaOpzioni, string modo)
+        {
+            int index = HostData.Current.Users.FindIndex(u => u.IdMw.IdStr == user.IdMw.IdStr);
+            HostData.Current.Users[index] = user;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
+
+namespace MilleBridge.Adapter.Interface
+{
+    public interface IAllegatiAdapter<T>
+    {
+        /// <summary>The rows of the patient's attachments with that id.</summary>
+        List<T> CheckRowid(string idPaziente, string id);
+        bool Store(List<T> allegati, bool nuovi);
+    }
+}
+
+namespace MilleBridge.Adapter
+{
+    /// <summary>The attachments of the patients' records.</summary>
+    public class AllegatiAdapter : Interface.IAllegatiAdapter<Beans.Allegato>
+    {
+        public AllegatiAdapter(Utility.DBConnectionParams connectionParams)
+        {
+        }
+
+        public List<Beans.Allegato> CheckRowid(string idPaziente, string id)
+        {
+            Beans.PazienteMW paziente = HostData.Current.Patients.Find(p => p.IdMw.IdStr == idPaziente);
+            return paziente == null ? new List<Beans.Allegato>() : paziente.Allegati.FindAll(a => a.Id == id);
+        }
+
+        public bool Store(List<Beans.Allegato> allegati, bool nuovi)
+        {
+            foreach (Beans.Allegato allegato in allegati)
+            {
+                HostData.Current.Patients.Find(p => p.IdMw.IdStr == allegato.IdPazienteMw.IdStr).Allegati.Add(allegato);
+            }
+            return true;
+        }
+    }
+
+    /// <summary>The host's patients and the measures and test results in their record.</summary>
+    public class PazienteAdapter : IDisposable
+    {
+        public PazienteAdapter(Utility.DBConnectionParams connectionParams)
+        {
+        }
+
+        /// <summary>The patient with that codice fiscale among those the user works on: his
+        /// own, or those of the doctors he works for.</summary>
+        public Beans.PazienteMW GetPazienteByCodiceFiscale(string idUtente, string codiceFiscale)
+        {
+            Beans.User utente = HostData.Current.FindUser(u => u.IdMw.IdStr == idUtente);
+            return HostData.Current.Patients.Find(p => p.CodiceFiscale == codiceFiscale
+                && utente != null && (p.CfTitolare == utente.CodiceFiscale || utente.TitolariAssociati.Contains(p.CfTitolare)));
+        }
+
+        public void Store(Beans.Rilevazione rilevazione)
+        {
+            Beans.PazienteMW paziente = Paziente(rilevazione.IdPazienteMw);
+            List<Beans.Rilevazione> elenco = rilevazione is Beans.Glicemia ? paziente.RilevazioniGlicemia
+                : rilevazione is Beans.Peso ? paziente.RilevazioniPeso
+                : rilevazione is Beans.Altezza ? paziente.RilevazioniAltezza
+                : paziente.RilevazioniBMI;
+            rilevazione.Id = rilevazione.Id ?? MilleBridgeUtility.getUid6();
+            elenco.Add(rilevazione);
+        }
+
+        public void Store(Beans.Pressione pressione)
+        {
+            pressione.Id = pressione.Id ?? MilleBridgeUtility.getUid6();
+            Paziente(pressione.IdPazienteMw).Pressioni.Add(pressione);
+        }
+
+        public void Store(Beans.Accertamento accertamento)
+        {
+            accertamento.Id = accertamento.Id ?? MilleBridgeUtility.getUid6();
+            accertamento.DataRegistrazione = accertamento.DataRegistrazione ?? DateTime.Now;
+            Paziente(accertamento.IdPazienteMw).Accertamenti.Add(accertamento);
+        }
+
+        private static Beans.PazienteMW Paziente(Beans.IdMwGeneric id)
+        {
+            return HostData.Current.Patients.Find(p => p.IdMw.IdStr == id.IdStr);
         }
 
         public void Dispose()

@@ -1,6 +1,7 @@
 // Stand-in for the host's common library (namespaces Eu.Teltaza.MilleCommons.Utility,
-// Eu.Teltaza.MilleCommons.Beans.Beans, Miele): XSLT over a string, string helpers, and the
-// resource paths of the calendar's licence and location services.
+// Eu.Teltaza.MilleCommons.Beans.Beans, Common.Utility, Miele): XSLT over a string, string helpers,
+// the tags of the measures' kinds, and the resource paths of the calendar's licence and location
+// services.
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -44,6 +45,52 @@ namespace Eu.Teltaza.MilleCommons.Beans.Beans
         {
             return global::Utility.clsRC4.StrToHexStr(text);
         }
+
+        /// <summary>An option's text as a yes or no: "S", "SI", "Y", "YES", "TRUE" or "1" are yes.</summary>
+        public static bool StringToLogic(this string text)
+        {
+            switch ((text ?? string.Empty).Trim().ToUpperInvariant())
+            {
+                case "S":
+                case "SI":
+                case "Y":
+                case "YES":
+                case "TRUE":
+                case "1":
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+}
+
+namespace Common.Utility
+{
+    /// <summary>The kinds of measure: the tag that starts a measure's note ("PA: 120/80"),
+    /// several joined by '|', and the name shown for it.</summary>
+    public static class GenericCommon
+    {
+        public static class imageTags
+        {
+            public const string manualBloodPressureTag = "PA";
+            public const string manualWeightTag = "PESO|BMI";
+            public const string manualInrTag = "INR";
+            public const string glycemiaCatchedTag = "GLICEMIA";
+            public const string heightTag = "ALTEZZA";
+            public const string respirationsCatchedTag = "FR";
+            public const string heartbeatCatchedTag = "FC";
+            public const string bloodOxygenCatchedTag = "SPO2";
+        }
+
+        public const string nameonTagBloodPressure = "Pressione arteriosa";
+        public const string nameonTagWeight = "Peso";
+        public const string nameonTagInr = "INR";
+        public const string nameonTagGlycemiaCatched = "Glicemia";
+        public const string nameonTagHeight = "Altezza";
+        public const string nameonTagRespirationCatched = "Frequenza respiratoria";
+        public const string nameonTagHeartbeatCatched = "Frequenza cardiaca";
+        public const string nameonTagOxygenSpO2 = "Saturazione SpO2";
     }
 }
 

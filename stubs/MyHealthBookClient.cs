@@ -87,6 +87,11 @@ namespace MyHealthBook.Client
                     stream.Write(data, 0, data.Length);
                 }
             }
+            else if (method == "POST")
+            {
+                // Mono sends a POST without a body with no length, which a server may refuse.
+                request.ContentLength = 0;
+            }
             try
             {
                 using (WebResponse response = request.GetResponse())

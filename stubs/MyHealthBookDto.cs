@@ -325,6 +325,10 @@ namespace MyHealthBook.Web.Api.Dto
         public string Message { get; set; }
         public DateTime? StartDate { get; set; }
         public DateTime? EndDate { get; set; }
+        public DateTime? Date { get; set; }
+        public bool Enabled { get; set; }
+        public DateTime? DateInserted { get; set; }
+        public DateTime? DateRead { get; set; }
     }
 
     public class ConsensoDetailDto
@@ -412,23 +416,44 @@ namespace MyHealthBook.Web.Api.Dto
         public string MessaggioID { get; set; }
         public string Messaggio { get; set; }
         public Document Document { get; set; }
+        public string Mittente { get; set; }
+        public string NomeMedico { get; set; }
+        public DateTime? DataRichiesta { get; set; }
     }
 
     public class PrescriptionRequest : BaseMessage
     {
         public string RichiestaID { get; set; }
         public bool? Accettata { get; set; }
+        public string Id { get; set; }
+        public string TerapiaId { get; set; }
+        public string FARMACO { get; set; }
+        public string MINSAN { get; set; }
+        public int Confezioni { get; set; }
+        public string Testo { get; set; }
+        public string Nota { get; set; }
+        public string NomePaziente { get; set; }
+        public string NomeMedico { get; set; }
+        public DateTime? DataRichiesta { get; set; }
     }
 
     public class AppointmentRequest : BaseMessage
     {
         public string RichiestaID { get; set; }
         public bool? Accettata { get; set; }
+        public string Id { get; set; }
+        public string Testo { get; set; }
+        public string Nota { get; set; }
+        public string Nominativo { get; set; }
+        public string NomeMedico { get; set; }
+        public DateTime? DataRichiesta { get; set; }
     }
 
     public class Measure
     {
         public string GUID { get; set; }
+        public bool Automisurazione { get; set; }
+        public DateTime? DataRichiesta { get; set; }
         public DateTime DataRilevazione { get; set; }
         public string Nota { get; set; }
         public string NotaMedico { get; set; }

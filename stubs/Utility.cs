@@ -1,5 +1,6 @@
 // Stand-in for the host's utility library (namespace Utility): connection parameters, string and
-// token helpers, the HTTP helper, RC4, the session's single sign-on token and mail addresses.
+// token helpers, the HTTP helper, RC4, the attachments' encryption, the session's single sign-on
+// token and mail addresses.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,14 @@ namespace Utility
         public static string MilleDbCnnString()
         {
             return HostData.Current.Setting(HostData.Current.Nation, "", "MilleDbCnnString") ?? "milledb";
+        }
+
+        /// <summary>The folder of the host's attachments.</summary>
+        public static string GetDirImmagini()
+        {
+            string folder = HostData.Current.Setting(HostData.Current.Nation, "", "DirImmagini") ?? Path.Combine(Path.GetTempPath(), "healthbook-immagini");
+            Directory.CreateDirectory(folder);
+            return folder;
         }
 
         public static DBConnectionParams GetParamsFromMillePs_dsn(string dsn)
@@ -136,6 +145,29 @@ namespace Utility
         }
     }
 
+    /// <summary>The host's encryption of the attachment files. The stand-in only marks the file
+    /// with a header, so that the marked file tells itself apart.</summary>
+    public class CryptoAttachment
+    {
+        private static readonly byte[] Header = Encoding.ASCII.GetBytes("MWCRYPT1");
+
+        public bool IsEncrypted(Stream stream)
+        {
+            byte[] start = new byte[Header.Length];
+            return stream.Read(start, 0, start.Length) == start.Length && Encoding.ASCII.GetString(start) == Encoding.ASCII.GetString(Header);
+        }
+
+        public void EncryptFile(string inFile, string outFile)
+        {
+            byte[] data = File.ReadAllBytes(inFile);
+            using (FileStream output = File.Create(outFile))
+            {
+                output.Write(Header, 0, Header.Length);
+                output.Write(data, 0, data.Length);
+            }
+        }
+    }
+
     /// <summary>The host's HTTP helper.</summary>
     public class BReq
     {
@@ -182,6 +214,15 @@ namespace Utility.SMTPEmail
     public class EmailAddress
     {
         public string Address { get; private set; }
+
+        public bool IsValid { get; private set; }
+
+        public EmailAddress() { }
+
+        public EmailAddress(string text)
+        {
+            IsValid = Parse(text);
+        }
 
         public bool Parse(string text)
         {

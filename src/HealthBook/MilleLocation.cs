@@ -161,5 +161,13 @@ namespace HealthBook
                 _fax = value;
             }
         }
+        /// <summary>
+        /// Row number, kind of place, mode (instance or kind) and type code of the location, as
+        /// the doctor's page lists them
+        /// </summary>
+        public int Row { get; set; }
+        public string physicalType { get; set; }
+        public string mode { get; set; }
+        public string typeCode { get; set; }
     }
 }

@@ -105,13 +105,13 @@ namespace HealthBook
         {
         }
 
-        private void chkPermissionAll_Enter(object sender, EventArgs e)
+        private void chkVaccinazioni_Enter(object sender, EventArgs e)
         {
             this.lblDescrizione.Text = "- Puoi modificare le vaccinazioni del paziente.";
             this.grpModificaDescrizione.Visible = true;
         }
 
-        private void chkVaccinazioni_Enter(object sender, EventArgs e)
+        private void chkPermissionAll_Enter(object sender, EventArgs e)
         {
             this.lblDescrizione.Text = "- Puoi richiedere la ricetta elettronica per i farmaci" + Environment.NewLine +
                "- Puoi visualizzare le prestazioni occorse sui punti prelievo di riferimento." + Environment.NewLine +

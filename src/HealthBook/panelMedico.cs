@@ -16,7 +16,6 @@ using HealthBook.Utility;
 using HealthBook.Properties;
 using Millennium.Millewin.Contract;
 using MyHealthBook.Web.Api.Dto;
-using Logger;
 using MilleBridge;
 using TipoUtente = Eu.Dedalus.MilleCommons.Beans.TipoUtente;
 using DBConnectionParams = Utility.DBConnectionParams;

@@ -2,7 +2,6 @@ using Eu.Teltaza.MilleCommons.Beans.Beans;
 using HealthBook.Forms;
 using HealthBook.Manager.Services;
 using log4net;
-using MillennIUM.Common.Utility;
 using Millennium.Millewin.Contract;
 using MyHealthBook.Web.Api.Dto;
 using System;
@@ -16,7 +15,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
-using Message = MyHealthBook.Web.Api.Dto.Message;
+using DtoMessage = MyHealthBook.Web.Api.Dto.Message;
 
 namespace HealthBook
 {
@@ -403,7 +402,7 @@ namespace HealthBook
             MMGCrud mmgCrud;
             mmgCrud = new MMGCrud();
 
-            Message mess;
+            DtoMessage mess;
             bool allProposalChanged;
             AppointmentRequest app;
             Measure mis;
@@ -412,7 +411,7 @@ namespace HealthBook
             {
                 //Messaggio a paziente
                 case "messaggio":
-                    mess = (Message)bsPendenze.Current;
+                    mess = (DtoMessage)bsPendenze.Current;
                     if (mess == null)
                         return;
                     if (mess.Messaggio.Equals("Assegnazione appuntamento"))
@@ -547,7 +546,7 @@ namespace HealthBook
 
         private void aggiornaContatoriPendenze()
         {
-            TreeNode selectedTreeNode = ((TreeView)HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).Controls.Find("tvPendenze", true)[0]).SelectedNode;
+            TreeNode selectedTreeNode = ((TreeView)HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).Controls.Find("treeView", true)[0]).SelectedNode;
             if (selectedTreeNode != null)
             {
                 TreeNodeManageMessageCounter(selectedTreeNode);
@@ -579,7 +578,7 @@ namespace HealthBook
             {
                 case "messaggio":
 
-                    Message m = (Message)dataGridViewRow.DataBoundItem;
+                    DtoMessage m = (DtoMessage)dataGridViewRow.DataBoundItem;
                     res.MessaggioID = m.MessaggioID;
                     res.TipoRisposta = m.TipoRisposta;
                     res.Accettato = accetta;
@@ -1365,10 +1364,10 @@ namespace HealthBook
             switch (tipoPendenzaOnSite)
             {
                 case "messaggio":
-                    bsPendenze.DataSource = typeof(Message);
+                    bsPendenze.DataSource = typeof(DtoMessage);
                     if (pendenze.Messaggi == null)
                     {
-                        pendenze.Messaggi = new List<Message>();
+                        pendenze.Messaggi = new List<DtoMessage>();
                     }
 
                     bsPendenze.DataSource = pendenze.Messaggi;
@@ -1739,8 +1738,8 @@ namespace HealthBook
             {
                 case "messaggio":
                     bsPendenze.DataSource = ordinamentoCrescente
-                        ? ((List<Message>)bsPendenze.DataSource).OrderBy(m => m.GetType().GetProperty(nomeColonna).GetValue(m)).ToList()
-                        : ((List<Message>)bsPendenze.DataSource).OrderByDescending(m => m.GetType().GetProperty(nomeColonna).GetValue(m)).ToList();
+                        ? ((List<DtoMessage>)bsPendenze.DataSource).OrderBy(m => m.GetType().GetProperty(nomeColonna).GetValue(m)).ToList()
+                        : ((List<DtoMessage>)bsPendenze.DataSource).OrderByDescending(m => m.GetType().GetProperty(nomeColonna).GetValue(m)).ToList();
                     break;
 
                 case "prescrizione":
@@ -1782,7 +1781,7 @@ namespace HealthBook
             if (sender is DataGridView d)
                 if (d.Columns[e.ColumnIndex] is DataGridViewButtonColumn && e.RowIndex >= 0)
                 {
-                    var message = (Message)bsPendenze.Current;
+                    var message = (DtoMessage)bsPendenze.Current;
                     try
                     {
                         inMemory_paethFahFile3Open = DownloadDocumentFromUrl(message.Document);

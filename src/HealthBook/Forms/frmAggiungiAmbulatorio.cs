@@ -119,7 +119,7 @@ namespace HealthBook.Forms
             btnConferma.Size = new System.Drawing.Size(73, 42);
             btnConferma.TabIndex = 6;
             btnConferma.UseVisualStyleBackColor = true;
-            btnConferma.Click += new System.EventHandler(this.AnnullaClick);
+            btnConferma.Click += new System.EventHandler(this.ConfermaClick);
             btnAnnulla.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             btnAnnulla.Image = (System.Drawing.Image)(resources.GetObject("btnAnnulla.Image"));
             btnAnnulla.Location = new System.Drawing.Point(381, 136);
@@ -127,7 +127,7 @@ namespace HealthBook.Forms
             btnAnnulla.Size = new System.Drawing.Size(73, 42);
             btnAnnulla.TabIndex = 5;
             btnAnnulla.UseVisualStyleBackColor = true;
-            btnAnnulla.Click += new System.EventHandler(this.ConfermaClick);
+            btnAnnulla.Click += new System.EventHandler(this.AnnullaClick);
             txtFax.Location = new System.Drawing.Point(351, 99);
             txtFax.MaxLength = 20;
             txtFax.Name = "txtFax";

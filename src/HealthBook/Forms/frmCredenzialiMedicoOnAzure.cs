@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using log4net;
 using Beans;
-using Eu.Dedalus.MilleCommons.Utility;
 using MilleBridge;
 using MilleBridge.Adapter;
 using Utility;
@@ -338,7 +337,7 @@ namespace HealthBook.Forms
 
                     // The account is created only after the portal doctor record is written. If
                     // this call throws, the portal changes made above are kept.
-                    accountManager.CreateUserAccount(_user.Nome, _user.CodiceFiscale, _user.Cognome, txtPwd1.Text, txtUsername.Text, _webProxy);
+                    accountManager.CreateUser(_user.Nome, _user.CodiceFiscale, _user.Cognome, txtPwd1.Text, txtUsername.Text, _webProxy);
 
                     Cursor = Cursors.Default;
 
@@ -355,10 +354,9 @@ namespace HealthBook.Forms
 
                     MessageBox.Show(str, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
-                    string _unused;
-                    // The out value is discarded. The call runs with the new username and password
+                    // The token is discarded. The call runs with the new username and password
                     // just after the account is created.
-                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text, manageUserAccounts.CachingMode.ChechOnline, out _unused);
+                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text);
 
                     DialogResult = DialogResult.OK;
                     Close();

@@ -4,6 +4,7 @@ namespace HealthBook.Forms
     using System.Collections.Generic;
     using System.Windows.Forms;
     using MyHealthBook.Web.Api.Dto;
+    using HealthBook.Properties;
 
     public partial class frmDisattivaPazienti : Form
     {
@@ -99,7 +100,7 @@ namespace HealthBook.Forms
         {
             List<PatientDto4> list;
             MMGCheck check = new MMGCheck();
-            List<Beans.PazienteMW> patients = new List<Beans.PazienteMW>();
+            List<Beans.Paziente> patients = new List<Beans.Paziente>();
 
             try
             {
@@ -129,7 +130,7 @@ namespace HealthBook.Forms
 
                     if (p != null && (p.Decesso != null || p.MmgDataRevoca != null))
                     {
-                        Beans.PazienteMW bean = new Beans.PazienteMW();
+                        Beans.Paziente bean = new Beans.Paziente();
                         bean.IdMw = p.IdMw;
                         bean.Cognome = p.Cognome;
                         bean.Nome = p.Nome;
@@ -277,8 +278,7 @@ namespace HealthBook.Forms
             {
                 if (e.ColumnIndex == ((System.Windows.Forms.DataGridView)sender).Columns[lblDeathData.Name].Index)
                 {
-                    ((System.Windows.Forms.DataGridView)sender)
-                        .Rows[e.RowIndex].Cells[e.ColumnIndex].Value =
+                    e.Value =
                         ((Beans.Morte)((System.Windows.Forms.DataGridView)sender)
                             .Rows[e.RowIndex].Cells[txtDataMorte.Name].Value).Data.ToShortDateString();
                 }

@@ -40,7 +40,7 @@ namespace HealthBook.Forms
             this.chkEnableHealthFunc = new System.Windows.Forms.CheckBox();
             this.btnOk = new System.Windows.Forms.Button();
             this.btnSave = new System.Windows.Forms.Button();
-            this.grbPermessiUtente = new HealthBook.Forms.grbPermessi();
+            this.grbPermessiUtente = new HealthBook.grbPermessi();
             this.grpMessaging = new System.Windows.Forms.GroupBox();
             ((System.ComponentModel.ISupportInitialize)(this.picIcon)).BeginInit();
             this.gbxOtherSettings.SuspendLayout();

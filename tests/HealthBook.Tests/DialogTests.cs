@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using HealthBook.Forms;
+using HostStandIn;
+using MyHealthBook.Web.Api.Dto;
+using Xunit;
+using TipoUtente = Eu.Dedalus.MilleCommons.Beans.TipoUtente;
+
+namespace HealthBook.Tests
+{
+    /// <summary>The dialogs' own work, driven through their controls as the user does.</summary>
+    public class DialogTests
+    {
+        [Fact]
+        public void AggiungiAmbulatorioReturnsTheLocationTyped()
+        {
+            using (frmAggiungiAmbulatorio form = new frmAggiungiAmbulatorio())
+            {
+                form.Show();
+                Ui.Find<TextBox>(form, "txtNome").Text = "Studio Centro";
+                Ui.Find<TextBox>(form, "txtIndirizzo").Text = "Via Roma 1";
+                Ui.Find<Button>(form, "btnConferma").PerformClick();
+
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Equal("Studio Centro", form.Ambulatorio.name);
+                Assert.Equal("Via Roma 1", form.Ambulatorio.address);
+                Assert.Equal(string.Empty, form.Ambulatorio.description);
+            }
+        }
+
+        [Fact]
+        public void PermessiUtenteTurnsTheBoxesIntoThePermissions()
+        {
+            Ui.Host(TipoUtente.DELEGATO);
+            using (frmPermessiUtente form = new frmPermessiUtente(new Millennium.Millewin.Contract.Millewin(), false, false))
+            {
+                form.PermessiMedico = new List<Permesso> { new Permesso("PERMISSION_READ"), new Permesso(PermessiCustom.ShareIncreaseOption5) };
+                form.Show();
+                Ui.Pump();
+                Ui.Find<CheckBox>(form, "chkVaccinazioni").Checked = true;
+                List<string> asked = Ui.Answering(DialogResult.Yes, () => Ui.Find<Button>(form, "btnSave").PerformClick());
+
+                Assert.Single(asked);
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Equal(new[] { "PERMISSION_READ", "PERMISSION_MANAGE_VACCINATION", PermessiCustom.ShareIncreaseOption5 }, form.PermessiMedico.Select(p => p.Nome));
+            }
+        }
+
+        [Fact]
+        public void PermessiDescribeTheBoxEntered()
+        {
+            using (Form form = new Form())
+            {
+                grbPermessi permessi = new grbPermessi();
+                form.Controls.Add(permessi);
+                form.Show();
+                Label descrizione = Ui.Find<Label>(permessi, "lblDescrizione");
+
+                Ui.Find<CheckBox>(permessi, "chkTutti").Focus();
+                Ui.Pump();
+                Assert.StartsWith("- Puoi richiedere la ricetta elettronica", descrizione.Text);
+                Ui.Find<CheckBox>(permessi, "chkVaccinazioni").Focus();
+                Ui.Pump();
+                Assert.Equal("- Puoi modificare le vaccinazioni del paziente.", descrizione.Text);
+            }
+        }
+
+        [Fact]
+        public void ConsensoPazienteAcceptsOnlyOnceTicked()
+        {
+            using (frmConsensoPaziente form = new frmConsensoPaziente("http://127.0.0.1:9"))
+            {
+                form.Show();
+                Button ok = Ui.Find<Button>(form, "pictureBoxOk");
+                Assert.False(ok.Enabled);
+                Ui.Find<CheckBox>(form, "checkBoxAccetto").Checked = true;
+                ok.PerformClick();
+
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+        }
+
+        [Fact]
+        public void CambiaPasswordRefusesAWeakPassword()
+        {
+            using (FakeCloud cloud = new FakeCloud())
+            using (frmCambiaPassword form = new frmCambiaPassword(new Beans.IdMwUser("U1"), new global::Utility.DBConnectionParams(), null))
+            {
+                Ui.Host().Nation["M2HEmailSvcUrlBase|EN"] = cloud.Url;
+                HostData.Current.Options["U1|azure-username"] = "g.rossi@example.it";
+                form.Show();
+                Ui.Find<TextBox>(form, "txtControlCode").Text = "123456";
+                Ui.Find<Button>(form, "btnVerifyCode").PerformClick();
+                Ui.Find<TextBox>(form, "txtNewPassword").Text = "password1";
+                Ui.Find<TextBox>(form, "txtRepeatPassword").Text = "password1";
+                List<string> told = Ui.Answering(DialogResult.OK, () => Ui.Find<Button>(form, "btnSave").PerformClick());
+
+                Assert.Equal("g.rossi@example.it", Ui.Find<TextBox>(form, "txtUsername").Text);
+                Assert.StartsWith("GET /controlcode", Assert.Single(cloud.Calls));
+                Assert.Contains("almeno 8 caratteri", Assert.Single(told));
+                Assert.Equal(DialogResult.None, form.DialogResult);
+            }
+        }
+
+        [Fact]
+        public void CredenzialiMedicoStartFromTheSavedUsername()
+        {
+            Ui.Host().Options["U1|azure-username"] = "sso.rossi@example.it";
+            using (frmCredenzialiMedicoOnAzure form = new frmCredenzialiMedicoOnAzure(Ui.Auth("http://127.0.0.1:9/"), new Beans.IdMwUser("U1"), new global::Utility.DBConnectionParams(), null))
+            {
+                form.Show();
+
+                Assert.Equal("sso.rossi@example.it", Ui.Find<TextBox>(form, "txtEMail").Text);
+                Assert.Equal("sso.rossi@example.it", Ui.Find<TextBox>(form, "txtUsername").Text);
+                Assert.Equal(Ui.CfMedico, Ui.Find<TextBox>(form, "txtCF").Text);
+            }
+        }
+
+        [Fact]
+        public void DisattivaPazientiDeactivatesTheDeadAndRevoked()
+        {
+            HostData host = Ui.Host();
+            host.Registries["Radio lock"] = new List<string> { "P1", "P2" };
+            using (FakeCloud cloud = new FakeCloud())
+            using (frmDisattivaPazienti form = new frmDisattivaPazienti(Ui.Auth(cloud.Url), new global::Utility.DBConnectionParams(), new Millennium.Millewin.Contract.Millewin()))
+            {
+                cloud.Answers["GET /patients"] = "[{\"CodiceFiscale\":\"RSSMRA50A01H501U\"},{\"CodiceFiscale\":\"VRDLGU60B02F205Z\"},{\"CodiceFiscale\":\"BNCNNA70C43L219K\",\"Disabilitato\":true}]";
+                form.Show();
+                Ui.Pump();
+                DataGridView grid = Ui.Find<DataGridView>(form, "dataGridViewPazienti");
+                Assert.Equal(new[] { "RSSMRA50A01H501U" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["txtFiscalCode"].Value));
+
+                Ui.Find<Button>(form, "btnSelect").PerformClick();
+                List<string> told = Ui.Answering(DialogResult.Yes, () => Ui.Find<Button>(form, "BtnDisattivaCancel").PerformClick());
+
+                Assert.Equal(2, told.Count);
+                Assert.Contains("POST /patients/RSSMRA50A01H501U/deactivate ", cloud.Calls);
+                Assert.Equal(new[] { "P2" }, host.Registries["Radio lock"]);
+            }
+        }
+
+        [Fact]
+        public void InviaMessaggioSendsToOnePatientOrToAll()
+        {
+            Ui.Host();
+            using (FakeCloud cloud = new FakeCloud())
+            {
+                MMGAuthentication auth = Ui.Auth(cloud.Url);
+                using (frmInviaMessaggio form = new frmInviaMessaggio(auth, "VRDLGU60B02F205Z", new Beans.IdMwPatient("P2"), "Verdi Anna", null, new Millennium.Millewin.Contract.Millewin()))
+                {
+                    form.Show();
+                    Ui.Find<TextBox>(form, "txtMessaggio").Text = "Esami pronti";
+                    Ui.Find<Button>(form, "btnInvia").PerformClick();
+                    Assert.Equal(DialogResult.OK, form.DialogResult);
+                }
+                using (frmInviaMessaggio form = new frmInviaMessaggio(auth, null, new Millennium.Millewin.Contract.Millewin()))
+                {
+                    form.Show();
+                    Ui.Find<TextBox>(form, "txtMessaggio").Text = "Studio chiuso";
+                    Ui.Find<Button>(form, "btnInvia").PerformClick();
+                }
+
+                NotificationDto2[] sent = cloud.Calls.Select(c => Newtonsoft.Json.JsonConvert.DeserializeObject<NotificationDto2>(c.Substring("POST /notifications ".Length))).ToArray();
+                Assert.Equal(new[] { "VRDLGU60B02F205Z", null }, sent.Select(n => n.CodiceFiscale));
+                Assert.Equal(new[] { "Esami pronti", "Studio chiuso" }, sent.Select(n => n.Message));
+                Assert.Equal(System.DateTime.Today.AddDays(7), sent[1].EndDate);
+            }
+        }
+    }
+}
