@@ -1,6 +1,6 @@
 // Stand-in for the host program's contract (Millennium.Millewin.Contract.IMillewin) and logging
 // library (Millennium.Log): the host object hands HealthBook its logged user, options, registries
-// and patients from the host stand-in's data.
+// and patients from the host stand-in's data, and records what HealthBook asks of it there.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +25,9 @@ namespace Millennium.Millewin.Contract
         List<Beans.Paziente> GetPazientiPerRegistro(Beans.IdMwUser idUtente, string registro);
         void InserisciInRegistro(bool conferma, Beans.IdMwPatient idPaziente, string registro);
         void RimuoviDaRegistro(bool conferma, Beans.IdMwPatient idPaziente, string registro);
+        string GetIdPazienteByCodiceFiscale(string codiceFiscale);
+        void RiprescriviTerapia(string farmaco, string codiceMinsan, string posologia, string idPaziente, int confezioni, string idTerapia);
+        void ForzaControlloMessaggi();
     }
 
     /// <summary>The host object as the host creates it for its plug-ins.</summary>
@@ -134,6 +137,22 @@ namespace Millennium.Millewin.Contract
             {
                 Data.Registries[registro].Remove(idPaziente.IdStr);
             }
+        }
+
+        public string GetIdPazienteByCodiceFiscale(string codiceFiscale)
+        {
+            return HostData.Current.Patients.Find(p => p.CodiceFiscale == codiceFiscale)?.IdMw.IdStr;
+        }
+
+        /// <summary>Prescribes the therapy again to the patient: it goes in his record's prescriptions.</summary>
+        public void RiprescriviTerapia(string farmaco, string codiceMinsan, string posologia, string idPaziente, int confezioni, string idTerapia)
+        {
+            HostData.Current.Patients.Find(p => p.IdMw.IdEsa == idPaziente).Prescrizioni.Add(new Beans.Terapia { Id = idTerapia, Nome = farmaco, CodiceMinsan = codiceMinsan, Posologia = posologia, Quantita = confezioni.ToString() });
+        }
+
+        /// <summary>Asks the host to check its messages now; the stand-in has none to check.</summary>
+        public void ForzaControlloMessaggi()
+        {
         }
     }
 }

@@ -4,8 +4,6 @@ using System.IO;
 using System.Xml.Linq;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace HealthBook.Tests
 {
     /// <summary>

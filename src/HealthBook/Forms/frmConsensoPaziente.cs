@@ -1,12 +1,21 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using HealthBook.Utility;
+using MyHealthBook.Web.Api.Dto;
 
 namespace HealthBook.Forms
 {
   public class frmConsensoPaziente : Form
   {
     private string m_SiteUrl;
+    private List<ConsensoDto> m_Consensi;
+
+    /// <summary>
+    /// The details of the consents shown, given, once the user accepts them.
+    /// </summary>
+    public List<ConsensoRegistratoDetailDto> ConsensiDaRegistrare { get; private set; } = new List<ConsensoRegistratoDetailDto>();
     private System.ComponentModel.IContainer components = null;
     private WebBrowser webBrowserConsensoPaziente;
     private Button pictureBoxOk;
@@ -26,10 +35,23 @@ namespace HealthBook.Forms
       this.DialogResult = DialogResult.Cancel;
     }
 
+    /// <summary>
+    /// The consents a user is asked to accept; the page of the first one is shown.
+    /// </summary>
+    public frmConsensoPaziente(List<ConsensoDto> consensi, List<ConsensoRegistratoDto> consensiRegistrati, bool isAdult, bool collaborator, bool isTake)
+      : this(consensi[0].Url)
+    {
+      m_Consensi = consensi;
+    }
+
     private void pictureBoxOk_Click(object sender, EventArgs e)
     {
       if (checkBoxAccetto.Checked)
       {
+        if (m_Consensi != null)
+        {
+          ConsensiDaRegistrare = m_Consensi.SelectMany(c => c.Detail).Select(d => new ConsensoRegistratoDetailDto { Id = d.Id, Ordine = d.Ordine, Label = d.Label, Obbligatorio = d.Obbligatorio, DefaultValue = d.DefaultValue, MandatoryDate = d.MandatoryDate, Valore = true, DataRegistrazione = DateTime.Now }).ToList();
+        }
         this.DialogResult = DialogResult.OK;
         Close();
       }

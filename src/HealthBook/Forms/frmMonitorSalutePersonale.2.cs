@@ -97,7 +97,7 @@ namespace HealthBook.Forms
             // empty list.
             if (consensiList.Count > 0)
             {
-                frmConsenso consenso = new frmConsenso(consensiList, consensiRegistratiList, isAdult, collaborator, isTake);
+                frmConsensoPaziente consenso = new frmConsensoPaziente(consensiList, consensiRegistratiList, isAdult, collaborator, isTake);
                 consenso.TopMost = true;
                 // Cancel means the user refused, so false tells the caller to stop; the out list
                 // stays empty in that case.
