@@ -133,6 +133,9 @@ namespace HealthBook
 
             dataGridViewAmbulatorio.RowPrePaint += DataGridView_RowPrePaint2;
             dataGridViewAmbulatorio.RowHeadersVisible = false;
+            // Under Mono a grid makes its columns from the data when its window is made, and
+            // makes none once AutoGenerateColumns is off: the windows are made first.
+            IntPtr handle = dataGridViewAmbulatorio.Handle;
 
             caricaDatiUtenteAmbulatorio();
             dataGridViewAmbulatorio.Refresh();
@@ -159,6 +162,7 @@ namespace HealthBook
 
             dataGridViewMessaggiPaziente.RowPrePaint += DataGridView_RowPrePaint;
             dataGridViewMessaggiPaziente.RowHeadersVisible = false;
+            handle = dataGridViewMessaggiPaziente.Handle;
 
             caricaDatiMessaggi();
             dataGridViewMessaggiPaziente.Refresh();

@@ -104,6 +104,9 @@ namespace HealthBook
             dgvPendenze.DataSource = bsPendenze;
             dgvPendenze.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             dgvPendenze.RowPrePaint += new DataGridViewRowPrePaintEventHandler(OnClick_ManageForceDisplayingOfLastUsedColumns);
+            // Under Mono the grid makes its columns from the data when its window is made, and
+            // makes none once AutoGenerateColumns is off: the window is made first.
+            IntPtr handle = dgvPendenze.Handle;
 
             impostaDGColumns();
 

@@ -435,8 +435,6 @@ namespace HealthBook.Forms
             {
                 treeView.SelectedNode.BackColor = System.Drawing.Color.White;
                 treeView.Refresh();
-                // The previous node's highlight is reset before the new node becomes selected.
-                treeView.SelectedNode = e.Node;
             }
         }
 
