@@ -42,7 +42,23 @@ namespace CloudServer
         {
             State state = JsonConvert.DeserializeObject<State>(File.ReadAllText(path));
             state.GenerateSlots(DateTime.Today);
+            state.NameSenders();
             return state;
+        }
+
+        /// <summary>Each request the patients sent names them and their doctor, and is received
+        /// when it was sent.</summary>
+        private void NameSenders()
+        {
+            foreach (PatientRecord patient in Patients)
+            {
+                string name = patient.Dto.Cognome + " " + patient.Dto.Nome;
+                DoctorDto2 doctor = FindDoctor(patient.DoctorCf)?.Dto;
+                string doctorName = doctor == null ? null : doctor.Cognome + " " + doctor.Nome;
+                patient.Messaggi.ForEach(m => { m.Mittente = name; m.NomeMedico = doctorName; m.DataRichiesta = m.DataInserimento; });
+                patient.Prescrizioni.ForEach(m => { m.NomePaziente = name; m.NomeMedico = doctorName; m.DataRichiesta = m.DataInserimento; });
+                patient.Appuntamenti.ForEach(m => { m.Nominativo = name; m.NomeMedico = doctorName; m.DataRichiesta = m.DataInserimento; });
+            }
         }
 
         public string NewId()
