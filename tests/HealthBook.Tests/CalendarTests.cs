@@ -45,7 +45,7 @@ namespace HealthBook.Tests
         [Fact]
         public void SurgeriesOfTheDoctor()
         {
-            XElement surgeries = Cloud.Xml(plugin.ListaAmbulatori(Doctor));
+            XElement surgeries = Cloud.Xml(Host.Program.Call(plugin, "ListaAmbulatori", new[] { Doctor }));
             Assert.Equal(new[] { "Studio Via Roma", "Studio Piazza Verdi" }, surgeries.Elements("AMBULATORIO").Select(a => (string)a.Attribute("descrizione")));
         }
 
