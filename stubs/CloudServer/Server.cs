@@ -6,6 +6,7 @@
 //   /token                            sign-in tokens (AccountService); MSAL's own requests go
 //                                     over HTTPS to SignInService
 //   /rgregole                         redirect service (RedirectService)
+//   /site/...                         the site: the files attached to the patients' messages
 //   /fhir/...                         FHIR calendar (CalendarFhir) and its licence, organization
 //                                     and location calls (CalendarInfo)
 //   /calendar-api/...                 the calendar's web API (CalendarWebApi)
@@ -263,6 +264,11 @@ namespace CloudServer
             if (root.Is("POST", "rgregole"))
             {
                 return _redirect.Handle(root);
+            }
+            string document;
+            if (http.HttpMethod == "GET" && State.Documents.TryGetValue(path, out document))
+            {
+                return Response.Text(document);
             }
             if (root.Is("GET", "api", "Dto", "GetWritableRootDtos"))
             {

@@ -35,6 +35,9 @@ namespace CloudServer
         public Dictionary<string, string> ControlCodes = new Dictionary<string, string>();
         /// <summary>Refresh tokens handed to MSAL, with the login they renew.</summary>
         public Dictionary<string, string> RefreshTokens = new Dictionary<string, string>();
+        /// <summary>Files the patients attached to their messages: text, keyed by the path of
+        /// the site where the message's Document.Url puts them.</summary>
+        public Dictionary<string, string> Documents = new Dictionary<string, string>();
         /// <summary>Parameters of each RECALL_CALLONSINGLE_FUNC the redirect service received.</summary>
         public List<List<string>> RecallCalls = new List<List<string>>();
 
@@ -244,24 +247,40 @@ namespace CloudServer
             {
                 MeasureAnswer answer;
                 MeasureAnswers.TryGetValue(m.GUID, out answer);
-                return new Measure { GUID = m.GUID, DataRilevazione = m.DataRilevazione, Nota = m.Nota, NotaMedico = m.NotaMedico, Accettata = answer?.Accettata, DataRisposta = answer?.DataRisposta };
+                return new Measure { GUID = m.GUID, Automisurazione = true, DataRilevazione = m.DataRilevazione, Nota = Describe(m), NotaMedico = m.NotaMedico, Accettata = answer?.Accettata, DataRisposta = answer?.DataRisposta };
             }).ToList();
         }
 
-        /// <summary>The app measures that pass the filter, in the lists they came in.</summary>
+        /// <summary>A measure as the pending list describes it: its kind, its values and the
+        /// patient's note ("PA: 148/92 - A riposo").</summary>
+        public static string Describe(Misura m)
+        {
+            string values = m is PA pa ? "PA: " + pa.Massima + "/" + pa.Minima
+                : m is BMI bmi ? "BMI: " + bmi.Peso + " kg, " + bmi.Altezza + " m, " + bmi.IndiceBMI
+                : m is Glicemia g ? "GLICEMIA: " + g.Glucosio
+                : m is FC fc ? "FC: " + fc.Frequenza
+                : m is INR inr ? "INR: " + inr.Valore
+                : m is Temperatura t ? "TEMPERATURA: " + t.Valore
+                : m is FR fr ? "FR: " + fr.Valore
+                : "SPO2: " + ((SPO2)m).Valore;
+            return string.IsNullOrEmpty(m.Nota) ? values : values + " - " + m.Nota;
+        }
+
+        /// <summary>The app measures that pass the filter, in the lists they came in; a kind the
+        /// patient never measured comes as an empty list.</summary>
         public MisuraDto FilterMeasures(Func<Misura, bool> keep)
         {
             MisuraDto m = AppMeasures;
             return new MisuraDto
             {
-                BMIS = m.BMIS?.Where(x => keep(x)).ToList(),
-                FCS = m.FCS?.Where(x => keep(x)).ToList(),
-                PAS = m.PAS?.Where(x => keep(x)).ToList(),
-                Glicemie = m.Glicemie?.Where(x => keep(x)).ToList(),
-                INRS = m.INRS?.Where(x => keep(x)).ToList(),
-                Temperature = m.Temperature?.Where(x => keep(x)).ToList(),
-                FRS = m.FRS?.Where(x => keep(x)).ToList(),
-                SPO2S = m.SPO2S?.Where(x => keep(x)).ToList()
+                BMIS = (m.BMIS ?? new List<BMI>()).Where(x => keep(x)).ToList(),
+                FCS = (m.FCS ?? new List<FC>()).Where(x => keep(x)).ToList(),
+                PAS = (m.PAS ?? new List<PA>()).Where(x => keep(x)).ToList(),
+                Glicemie = (m.Glicemie ?? new List<Glicemia>()).Where(x => keep(x)).ToList(),
+                INRS = (m.INRS ?? new List<INR>()).Where(x => keep(x)).ToList(),
+                Temperature = (m.Temperature ?? new List<Temperatura>()).Where(x => keep(x)).ToList(),
+                FRS = (m.FRS ?? new List<FR>()).Where(x => keep(x)).ToList(),
+                SPO2S = (m.SPO2S ?? new List<SPO2>()).Where(x => keep(x)).ToList()
             };
         }
 
