@@ -183,12 +183,14 @@ namespace MilleBridge.Adapter
         }
 
         /// <summary>The patient with that codice fiscale among those the user works on: his
-        /// own, or those of the doctors he works for.</summary>
+        /// own, or those of the doctors he works for. Read as from the database: a copy, which
+        /// the caller may change without changing the record.</summary>
         public Beans.PazienteMW GetPazienteByCodiceFiscale(string idUtente, string codiceFiscale)
         {
             Beans.User utente = HostData.Current.FindUser(u => u.IdMw.IdStr == idUtente);
-            return HostData.Current.Patients.Find(p => p.CodiceFiscale == codiceFiscale
+            Beans.PazienteMW paziente = HostData.Current.Patients.Find(p => p.CodiceFiscale == codiceFiscale
                 && utente != null && (p.CfTitolare == utente.CodiceFiscale || utente.TitolariAssociati.Contains(p.CfTitolare)));
+            return paziente == null ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<Beans.PazienteMW>(Newtonsoft.Json.JsonConvert.SerializeObject(paziente));
         }
 
         public void Store(Beans.Rilevazione rilevazione)
