@@ -24,4 +24,4 @@ done
 
 export HEALTHBOOK_CLOUD="http://127.0.0.1:$port" HEALTHBOOK_SIGNIN="localhost:$signin_port"
 cd "$root/stubs/Host/bin/Debug/net48"
-mono Host.exe "$@"
+mono Millennium.Millegpi.exe "$@"
