@@ -348,7 +348,9 @@ namespace HealthBook.Forms
                 this.splitContainer.SplitterDistance = (int)textSize.Width + 50;
             }
             this.CodFiscPazSelezionato = save_pazienteSelezionato;
-            this.CodFiscMedSelezionato = save_medicoSelezionato;
+            // On the first build no doctor was selected yet: the one the single-doctor selection
+            // above just showed stays selected, so his page's commands find him.
+            this.CodFiscMedSelezionato = save_medicoSelezionato ?? CodFiscMedSelezionato;
             if (!string.IsNullOrEmpty(CodFiscPazSelezionato))
             {
                 expandPatientNode(CodFiscPazSelezionato,true);
