@@ -27,7 +27,41 @@ namespace HealthBook.Tests
             {
                 Server.State = CloudServer.State.Load(Path.Combine(Dir, "data.json"));
             }
+            // What the plug-in keeps for its host process: whether each user has an account, and
+            // the users' cloud sign-ins.
+            SalutePersonale._userExistence.Clear();
+            SalutePersonale._mmgAuthList.Clear();
             return Host.Program.Start(Path.Combine(Dir, "hostdata.json"), Server.Url.TrimEnd('/'), Server.SignIn.Authority);
+        }
+
+        /// <summary>Another host user signs in to the host, as that type of user; the host's
+        /// single sign-on session is then his.</summary>
+        public static void SignIn(string userId, Eu.Dedalus.MilleCommons.Beans.TipoUtente tipo)
+        {
+            HostStandIn.HostData host = HostStandIn.HostData.Current;
+            Beans.User user = host.FindUser(u => u.IdMw.IdStr == userId);
+            user.Tipo = tipo;
+            host.LoggedUserId = userId;
+            using (System.Net.WebClient client = new System.Net.WebClient())
+            {
+                client.Headers[System.Net.HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                string form = "grant_type=password&username=" + Uri.EscapeDataString(user.Email) + "&password=" + Uri.EscapeDataString(Server.State.AccountByCf(user.CodiceFiscale).Password);
+                host.SSOToken = (string)Newtonsoft.Json.Linq.JObject.Parse(client.UploadString(Server.Url + "token", form))["access_token"];
+            }
+        }
+
+        /// <summary>
+        /// A process under the host program's name. The plug-in looks for it among the running
+        /// processes before it opens a patient in the host; with the host stand-in it runs inside
+        /// that process (Millennium.Millegpi.exe), but the tests run it inside the test host's.
+        /// </summary>
+        public static Process RunHost()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "healthbook-tests-host");
+            Directory.CreateDirectory(folder);
+            string program = Path.Combine(folder, "Millennium.Millegpi");
+            File.Copy("/bin/sleep", program, true);
+            return Process.Start(new ProcessStartInfo(program, "60") { UseShellExecute = false });
         }
 
         /// <summary>The sign-in certificate, made (and trusted by Mono) when missing.</summary>

@@ -58,6 +58,31 @@ namespace HealthBook.Tests
             }
         }
 
+        /// <summary>A click of the left mouse button at that point of the control, posted as the
+        /// window system posts it (Mono's XplatUI message queue): for what only a mouse click
+        /// raises, such as a grid's cell content click.</summary>
+        public static void Click(Control control, System.Drawing.Point point)
+        {
+            Type xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+            Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            MethodInfo send = xplatUI.GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Single(m => m.Name == "SendMessage" && m.GetParameters().Length == 4);
+            IntPtr position = (IntPtr)((point.Y << 16) | point.X);
+            send.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, 0x201), (IntPtr)1, position });
+            send.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, 0x202), IntPtr.Zero, position });
+            Pump();
+        }
+
+        /// <summary>Lets the UI thread work until the condition holds, ten seconds at most.</summary>
+        public static void Until(Func<bool> condition)
+        {
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < 10)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
         /// <summary>Runs the action answering every message box it opens; returns their texts.</summary>
         public static List<string> Answering(DialogResult answer, Action action)
         {
