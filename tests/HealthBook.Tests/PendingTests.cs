@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CloudServer;
+using HealthBook.Forms;
+using HostStandIn;
+using MyHealthBook.Web.Api.Dto;
+using Xunit;
+using DtoMessage = MyHealthBook.Web.Api.Dto.Message;
+
+namespace HealthBook.Tests
+{
+    /// <summary>A patient's pending items in panelPendenze, as the tree opens it.</summary>
+    public class PendingTests : Window
+    {
+        private PatientRecord VerdiOnCloud
+        {
+            get { return Cloud.Server.State.Patients.Find(p => p.Dto.CodiceFiscale == Verdi); }
+        }
+
+        private panelPendenze Pending(string kind)
+        {
+            return (panelPendenze)Select(kind + "|" + Verdi);
+        }
+
+        private static DataGridView Grid(panelPendenze panel)
+        {
+            return Ui.Find<DataGridView>(panel, "dgvPendenze");
+        }
+
+        /// <summary>Selects the grid's row whose item matches, as a click on it does.</summary>
+        private static void Row<T>(panelPendenze panel, Func<T, bool> match)
+        {
+            DataGridView grid = Grid(panel);
+            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => match((T)r.DataBoundItem));
+            grid.CurrentCell = row.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            row.Selected = true;
+            Ui.Pump();
+        }
+
+        [Fact]
+        public void EachKindListsTheItemsToAnswer()
+        {
+            Open();
+
+            Assert.Equal(new[] { 2, 1, 1, 2 }, new[] { "messaggio", "prescrizione", "appuntamento", "misura" }.Select(kind => Grid(Pending(kind)).Rows.Count));
+        }
+
+        [Fact]
+        public void FiltersShowTheHistoryTheAssignmentsAndOneKindOfMeasure()
+        {
+            VerdiOnCloud.Messaggi.Add(new DtoMessage { MessaggioID = "msg-110", Stato = "Risposto", Messaggio = "Assegnazione appuntamento", DataInserimento = DateTime.Today.AddDays(-2) });
+            VerdiOnCloud.Messaggi.Add(new DtoMessage { MessaggioID = "msg-111", Stato = "Risposto", Messaggio = "Grazie", DataInserimento = DateTime.Today.AddDays(-90) });
+            Open();
+
+            panelPendenze messages = Pending("messaggio");
+            Ui.Find<RadioButton>(messages, "rbStorico").Checked = true;
+            Ui.Pump();
+            Assert.Equal(3, Grid(messages).Rows.Count);
+            Ui.Find<RadioButton>(messages, "rbAssegnazioni").Checked = true;
+            Ui.Pump();
+            Assert.Equal("msg-110", ((DtoMessage)Assert.Single(Grid(messages).Rows.Cast<DataGridViewRow>()).DataBoundItem).MessaggioID);
+
+            panelPendenze measures = Pending("misura");
+            Ui.Find<ComboBox>(measures, "cmbTipoMisura").SelectedValue = "GLICEMIA";
+            Ui.Pump();
+            Assert.StartsWith("GLICEMIA: 126", ((Measure)Assert.Single(Grid(measures).Rows.Cast<DataGridViewRow>()).DataBoundItem).Nota);
+        }
+
+        /// <summary>A message of Verdi's with a file attached on the site.</summary>
+        private void MessageWithAttachment()
+        {
+            VerdiOnCloud.Messaggi.Add(new DtoMessage { MessaggioID = "msg-120", Stato = "In attesa", Messaggio = "Le mando il referto", DataInserimento = DateTime.Now, Document = new Document { Filename = "referto.txt", Url = "/site/documenti/msg-120/referto.txt" } });
+            Cloud.Server.State.Documents["/site/documenti/msg-120/referto.txt"] = "Emocromo nella norma";
+        }
+
+        [Fact]
+        public void AnAnswerReachesThePatientAndTheAttachmentTheRecord()
+        {
+            MessageWithAttachment();
+            Open();
+            panelPendenze panel = Pending("messaggio");
+            Row<DtoMessage>(panel, m => m.MessaggioID == "msg-120");
+            Ui.Find<TextBox>(panel, "txtRisposta").Text = "Ricevuto, grazie.";
+
+            List<string> told = new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
+
+            DtoMessage answered = VerdiOnCloud.Messaggi.Find(m => m.MessaggioID == "msg-120");
+            Assert.Equal(new[] { "Risposto", "Ricevuto, grazie." }, new[] { answered.Stato, answered.Risposta });
+            Assert.Equal("Messaggi: 2 nuovi", Node("messaggio|" + Verdi).Text);
+            Assert.Equal(9 - 1, monitor.PendenzeTotaliPerMedico(Rossi));
+            Assert.Equal("Vuoi scaricare l'allegato ?", told[0]);
+            Beans.Allegato filed = Assert.Single(HostData.Current.Patients.Find(p => p.CodiceFiscale == Verdi).Allegati);
+            Assert.Equal("referto.txt_allegato", filed.Annotazione);
+            Assert.EndsWith("Emocromo nella norma", File.ReadAllText(filed.FullPathName));
+        }
+
+        [Fact]
+        public void TheAttachmentsIconDownloadsItToOpen()
+        {
+            MessageWithAttachment();
+            Open();
+            panelPendenze panel = Pending("messaggio");
+            Row<DtoMessage>(panel, m => m.MessaggioID == "msg-120");
+            string downloaded = Path.Combine(Path.GetTempPath(), "referto.txt");
+            File.Delete(downloaded);
+
+            DataGridView grid = Grid(panel);
+            Rectangle icon = grid.GetCellDisplayRectangle(grid.Columns["btnVediNote"].Index, grid.CurrentRow.Index, false);
+            new Script().Run(() => Ui.Click(grid, new Point(icon.X + icon.Width / 2, icon.Y + icon.Height / 2)));
+
+            // Then it goes to the desktop's application for the file (none here).
+            Assert.Equal("Emocromo nella norma", File.ReadAllText(downloaded));
+        }
+
+        [Fact]
+        public void ARefusalReachesThePatient()
+        {
+            Open();
+            panelPendenze panel = Pending("appuntamento");
+            Row<AppointmentRequest>(panel, a => a.RichiestaID == "ap-301");
+            Ui.Find<TextBox>(panel, "txtRisposta").Text = "Agenda piena, richiami lunedi'.";
+
+            new Script().Run(() => Ui.Find<Button>(panel, "btnAnnulla").PerformClick());
+
+            AppointmentRequest refused = VerdiOnCloud.Appuntamenti.Single();
+            Assert.False(refused.Accettata);
+            Assert.Equal("Agenda piena, richiami lunedi'.", refused.Risposta);
+        }
+
+        [Fact]
+        public void AnAcceptedPrescriptionIsPrescribedInTheHost()
+        {
+            HostData.Current.CurrentPatientId = "101";
+            Open();
+            panelPendenze panel = Pending("prescrizione");
+            Row<PrescriptionRequest>(panel, p => p.RichiestaID == "pr-201");
+
+            new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
+
+            Assert.True(VerdiOnCloud.Prescrizioni.Single().Accettata);
+            Beans.Terapia prescribed = Assert.Single(HostData.Current.Patients.Find(p => p.CodiceFiscale == Verdi).Prescrizioni);
+            Assert.Equal("033475016", prescribed.CodiceMinsan);
+            Assert.Equal("2", prescribed.Quantita);
+        }
+
+        [Fact]
+        public void AnAcceptedMeasureIsWrittenInTheHostsRecord()
+        {
+            Open();
+            panelPendenze panel = Pending("misura");
+            Row<Measure>(panel, m => m.Nota.StartsWith("PA:"));
+            Ui.Find<TextBox>(panel, "txtRisposta").Text = "Valori da ricontrollare";
+
+            List<string> told = new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
+
+            Assert.Equal("Inviare i dati al medico ospedaliero via email?", told[0]);
+            Assert.True(VerdiOnCloud.MeasureAnswers["9a7c2f10-5d1e-4a8b-9c3e-000000000001"].Accettata);
+            Beans.Pressione written = HostData.Current.Patients.Find(p => p.CodiceFiscale == Verdi).Pressioni.Last();
+            Assert.Equal(new[] { "148", "92" }, new[] { written.Massima, written.Minima });
+            Assert.Equal(new DateTime(2026, 12, 11, 7, 45, 0), written.DataEsecuzione);
+        }
+
+        [Fact]
+        public void TheDoctorWritesToThePatient()
+        {
+            Open();
+            panelPendenze panel = Pending("messaggio");
+
+            new Script().Then<frmInviaMessaggio>(form =>
+            {
+                Ui.Find<TextBox>(form, "txtMessaggio").Text = "Gli esami sono pronti.";
+                Ui.Find<Button>(form, "btnInvia").PerformClick();
+            }).Run(() => Ui.Find<Button>(panel, "btnInviaMessaggio").PerformClick());
+
+            NotificationDto2 sent = Cloud.Server.State.Notifications.Last().Dto;
+            Assert.Equal(new[] { Verdi, "Gli esami sono pronti." }, new[] { sent.CodiceFiscale, sent.Message });
+        }
+    }
+}
