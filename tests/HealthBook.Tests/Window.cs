@@ -71,12 +71,18 @@ namespace HealthBook.Tests
             return (ContextMenuStrip)monitor.GetType().GetField("contextMenuStrip1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(monitor);
         }
 
+        /// <summary>The window's polling timer, when it has one.</summary>
+        protected System.Timers.Timer PollingTimer()
+        {
+            return (System.Timers.Timer)typeof(frmMonitorSalutePersonale).GetField("_timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(monitor);
+        }
+
         /// <summary>The polling timer elapses, as its own callback does; then the window works
         /// until the condition holds.</summary>
         protected void Tick(Func<bool> until)
         {
             BindingFlags field = BindingFlags.NonPublic | BindingFlags.Instance;
-            System.Timers.Timer timer = (System.Timers.Timer)typeof(frmMonitorSalutePersonale).GetField("_timer", field).GetValue(monitor);
+            System.Timers.Timer timer = PollingTimer();
             TimerCallback elapse = (TimerCallback)typeof(System.Timers.Timer).GetField("callback", field).GetValue(timer);
             elapse(typeof(System.Timers.Timer).GetField("cookie", field).GetValue(timer));
             Ui.Until(until);
