@@ -61,6 +61,33 @@ namespace HealthBook.Tests
         }
 
         [Fact]
+        public void RefreshingAPatientShowsWhatTheCloudHolds()
+        {
+            Open();
+            Select("P|" + Verdi);
+            OnCloud(Verdi).Dto.Permessi = new List<Permesso> { new Permesso("PERMISSION_SHOW") };
+
+            Item("toolStripMenuItem_aggiorna").PerformClick();
+
+            Assert.Contains("Permessi: PERMISSION_SHOW", Ui.Find<TextBox>(RightPanel(), "txtDettagli").Text);
+        }
+
+        [Fact]
+        public void TheToolbarUpdatesTheRecordWithTheProblemsThePortalKeeps()
+        {
+            OnCloud(Verdi).Dto.Problemi = new List<Problema> { new Problema { CodiceInterno = "25000", Icd9 = "250.00" } };
+            Open();
+            Select("P|" + Verdi);
+
+            List<string> told = new Script().Run(() => Item("toolStripButton_aggiorna").PerformClick());
+
+            PatientDto4 sent = OnCloud(Verdi).Dto;
+            Assert.Equal(new[] { "250.00" }, sent.Problemi.Select(p => p.Icd9));
+            Assert.Equal("Ramipril 5 mg", sent.TerapieCroniche.Single().Nome);
+            Assert.Equal(new[] { "Sincronizzazione effettuata." }, told);
+        }
+
+        [Fact]
         public void ThePatientsPermissionsChangeAndTheRegistryFollowsTheCloud()
         {
             HostData.Current.Registries[Registry].Add("105");
