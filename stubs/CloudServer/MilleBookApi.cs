@@ -331,6 +331,7 @@ namespace CloudServer
                 throw new HttpError(404, "Patient not found: " + dto.CodiceFiscale);
             }
             dto.Id = State.Notifications.Select(n => n.Dto.Id).DefaultIfEmpty(0).Max() + 1;
+            dto.DateInserted = DateTime.Now;
             State.Notifications.Add(new NotificationRecord { DoctorCf = doctor.Dto.CodiceFiscale, Dto = dto });
             return Response.Json(dto);
         }

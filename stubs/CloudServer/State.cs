@@ -247,7 +247,7 @@ namespace CloudServer
             {
                 MeasureAnswer answer;
                 MeasureAnswers.TryGetValue(m.GUID, out answer);
-                return new Measure { GUID = m.GUID, Automisurazione = true, DataRilevazione = m.DataRilevazione, Nota = Describe(m), NotaMedico = m.NotaMedico, Accettata = answer?.Accettata, DataRisposta = answer?.DataRisposta };
+                return new Measure { GUID = m.GUID, Automisurazione = true, DataRichiesta = m.DataRilevazione, DataRilevazione = m.DataRilevazione, Nota = Describe(m), NotaMedico = m.NotaMedico, Accettata = answer?.Accettata, DataRisposta = answer?.DataRisposta };
             }).ToList();
         }
 
