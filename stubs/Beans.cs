@@ -16,7 +16,6 @@ namespace Eu.Dedalus.MilleCommons.Beans
         MEDICO_SOST,
         SECRETARIO,
         INFERMIERE,
-        DELEGATO,
         ASSISTENTE,
         TEST,
         SEGRETARIA = SECRETARIO
@@ -35,7 +34,8 @@ namespace Eu.Teltaza.MilleCommons.Beans
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente SECRETARIO = Eu.Dedalus.MilleCommons.Beans.TipoUtente.SECRETARIO;
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente MMG = Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO;
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente CAREGIVER = Eu.Dedalus.MilleCommons.Beans.TipoUtente.SECRETARIO;
-        public const Eu.Dedalus.MilleCommons.Beans.TipoUtente Delegato = Eu.Dedalus.MilleCommons.Beans.TipoUtente.DELEGATO;
+        /// <summary>The doctor who holds the patients, whom his collaborators work for.</summary>
+        public const Eu.Dedalus.MilleCommons.Beans.TipoUtente Delegato = Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO;
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente Collaboratore = Eu.Dedalus.MilleCommons.Beans.TipoUtente.ASSISTENTE;
         public const Eu.Dedalus.MilleCommons.Beans.TipoUtente Collaudo = Eu.Dedalus.MilleCommons.Beans.TipoUtente.TEST;
     }

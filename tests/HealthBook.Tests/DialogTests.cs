@@ -32,7 +32,7 @@ namespace HealthBook.Tests
         [Fact]
         public void PermessiUtenteTurnsTheBoxesIntoThePermissions()
         {
-            Ui.Host(TipoUtente.DELEGATO);
+            Ui.Host(TipoUtente.MEDICO);
             using (frmPermessiUtente form = new frmPermessiUtente(new Millennium.Millewin.Contract.Millewin(), false, false))
             {
                 form.PermessiMedico = new List<Permesso> { new Permesso("PERMISSION_READ"), new Permesso(PermessiCustom.ShareIncreaseOption5) };

@@ -90,9 +90,8 @@ namespace HealthBook.Tests
         }
 
         [Fact]
-        public void TheDelegateSavesTheDoctorsPermissions()
+        public void TheDoctorSavesHisPermissions()
         {
-            Cloud.SignIn("2", Eu.Dedalus.MilleCommons.Beans.TipoUtente.DELEGATO);
             Open();
             panelMedico page = Page();
 
