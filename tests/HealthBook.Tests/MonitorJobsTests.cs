@@ -97,6 +97,8 @@ namespace HealthBook.Tests
         {
             Open();
 
+            Item("toolStripMenuItem_cerca").PerformClick();
+            Assert.True(Item("toolStripTextBox_cerca").Visible);
             ((ToolStripTextBox)Item("toolStripTextBox_cerca")).Text = "bian";
             Ui.Pump();
 

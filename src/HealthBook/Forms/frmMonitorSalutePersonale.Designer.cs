@@ -28,6 +28,7 @@ namespace HealthBook.Forms
             this.toolStripSeparator6 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripSeparator15 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripDropDownButton_altro = new System.Windows.Forms.ToolStripDropDownButton();
+            this.toolStripMenuItem_cerca = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem_arruola = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem_disattivaPazienti = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem_invia_messaggi = new System.Windows.Forms.ToolStripMenuItem();
@@ -165,6 +166,7 @@ namespace HealthBook.Forms
             // 
             this.toolStripDropDownButton_altro.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
             this.toolStripDropDownButton_altro.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.toolStripMenuItem_cerca,
             this.toolStripMenuItem_arruola,
             this.toolStripMenuItem_disattivaPazienti,
             this.toolStripMenuItem_invia_messaggi,
@@ -181,6 +183,13 @@ namespace HealthBook.Forms
             this.toolStripDropDownButton_altro.Name = "toolStripDropDownButton_altro";
             this.toolStripDropDownButton_altro.Size = new System.Drawing.Size(29, 22);
             this.toolStripDropDownButton_altro.ToolTipText = "Altre funzioni";
+            // 
+            // toolStripMenuItem_cerca
+            // 
+            this.toolStripMenuItem_cerca.Name = "toolStripMenuItem_cerca";
+            this.toolStripMenuItem_cerca.Size = new System.Drawing.Size(285, 22);
+            this.toolStripMenuItem_cerca.Text = "Cerca paziente";
+            this.toolStripMenuItem_cerca.Click += new System.EventHandler(this.toolStripButton_cerca_Click);
             // 
             // toolStripMenuItem_arruola
             // 
@@ -487,6 +496,7 @@ namespace HealthBook.Forms
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator6;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator15;
         private System.Windows.Forms.ToolStripDropDownButton toolStripDropDownButton_altro;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_cerca;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_arruola;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_disattivaPazienti;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_invia_messaggi;
