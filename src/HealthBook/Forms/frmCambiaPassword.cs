@@ -186,10 +186,10 @@ namespace HealthBook.Forms
                 {
                     sam.ChangePwd(txtUsername.Text, txtNewPassword.Text, txtControlCode.Text, webProxy);
                     MessageBox.Show(Resources.frmCambioPassword_msgOK, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    // The token is requested only after ChangePwd returns, using the new password.
-                    // If ChangePwd throws, AzureToken keeps its previous value and the dialog
-                    // stays open.
-                    AzureToken = sam.GetAccessTokenByUserAndPwd(txtUsername.Text, txtNewPassword.Text);
+                    // The token is requested only after ChangePwd returns, using the new password,
+                    // with Force_cleaning. If ChangePwd throws, AzureToken keeps its previous
+                    // value and the dialog stays open.
+                    AzureToken = sam.GetAccessTokenByUserAndPwd(txtUsername.Text, txtNewPassword.Text, manageUserAccounts.CachingMode.Force_cleaning, out _);
 
                     // Callers should read AzureToken only when the result is OK; on Cancel it has
                     // not been set here.

@@ -354,9 +354,10 @@ namespace HealthBook.Forms
 
                     MessageBox.Show(str, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
-                    // The token is discarded. The call runs with the new username and password
+                    string _unused;
+                    // The out value is discarded. The call runs with the new username and password
                     // just after the account is created.
-                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text);
+                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text, manageUserAccounts.CachingMode.ChechOnline, out _unused);
 
                     DialogResult = DialogResult.OK;
                     Close();
