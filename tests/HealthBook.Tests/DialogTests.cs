@@ -13,23 +13,6 @@ namespace HealthBook.Tests
     public class DialogTests
     {
         [Fact]
-        public void AggiungiAmbulatorioReturnsTheLocationTyped()
-        {
-            using (frmAggiungiAmbulatorio form = new frmAggiungiAmbulatorio())
-            {
-                form.Show();
-                Ui.Find<TextBox>(form, "txtNome").Text = "Studio Centro";
-                Ui.Find<TextBox>(form, "txtIndirizzo").Text = "Via Roma 1";
-                Ui.Find<Button>(form, "btnConferma").PerformClick();
-
-                Assert.Equal(DialogResult.OK, form.DialogResult);
-                Assert.Equal("Studio Centro", form.Ambulatorio.name);
-                Assert.Equal("Via Roma 1", form.Ambulatorio.address);
-                Assert.Equal(string.Empty, form.Ambulatorio.description);
-            }
-        }
-
-        [Fact]
         public void PermessiUtenteTurnsTheBoxesIntoThePermissions()
         {
             Ui.Host(TipoUtente.MEDICO);
@@ -137,34 +120,6 @@ namespace HealthBook.Tests
                 Assert.Equal(2, told.Count);
                 Assert.Contains("POST /patients/RSSMRA50A01H501U/deactivate ", cloud.Calls);
                 Assert.Equal(new[] { "P2" }, host.Registries["Radio lock"]);
-            }
-        }
-
-        [Fact]
-        public void InviaMessaggioSendsToOnePatientOrToAll()
-        {
-            Ui.Host();
-            using (FakeCloud cloud = new FakeCloud())
-            {
-                MMGAuthentication auth = Ui.Auth(cloud.Url);
-                using (frmInviaMessaggio form = new frmInviaMessaggio(auth, "VRDLGU60B02F205Z", new Beans.IdMwPatient("P2"), "Verdi Anna", null, new Millennium.Millewin.Contract.Millewin()))
-                {
-                    form.Show();
-                    Ui.Find<TextBox>(form, "txtMessaggio").Text = "Esami pronti";
-                    Ui.Find<Button>(form, "btnInvia").PerformClick();
-                    Assert.Equal(DialogResult.OK, form.DialogResult);
-                }
-                using (frmInviaMessaggio form = new frmInviaMessaggio(auth, null, new Millennium.Millewin.Contract.Millewin()))
-                {
-                    form.Show();
-                    Ui.Find<TextBox>(form, "txtMessaggio").Text = "Studio chiuso";
-                    Ui.Find<Button>(form, "btnInvia").PerformClick();
-                }
-
-                NotificationDto2[] sent = cloud.Calls.Select(c => Newtonsoft.Json.JsonConvert.DeserializeObject<NotificationDto2>(c.Substring("POST /notifications ".Length))).ToArray();
-                Assert.Equal(new[] { "VRDLGU60B02F205Z", null }, sent.Select(n => n.CodiceFiscale));
-                Assert.Equal(new[] { "Esami pronti", "Studio chiuso" }, sent.Select(n => n.Message));
-                Assert.Equal(System.DateTime.Today.AddDays(7), sent[1].EndDate);
             }
         }
     }

@@ -79,6 +79,7 @@ namespace HealthBook.Tests
 
             NotificationDto2 sent = Cloud.Server.State.Notifications.Last().Dto;
             Assert.Equal(new[] { null, "Lo studio resta chiuso venerdi'." }, new[] { sent.CodiceFiscale, sent.Message });
+            Assert.Equal(System.DateTime.Today.AddDays(7), sent.EndDate);
             DataGridView grid = Ui.Find<DataGridView>(page, "dataGridViewMessaggiPaziente");
             Assert.Equal(new[] { 1, sent.Id }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((NotificationDto2)r.DataBoundItem).Id));
 
