@@ -38,34 +38,22 @@ namespace HealthBook.Manager.Services
 
         public void SetGlicemiaPaziente(Glicemia glicemia)
         {
-            using (PazienteAdapter adapter = new PazienteAdapter(connectionParams))
-            {
-                adapter.Store(glicemia);
-            }
+            SetRilevazione(glicemia);
         }
 
         public void SetPesoPaziente(Peso peso)
         {
-            using (PazienteAdapter adapter = new PazienteAdapter(connectionParams))
-            {
-                adapter.Store(peso);
-            }
+            SetRilevazione(peso);
         }
 
         public void SetAltezzaPaziente(Altezza altezza)
         {
-            using (PazienteAdapter adapter = new PazienteAdapter(connectionParams))
-            {
-                adapter.Store(altezza);
-            }
+            SetRilevazione(altezza);
         }
 
         public void SetBMIPaziente(BMI bmi)
         {
-            using (PazienteAdapter adapter = new PazienteAdapter(connectionParams))
-            {
-                adapter.Store(bmi);
-            }
+            SetRilevazione(bmi);
         }
 
         /// <summary>
@@ -97,6 +85,17 @@ namespace HealthBook.Manager.Services
         public void SetFRPaziente(Accertamento frequenzaRespiratoria)
         {
             SetAccertamento(frequenzaRespiratoria, "Frequenza respiratoria");
+        }
+
+        /// <summary>
+        /// Glycaemia, weight, height and BMI: the record keeps each kind in its own list.
+        /// </summary>
+        private void SetRilevazione(Rilevazione rilevazione)
+        {
+            using (PazienteAdapter adapter = new PazienteAdapter(connectionParams))
+            {
+                adapter.Store(rilevazione);
+            }
         }
 
         /// <summary>
