@@ -104,11 +104,7 @@ namespace CloudServer
         private Response ChangePassword(JObject body)
         {
             string username = (string)body["username"];
-            Account account = State.AccountByLogin(username);
-            if (account == null)
-            {
-                throw new HttpError(404, "account not found: " + username);
-            }
+            Account account = HttpError.Found(State.AccountByLogin(username), "account", username);
             string sent;
             if (!State.ControlCodes.TryGetValue(account.Email.ToLowerInvariant(), out sent) || sent != (string)body["controlCode"])
             {

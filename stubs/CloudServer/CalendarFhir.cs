@@ -98,25 +98,9 @@ namespace CloudServer
             return doctor != null && doctor == State.FindDoctor(id2);
         }
 
-        private ScheduleRecord FindSchedule(string id)
-        {
-            ScheduleRecord schedule = State.FindSchedule(id);
-            if (schedule == null)
-            {
-                throw new HttpError(404, "Schedule not found: " + id);
-            }
-            return schedule;
-        }
+        private ScheduleRecord FindSchedule(string id) => HttpError.Found(State.FindSchedule(id), "Schedule", id);
 
-        private AppointmentRecord FindAppointment(string id)
-        {
-            AppointmentRecord appointment = State.FindAppointment(id);
-            if (appointment == null || appointment.Status == "cancelled")
-            {
-                throw new HttpError(404, "Appointment not found: " + id);
-            }
-            return appointment;
-        }
+        private AppointmentRecord FindAppointment(string id) => HttpError.Found(State.FindAppointment(id), "Appointment", id);
 
         /// <summary>The locations of the organization and the practitioner; an empty reference
         /// does not filter.</summary>
@@ -268,26 +252,16 @@ namespace CloudServer
             return note;
         }
 
-        private NoteRecord FindNote(string id)
-        {
-            NoteRecord note = State.Notes.Find(n => n.id == id);
-            if (note == null)
-            {
-                throw new HttpError(404, "Note not found: " + id);
-            }
-            return note;
-        }
-
         private NoteRecord UpdateNote(string id, string text)
         {
-            NoteRecord note = FindNote(id);
+            NoteRecord note = HttpError.Found(State.FindNote(id), "Note", id);
             note.note = text;
             return note;
         }
 
         private NoteRecord DeleteNote(string id)
         {
-            NoteRecord note = FindNote(id);
+            NoteRecord note = HttpError.Found(State.FindNote(id), "Note", id);
             State.Notes.Remove(note);
             return note;
         }

@@ -64,12 +64,7 @@ namespace CloudServer
         private Organization FindOrganization(Request r, string id)
         {
             _server.Claims(r);
-            Organization organization = State.Organizations.Find(o => o.id == id);
-            if (organization == null)
-            {
-                throw new HttpError(404, "organization not found: " + id);
-            }
-            return organization;
+            return HttpError.Found(State.Organizations.Find(o => o.id == id), "organization", id);
         }
 
         private Response SetOrganization(Organization organization, Organization body)
@@ -95,11 +90,7 @@ namespace CloudServer
         private Response ListLocations(Request r, string practitionerId)
         {
             _server.Claims(r);
-            DoctorRecord doctor = State.FindDoctor(practitionerId);
-            if (doctor == null)
-            {
-                throw new HttpError(404, "practitioner not found: " + practitionerId);
-            }
+            DoctorRecord doctor = HttpError.Found(State.FindDoctor(practitionerId), "practitioner", practitionerId);
             return Response.Json(State.Locations.Where(l => State.FindDoctor(l.practitionerId) == doctor));
         }
 

@@ -60,25 +60,9 @@ namespace CloudServer
             return new DateTime(day.Year, day.Month, 1);
         }
 
-        private ScheduleRecord FindCalendar(string id)
-        {
-            ScheduleRecord schedule = State.FindSchedule(id);
-            if (schedule == null)
-            {
-                throw new HttpError(404, "calendar not found: " + id);
-            }
-            return schedule;
-        }
+        private ScheduleRecord FindCalendar(string id) => HttpError.Found(State.FindSchedule(id), "calendar", id);
 
-        private AppointmentRecord FindBooking(string id)
-        {
-            AppointmentRecord appointment = State.FindAppointment(id);
-            if (appointment == null || appointment.Status == "cancelled")
-            {
-                throw new HttpError(404, "booking not found: " + id);
-            }
-            return appointment;
-        }
+        private AppointmentRecord FindBooking(string id) => HttpError.Found(State.FindAppointment(id), "booking", id);
 
         private object Calendar(ScheduleRecord schedule)
         {
@@ -190,26 +174,17 @@ namespace CloudServer
             return Note(note);
         }
 
-        private NoteRecord FindNote(string id)
-        {
-            NoteRecord note = State.Notes.Find(n => n.id == id);
-            if (note == null)
-            {
-                throw new HttpError(404, "note not found: " + id);
-            }
-            return note;
-        }
-
         private object UpdateNote(JObject body)
         {
-            NoteRecord note = FindNote((string)body["id"]);
+            string id = (string)body["id"];
+            NoteRecord note = HttpError.Found(State.FindNote(id), "note", id);
             note.note = (string)body["note"];
             return Note(note);
         }
 
         private NoteRecord DeleteNote(string id)
         {
-            NoteRecord note = FindNote(id);
+            NoteRecord note = HttpError.Found(State.FindNote(id), "note", id);
             State.Notes.Remove(note);
             return note;
         }

@@ -86,15 +86,7 @@ namespace CloudServer
             return Response.Json(_server.Tokens.MilleBook(doctor));
         }
 
-        private DoctorRecord Doctor(string cf)
-        {
-            DoctorRecord doctor = State.FindDoctor(cf);
-            if (doctor == null)
-            {
-                throw new HttpError(404, "Doctor not found: " + cf);
-            }
-            return doctor;
-        }
+        private DoctorRecord Doctor(string cf) => HttpError.Found(State.FindDoctor(cf), "Doctor", cf);
 
         /// <summary>Registers a doctor or updates his data; with a user name and password, also
         /// creates his account when he has none.</summary>
@@ -138,11 +130,7 @@ namespace CloudServer
 
         private Response SetPassword(UsernamePasswordDto dto)
         {
-            Account account = State.AccountByLogin(dto.Username);
-            if (account == null)
-            {
-                throw new HttpError(404, "account not found: " + dto.Username);
-            }
+            Account account = HttpError.Found(State.AccountByLogin(dto.Username), "account", dto.Username);
             account.Password = dto.Password;
             return Response.Json(true);
         }
@@ -167,11 +155,7 @@ namespace CloudServer
         /// <summary>The consents asked of the user's type, each detail with what the user registered.</summary>
         private List<ConsensoRegistratoDto> RegisteredConsents(string cf)
         {
-            string role = State.AccountByCf(cf)?.Role ?? State.FindDoctor(cf)?.Dto.TipoUtente;
-            if (role == null)
-            {
-                throw new HttpError(404, "user not found: " + cf);
-            }
+            string role = HttpError.Found(State.AccountByCf(cf)?.Role ?? State.FindDoctor(cf)?.Dto.TipoUtente, "user", cf);
             List<ConsensoRegistratoDetailDto> registered;
             State.ConsentRegistrations.TryGetValue(cf, out registered);
             registered = registered ?? new List<ConsensoRegistratoDetailDto>();
@@ -213,15 +197,7 @@ namespace CloudServer
             return Response.Json(true);
         }
 
-        private PatientRecord Patient(Request r, string cf)
-        {
-            PatientRecord patient = State.FindPatient(_server.CallerDoctor(r), cf);
-            if (patient == null)
-            {
-                throw new HttpError(404, "Patient not found: " + cf);
-            }
-            return patient;
-        }
+        private PatientRecord Patient(Request r, string cf) => HttpError.Found(State.FindPatient(_server.CallerDoctor(r), cf), "Patient", cf);
 
         private List<PendingRequestSummaryDto> PendingSummaries(DoctorRecord doctor)
         {

@@ -35,6 +35,16 @@ namespace CloudServer
         {
             Status = status;
         }
+
+        /// <summary>The item, or a 404 "&lt;what&gt; not found: &lt;id&gt;" when it is null.</summary>
+        public static T Found<T>(T item, string what, string id) where T : class
+        {
+            if (item == null)
+            {
+                throw new HttpError(404, what + " not found: " + id);
+            }
+            return item;
+        }
     }
 
     /// <summary>One call as a service sees it.</summary>

@@ -152,9 +152,15 @@ namespace CloudServer
             return Schedules.Find(s => s.Id == id);
         }
 
+        /// <summary>A slot or appointment, unless it is cancelled.</summary>
         public AppointmentRecord FindAppointment(string id)
         {
-            return Appointments.Find(a => a.Id == id);
+            return Appointments.Find(a => a.Id == id && a.Status != "cancelled");
+        }
+
+        public NoteRecord FindNote(string id)
+        {
+            return Notes.Find(n => n.id == id);
         }
     }
 
