@@ -129,11 +129,6 @@ namespace CloudServer
             return State.Doctors.Where(d => d.Dto.CodiceFiscale == cf && !string.IsNullOrEmpty(d.PractitionerId));
         }
 
-        private IEnumerable<AppointmentRecord> InSchedule(string scheduleId)
-        {
-            return State.Appointments.Where(a => a.ScheduleId == scheduleId && a.Status != "cancelled");
-        }
-
         /// <summary>Per day of the period with slots or appointments: the count of all, booked and free ones.</summary>
         private Parameters SlotSummary(Parameters parameters)
         {
@@ -141,7 +136,7 @@ namespace CloudServer
             DateTime start = Date(parameters, "start");
             DateTime end = Date(parameters, "end");
             Parameters summary = new Parameters();
-            foreach (IGrouping<DateTime, AppointmentRecord> day in InSchedule(schedule.Id).Where(a => a.Start.Date >= start && a.Start.Date <= end).GroupBy(a => a.Start.Date).OrderBy(g => g.Key))
+            foreach (IGrouping<DateTime, AppointmentRecord> day in State.SlotsOf(schedule.Id).Where(a => a.Start.Date >= start && a.Start.Date <= end).GroupBy(a => a.Start.Date).OrderBy(g => g.Key))
             {
                 Parameters.ParameterComponent component = new Parameters.ParameterComponent { Name = "day" };
                 component.Part.Add(new Parameters.ParameterComponent { Name = "date", Value = new Date(day.Key.ToString("yyyy-MM-dd")) });
@@ -159,7 +154,7 @@ namespace CloudServer
             ScheduleRecord schedule = FindSchedule(Id(parameters, "schedule-reference"));
             DateTime start = Date(parameters, "start");
             DateTime end = Date(parameters, "end");
-            return InSchedule(schedule.Id).Where(a => a.Start.Date >= start && a.Start.Date <= end).OrderBy(a => a.Start);
+            return State.SlotsOf(schedule.Id).Where(a => a.Start.Date >= start && a.Start.Date <= end).OrderBy(a => a.Start);
         }
 
         private static AppointmentRecord Hold(AppointmentRecord slot)
@@ -322,7 +317,7 @@ namespace CloudServer
             Schedule resource = new Schedule { Id = schedule.Id, Active = true, Comment = schedule.Name };
             resource.Actor.Add(new ResourceReference("Practitioner/" + schedule.PractitionerId, DoctorName(State.FindDoctor(schedule.PractitionerId))));
             resource.Actor.Add(new ResourceReference("Location/" + schedule.LocationId, State.FindLocation(schedule.LocationId)?.name));
-            List<AppointmentRecord> slots = InSchedule(schedule.Id).ToList();
+            List<AppointmentRecord> slots = State.SlotsOf(schedule.Id).ToList();
             if (slots.Count > 0)
             {
                 resource.PlanningHorizon = new Period(new FhirDateTime(new DateTimeOffset(slots.Min(a => a.Start))), new FhirDateTime(new DateTimeOffset(slots.Max(a => a.End))));

@@ -71,7 +71,7 @@ namespace CloudServer
 
         private IEnumerable<AppointmentRecord> InMonth(ScheduleRecord schedule, DateTime month)
         {
-            return State.Appointments.Where(a => a.ScheduleId == schedule.Id && a.Status != "cancelled" && a.Start >= month && a.Start < month.AddMonths(1));
+            return State.SlotsOf(schedule.Id).Where(a => a.Start >= month && a.Start < month.AddMonths(1));
         }
 
         /// <summary>Booked appointments per day of the month: bookings = [{name: day, value: count}].</summary>
@@ -90,7 +90,7 @@ namespace CloudServer
                 return InMonth(schedule, new DateTime(date.Year, date.Month, 1)).GroupBy(a => a.Start.Date).OrderBy(g => g.Key)
                     .Select(g => new { date = g.Key.ToString("yyyy-MM-dd"), total = g.Count(), booked = g.Count(a => a.Status == "booked"), free = g.Count(a => a.Status == "free") });
             }
-            return State.Appointments.Where(a => a.ScheduleId == schedule.Id && a.Status != "cancelled" && a.Start.Date == date).OrderBy(a => a.Start).Select(Booking);
+            return State.SlotsOf(schedule.Id).Where(a => a.Start.Date == date).OrderBy(a => a.Start).Select(Booking);
         }
 
         private static object Booking(AppointmentRecord a)

@@ -152,6 +152,12 @@ namespace CloudServer
             return Schedules.Find(s => s.Id == id);
         }
 
+        /// <summary>The schedule's slots and appointments, except the cancelled ones.</summary>
+        public IEnumerable<AppointmentRecord> SlotsOf(string scheduleId)
+        {
+            return Appointments.Where(a => a.ScheduleId == scheduleId && a.Status != "cancelled");
+        }
+
         /// <summary>A slot or appointment, unless it is cancelled.</summary>
         public AppointmentRecord FindAppointment(string id)
         {
