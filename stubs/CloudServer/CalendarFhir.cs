@@ -132,11 +132,8 @@ namespace CloudServer
         /// <summary>Per day of the period with slots or appointments: the count of all, booked and free ones.</summary>
         private Parameters SlotSummary(Parameters parameters)
         {
-            ScheduleRecord schedule = FindSchedule(Id(parameters, "schedule-reference"));
-            DateTime start = Date(parameters, "start");
-            DateTime end = Date(parameters, "end");
             Parameters summary = new Parameters();
-            foreach (IGrouping<DateTime, AppointmentRecord> day in State.SlotsOf(schedule.Id).Where(a => a.Start.Date >= start && a.Start.Date <= end).GroupBy(a => a.Start.Date).OrderBy(g => g.Key))
+            foreach (IGrouping<DateTime, AppointmentRecord> day in Day(parameters).GroupBy(a => a.Start.Date).OrderBy(g => g.Key))
             {
                 Parameters.ParameterComponent component = new Parameters.ParameterComponent { Name = "day" };
                 component.Part.Add(new Parameters.ParameterComponent { Name = "date", Value = new Date(day.Key.ToString("yyyy-MM-dd")) });
