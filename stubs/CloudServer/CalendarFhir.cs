@@ -38,7 +38,7 @@ namespace CloudServer
             if (r.Is("POST", "Appointment", "$slotSummary")) return Response.Fhir(SlotSummary(ReadParameters(r)));
             if (r.Is("POST", "Appointment", "$findByGp")) return Searchset(Day(ReadParameters(r)).Select(ToFhir));
             if (r.Is("POST", "Appointment", "$bookOutScheduleByGp")) return Searchset(new[] { ToFhir(BookOutOfSchedule(ReadParameters(r))) });
-            if (r.Is("POST", "Appointment", "*", "$holdByGp")) { _server.Claims(r); return Searchset(new[] { ToFhir(Hold(FindAppointment(s[1]))) }); }
+            if (r.Is("POST", "Appointment", "*", "$holdByGp")) { _server.Claims(r); return Searchset(new[] { ToFhir(FindAppointment(s[1]).Hold()) }); }
             if (r.Is("POST", "Appointment", "*", "$bookByGp")) return Searchset(new[] { ToFhir(Book(FindAppointment(s[1]), ReadParameters(r))) });
             if (r.Is("POST", "Appointment", "*", "$cancelByGp")) { _server.Claims(r); return Searchset(new[] { ToFhir(Cancel(FindAppointment(s[1]))) }); }
             if (r.Is("POST", "Appointment", "*", "$updateByGp")) return Searchset(new[] { ToFhir(Update(FindAppointment(s[1]), ReadParameters(r))) });
@@ -152,16 +152,6 @@ namespace CloudServer
             DateTime start = Date(parameters, "start");
             DateTime end = Date(parameters, "end");
             return State.SlotsOf(schedule.Id).Where(a => a.Start.Date >= start && a.Start.Date <= end).OrderBy(a => a.Start);
-        }
-
-        private static AppointmentRecord Hold(AppointmentRecord slot)
-        {
-            if (slot.Status != "free")
-            {
-                throw new HttpError(409, "Appointment " + slot.Id + " is not free: " + slot.Status);
-            }
-            slot.Status = "held";
-            return slot;
         }
 
         private AppointmentRecord Book(AppointmentRecord slot, Parameters parameters)

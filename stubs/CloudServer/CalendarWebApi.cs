@@ -124,12 +124,7 @@ namespace CloudServer
             {
                 throw new HttpError(404, "no slot at " + start.ToString("yyyy-MM-dd HH:mm") + " in calendar " + schedule.Id);
             }
-            if (slot.Status != "free")
-            {
-                throw new HttpError(409, "slot " + slot.Id + " is not free: " + slot.Status);
-            }
-            slot.Status = "held";
-            return slot;
+            return slot.Hold();
         }
 
         /// <summary>Books a locked slot with the patient's data, or changes a booked one.</summary>

@@ -387,6 +387,17 @@ namespace CloudServer
         /// <summary>"code#display" items separated by '|'.</summary>
         public string ServiceTypes;
 
+        /// <summary>Holds a free slot for a booking; any other is a 409.</summary>
+        public AppointmentRecord Hold()
+        {
+            if (Status != "free")
+            {
+                throw new HttpError(409, "Appointment " + Id + " is not free: " + Status);
+            }
+            Status = "held";
+            return this;
+        }
+
         public void Book(string cf, string firstName, string lastName, string email, string phone, string comment)
         {
             Status = "booked";
