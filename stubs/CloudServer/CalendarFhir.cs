@@ -161,18 +161,17 @@ namespace CloudServer
                 throw new HttpError(409, "Appointment " + slot.Id + " is not free: " + slot.Status);
             }
             FillBooking(slot, parameters);
-            slot.Comment = Text(parameters, "comment");
             return slot;
         }
 
-        /// <summary>Books the patient named by patient-identifier, with the contact and services
-        /// of the parameters; his name comes from the doctor's patients.</summary>
+        /// <summary>Books the patient named by patient-identifier, with the contact, comment and
+        /// services of the parameters; his name comes from the doctor's patients.</summary>
         private void FillBooking(AppointmentRecord appointment, Parameters parameters)
         {
             string cf = parameters.GetSingleValue<Identifier>("patient-identifier")?.Value;
             DoctorRecord doctor = State.FindDoctor(State.FindSchedule(appointment.ScheduleId).PractitionerId);
             PatientRecord patient = string.IsNullOrEmpty(cf) ? null : State.FindPatient(doctor, cf);
-            appointment.Book(cf, patient?.Dto.Nome, patient?.Dto.Cognome, Text(parameters, "email"), Text(parameters, "sms"), null);
+            appointment.Book(cf, patient?.Dto.Nome, patient?.Dto.Cognome, Text(parameters, "email"), Text(parameters, "sms"), Text(parameters, "comment"));
             appointment.ServiceCategory = Coded(parameters.GetSingleValue<CodeableConcept>("service-category"));
             appointment.ServiceTypes = Coded(parameters.GetSingleValue<CodeableConcept>("service-Type"));
         }
@@ -205,7 +204,6 @@ namespace CloudServer
                 End = DateTimeOffset.Parse(parameters.GetSingleValue<FhirDateTime>("end").Value, CultureInfo.InvariantCulture).LocalDateTime
             };
             FillBooking(appointment, parameters);
-            appointment.Comment = Text(parameters, "comment");
             State.Appointments.Add(appointment);
             return appointment;
         }
