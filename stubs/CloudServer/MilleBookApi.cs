@@ -226,15 +226,7 @@ namespace CloudServer
             {
                 return new PendingRequestsDto();
             }
-            DateTime since = string.IsNullOrEmpty(giorni) ? DateTime.MinValue : DateTime.Now.AddDays(-int.Parse(giorni));
-            Func<BaseMessage, bool> keep = m => PatientRecord.IsPending(m) || m.DataInserimento >= since;
-            return new PendingRequestsDto
-            {
-                Messaggi = patient.Messaggi.Where(x => keep(x)).ToList(),
-                Prescrizioni = patient.Prescrizioni.Where(x => keep(x)).ToList(),
-                Appuntamenti = patient.Appuntamenti.Where(x => keep(x)).ToList(),
-                Misure = patient.Measures().Where(m => m.Accettata == null || m.DataRilevazione >= since).ToList()
-            };
+            return patient.Requests(string.IsNullOrEmpty(giorni) ? DateTime.MinValue : DateTime.Now.AddDays(-int.Parse(giorni)));
         }
 
         /// <summary>nonAccettate: only the measures the doctor has not answered yet;

@@ -296,14 +296,20 @@ namespace CloudServer
             };
         }
 
-        public PendingRequestsDto Pending()
+        public PendingRequestsDto Pending() => Requests(null);
+
+        /// <summary>The pending messages, prescriptions, appointments and measures, and the
+        /// answered ones dated since or later; since null (no date compares to it) keeps only
+        /// the pending ones.</summary>
+        public PendingRequestsDto Requests(DateTime? since)
         {
+            Func<BaseMessage, bool> keep = m => IsPending(m) || m.DataInserimento >= since;
             return new PendingRequestsDto
             {
-                Messaggi = Messaggi.Where(IsPending).ToList(),
-                Prescrizioni = Prescrizioni.Where(IsPending).ToList(),
-                Appuntamenti = Appuntamenti.Where(IsPending).ToList(),
-                Misure = Measures().Where(m => m.Accettata == null).ToList()
+                Messaggi = Messaggi.Where(x => keep(x)).ToList(),
+                Prescrizioni = Prescrizioni.Where(x => keep(x)).ToList(),
+                Appuntamenti = Appuntamenti.Where(x => keep(x)).ToList(),
+                Misure = Measures().Where(m => m.Accettata == null || m.DataRilevazione >= since).ToList()
             };
         }
 
