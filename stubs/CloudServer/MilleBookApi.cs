@@ -201,7 +201,7 @@ namespace CloudServer
 
         private List<PendingRequestSummaryDto> PendingSummaries(DoctorRecord doctor)
         {
-            return State.PatientsOf(doctor).Where(p => p.PendingCount() > 0).Select(p =>
+            return State.PatientsOf(doctor).Select(p =>
             {
                 PendingRequestsDto pending = p.Pending();
                 return new PendingRequestSummaryDto
@@ -214,7 +214,7 @@ namespace CloudServer
                     Appuntamenti = pending.Appuntamenti.Count,
                     Misure = pending.Misure.Count
                 };
-            }).ToList();
+            }).Where(s => s.Messaggi + s.Prescrizioni + s.Appuntamenti + s.Misure > 0).ToList();
         }
 
         /// <summary>Type 0: the patient's messages, prescriptions, appointments and measures, the
