@@ -134,12 +134,12 @@ namespace CloudServer
             {
                 return OAuthError("unsupported_grant_type", "only grant_type=password is served");
             }
-            Account account = State.AccountByLogin(form["username"]);
-            if (account == null || account.Password != form["password"])
+            Account account = State.CheckLogin(form["username"], form["password"]);
+            if (account == null)
             {
                 return OAuthError("invalid_grant", "wrong username or password");
             }
-            DoctorRecord doctor = State.FindDoctor(account.CodiceFiscale) ?? State.FindDoctor(account.WorksFor);
+            DoctorRecord doctor = State.DoctorOf(account);
             return Response.Json(new JObject
             {
                 ["access_token"] = _server.Tokens.SignIn(account, doctor),
@@ -160,8 +160,8 @@ namespace CloudServer
             Account account;
             if (form["grant_type"] == "password")
             {
-                account = State.AccountByLogin(form["username"]);
-                if (account == null || account.Password != form["password"])
+                account = State.CheckLogin(form["username"], form["password"]);
+                if (account == null)
                 {
                     return OAuthError("invalid_grant", "AADB2C90225: The username or password provided in the request are invalid.");
                 }
@@ -180,7 +180,7 @@ namespace CloudServer
             {
                 return OAuthError("unsupported_grant_type", "only the password and refresh_token grants are served");
             }
-            DoctorRecord doctor = State.FindDoctor(account.CodiceFiscale) ?? State.FindDoctor(account.WorksFor);
+            DoctorRecord doctor = State.DoctorOf(account);
             string refreshToken = Guid.NewGuid().ToString("N");
             State.RefreshTokens[refreshToken] = account.Email;
             JObject idClaims = new JObject

@@ -73,12 +73,12 @@ namespace CloudServer
         private Response Login(Request r)
         {
             UsernamePasswordDto credentials = r.BodyAs<UsernamePasswordDto>();
-            Account account = State.AccountByLogin(credentials.Username);
-            if (account == null || account.Password != credentials.Password)
+            Account account = State.CheckLogin(credentials.Username, credentials.Password);
+            if (account == null)
             {
                 throw new HttpError(401, "invalid username or password");
             }
-            DoctorRecord doctor = State.FindDoctor(account.CodiceFiscale) ?? State.FindDoctor(account.WorksFor);
+            DoctorRecord doctor = State.DoctorOf(account);
             if (doctor == null)
             {
                 throw new HttpError(404, "doctor not found for " + credentials.Username);

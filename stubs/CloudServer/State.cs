@@ -117,6 +117,19 @@ namespace CloudServer
             return Accounts.Find(a => a.CodiceFiscale == cf);
         }
 
+        /// <summary>The account of the login, or null when there is none or the password is wrong.</summary>
+        public Account CheckLogin(string login, string password)
+        {
+            Account account = AccountByLogin(login);
+            return account != null && account.Password == password ? account : null;
+        }
+
+        /// <summary>The doctor the account is, or else the one it works for; null when neither.</summary>
+        public DoctorRecord DoctorOf(Account account)
+        {
+            return FindDoctor(account.CodiceFiscale) ?? FindDoctor(account.WorksFor);
+        }
+
         /// <summary>A doctor by codice fiscale, MilleBook user id or FHIR Practitioner id.</summary>
         public DoctorRecord FindDoctor(string id)
         {
