@@ -199,7 +199,7 @@ namespace CloudServer
                 ["scope"] = form["scope"],
                 ["refresh_token"] = refreshToken,
                 ["id_token"] = _server.Tokens.Create(idClaims),
-                ["client_info"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(new JObject { ["uid"] = account.CodiceFiscale, ["utid"] = "tenant" }.ToString(Formatting.None))).TrimEnd('=').Replace('+', '-').Replace('/', '_')
+                ["client_info"] = Tokens.Base64Url(Encoding.UTF8.GetBytes(new JObject { ["uid"] = account.CodiceFiscale, ["utid"] = "tenant" }.ToString(Formatting.None)))
             });
         }
 

@@ -77,7 +77,7 @@ namespace CloudServer
             }
         }
 
-        private static string Base64Url(byte[] data)
+        internal static string Base64Url(byte[] data)
         {
             return Convert.ToBase64String(data).TrimEnd('=').Replace('+', '-').Replace('/', '_');
         }
