@@ -60,9 +60,19 @@ namespace HostStandIn
             return settings.TryGetValue(section + "|" + key, out value) ? value : null;
         }
 
-        public Beans.User FindUser(System.Predicate<Beans.User> match)
+        public Beans.User UserById(string id)
         {
-            return Users.Find(match);
+            return Users.Find(u => u.IdMw.IdStr == id);
+        }
+
+        public Beans.User UserByCf(string cf)
+        {
+            return Users.Find(u => u.CodiceFiscale == cf);
+        }
+
+        public Beans.PazienteMW PatientById(string id)
+        {
+            return Patients.Find(p => p.IdMw.IdStr == id);
         }
     }
 }

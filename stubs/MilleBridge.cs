@@ -68,7 +68,7 @@ namespace MilleBridge
             List<string> result = new List<string>();
             foreach (Beans.PazienteMW paziente in HostData.Current.Patients)
             {
-                Beans.User medico = HostData.Current.FindUser(u => u.CodiceFiscale == paziente.CfTitolare);
+                Beans.User medico = HostData.Current.UserByCf(paziente.CfTitolare);
                 if (medico != null && idMedici.Contains(medico.IdMw.IdStr))
                 {
                     result.Add(paziente.CodiceFiscale);
@@ -114,12 +114,12 @@ namespace MilleBridge.Adapter
 
         public Beans.User GetUserFromId(string id)
         {
-            return HostData.Current.FindUser(u => u.IdMw.IdStr == id);
+            return HostData.Current.UserById(id);
         }
 
         public Beans.User GetUserFromCF(string codiceFiscale)
         {
-            return HostData.Current.FindUser(u => u.CodiceFiscale == codiceFiscale);
+            return HostData.Current.UserByCf(codiceFiscale);
         }
 
         /// <summary>The user's row as the database keeps it.</summary>
@@ -161,7 +161,7 @@ namespace MilleBridge.Adapter
 
         public List<Beans.Allegato> CheckRowid(string idPaziente, string id)
         {
-            Beans.PazienteMW paziente = HostData.Current.Patients.Find(p => p.IdMw.IdStr == idPaziente);
+            Beans.PazienteMW paziente = HostData.Current.PatientById(idPaziente);
             return paziente == null ? new List<Beans.Allegato>() : paziente.Allegati.FindAll(a => a.Id == id);
         }
 
@@ -169,7 +169,7 @@ namespace MilleBridge.Adapter
         {
             foreach (Beans.Allegato allegato in allegati)
             {
-                HostData.Current.Patients.Find(p => p.IdMw.IdStr == allegato.IdPazienteMw.IdStr).Allegati.Add(allegato);
+                HostData.Current.PatientById(allegato.IdPazienteMw.IdStr).Allegati.Add(allegato);
             }
             return true;
         }
@@ -187,7 +187,7 @@ namespace MilleBridge.Adapter
         /// the caller may change without changing the record.</summary>
         public Beans.PazienteMW GetPazienteByCodiceFiscale(string idUtente, string codiceFiscale)
         {
-            Beans.User utente = HostData.Current.FindUser(u => u.IdMw.IdStr == idUtente);
+            Beans.User utente = HostData.Current.UserById(idUtente);
             Beans.PazienteMW paziente = HostData.Current.Patients.Find(p => p.CodiceFiscale == codiceFiscale
                 && utente != null && (p.CfTitolare == utente.CodiceFiscale || utente.TitolariAssociati.Contains(p.CfTitolare)));
             return paziente == null ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<Beans.PazienteMW>(Newtonsoft.Json.JsonConvert.SerializeObject(paziente));
@@ -195,7 +195,7 @@ namespace MilleBridge.Adapter
 
         public void Store(Beans.Rilevazione rilevazione)
         {
-            Beans.PazienteMW paziente = Paziente(rilevazione.IdPazienteMw);
+            Beans.PazienteMW paziente = HostData.Current.PatientById(rilevazione.IdPazienteMw.IdStr);
             List<Beans.Rilevazione> elenco = rilevazione is Beans.Glicemia ? paziente.RilevazioniGlicemia
                 : rilevazione is Beans.Peso ? paziente.RilevazioniPeso
                 : rilevazione is Beans.Altezza ? paziente.RilevazioniAltezza
@@ -207,19 +207,14 @@ namespace MilleBridge.Adapter
         public void Store(Beans.Pressione pressione)
         {
             pressione.Id = pressione.Id ?? MilleBridgeUtility.getUid6();
-            Paziente(pressione.IdPazienteMw).Pressioni.Add(pressione);
+            HostData.Current.PatientById(pressione.IdPazienteMw.IdStr).Pressioni.Add(pressione);
         }
 
         public void Store(Beans.Accertamento accertamento)
         {
             accertamento.Id = accertamento.Id ?? MilleBridgeUtility.getUid6();
             accertamento.DataRegistrazione = accertamento.DataRegistrazione ?? DateTime.Now;
-            Paziente(accertamento.IdPazienteMw).Accertamenti.Add(accertamento);
-        }
-
-        private static Beans.PazienteMW Paziente(Beans.IdMwGeneric id)
-        {
-            return HostData.Current.Patients.Find(p => p.IdMw.IdStr == id.IdStr);
+            HostData.Current.PatientById(accertamento.IdPazienteMw.IdStr).Accertamenti.Add(accertamento);
         }
 
         public void Dispose()

@@ -40,7 +40,7 @@ namespace Millennium.Millewin.Contract
 
         public Beans.User User
         {
-            get { return Data.FindUser(u => u.IdMw.IdStr == Data.LoggedUserId); }
+            get { return Data.UserById(Data.LoggedUserId); }
         }
 
         /// <summary>Workstation options are kept apart from the logged user's.</summary>
@@ -61,7 +61,7 @@ namespace Millennium.Millewin.Contract
 
         public string GetOpzionePerAssociante(string codiceFiscale, string nome)
         {
-            Beans.User associante = Data.FindUser(u => u.CodiceFiscale == codiceFiscale);
+            Beans.User associante = Data.UserByCf(codiceFiscale);
             return associante == null ? null : Data.Setting(Data.Options, associante.IdMw.IdStr, nome);
         }
 
@@ -75,7 +75,7 @@ namespace Millennium.Millewin.Contract
 
         public Beans.User GetProfessionista(Beans.IdMwUser idUtente)
         {
-            return Data.FindUser(u => u.IdMw.IdStr == idUtente.IdStr);
+            return Data.UserById(idUtente.IdStr);
         }
 
         /// <summary>The doctors the user works for.</summary>
@@ -87,7 +87,7 @@ namespace Millennium.Millewin.Contract
 
         public Beans.IdMwUser GetIdMwProfessionistaByCodiceFiscale(string codiceFiscale)
         {
-            return Data.FindUser(u => u.CodiceFiscale == codiceFiscale)?.IdMw;
+            return Data.UserByCf(codiceFiscale)?.IdMw;
         }
 
         public string GetIdPazienteByCodiceFiscaleAndTitolare(string codiceFiscale, Beans.IdMwUser titolare)
@@ -103,7 +103,7 @@ namespace Millennium.Millewin.Contract
 
         public Beans.Paziente GetPazientePerFlussi(string idPaziente)
         {
-            return Data.Patients.Find(p => p.IdMw.IdStr == idPaziente);
+            return Data.PatientById(idPaziente);
         }
 
         /// <summary>Opens the patient's record in the host.</summary>

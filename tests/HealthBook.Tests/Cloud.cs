@@ -39,7 +39,7 @@ namespace HealthBook.Tests
         public static void SignIn(string userId, Eu.Dedalus.MilleCommons.Beans.TipoUtente tipo)
         {
             HostStandIn.HostData host = HostStandIn.HostData.Current;
-            Beans.User user = host.FindUser(u => u.IdMw.IdStr == userId);
+            Beans.User user = host.UserById(userId);
             user.Tipo = tipo;
             host.LoggedUserId = userId;
             using (System.Net.WebClient client = new System.Net.WebClient())
