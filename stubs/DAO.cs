@@ -51,7 +51,7 @@ namespace DAO.Millewin
 
         public void setResourceForNation(string section, string key, string value)
         {
-            HostData.Current.Nation[section + "|" + key] = value;
+            HostData.Current.Nation[HostData.Key(section, key)] = value;
         }
 
         public string getResourceForRegion(string section, string key, object defaultValue)

@@ -54,10 +54,16 @@ namespace HostStandIn
             return Current;
         }
 
+        /// <summary>The key of a setting or option: "section|key", "user id|option".</summary>
+        public static string Key(string section, string key)
+        {
+            return section + "|" + key;
+        }
+
         public string Setting(Dictionary<string, string> settings, string section, string key)
         {
             string value;
-            return settings.TryGetValue(section + "|" + key, out value) ? value : null;
+            return settings.TryGetValue(Key(section, key), out value) ? value : null;
         }
 
         public Beans.User UserById(string id)

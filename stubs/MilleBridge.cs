@@ -54,12 +54,12 @@ namespace MilleBridge
 
         public void SetUserOpzioni_WithRes(string userId, string value, string key)
         {
-            HostData.Current.Options[userId + "|" + key] = value;
+            HostData.Current.Options[HostData.Key(userId, key)] = value;
         }
 
         public void DeleteUserOpzioni(string userId, string key)
         {
-            HostData.Current.Options.Remove(userId + "|" + key);
+            HostData.Current.Options.Remove(HostData.Key(userId, key));
         }
 
         /// <summary>Codici fiscali of the patients of those doctors (by host user id).</summary>

@@ -56,7 +56,7 @@ namespace Millennium.Millewin.Contract
 
         public void SetOpzione(Beans.TipoOpzione tipo, string nome, string valore)
         {
-            Data.Options[Proprietario(tipo) + "|" + nome] = valore;
+            Data.Options[HostData.Key(Proprietario(tipo), nome)] = valore;
         }
 
         public string GetOpzionePerAssociante(string codiceFiscale, string nome)
