@@ -303,7 +303,6 @@ namespace MyHealthBook.Web.Api.Dto
 
     public class PendingRequestSummaryDto
     {
-        public string PatientId { get; set; }
         public string CodiceFiscale { get; set; }
         public string Paziente { get; set; }
         public int Messaggi { get; set; }

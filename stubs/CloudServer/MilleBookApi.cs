@@ -206,7 +206,6 @@ namespace CloudServer
                 PendingRequestsDto pending = p.Pending();
                 return new PendingRequestSummaryDto
                 {
-                    PatientId = p.PatientId,
                     CodiceFiscale = p.Dto.CodiceFiscale,
                     Paziente = p.Dto.Cognome + " " + p.Dto.Nome,
                     Messaggi = pending.Messaggi.Count,
@@ -280,7 +279,7 @@ namespace CloudServer
 
         private PatientRecord AddPatient(DoctorRecord doctor, PatientDto4 dto)
         {
-            PatientRecord patient = new PatientRecord { DoctorCf = doctor.Dto.CodiceFiscale, PatientId = "pz-" + State.NewId(), Dto = dto };
+            PatientRecord patient = new PatientRecord { DoctorCf = doctor.Dto.CodiceFiscale, Dto = dto };
             State.Patients.Add(patient);
             return patient;
         }

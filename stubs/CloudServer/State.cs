@@ -244,7 +244,6 @@ namespace CloudServer
     public class PatientRecord
     {
         public string DoctorCf;
-        public string PatientId;
         public PatientDto4 Dto;
         public List<Message> Messaggi = new List<Message>();
         public List<PrescriptionRequest> Prescrizioni = new List<PrescriptionRequest>();
