@@ -45,8 +45,6 @@ namespace MyHealthBook.Client
     public class HealthBookClient : IHealthBookClient
     {
         private readonly string _url;
-        private readonly string _userName;
-        private readonly string _password;
         private readonly int _timeout;
         private readonly WebProxy _proxy;
 
@@ -54,11 +52,11 @@ namespace MyHealthBook.Client
         {
         }
 
+        /// <summary>The user name and password are the real library's; the cloud stand-in reads
+        /// only the Bearer token of each call.</summary>
         public HealthBookClient(string url, string userName, string password, int timeout, WebProxy proxy)
         {
             _url = url.TrimEnd('/');
-            _userName = userName;
-            _password = password;
             _timeout = timeout;
             _proxy = proxy;
         }
@@ -73,10 +71,6 @@ namespace MyHealthBook.Client
             if (!string.IsNullOrEmpty(jwt))
             {
                 request.Headers[HttpRequestHeader.Authorization] = "Bearer " + jwt;
-            }
-            else if (!string.IsNullOrEmpty(_userName))
-            {
-                request.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(_userName + ":" + _password));
             }
             if (body != null)
             {
