@@ -23,10 +23,10 @@ namespace DAO.Millewin
             return _instance;
         }
 
-        /// <summary>Prepares the host's managers for a plug-in.</summary>
+        /// <summary>Prepares the host's managers for a plug-in: the static constructor, which runs
+        /// before this, has set up the logging, and nothing else is left to do.</summary>
         public static void InitMW()
         {
-            Logging.Setup();
         }
 
         public PropertiesManager PropertiesManager { get; } = new PropertiesManager();
