@@ -22,7 +22,7 @@ namespace HealthBook.Tests
                 form.Show();
                 Ui.Pump();
                 Ui.Find<CheckBox>(form, "chkVaccinazioni").Checked = true;
-                List<string> asked = Ui.Answering(DialogResult.Yes, () => Ui.Find<Button>(form, "btnSave").PerformClick());
+                List<string> asked = new Script().Run(() => Ui.Find<Button>(form, "btnSave").PerformClick());
 
                 Assert.Single(asked);
                 Assert.Equal(DialogResult.OK, form.DialogResult);
@@ -77,7 +77,7 @@ namespace HealthBook.Tests
                 Ui.Find<Button>(form, "btnVerifyCode").PerformClick();
                 Ui.Find<TextBox>(form, "txtNewPassword").Text = "password1";
                 Ui.Find<TextBox>(form, "txtRepeatPassword").Text = "password1";
-                List<string> told = Ui.Answering(DialogResult.OK, () => Ui.Find<Button>(form, "btnSave").PerformClick());
+                List<string> told = new Script(DialogResult.OK).Run(() => Ui.Find<Button>(form, "btnSave").PerformClick());
 
                 Assert.Equal("g.rossi@example.it", Ui.Find<TextBox>(form, "txtUsername").Text);
                 Assert.StartsWith("GET /controlcode", Assert.Single(cloud.Calls));
@@ -115,7 +115,7 @@ namespace HealthBook.Tests
                 Assert.Equal(new[] { "RSSMRA50A01H501U" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["txtFiscalCode"].Value));
 
                 Ui.Find<Button>(form, "btnSelect").PerformClick();
-                List<string> told = Ui.Answering(DialogResult.Yes, () => Ui.Find<Button>(form, "BtnDisattivaCancel").PerformClick());
+                List<string> told = new Script().Run(() => Ui.Find<Button>(form, "BtnDisattivaCancel").PerformClick());
 
                 Assert.Equal(2, told.Count);
                 Assert.Contains("POST /patients/RSSMRA50A01H501U/deactivate ", cloud.Calls);

@@ -20,7 +20,7 @@ namespace HealthBook.Tests
                 Millennium.Millewin.Contract.Millewin millewin = new Millennium.Millewin.Contract.Millewin();
                 global::Utility.DBConnectionParams db = new global::Utility.DBConnectionParams();
                 DoctorDto2 medico = new DoctorDto2 { CodiceFiscale = Ui.CfMedico, Permessi = new List<Permesso>() };
-                List<string> told = Ui.Answering(DialogResult.OK, () =>
+                List<string> told = new Script(DialogResult.OK).Run(() =>
                 {
                     List<Control> screens = new List<Control>
                     {

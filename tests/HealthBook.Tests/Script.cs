@@ -16,15 +16,12 @@ namespace HealthBook.Tests
     {
         private readonly Queue<KeyValuePair<Type, Action<Form>>> steps = new Queue<KeyValuePair<Type, Action<Form>>>();
         private readonly List<Exception> failures = new List<Exception>();
-        private readonly Func<string, DialogResult> answer;
+        private readonly DialogResult answer;
         /// <summary>Texts of the message boxes answered, in order.</summary>
         public readonly List<string> Told = new List<string>();
 
-        public Script(DialogResult answer = DialogResult.Yes) : this(text => answer)
-        {
-        }
-
-        public Script(Func<string, DialogResult> answer)
+        /// <summary>A script answering every message box with that answer.</summary>
+        public Script(DialogResult answer = DialogResult.Yes)
         {
             this.answer = answer;
         }
@@ -49,7 +46,7 @@ namespace HealthBook.Tests
                 {
                     string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
                     Told.Add(text);
-                    box.DialogResult = answer(text);
+                    box.DialogResult = answer;
                 }
                 if (clock.Elapsed.TotalSeconds > 20)
                 {

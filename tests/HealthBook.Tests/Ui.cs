@@ -82,33 +82,6 @@ namespace HealthBook.Tests
                 System.Threading.Thread.Sleep(20);
             }
         }
-
-        /// <summary>Runs the action answering every message box it opens; returns their texts.</summary>
-        public static List<string> Answering(DialogResult answer, Action action)
-        {
-            List<string> texts = new List<string>();
-            HashSet<Form> answered = new HashSet<Form>();
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && answered.Add(f)).ToList())
-                {
-                    texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                    box.DialogResult = answer;
-                }
-            };
-            timer.Start();
-            try
-            {
-                action();
-                Pump();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-            return texts;
-        }
     }
 
     /// <summary>The cloud for one test: answers each call with the text set for its method and
