@@ -46,7 +46,7 @@ namespace Host
         }
 
         /// <summary>The host's single sign-on: a token for its user from the sign-in service.</summary>
-        private static string SignIn(string cloudUrl, string username, string password)
+        public static string SignIn(string cloudUrl, string username, string password)
         {
             if (string.IsNullOrEmpty(username))
             {

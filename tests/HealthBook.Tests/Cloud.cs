@@ -42,12 +42,7 @@ namespace HealthBook.Tests
             Beans.User user = host.FindUser(u => u.IdMw.IdStr == userId);
             user.Tipo = tipo;
             host.LoggedUserId = userId;
-            using (System.Net.WebClient client = new System.Net.WebClient())
-            {
-                client.Headers[System.Net.HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-                string form = "grant_type=password&username=" + Uri.EscapeDataString(user.Email) + "&password=" + Uri.EscapeDataString(Server.State.AccountByCf(user.CodiceFiscale).Password);
-                host.SSOToken = (string)Newtonsoft.Json.Linq.JObject.Parse(client.UploadString(Server.Url + "token", form))["access_token"];
-            }
+            host.SSOToken = Host.Program.SignIn(Server.Url.TrimEnd('/'), user.Email, Server.State.AccountByCf(user.CodiceFiscale).Password);
         }
 
         /// <summary>
