@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using HealthBook.Forms;
@@ -20,10 +19,8 @@ namespace HealthBook.Tests
         /// <summary>Clicks the delete button of the grid's row whose item matches.</summary>
         private static List<string> Delete<T>(DataGridView grid, System.Func<T, bool> match)
         {
-            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => match((T)r.DataBoundItem));
-            grid.CurrentCell = row.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
-            Rectangle delete = grid.GetCellDisplayRectangle(grid.Columns["delete"].Index, row.Index, false);
-            return new Script().Run(() => Ui.Click(grid, new Point(delete.X + delete.Width / 2, delete.Y + delete.Height / 2)));
+            DataGridViewRow row = Ui.Row(grid, match);
+            return new Script().Run(() => Ui.Click(row.Cells["delete"]));
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -29,16 +28,6 @@ namespace HealthBook.Tests
         private static DataGridView Grid(panelPendenze panel)
         {
             return Ui.Find<DataGridView>(panel, "dgvPendenze");
-        }
-
-        /// <summary>Selects the grid's row whose item matches, as a click on it does.</summary>
-        private static void Row<T>(panelPendenze panel, Func<T, bool> match)
-        {
-            DataGridView grid = Grid(panel);
-            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => match((T)r.DataBoundItem));
-            grid.CurrentCell = row.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
-            row.Selected = true;
-            Ui.Pump();
         }
 
         [Fact]
@@ -83,7 +72,7 @@ namespace HealthBook.Tests
             MessageWithAttachment();
             Open();
             panelPendenze panel = Pending("messaggio");
-            Row<DtoMessage>(panel, m => m.MessaggioID == "msg-120");
+            Ui.Row<DtoMessage>(Grid(panel), m => m.MessaggioID == "msg-120");
             Ui.Find<TextBox>(panel, "txtRisposta").Text = "Ricevuto, grazie.";
 
             List<string> told = new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
@@ -104,13 +93,11 @@ namespace HealthBook.Tests
             MessageWithAttachment();
             Open();
             panelPendenze panel = Pending("messaggio");
-            Row<DtoMessage>(panel, m => m.MessaggioID == "msg-120");
+            DataGridViewRow row = Ui.Row<DtoMessage>(Grid(panel), m => m.MessaggioID == "msg-120");
             string downloaded = Path.Combine(Path.GetTempPath(), "referto.txt");
             File.Delete(downloaded);
 
-            DataGridView grid = Grid(panel);
-            Rectangle icon = grid.GetCellDisplayRectangle(grid.Columns["btnVediNote"].Index, grid.CurrentRow.Index, false);
-            new Script().Run(() => Ui.Click(grid, new Point(icon.X + icon.Width / 2, icon.Y + icon.Height / 2)));
+            new Script().Run(() => Ui.Click(row.Cells["btnVediNote"]));
 
             // Then it goes to the desktop's application for the file (none here).
             Assert.Equal("Emocromo nella norma", File.ReadAllText(downloaded));
@@ -121,7 +108,7 @@ namespace HealthBook.Tests
         {
             Open();
             panelPendenze panel = Pending("appuntamento");
-            Row<AppointmentRequest>(panel, a => a.RichiestaID == "ap-301");
+            Ui.Row<AppointmentRequest>(Grid(panel), a => a.RichiestaID == "ap-301");
             Ui.Find<TextBox>(panel, "txtRisposta").Text = "Agenda piena, richiami lunedi'.";
 
             new Script().Run(() => Ui.Find<Button>(panel, "btnAnnulla").PerformClick());
@@ -137,7 +124,7 @@ namespace HealthBook.Tests
             HostData.Current.CurrentPatientId = "101";
             Open();
             panelPendenze panel = Pending("prescrizione");
-            Row<PrescriptionRequest>(panel, p => p.RichiestaID == "pr-201");
+            Ui.Row<PrescriptionRequest>(Grid(panel), p => p.RichiestaID == "pr-201");
 
             new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
 
@@ -152,7 +139,7 @@ namespace HealthBook.Tests
         {
             Open();
             panelPendenze panel = Pending("misura");
-            Row<Measure>(panel, m => m.Nota.StartsWith("PA:"));
+            Ui.Row<Measure>(Grid(panel), m => m.Nota.StartsWith("PA:"));
             Ui.Find<TextBox>(panel, "txtRisposta").Text = "Valori da ricontrollare";
 
             List<string> told = new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());

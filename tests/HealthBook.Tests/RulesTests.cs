@@ -40,9 +40,7 @@ namespace HealthBook.Tests
         {
             Open();
             panelPendenze panel = (panelPendenze)Select("misura|BNCLRA65B42H501B");
-            DataGridView grid = Ui.Find<DataGridView>(panel, "dgvPendenze");
-            grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
-            grid.Rows[0].Selected = true;
+            Ui.Row<Measure>(Ui.Find<DataGridView>(panel, "dgvPendenze"), m => m.GUID == "9a7c2f10-5d1e-4a8b-9c3e-000000000003");
 
             new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
 

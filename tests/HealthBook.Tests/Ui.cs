@@ -58,17 +58,28 @@ namespace HealthBook.Tests
             }
         }
 
-        /// <summary>A click of the left mouse button at that point of the control, posted as the
+        /// <summary>Selects the grid's row whose item matches, as a click on it does.</summary>
+        public static DataGridViewRow Row<T>(DataGridView grid, Func<T, bool> match)
+        {
+            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => match((T)r.DataBoundItem));
+            grid.CurrentCell = row.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            row.Selected = true;
+            Pump();
+            return row;
+        }
+
+        /// <summary>A click of the left mouse button at the centre of the cell, posted as the
         /// window system posts it (Mono's XplatUI message queue): for what only a mouse click
         /// raises, such as a grid's cell content click.</summary>
-        public static void Click(Control control, System.Drawing.Point point)
+        public static void Click(DataGridViewCell cell)
         {
+            System.Drawing.Rectangle bounds = cell.DataGridView.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, false);
             Type xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
             Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
             MethodInfo send = xplatUI.GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Single(m => m.Name == "SendMessage" && m.GetParameters().Length == 4);
-            IntPtr position = (IntPtr)((point.Y << 16) | point.X);
-            send.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, 0x201), (IntPtr)1, position });
-            send.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, 0x202), IntPtr.Zero, position });
+            IntPtr position = (IntPtr)(((bounds.Y + bounds.Height / 2) << 16) | (bounds.X + bounds.Width / 2));
+            send.Invoke(null, new object[] { cell.DataGridView.Handle, Enum.ToObject(msg, 0x201), (IntPtr)1, position });
+            send.Invoke(null, new object[] { cell.DataGridView.Handle, Enum.ToObject(msg, 0x202), IntPtr.Zero, position });
             Pump();
         }
 
