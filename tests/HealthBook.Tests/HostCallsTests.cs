@@ -50,19 +50,6 @@ namespace HealthBook.Tests
         }
 
         [Fact]
-        public void PendingIndicatorReadsTheOpenMonitor()
-        {
-            using (HealthBook.Forms.frmMonitorSalutePersonale monitor = Host.Program.OpenMonitor(plugin, 600000))
-            {
-                monitor.Show();
-                Ui.Pump();
-
-                Assert.True(plugin.SegnalaPendenzeEX("mario.rossi", "", "RSSMRA70A01H501S", monitor));
-                Assert.Equal(8, monitor.PendenzeTotaliPerMedico("RSSMRA70A01H501S"));
-            }
-        }
-
-        [Fact]
         public void SecretaryPollingInterval()
         {
             Assert.Equal(600, HealthBook.Utility.GenericUtility.GetIntervalloCheckPerSegretaria());

@@ -15,6 +15,7 @@ namespace HealthBook.Tests
             Assert.Equal("Verdi Giuseppe (6)", Node("P|" + Verdi + "|").Text);
             Assert.IsType<panelMedico>(RightPanel());
             Assert.Equal(6 + 2, monitor.PendenzeTotaliPerMedico(Rossi));
+            Assert.True(plugin.SegnalaPendenzeEX("mario.rossi", "", Rossi, monitor));
         }
 
         [Fact]
