@@ -99,28 +99,5 @@ namespace HealthBook.Tests
                 Assert.Equal(Ui.CfMedico, Ui.Find<TextBox>(form, "txtCF").Text);
             }
         }
-
-        [Fact]
-        public void DisattivaPazientiDeactivatesTheDeadAndRevoked()
-        {
-            HostData host = Ui.Host();
-            host.Registries["Radio lock"] = new List<string> { "P1", "P2" };
-            using (FakeCloud cloud = new FakeCloud())
-            using (frmDisattivaPazienti form = new frmDisattivaPazienti(Ui.Auth(cloud.Url), new global::Utility.DBConnectionParams(), new Millennium.Millewin.Contract.Millewin()))
-            {
-                cloud.Answers["GET /patients"] = "[{\"CodiceFiscale\":\"RSSMRA50A01H501U\"},{\"CodiceFiscale\":\"VRDLGU60B02F205Z\"},{\"CodiceFiscale\":\"BNCNNA70C43L219K\",\"Disabilitato\":true}]";
-                form.Show();
-                Ui.Pump();
-                DataGridView grid = Ui.Find<DataGridView>(form, "dataGridViewPazienti");
-                Assert.Equal(new[] { "RSSMRA50A01H501U" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["txtFiscalCode"].Value));
-
-                Ui.Find<Button>(form, "btnSelect").PerformClick();
-                List<string> told = new Script().Run(() => Ui.Find<Button>(form, "BtnDisattivaCancel").PerformClick());
-
-                Assert.Equal(2, told.Count);
-                Assert.Contains("POST /patients/RSSMRA50A01H501U/deactivate ", cloud.Calls);
-                Assert.Equal(new[] { "P2" }, host.Registries["Radio lock"]);
-            }
-        }
     }
 }

@@ -124,10 +124,15 @@ namespace HealthBook.Tests
         [Fact]
         public void PatientsRevokedInTheHostAreDeactivated()
         {
-            HostData.Current.Patients.Find(p => p.CodiceFiscale == "NREPLA72C03H501C").MmgDataRevoca = new DateTime(2026, 11, 30);
+            // Gialli (104) is revoked too, but already disabled on the cloud: she is not listed.
+            foreach (string cf in new[] { "NREPLA72C03H501C", "GLLFNC80D44H501D" })
+            {
+                HostData.Current.Patients.Find(p => p.CodiceFiscale == cf).MmgDataRevoca = new DateTime(2026, 11, 30);
+            }
+            HostData.Current.Registries["Radio lock"] = new List<string> { "103", "101" };
             Open();
 
-            new Script().Then<frmDisattivaPazienti>(form =>
+            List<string> told = new Script().Then<frmDisattivaPazienti>(form =>
             {
                 DataGridView grid = Ui.Find<DataGridView>(form, "dataGridViewPazienti");
                 Assert.Equal(new object[] { "NREPLA72C03H501C" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["txtFiscalCode"].Value));
@@ -138,6 +143,11 @@ namespace HealthBook.Tests
 
             Assert.True(OnCloud("NREPLA72C03H501C").Dto.Disabilitato);
             Assert.False(OnCloud(Verdi).Dto.Disabilitato);
+            Assert.Equal(new[] { "101" }, HostData.Current.Registries["Radio lock"]);
+            List<string> boxes = told.Where(t => t != NoBrowser).ToList();
+            Assert.Equal(2, boxes.Count);
+            Assert.StartsWith("Vuoi disattivare i pazienti selezionati?", boxes[0]);
+            Assert.StartsWith("Paziente disattivato.", boxes[1]);
         }
     }
 }

@@ -14,6 +14,9 @@ namespace HealthBook.Tests
     {
         protected const string Rossi = "RSSMRA70A01H501S";
         protected const string Verdi = "VRDGPP50A01H501A";
+        /// <summary>Mono's box when the monitor opens its web page, as it does after some
+        /// dialogs, and there is no browser, as in the tests.</summary>
+        protected const string NoBrowser = "Cannot find the specified file";
         protected readonly SalutePersonale plugin = Cloud.Start();
         protected frmMonitorSalutePersonale monitor;
 
