@@ -1,35 +1,14 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
 using HealthBook.Forms;
 using HostStandIn;
-using MyHealthBook.Web.Api.Dto;
 using Xunit;
-using TipoUtente = Eu.Dedalus.MilleCommons.Beans.TipoUtente;
 
 namespace HealthBook.Tests
 {
     /// <summary>The dialogs' own work, driven through their controls as the user does.</summary>
     public class DialogTests
     {
-        [Fact]
-        public void PermessiUtenteTurnsTheBoxesIntoThePermissions()
-        {
-            Ui.Host(TipoUtente.MEDICO);
-            using (frmPermessiUtente form = new frmPermessiUtente(new Millennium.Millewin.Contract.Millewin(), false, false))
-            {
-                form.PermessiMedico = new List<Permesso> { new Permesso("PERMISSION_READ"), new Permesso(PermessiCustom.ShareIncreaseOption5) };
-                form.Show();
-                Ui.Pump();
-                Ui.Find<CheckBox>(form, "chkVaccinazioni").Checked = true;
-                List<string> asked = new Script().Run(() => Ui.Find<Button>(form, "btnSave").PerformClick());
-
-                Assert.Single(asked);
-                Assert.Equal(DialogResult.OK, form.DialogResult);
-                Assert.Equal(new[] { "PERMISSION_READ", "PERMISSION_MANAGE_VACCINATION", PermessiCustom.ShareIncreaseOption5 }, form.PermessiMedico.Select(p => p.Nome));
-            }
-        }
-
         [Fact]
         public void PermessiDescribeTheBoxEntered()
         {

@@ -90,6 +90,7 @@ namespace HealthBook.Tests
         [Fact]
         public void TheDoctorSavesHisPermissions()
         {
+            Cloud.Server.State.FindDoctor(Rossi).Dto.Permessi = new List<Permesso> { new Permesso("PERMISSION_READ"), new Permesso(PermessiCustom.ShareIncreaseOption5) };
             Open();
             panelMedico page = Page();
 
@@ -99,8 +100,9 @@ namespace HealthBook.Tests
                 Ui.Find<Button>(form, "btnSave").PerformClick();
             }).Run(() => Ui.Find<Button>(page, "buttonGravatar").PerformClick());
 
-            Assert.Equal(new[] { "PERMISSION_MANAGE_VACCINATION" }, Cloud.Server.State.FindDoctor(Rossi).Dto.Permessi.Select(p => p.Nome));
-            Assert.Equal("Modifica dei permessi eseguita correttamente", told.Last());
+            Assert.Equal(new[] { "PERMISSION_READ", "PERMISSION_MANAGE_VACCINATION", PermessiCustom.ShareIncreaseOption5 }, Cloud.Server.State.FindDoctor(Rossi).Dto.Permessi.Select(p => p.Nome));
+            string question = string.Join(System.Environment.NewLine, "Sono stati modificati i permessi dei pazienti.", "Le nuove impostazioni verranno salvate.", "Confermi?");
+            Assert.Equal(new[] { question, "Modifica dei permessi eseguita correttamente" }, told.Where(t => t != NoBrowser));
         }
     }
 }
