@@ -17,13 +17,5 @@ namespace HealthBook.Tests
             Assert.Equal(6 + 2, monitor.PendenzeTotaliPerMedico(Rossi));
             Assert.True(plugin.SegnalaPendenzeEX("mario.rossi", "", Rossi, monitor));
         }
-
-        [Fact]
-        public void APendingNodeOpensThePatientsPendingPanel()
-        {
-            Open();
-
-            Assert.IsType<panelPendenze>(Select("messaggio|" + Verdi + "|"));
-        }
     }
 }

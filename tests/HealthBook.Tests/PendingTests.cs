@@ -22,7 +22,7 @@ namespace HealthBook.Tests
 
         private panelPendenze Pending(string kind)
         {
-            return (panelPendenze)Select(kind + "|" + Verdi);
+            return Assert.IsType<panelPendenze>(Select(kind + "|" + Verdi));
         }
 
         private static DataGridView Grid(panelPendenze panel)
