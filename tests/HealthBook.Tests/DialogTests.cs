@@ -29,21 +29,6 @@ namespace HealthBook.Tests
         }
 
         [Fact]
-        public void ConsensoPazienteAcceptsOnlyOnceTicked()
-        {
-            using (frmConsensoPaziente form = new frmConsensoPaziente("http://127.0.0.1:9"))
-            {
-                form.Show();
-                Button ok = Ui.Find<Button>(form, "pictureBoxOk");
-                Assert.False(ok.Enabled);
-                Ui.Find<CheckBox>(form, "checkBoxAccetto").Checked = true;
-                ok.PerformClick();
-
-                Assert.Equal(DialogResult.OK, form.DialogResult);
-            }
-        }
-
-        [Fact]
         public void CambiaPasswordRefusesAWeakPassword()
         {
             using (FakeCloud cloud = new FakeCloud())

@@ -16,6 +16,7 @@ namespace HealthBook.Tests
     {
         private static void Accept(frmConsensoPaziente form)
         {
+            Assert.False(Ui.Find<Button>(form, "pictureBoxOk").Enabled);
             Ui.Find<CheckBox>(form, "checkBoxAccetto").Checked = true;
             Ui.Find<Button>(form, "pictureBoxOk").PerformClick();
         }
