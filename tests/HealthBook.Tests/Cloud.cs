@@ -4,6 +4,9 @@ using System.IO;
 using System.Xml.Linq;
 using Xunit;
 
+// The tests share one cloud server and the host's data, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace HealthBook.Tests
 {
     /// <summary>

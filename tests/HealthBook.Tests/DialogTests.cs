@@ -31,36 +31,46 @@ namespace HealthBook.Tests
         [Fact]
         public void CambiaPasswordRefusesAWeakPassword()
         {
-            using (FakeCloud cloud = new FakeCloud())
-            using (frmCambiaPassword form = new frmCambiaPassword(new Beans.IdMwUser("U1"), new global::Utility.DBConnectionParams(), null))
+            Cloud.Start();
+            string code = CloudServer.AccountService.SendControlCode(Cloud.Server.State, "mario.rossi@example.it");
+            using (frmCambiaPassword form = new frmCambiaPassword(new Beans.IdMwUser("1"), new global::Utility.DBConnectionParams(), null))
             {
-                Ui.Host().Nation["M2HEmailSvcUrlBase|EN"] = cloud.Url;
-                HostData.Current.Options["U1|azure-username"] = "g.rossi@example.it";
                 form.Show();
-                Ui.Find<TextBox>(form, "txtControlCode").Text = "123456";
-                Ui.Find<Button>(form, "btnVerifyCode").PerformClick();
-                Ui.Find<TextBox>(form, "txtNewPassword").Text = "password1";
-                Ui.Find<TextBox>(form, "txtRepeatPassword").Text = "password1";
-                List<string> told = new Script(DialogResult.OK).Run(() => Ui.Find<Button>(form, "btnSave").PerformClick());
+                List<string> told = new Script(DialogResult.OK).Run(() =>
+                {
+                    // The account service checks the code: a wrong one is refused, its own is not.
+                    Ui.Find<TextBox>(form, "txtControlCode").Text = "000000";
+                    Ui.Find<Button>(form, "btnVerifyCode").PerformClick();
+                    Ui.Find<TextBox>(form, "txtControlCode").Text = code;
+                    Ui.Find<Button>(form, "btnVerifyCode").PerformClick();
+                    Ui.Find<TextBox>(form, "txtNewPassword").Text = "password1";
+                    Ui.Find<TextBox>(form, "txtRepeatPassword").Text = "password1";
+                    Ui.Find<Button>(form, "btnSave").PerformClick();
+                });
 
-                Assert.Equal("g.rossi@example.it", Ui.Find<TextBox>(form, "txtUsername").Text);
-                Assert.StartsWith("GET /controlcode", Assert.Single(cloud.Calls));
-                Assert.Contains("almeno 8 caratteri", Assert.Single(told));
+                Assert.Equal("mario.rossi@example.it", Ui.Find<TextBox>(form, "txtUsername").Text);
+                Assert.Equal(2, told.Count);
+                Assert.Contains("wrong control code", told[0]);
+                Assert.Contains("almeno 8 caratteri", told[1]);
                 Assert.Equal(DialogResult.None, form.DialogResult);
+                // Nothing was changed: the code is still unused and the password the seeded one.
+                Assert.Equal(code, Cloud.Server.State.ControlCodes["mario.rossi@example.it"]);
+                Assert.Equal("Password1!", Cloud.Server.State.AccountByCf("RSSMRA70A01H501S").Password);
             }
         }
 
         [Fact]
         public void CredenzialiMedicoStartFromTheSavedUsername()
         {
-            Ui.Host().Options["U1|azure-username"] = "sso.rossi@example.it";
-            using (frmCredenzialiMedicoOnAzure form = new frmCredenzialiMedicoOnAzure(Ui.Auth("http://127.0.0.1:9/"), new Beans.IdMwUser("U1"), new global::Utility.DBConnectionParams(), null))
+            MMGAuthentication auth = Cloud.Start().GetMMGAuthenticationByAzureAccount("1");
+            HostData.Current.Options["1|azure-username"] = "sso.rossi@example.it";
+            using (frmCredenzialiMedicoOnAzure form = new frmCredenzialiMedicoOnAzure(auth, new Beans.IdMwUser("1"), new global::Utility.DBConnectionParams(), null))
             {
                 form.Show();
 
                 Assert.Equal("sso.rossi@example.it", Ui.Find<TextBox>(form, "txtEMail").Text);
                 Assert.Equal("sso.rossi@example.it", Ui.Find<TextBox>(form, "txtUsername").Text);
-                Assert.Equal(Ui.CfMedico, Ui.Find<TextBox>(form, "txtCF").Text);
+                Assert.Equal("RSSMRA70A01H501S", Ui.Find<TextBox>(form, "txtCF").Text);
             }
         }
     }
