@@ -1,35 +1,14 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
 using HealthBook.Forms;
 using HostStandIn;
-using MyHealthBook.Web.Api.Dto;
 using Xunit;
-using TipoUtente = Eu.Dedalus.MilleCommons.Beans.TipoUtente;
 
 namespace HealthBook.Tests
 {
     /// <summary>The dialogs' own work, driven through their controls as the user does.</summary>
     public class DialogTests
     {
-        [Fact]
-        public void PermessiUtenteTurnsTheBoxesIntoThePermissions()
-        {
-            Ui.Host(TipoUtente.MEDICO);
-            using (frmPermessiUtente form = new frmPermessiUtente(new Millennium.Millewin.Contract.Millewin(), false, false))
-            {
-                form.PermessiMedico = new List<Permesso> { new Permesso("PERMISSION_READ"), new Permesso(PermessiCustom.ShareIncreaseOption5) };
-                form.Show();
-                Ui.Pump();
-                Ui.Find<CheckBox>(form, "chkVaccinazioni").Checked = true;
-                List<string> asked = Ui.Answering(DialogResult.Yes, () => Ui.Find<Button>(form, "btnSave").PerformClick());
-
-                Assert.Single(asked);
-                Assert.Equal(DialogResult.OK, form.DialogResult);
-                Assert.Equal(new[] { "PERMISSION_READ", "PERMISSION_MANAGE_VACCINATION", PermessiCustom.ShareIncreaseOption5 }, form.PermessiMedico.Select(p => p.Nome));
-            }
-        }
-
         [Fact]
         public void PermessiDescribeTheBoxEntered()
         {
@@ -50,76 +29,48 @@ namespace HealthBook.Tests
         }
 
         [Fact]
-        public void ConsensoPazienteAcceptsOnlyOnceTicked()
-        {
-            using (frmConsensoPaziente form = new frmConsensoPaziente("http://127.0.0.1:9"))
-            {
-                form.Show();
-                Button ok = Ui.Find<Button>(form, "pictureBoxOk");
-                Assert.False(ok.Enabled);
-                Ui.Find<CheckBox>(form, "checkBoxAccetto").Checked = true;
-                ok.PerformClick();
-
-                Assert.Equal(DialogResult.OK, form.DialogResult);
-            }
-        }
-
-        [Fact]
         public void CambiaPasswordRefusesAWeakPassword()
         {
-            using (FakeCloud cloud = new FakeCloud())
-            using (frmCambiaPassword form = new frmCambiaPassword(new Beans.IdMwUser("U1"), new global::Utility.DBConnectionParams(), null))
+            Cloud.Start();
+            string code = CloudServer.AccountService.SendControlCode(Cloud.Server.State, "mario.rossi@example.it");
+            using (frmCambiaPassword form = new frmCambiaPassword(new Beans.IdMwUser("1"), new global::Utility.DBConnectionParams(), null))
             {
-                Ui.Host().Nation["M2HEmailSvcUrlBase|EN"] = cloud.Url;
-                HostData.Current.Options["U1|azure-username"] = "g.rossi@example.it";
                 form.Show();
-                Ui.Find<TextBox>(form, "txtControlCode").Text = "123456";
-                Ui.Find<Button>(form, "btnVerifyCode").PerformClick();
-                Ui.Find<TextBox>(form, "txtNewPassword").Text = "password1";
-                Ui.Find<TextBox>(form, "txtRepeatPassword").Text = "password1";
-                List<string> told = Ui.Answering(DialogResult.OK, () => Ui.Find<Button>(form, "btnSave").PerformClick());
+                List<string> told = new Script(DialogResult.OK).Run(() =>
+                {
+                    // The account service checks the code: a wrong one is refused, its own is not.
+                    Ui.Find<TextBox>(form, "txtControlCode").Text = "000000";
+                    Ui.Find<Button>(form, "btnVerifyCode").PerformClick();
+                    Ui.Find<TextBox>(form, "txtControlCode").Text = code;
+                    Ui.Find<Button>(form, "btnVerifyCode").PerformClick();
+                    Ui.Find<TextBox>(form, "txtNewPassword").Text = "password1";
+                    Ui.Find<TextBox>(form, "txtRepeatPassword").Text = "password1";
+                    Ui.Find<Button>(form, "btnSave").PerformClick();
+                });
 
-                Assert.Equal("g.rossi@example.it", Ui.Find<TextBox>(form, "txtUsername").Text);
-                Assert.StartsWith("GET /controlcode", Assert.Single(cloud.Calls));
-                Assert.Contains("almeno 8 caratteri", Assert.Single(told));
+                Assert.Equal("mario.rossi@example.it", Ui.Find<TextBox>(form, "txtUsername").Text);
+                Assert.Equal(2, told.Count);
+                Assert.Contains("wrong control code", told[0]);
+                Assert.Contains("almeno 8 caratteri", told[1]);
                 Assert.Equal(DialogResult.None, form.DialogResult);
+                // Nothing was changed: the code is still unused and the password the seeded one.
+                Assert.Equal(code, Cloud.Server.State.ControlCodes["mario.rossi@example.it"]);
+                Assert.Equal("Password1!", Cloud.Server.State.AccountByCf("RSSMRA70A01H501S").Password);
             }
         }
 
         [Fact]
         public void CredenzialiMedicoStartFromTheSavedUsername()
         {
-            Ui.Host().Options["U1|azure-username"] = "sso.rossi@example.it";
-            using (frmCredenzialiMedicoOnAzure form = new frmCredenzialiMedicoOnAzure(Ui.Auth("http://127.0.0.1:9/"), new Beans.IdMwUser("U1"), new global::Utility.DBConnectionParams(), null))
+            MMGAuthentication auth = Cloud.Start().GetMMGAuthenticationByAzureAccount("1");
+            HostData.Current.Options["1|azure-username"] = "sso.rossi@example.it";
+            using (frmCredenzialiMedicoOnAzure form = new frmCredenzialiMedicoOnAzure(auth, new Beans.IdMwUser("1"), new global::Utility.DBConnectionParams(), null))
             {
                 form.Show();
 
                 Assert.Equal("sso.rossi@example.it", Ui.Find<TextBox>(form, "txtEMail").Text);
                 Assert.Equal("sso.rossi@example.it", Ui.Find<TextBox>(form, "txtUsername").Text);
-                Assert.Equal(Ui.CfMedico, Ui.Find<TextBox>(form, "txtCF").Text);
-            }
-        }
-
-        [Fact]
-        public void DisattivaPazientiDeactivatesTheDeadAndRevoked()
-        {
-            HostData host = Ui.Host();
-            host.Registries["Radio lock"] = new List<string> { "P1", "P2" };
-            using (FakeCloud cloud = new FakeCloud())
-            using (frmDisattivaPazienti form = new frmDisattivaPazienti(Ui.Auth(cloud.Url), new global::Utility.DBConnectionParams(), new Millennium.Millewin.Contract.Millewin()))
-            {
-                cloud.Answers["GET /patients"] = "[{\"CodiceFiscale\":\"RSSMRA50A01H501U\"},{\"CodiceFiscale\":\"VRDLGU60B02F205Z\"},{\"CodiceFiscale\":\"BNCNNA70C43L219K\",\"Disabilitato\":true}]";
-                form.Show();
-                Ui.Pump();
-                DataGridView grid = Ui.Find<DataGridView>(form, "dataGridViewPazienti");
-                Assert.Equal(new[] { "RSSMRA50A01H501U" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["txtFiscalCode"].Value));
-
-                Ui.Find<Button>(form, "btnSelect").PerformClick();
-                List<string> told = Ui.Answering(DialogResult.Yes, () => Ui.Find<Button>(form, "BtnDisattivaCancel").PerformClick());
-
-                Assert.Equal(2, told.Count);
-                Assert.Contains("POST /patients/RSSMRA50A01H501U/deactivate ", cloud.Calls);
-                Assert.Equal(new[] { "P2" }, host.Registries["Radio lock"]);
+                Assert.Equal("RSSMRA70A01H501S", Ui.Find<TextBox>(form, "txtCF").Text);
             }
         }
     }

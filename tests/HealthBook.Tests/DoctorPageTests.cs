@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using HealthBook.Forms;
@@ -20,10 +19,8 @@ namespace HealthBook.Tests
         /// <summary>Clicks the delete button of the grid's row whose item matches.</summary>
         private static List<string> Delete<T>(DataGridView grid, System.Func<T, bool> match)
         {
-            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => match((T)r.DataBoundItem));
-            grid.CurrentCell = row.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
-            Rectangle delete = grid.GetCellDisplayRectangle(grid.Columns["delete"].Index, row.Index, false);
-            return new Script().Run(() => Ui.Click(grid, new Point(delete.X + delete.Width / 2, delete.Y + delete.Height / 2)));
+            DataGridViewRow row = Ui.Row(grid, match);
+            return new Script().Run(() => Ui.Click(row.Cells["delete"]));
         }
 
         [Fact]
@@ -93,6 +90,7 @@ namespace HealthBook.Tests
         [Fact]
         public void TheDoctorSavesHisPermissions()
         {
+            Cloud.Server.State.FindDoctor(Rossi).Dto.Permessi = new List<Permesso> { new Permesso("PERMISSION_READ"), new Permesso(PermessiCustom.ShareIncreaseOption5) };
             Open();
             panelMedico page = Page();
 
@@ -102,8 +100,9 @@ namespace HealthBook.Tests
                 Ui.Find<Button>(form, "btnSave").PerformClick();
             }).Run(() => Ui.Find<Button>(page, "buttonGravatar").PerformClick());
 
-            Assert.Equal(new[] { "PERMISSION_MANAGE_VACCINATION" }, Cloud.Server.State.FindDoctor(Rossi).Dto.Permessi.Select(p => p.Nome));
-            Assert.Equal("Modifica dei permessi eseguita correttamente", told.Last());
+            Assert.Equal(new[] { "PERMISSION_READ", "PERMISSION_MANAGE_VACCINATION", PermessiCustom.ShareIncreaseOption5 }, Cloud.Server.State.FindDoctor(Rossi).Dto.Permessi.Select(p => p.Nome));
+            string question = string.Join(System.Environment.NewLine, "Sono stati modificati i permessi dei pazienti.", "Le nuove impostazioni verranno salvate.", "Confermi?");
+            Assert.Equal(new[] { question, "Modifica dei permessi eseguita correttamente" }, told.Where(t => t != NoBrowser));
         }
     }
 }
