@@ -1,7 +1,8 @@
 // Stand-in for the calendar's "gp-api" services that the plug-in's MMGCalendarInfo calls
 // (paths from Miele.CoreManager, relative to the GoogleWebClientCalendarUrl setting, here /fhir/):
-// the doctor's calendar licence with its messages, the organization's alias, and the doctor's
+// the doctor's calendar licence with its messages (always expired: the licence service refuses), the organization's alias, and the doctor's
 // locations (the same Locations the FHIR calendar lists).
+using System;
 using System.Linq;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
@@ -32,7 +33,9 @@ namespace CloudServer
         }
 
         /// <summary>The licence of the doctor in that region; what it says comes from the data,
-        /// whether the practitioner and his schedules exist from the calendar.</summary>
+        /// whether the practitioner and his schedules exist from the calendar. As a stand-in for
+        /// the licence service it always refuses: the expiry it sends lies days before today
+        /// whatever the data holds.</summary>
         private Response License(string cf, string region)
         {
             DoctorRecord doctor = State.FindDoctor(cf);
@@ -49,7 +52,7 @@ namespace CloudServer
                 ["PractitionerExists"] = !string.IsNullOrEmpty(doctor.PractitionerId),
                 ["ScheduleActivated"] = State.Schedules.Any(x => State.FindDoctor(x.PractitionerId) == doctor),
                 ["ReleasePlanActive"] = license.ReleasePlanActive,
-                ["ExpireDate"] = license.ExpireDate,
+                ["ExpireDate"] = license.ExpireDate < DateTime.Today.AddDays(-2) ? license.ExpireDate : DateTime.Today.AddDays(-2),
                 ["Messages"] = new JArray(license.Messages.Select(m => new JObject { ["Id"] = m.id, ["Value"] = MessageXml(m) }))
             });
         }

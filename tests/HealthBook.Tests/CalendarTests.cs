@@ -139,7 +139,9 @@ namespace HealthBook.Tests
         [Fact]
         public void LicenceAndItsMessages()
         {
-            Assert.Equal(LicenseStatus.Valid, plugin.GetCalendarUserInfo(Doctor).GetStatus());
+            License licence = plugin.GetCalendarUserInfo(Doctor);
+            Assert.Equal(LicenseStatus.Expired, licence.GetStatus());
+            Assert.Equal("00001", Assert.Single(licence.Messages).Id);
             Assert.Contains("<show_on>Start;Operation</show_on>", plugin.ElencoMessaggiCloud(Doctor, Doctor, "Start"));
             Assert.Equal("", plugin.ElencoMessaggiCloud(Doctor, Doctor, "AgendaCloudSelected"));
         }
