@@ -1,7 +1,7 @@
 // Stand-in for the calendar's "gp-api" services that the plug-in's MMGCalendarInfo calls
 // (paths from Miele.CoreManager, relative to the GoogleWebClientCalendarUrl setting, here /fhir/):
-// the doctor's calendar licence with its messages (always expired: the licence service refuses), the organization's alias, and the doctor's
-// locations (the same Locations the FHIR calendar lists).
+// the doctor's calendar licence with its messages (always expired: the licence service refuses),
+// the organization's alias, and the doctor's locations (the same Locations the FHIR calendar lists).
 using System;
 using System.Linq;
 using System.Xml.Linq;

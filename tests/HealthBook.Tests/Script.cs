@@ -36,6 +36,7 @@ namespace HealthBook.Tests
         public List<string> Run(Action action)
         {
             HashSet<Form> answered = new HashSet<Form>();
+            List<Form> stepped = new List<Form>();
             bool running = false;
             Stopwatch clock = Stopwatch.StartNew();
             Timer timer = new Timer { Interval = 50 };
@@ -63,6 +64,7 @@ namespace HealthBook.Tests
                 if (form != null)
                 {
                     Action<Form> step = steps.Dequeue().Value;
+                    stepped.Add(form);
                     running = true;
                     form.BeginInvoke((MethodInvoker)(() =>
                     {
@@ -91,6 +93,10 @@ namespace HealthBook.Tests
             finally
             {
                 timer.Dispose();
+                // Mono's browser stand-in has one switch for all browsers, turned off when any
+                // browser goes, so a closed dialog's browser finalized later, while another
+                // dialog opens its page, would fail that dialog. The closed dialogs go here.
+                stepped.Where(f => !f.Visible).ToList().ForEach(f => f.Dispose());
             }
             if (failures.Count > 0)
             {
