@@ -44,6 +44,7 @@ namespace CloudServer
                 throw new HttpError(404, "no calendar licence found for " + cf + " in region " + region);
             }
             LicenseRecord license = doctor.License;
+            DateTime expired = DateTime.Today.AddDays(-2);
             return Response.Json(new JObject
             {
                 ["Code"] = license.Code,
@@ -52,7 +53,7 @@ namespace CloudServer
                 ["PractitionerExists"] = !string.IsNullOrEmpty(doctor.PractitionerId),
                 ["ScheduleActivated"] = State.Schedules.Any(x => State.FindDoctor(x.PractitionerId) == doctor),
                 ["ReleasePlanActive"] = license.ReleasePlanActive,
-                ["ExpireDate"] = license.ExpireDate < DateTime.Today.AddDays(-2) ? license.ExpireDate : DateTime.Today.AddDays(-2),
+                ["ExpireDate"] = license.ExpireDate < expired ? license.ExpireDate : expired,
                 ["Messages"] = new JArray(license.Messages.Select(m => new JObject { ["Id"] = m.id, ["Value"] = MessageXml(m) }))
             });
         }
