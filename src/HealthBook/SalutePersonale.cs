@@ -260,7 +260,7 @@ namespace HealthBook
         /// XML. The loop only matches a comment that is not at position 0, because of inizio &gt;
         /// 0. For example, "a&lt;!--x--&gt;b" becomes "ab". Note that the &amp; replacement also
         /// turns an existing "&amp;amp;" into "&amp;amp;amp;". A comment opener with no closer
-        /// makes fine equal -1, and Substring then throws.
+        /// stops the loop and stays in the text.
         /// </summary>
         private static string PulisciMessaggio(string messaggio)
         {
@@ -271,6 +271,10 @@ namespace HealthBook
             while (inizio > 0)
             {
                 int fine = result.IndexOf(fineBlocco, inizio + inizioBlocco.Length);
+                if (fine < 0)
+                {
+                    break;
+                }
                 result = result.Substring(0, inizio) + result.Substring(fine + fineBlocco.Length);
                 inizio = result.IndexOf(inizioBlocco);
             }

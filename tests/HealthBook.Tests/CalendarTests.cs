@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using HostStandIn;
 using Xunit;
@@ -137,13 +138,22 @@ namespace HealthBook.Tests
         }
 
         [Fact]
-        public void LicenceAndItsMessages()
+        public async Task LicenceAndItsMessages()
         {
             License licence = plugin.GetCalendarUserInfo(Doctor);
             Assert.Equal(LicenseStatus.Expired, licence.GetStatus());
             Assert.Equal("00001", Assert.Single(licence.Messages).Id);
             Assert.Contains("<show_on>Start;Operation</show_on>", plugin.ElencoMessaggiCloud(Doctor, Doctor, "Start"));
             Assert.Equal("", plugin.ElencoMessaggiCloud(Doctor, Doctor, "AgendaCloudSelected"));
+
+            // A host message whose comment is left open is passed over; the cloud's still shows.
+            HostData.Current.Nation["|UseSSO"] = "true";
+            HostData.Current.SSOToken = "";
+            HostData.Current.MwMessages.Add(new[] { "Message", "", "\r\n<!-- bozza\r\n<message><id>00002</id><show_on>Start</show_on></message>" });
+            plugin.Start("mario.rossi", "", "MEDICO", "");
+            Task<string> shown = Task.Run(() => plugin.ElencoMessaggiCloud(Doctor, Doctor, "Start"));
+            Assert.Same(shown, await Task.WhenAny(shown, Task.Delay(TimeSpan.FromSeconds(30))));
+            Assert.Contains("<id>00001</id>", await shown);
         }
 
         [Fact]
