@@ -410,7 +410,7 @@ namespace HealthBook
                 JObject rgFuncCtx = new JObject();
                 // The patient id is sent as its JSON serialisation, so a string arrives with its
                 // quotes.
-                rgFuncCtx.Add("паzienteId", JsonConvert.SerializeObject(idPaziente));
+                rgFuncCtx.Add("pazienteId", JsonConvert.SerializeObject(idPaziente));
 
                 RGRegoleFuncProt rgRegoleFuncProt = new RGRegoleFuncProt("RECALL_CALLONSINGLE_FUNC", true);
                 rgRegoleFuncProt.AddParamByRef(rgFuncCtx.ToString());

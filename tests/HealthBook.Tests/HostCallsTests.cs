@@ -3,6 +3,7 @@ using System.IdentityModel.Tokens.Jwt;
 using System.IO;
 using System.Linq;
 using HostStandIn;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace HealthBook.Tests
@@ -19,6 +20,7 @@ namespace HealthBook.Tests
             plugin.Start("mario.rossi", "", "MEDICO", "101");
 
             Assert.Contains(Cloud.Server.State.RecallCalls, call => call.Any(p => p.Contains("101")));
+            Assert.Contains(Cloud.Server.State.RecallCalls, call => call.Any(p => JObject.Parse(p).Value<string>("pazienteId")?.Contains("101") == true));
             Assert.True(plugin.Stop());
         }
 
