@@ -65,7 +65,7 @@ namespace HealthBook.Utility
 
                 if (!String.IsNullOrEmpty(proxypwd) && !String.IsNullOrEmpty(proxyuid))
                 {
-                    proxy.Credentials = new NetworkCredential(proxypwd, proxyuid);
+                    proxy.Credentials = new NetworkCredential(proxyuid, proxypwd);
                 }
                 else
                 {
