@@ -524,7 +524,7 @@ namespace HealthBook.Utility
             object obj = ManagerProxy.getInstance().PropertiesManager.getResourceForRegion("MilleBook", "GoogleWebClientCalendarUrl", null);
             if (string.IsNullOrEmpty((string)obj))
             {
-                obj = "http://closeit.teltaza.eu";
+                obj = "https://closeit.teltaza.eu";
             }
             return (string)obj;
         }
