@@ -499,7 +499,10 @@ namespace HealthBook.Utility
 				    Organization org = calendarInfo.GetOrganizationAlias(idOrganization, jwtToken);
                     if (string.IsNullOrEmpty(org?.display))
                     {
-                        result = new HealthBook.Forms.frmSetOrganizationName(org, jwtToken, cnnParams, proxy) { TopMost = true }.ShowDialog() == DialogResult.OK;
+                        using (HealthBook.Forms.frmSetOrganizationName form = new HealthBook.Forms.frmSetOrganizationName(org, jwtToken, cnnParams, proxy) { TopMost = true })
+                        {
+                            result = form.ShowDialog() == DialogResult.OK;
+                        }
                     }
                     else
                     {
