@@ -1971,8 +1971,12 @@ namespace HealthBook
         {
             try
             {
-                new System.IO.StreamReader(System.Net.WebRequest.Create(pstr.Substring(0, pstr.LastIndexOf("api"))
-                    + "api/Dto/GetWritableRootDtos").GetResponse().GetResponseStream()).ReadToEnd();
+                using (System.Net.WebResponse response = System.Net.WebRequest.Create(pstr.Substring(0, pstr.LastIndexOf("api"))
+                    + "api/Dto/GetWritableRootDtos").GetResponse())
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
+                {
+                    reader.ReadToEnd();
+                }
             }
             catch (ServerErrorException sex)
             {
