@@ -442,7 +442,7 @@ namespace HealthBook
             try
             {
                 string val = $"{level} {message}{Environment.NewLine}";
-                File.AppendAllText(System.Reflection.Assembly.GetExecutingAssembly().Location + @"MsalLog.txt", val);
+                File.AppendAllText(Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "MsalLog.txt"), val);
             } catch (Exception ex)
             {
                 _log.Error(ex);
@@ -477,7 +477,7 @@ namespace HealthBook
                 request.Resource = "/email?destinatari=" + HttpUtility.UrlEncode(emailToVerify);
 
                 request.RequestFormat = DataFormat.None;
-                _log.Debug("sendVerifyMail Resource: " + client.Options.MaxTimeout + request.Resource);
+                _log.Debug("sendVerifyMail Resource: " + client.Options.BaseUrl + request.Resource);
 
                 var response = client.Execute(request);
                 _log.Debug("sendVerifyMail response: " + response.Content);
