@@ -1099,8 +1099,9 @@ namespace HealthBook
 
                             var sReferenceHeader = @"Location/";
                             // Takes the first actor whose reference starts with Location/ and
-                            // keeps only the id after the prefix.
-                            string sLocation = schedule.Actor.Find(T => T.Reference.StartsWith(sReferenceHeader)).Reference.Replace(sReferenceHeader, "");
+                            // keeps only the id after the prefix. A schedule with none leaves
+                            // id_ambulatorio empty.
+                            string sLocation = schedule.Actor.Find(T => T.Reference?.StartsWith(sReferenceHeader) == true)?.Reference.Replace(sReferenceHeader, "") ?? "";
 
                             XmlElement eElement = oXML.CreateElement("AGENDA");
                             eElement.SetAttribute("id", sID);

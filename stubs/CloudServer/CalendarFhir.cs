@@ -301,7 +301,10 @@ namespace CloudServer
         {
             Schedule resource = new Schedule { Id = schedule.Id, Active = true, Comment = schedule.Name };
             resource.Actor.Add(new ResourceReference("Practitioner/" + schedule.PractitionerId, DoctorName(State.FindDoctor(schedule.PractitionerId))));
-            resource.Actor.Add(new ResourceReference("Location/" + schedule.LocationId, State.FindLocation(schedule.LocationId)?.name));
+            if (schedule.LocationId != null)
+            {
+                resource.Actor.Add(new ResourceReference("Location/" + schedule.LocationId, State.FindLocation(schedule.LocationId)?.name));
+            }
             List<AppointmentRecord> slots = State.SlotsOf(schedule.Id).ToList();
             if (slots.Count > 0)
             {

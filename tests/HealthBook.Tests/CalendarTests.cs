@@ -56,6 +56,10 @@ namespace HealthBook.Tests
             Assert.Equal(new[] { "Agenda mattina", "Agenda pomeriggio" }, Cloud.Xml(plugin.ListaAgendePerMedico(Doctor)).Elements("AGENDA").Select(a => (string)a.Attribute("descrizione")));
             Assert.Equal("Agenda mattina", (string)Cloud.Xml(plugin.DettagliAgenda(Doctor, Schedule)).Element("AGENDA").Attribute("descrizione"));
             Assert.Equal("pract-rossi", (string)Cloud.Xml(plugin.PartecipantiAgenda(Doctor, Schedule)).Element("PARTECIPANTE").Attribute("id_medico"));
+
+            // A schedule of the doctor with no surgery is found through the doctor.
+            Cloud.Server.State.Schedules.Add(new CloudServer.ScheduleRecord { Id = "23", Name = "Visite domiciliari", PractitionerId = "pract-rossi" });
+            Assert.Contains(Cloud.Xml(plugin.ListaAgendePerAmbulatorio(Doctor, "11")).Elements("AGENDA"), a => (string)a.Attribute("id") == "23" && (string)a.Attribute("id_ambulatorio") == "");
         }
 
         [Fact]
