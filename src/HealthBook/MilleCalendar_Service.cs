@@ -292,7 +292,7 @@ namespace HealthBook
                     // This four-part layout (URI, status, error message, content, one per line) is
                     // the format that the replay branch of ExecuteRequest parses. Change both
                     // places together.
-                    string sToBeLogged = string.Format("{0}\r\n{1}\r\n{2}\r\n{3}", oResponse.ResponseUri.ToString(), oResponse.StatusCode, oResponse.ErrorMessage, oResponse.Content);
+                    string sToBeLogged = string.Format("{0}\r\n{1}\r\n{2}\r\n{3}", oResponse.ResponseUri?.ToString() ?? sFullPath, oResponse.StatusCode, oResponse.ErrorMessage, oResponse.Content);
 
                     File.WriteAllText(sPath, sToBeLogged);
                     string sXML = ConvertJSONToXML(oResponse.Content, sOperation, sOptionalPostFix, sResource);
@@ -377,9 +377,9 @@ namespace HealthBook
                 sFileName = sOperation + "_" + sOptionalPostFix;
             }
 
-            // An empty body gives an empty string, not an empty document. Callers then pass "" to
-            // the stylesheet step, and that step hands it back unchanged.
-            if (sJSON != "")
+            // An empty or missing body gives an empty string, not an empty document. Callers then
+            // pass "" to the stylesheet step, and that step hands it back unchanged.
+            if (!string.IsNullOrEmpty(sJSON))
             {
                 string sJSONWithRoot = AddRootToJSON(sJSON);
 
@@ -3181,10 +3181,9 @@ namespace HealthBook
                 sDate = DateTime.Now.ToString("yyyy-MM-dd");
             }
 
-            // The arguments are positional: sResource receives the surgery id and aParams gives
-            // the month and date segments. The path becomes <surgery>/month/<date>, and
-            // "medical/calendars/bookings" is passed as the log suffix.
-            string json = MakeGetRequest(sJWTToken, sOperation, resource, sSurgeryID, new string[] { "month", sDate });
+            // The surgery id, "month" and the date become path segments:
+            // medical/calendars/bookings/<surgery>/month/<date>.
+            string json = MakeGetRequest(sJWTToken, sOperation, "", resource, new string[] { sSurgeryID, "month", sDate });
 
             if (bUseXSLT == true)
             {
