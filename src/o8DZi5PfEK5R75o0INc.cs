@@ -99,8 +99,8 @@ private static bool LfgPq9Qy3V(   string service ){
     bool toReturn =false;
      string nationCode = (String) DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation( ""  , "INHEALTLOG_FHIR_ENABLED"  ) ;
 
-      if (! "Y"  .Equals (  nationCode , StringComparison.OrdinalIgnoreCase) ){
-          // True only when INHEALTLOG_FHIR_ENABLED is not "Y" (a null setting counts as not "Y")
+      if ( "Y"  .Equals (  nationCode , StringComparison.OrdinalIgnoreCase) ){
+          // True only when INHEALTLOG_FHIR_ENABLED is "Y" (a null setting counts as not "Y")
           // and the service exactly matches one of the three lowercase names. The match is
           // case-sensitive, so "Uscita" returns false.
           toReturn =new List<string>  (  "uscita|accettazione|denti"  .Split('|')).Contains(service);
@@ -296,7 +296,8 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
     RestRequest req = new RestRequest();
             req.Method = Method.Get; restClient.Authenticator = new JwtAuthenticator(querystr); restClient.Options.MaxTimeout = 60000;
             // Each argument becomes a path segment, so servname "slots" with "A1" and "2024"
-            // becomes "slots/A1/2024". No escaping is applied.
+            // becomes "slots/A1/2024". No escaping is applied. The log file is named
+            // "slots_A1_2024", so it stays in the log folder.
             if (aParams != null && aParams.Length != 0) {StringBuilder stringBuilder = new StringBuilder(servname); 
 
                 foreach ( string par in aParams) {
@@ -310,7 +311,7 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
                 RestResponse restRes = restClient.Execute( req ) ;
                                         ikVbdsZ5S4(restRes , false )    ;
                 String ReturnToSendBack  = restRes.Content;
-                XA0PaGhJjS(servname, operation , reqNumber , restClient, req , restRes , false);
+                XA0PaGhJjS(servname.Replace("/", "_"), operation , reqNumber , restClient, req , restRes , false);
 
                return ReturnToSendBack;}
 

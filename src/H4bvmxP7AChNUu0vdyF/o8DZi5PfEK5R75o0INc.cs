@@ -36,9 +36,9 @@ namespace H4bvmxP7AChNUu0vdyF
             }
 
             // Placeholders are filled from {3} down to {0}. A value inserted earlier that itself
-            // contains a later placeholder such as "{0}" gets replaced too. There is no {2} step,
-            // so a "{2}" in the template stays as it is.
+            // contains a later placeholder such as "{0}" gets replaced too.
             sMyMimicConvertUrl = sMyMimicConvertUrl.Replace("{3}", sEPOutputPath);
+            sMyMimicConvertUrl = sMyMimicConvertUrl.Replace("{2}", sXSLsPath);
             sMyMimicConvertUrl = sMyMimicConvertUrl.Replace("{1}", sClinicalContentId);
             sMyMimicConvertUrl = sMyMimicConvertUrl.Replace("{0}", sCountryLanguage);
 
@@ -88,7 +88,7 @@ namespace H4bvmxP7AChNUu0vdyF
         {
             RestResponse response = null;
             
-            string mimicModeStatus = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("MYMIMIC_MODE_STATUS", string.Empty);
+            string mimicModeStatus = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(string.Empty, "MYMIMIC_MODE_STATUS");
             string bindingFile = "";
 
             // Any non-empty mode status makes a live call. Only an empty status replays a recorded
