@@ -45,7 +45,7 @@ namespace HealthBook
             Hl7.Fhir.Model.Identifier ident = new Hl7.Fhir.Model.Identifier("HEALTHBOOK", objBean.Code);
             objParam.Add("identifier", ident);
 
-            if (iErrorCode != 0)
+            if (!string.IsNullOrEmpty(sAppointmentTypeID))
             {
                 objParam.Add("appointment-type", new Hl7.Fhir.Model.ResourceReference("AppointmentType/" + sAppointmentTypeID));
                 objParam.Add("comments", new Hl7.Fhir.Model.FhirString(objBean.Note));
@@ -222,7 +222,7 @@ namespace HealthBook
             objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
             objclient.Authenticator = new JwtAuthenticator(sJWTToken);
             objclient.Options.MaxTimeout = 60000;
-            String sResource = "Appointment/$hb-appointment-create-link";
+            String sResource = "Appointment/{idappointment}/$hb-appointment-create-link";
             RestRequest objRequest = new RestRequest(sResource, Method.Post);
             objRequest.RequestFormat = DataFormat.Json;
 
