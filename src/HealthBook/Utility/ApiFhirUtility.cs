@@ -23,19 +23,19 @@ namespace HealthBook.Utility
             string ElencoMessaggi = "";
             string sPathFileMessaggi = "";
             if (sOperation == "recuperoMessaggiVAL")
-                sPathFileMessaggi = "/ElencoMessaggiVal.txt";
+                sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiVal.txt";
             else if (sOperation == "recuperoMessaggiINT")
                 sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiInt.txt";
             else if (sOperation == "recuperoMessaggiPROD")
             {
                 if (sUserID == "UTENTE1")
-                    sPathFileMessaggi = "/ElencoMessaggiProd.txt";
+                    sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiProd.txt";
                 else if (sUserID == "UTENTE2")
-                    sPathFileMessaggi = "/ElencoMessaggiLoginVal.txt";
+                    sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiLoginVal.txt";
                 else if (sUserID == "UTENTE3")
-                    sPathFileMessaggi = "/ElencoMessaggiLoginInt.txt";
+                    sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiLoginInt.txt";
                 else if (sUserID == "UTENTE4")
-                    sPathFileMessaggi = "/ElencoMessaggiLoginProd.txt";
+                    sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiLoginProd.txt";
             }
 
             if (System.IO.File.Exists(sPathFileMessaggi))
@@ -89,7 +89,7 @@ namespace HealthBook.Utility
         public static string ExecuteGetCall(string sTokenPathApi) //Metodo che fa giusto la chiamata Get
         {
             string UrlSlash = @"/";
-            var baseUrlClient2 = new RestClient();
+            using var baseUrlClient2 = new RestClient();
             baseUrlClient2.Options.BaseUrl = new Uri(GenericUtility.xHWApi);
 
             var RequestClient2 = new RestRequest();
@@ -122,7 +122,7 @@ namespace HealthBook.Utility
         public static string ExecuteGetCallServer(string sToken, string sOperation, string sUrlServer)
         {
             string sRequest = "fhir";
-            var restClient = new RestClient();
+            using var restClient = new RestClient();
             restClient.Options.BaseUrl = new Uri(GenericUtility.xHWApi);
 
             var requestApi = new RestRequest();
