@@ -112,6 +112,7 @@ namespace H4bvmxP7AChNUu0vdyF
                 RestSharp.RestResponse response = LWYPuuvKor(ref client, ref request, sResource, sMethodName, "", true);
                 ikVbdsZ5S4(response, false);
                 XA0PaGhJjS(sResource, sMethodName, "", client, request, response, true);
+                client.Dispose();
                 JBKPoTVB8K(sResource, sMethodName, "", sRet, true);
             }
             // Always returns an empty string; the outcome of the request is visible only through
@@ -187,6 +188,7 @@ namespace H4bvmxP7AChNUu0vdyF
                 RestSharp.RestResponse response = LWYPuuvKor(ref client, ref request, sResource, sMethodName, "", true);
                 ikVbdsZ5S4(response, false);
                 XA0PaGhJjS(sResource, sMethodName, "", client, request, response, true);
+                client.Dispose();
                 FhirJsonParser parser = new FhirJsonParser();
                 sJson = response.Content;
                 // The response is expected to be a FHIR Bundle; content that does not parse as one

@@ -112,8 +112,8 @@ namespace HealthBook.Servizi
 					// Find keeps the first actor whose reference contains the prefix; the
 					// doctor-based list uses FindLast, so a schedule with several matching actors
 					// can report a different doctor in each list. An actor with a null Reference
-					// makes Contains throw.
-					ResourceReference actor = schedule.Actor.Find(reference => reference.Reference.Contains(sPrefisso));
+					// is skipped.
+					ResourceReference actor = schedule.Actor.Find(reference => reference.Reference?.Contains(sPrefisso) == true);
 
 					if (actor != null)
 					{
@@ -231,7 +231,7 @@ namespace HealthBook.Servizi
 					string schSpeciality = schedule.Comment;
 					// FindLast keeps the last matching actor, unlike the first match in the
 					// surgery-based list.
-					ResourceReference actor = schedule.Actor.FindLast(reference => reference.Reference.Contains(sPrefisso));
+					ResourceReference actor = schedule.Actor.FindLast(reference => reference.Reference?.Contains(sPrefisso) == true);
 
 					if (actor != null)
 					{
