@@ -49,6 +49,9 @@ namespace HealthBook.Tests
                     Ui.Find<Button>(form, "btnRichiediCodice").PerformClick();
                     Ui.Find<TextBox>(form, "txtCodice").Text = Cloud.Server.State.ControlCodes["mario.rossi@example.it"];
                     Ui.Find<Button>(form, "btnOK_1").PerformClick();
+                    // The doctor corrects his name and mobile in step two.
+                    Ui.Find<TextBox>(form, "txtNome").Text = "Mario Luigi";
+                    Ui.Find<TextBox>(form, "txtCell").Text = "3331234567";
                     Ui.Find<Button>(form, "btnAvanti").PerformClick();
                     Ui.Find<TextBox>(form, "txtPwd1").Text = "Nuova1234";
                     Ui.Find<TextBox>(form, "txtPwd2").Text = "Nuova1234";
@@ -56,7 +59,8 @@ namespace HealthBook.Tests
                 });
             Open(script);
 
-            Assert.Equal("Nuova1234", Cloud.Server.State.AccountByCf(Rossi).Password);
+            Assert.Equal(new[] { "Nuova1234", "Mario Luigi" }, new[] { Cloud.Server.State.AccountByCf(Rossi).Password, Cloud.Server.State.AccountByCf(Rossi).FirstName });
+            Assert.Equal("3331234567", HostData.Current.UserById("1").Cellulare);
             Assert.Equal("Verdi Giuseppe (6)", Node("P|" + Verdi).Text);
             Assert.Contains(Cloud.Server.State.ConsentRegistrations[Rossi], d => d.Id == 11 && d.Valore == true);
             Assert.StartsWith("Le nuove credenziali sono state attivate!", script.Told[1]);

@@ -119,18 +119,24 @@ namespace HealthBook.Forms
         }
 
         /// <summary>
-        /// Aggiorna l'EMail dell'utenza
+        /// Aggiorna l'EMail e i dati dell'utenza
         /// </summary>
         /// <returns>esito</returns>
         private bool UpdateUtenza()
         {
             try
             {
+                Beans.User user = (Beans.User)_user;
                 // Checking for null first avoids calling Equals on a missing e-mail. The user
-                // record is written only when the address actually changed.
-                if (_user.Email == null || !_user.Email.Equals(txtEMail.Text))
+                // record is written only when the address or the data of step two changed.
+                if (_user.Email == null || !_user.Email.Equals(txtEMail.Text) || user.Nome != txtNome.Text || user.Cognome != txtCognome.Text
+                    || user.CodiceFiscale != txtCF.Text || (user.Cellulare ?? string.Empty) != txtCell.Text)
                 {
                     _user.Email = txtEMail.Text;
+                    user.Nome = txtNome.Text;
+                    user.Cognome = txtCognome.Text;
+                    user.CodiceFiscale = txtCF.Text;
+                    user.Cellulare = txtCell.Text;
                     using (UserAdapter uA = new UserAdapter(_connectionParams))
                     {
                         // The record is converted before saving. The flag and "W" are passed
@@ -156,7 +162,7 @@ namespace HealthBook.Forms
         /// <param name="e"></param>
         private void btnAvanti_Click(object sender, EventArgs e)
         {
-            if (!ValidateData(ValidationStep.Second))
+            if (!ValidateData(ValidationStep.Second) || !UpdateUtenza())
                 return;
 
             pnlEMail.Visible = false;
