@@ -93,6 +93,14 @@ namespace HealthBook.Tests
             Cloud.Server.State.FindDoctor(Rossi).Dto.Permessi = new List<Permesso> { new Permesso("PERMISSION_READ"), new Permesso(PermessiCustom.ShareIncreaseOption5) };
             Open();
             panelMedico page = Page();
+            // A save with no permission ticked stops; cancelling then keeps the ones he had.
+            new Script().Then<frmPermessiUtente>(form =>
+            {
+                Ui.Find<CheckBox>(form, "chkLettura").Checked = false;
+                Ui.Find<Button>(form, "btnSave").PerformClick();
+                Ui.Find<Button>(form, "btnOk").PerformClick();
+            }).Run(() => Ui.Find<Button>(page, "buttonGravatar").PerformClick());
+            Assert.Equal(new[] { "PERMISSION_READ", PermessiCustom.ShareIncreaseOption5 }, monitor._datiMedicoList[Rossi].Permessi.Select(p => p.Nome));
 
             List<string> told = new Script().Then<frmPermessiUtente>(form =>
             {

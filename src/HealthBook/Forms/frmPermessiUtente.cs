@@ -179,15 +179,12 @@ namespace HealthBook.Forms
                     Messages.S_TXT_CONFERMO, SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.No)
                     return;
             }
-            // The list object the caller passed in through PermessiMedico is emptied here, and the
-            // field is then pointed at the new list from grbPermessiUtente. After this line, any
-            // reference the caller kept to the old list sees an empty list, and the property
-            // returns the new one.
-            oPermessiUser.Clear();
+            // The field is pointed at the new list from grbPermessiUtente; the list the caller
+            // passed in through PermessiMedico is left as it was, so a save stopped below and then
+            // cancelled keeps the caller's permissions. The property returns the new list.
             oPermessiUser = grbPermessiUtente.GetSettings();
             // When grbPermessiUtente returns no settings, the form stays open with no DialogResult
-            // set. The field already holds the empty list, so the earlier permissions are not
-            // restored.
+            // set.
             if (oPermessiUser.Count == 0)
             {
                 MessageBox.Show(Messages.S_TXT_NO_PERMESSI_ESTESI, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -328,8 +325,7 @@ namespace HealthBook.Forms
         /// <param name="c"></param>
         private void btnAnnulla_Click(object a, EventArgs c)
         {
-            // Cancel leaves oPermessiUser as it was loaded, because the list is only rebuilt when
-            // saving.
+            // Cancel leaves the caller's list as it was loaded, because saving builds a new list.
             DialogResult = System.Windows.Forms.DialogResult.Cancel;
             Close();
         }
