@@ -43,13 +43,17 @@ namespace HealthBook.Tests
         {
             Open();
             panelMedico page = Page();
-
-            new Script().Then<frmAggiungiAmbulatorio>(form =>
+            // The dialog filled in and closed by the button named.
+            System.Action<string> add = button => new Script().Then<frmAggiungiAmbulatorio>(form =>
             {
                 Ui.Find<TextBox>(form, "txtNome").Text = "Studio Centro";
                 Ui.Find<TextBox>(form, "txtIndirizzo").Text = "Via Nazionale 3";
-                Ui.Find<Button>(form, "btnConferma").PerformClick();
+                Ui.Find<Button>(form, button).PerformClick();
             }).Run(() => Ui.Find<Button>(page, "buttonUploadPhotoForDoctors").PerformClick());
+
+            add("btnAnnulla");
+            Assert.DoesNotContain(Cloud.Server.State.Locations, l => l.name == "Studio Centro");
+            add("btnConferma");
 
             CloudServer.LocationRecord added = Cloud.Server.State.Locations.Single(l => l.name == "Studio Centro");
             Assert.Equal(new[] { "Via Nazionale 3", "org-1" }, new[] { added.address, added.organizationId });
