@@ -18,10 +18,9 @@ namespace HealthBook.Forms
     public partial class frmCambiaPassword : Form
     {
         /// <summary>
-        /// This field is static, so every instance of this form shares it and the last one
-        /// constructed wins. The static constructor sets it to null.
+        /// The user this form was constructed for.
         /// </summary>
-        private static IdMwUser currentUser;
+        private IdMwUser currentUser;
         private WebProxy webProxy;
 
         private DBConnectionParams dbConnectionParams;
@@ -554,7 +553,6 @@ namespace HealthBook.Forms
         #region STRUCTURE
         static frmCambiaPassword()
         {
-            currentUser = null;
             log = LogManager.GetLogger("frmCambiaPassword", "error_management");
         }
 

@@ -22,7 +22,7 @@ namespace HealthBook.Forms
     public partial class frmCredenzialiMedicoOnAzure : Form
     {
         private MMGAuthentication _wsMMG;
-        private static Beans.IUser _user;
+        private Beans.IUser _user;
         private WebProxy _webProxy;
         private DBConnectionParams _connectionParams;
 
@@ -418,7 +418,6 @@ namespace HealthBook.Forms
         /// </summary>
         static frmCredenzialiMedicoOnAzure()
         {
-            _user = null;
             _Logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         }
 
