@@ -24,6 +24,7 @@ namespace HealthBook.Forms
     private PictureBox pictureBoxLogo;
     private LinkLabel linkLabelOrganizzazione;
     private Label labelSoggetto;
+    private ToolTip toolTip;
 
     public frmConsensoPaziente(string siteUrl)
     {
@@ -65,14 +66,12 @@ namespace HealthBook.Forms
 
     private void pictureBoxOk_MouseHover(object sender, EventArgs e)
     {
-      ToolTip t = new ToolTip();
-      t.SetToolTip(pictureBoxOk, "Accetta Privacy");
+      toolTip.SetToolTip(pictureBoxOk, "Accetta Privacy");
     }
 
     private void pictureBoxExit_MouseHover(object sender, EventArgs e)
     {
-      ToolTip t = new ToolTip();
-      t.SetToolTip(pictureBoxExit, "Non Accetta Privacy");
+      toolTip.SetToolTip(pictureBoxExit, "Non Accetta Privacy");
     }
     
     private void pictureBoxExit_Click(object sender, EventArgs e)
@@ -129,6 +128,7 @@ namespace HealthBook.Forms
 
     private void InitializeComponent()
     {
+      this.components = new System.ComponentModel.Container();
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmConsensoPaziente));
       this.webBrowserConsensoPaziente = new System.Windows.Forms.WebBrowser();
       this.checkBoxAccetto = new System.Windows.Forms.CheckBox();
@@ -137,6 +137,7 @@ namespace HealthBook.Forms
       this.pictureBoxLogo = new System.Windows.Forms.PictureBox();
       this.linkLabelOrganizzazione = new System.Windows.Forms.LinkLabel();
       this.labelSoggetto = new System.Windows.Forms.Label();
+      this.toolTip = new System.Windows.Forms.ToolTip(this.components);
       ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLogo)).BeginInit();
       this.SuspendLayout();
       // 

@@ -55,6 +55,7 @@ namespace HealthBook.Forms
         private System.Windows.Forms.DataGridViewTextBoxColumn lblDomCity;
         private System.Windows.Forms.DataGridViewTextBoxColumn email;
         private System.Windows.Forms.DataGridViewCheckBoxColumn lblOccuparsiPazientee;
+        private System.Windows.Forms.ToolTip infoPulsanti;
         #region Friendly methods
         /// <summary>
         /// frmDisattivaPazienti constructor
@@ -166,12 +167,10 @@ namespace HealthBook.Forms
         }
         private void BtnDisattivaCancel_MouseHover(object sender, EventArgs e)
         {
-            System.Windows.Forms.ToolTip infoPulsanti = new System.Windows.Forms.ToolTip();
             infoPulsanti.SetToolTip(BtnDisattivaCancel, Resources.btnInsertDoctor);
         }
         private void BtnDisattivaSave_MouseHover(object sender, EventArgs e)
         {
-            System.Windows.Forms.ToolTip infoPulsanti = new System.Windows.Forms.ToolTip();
             infoPulsanti.SetToolTip(BtnDisattivaSave, Resources.btnCancel);
         }
 
@@ -316,6 +315,7 @@ namespace HealthBook.Forms
             this.lblPatient = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.txtDataMorte = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.patientMWBindingSource = new System.Windows.Forms.BindingSource(this.components);
+            this.infoPulsanti = new System.Windows.Forms.ToolTip(this.components);
             this.txtName = new System.Windows.Forms.TextBox();
             this.lblNome = new System.Windows.Forms.Label();
             this.txtSurname = new System.Windows.Forms.TextBox();

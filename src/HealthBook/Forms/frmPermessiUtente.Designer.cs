@@ -28,6 +28,7 @@ namespace HealthBook.Forms
         /// </summary>
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmPermessiUtente));
             this.lblMessage = new System.Windows.Forms.Label();
             this.picIcon = new System.Windows.Forms.PictureBox();
@@ -42,6 +43,7 @@ namespace HealthBook.Forms
             this.btnSave = new System.Windows.Forms.Button();
             this.grbPermessiUtente = new HealthBook.grbPermessi();
             this.grpMessaging = new System.Windows.Forms.GroupBox();
+            this.theInfo = new System.Windows.Forms.ToolTip(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.picIcon)).BeginInit();
             this.gbxOtherSettings.SuspendLayout();
             this.grpMessaging.SuspendLayout();
@@ -238,5 +240,6 @@ namespace HealthBook.Forms
         private System.Windows.Forms.CheckBox chkEnableMsgToCollabs;
         private System.Windows.Forms.GroupBox grpMessaging;
         private System.Windows.Forms.CheckBox chkEnableCollabsToAddPatients;
+        private System.Windows.Forms.ToolTip theInfo;
     }
 }

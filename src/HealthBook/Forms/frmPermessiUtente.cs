@@ -249,8 +249,6 @@ namespace HealthBook.Forms
         /// <param name="e"></param>
         private void chkEnableCollabsToAddPatients_MouseHover(object sender, EventArgs e)
         {
-            // A new ToolTip is created on every hover of this control.
-            System.Windows.Forms.ToolTip theInfo = new System.Windows.Forms.ToolTip();
             theInfo.SetToolTip(chkEnableCollabsToAddPatients, Messages.S_TXT_ENABLE_ADD_PATIENT_DOCTOR_ALERT_MSG);
         }
         /// <summary>
@@ -337,7 +335,6 @@ namespace HealthBook.Forms
         /// <param name="c"></param>
         private void btnSave_MouseHover(object a, EventArgs c)
         {
-            System.Windows.Forms.ToolTip theInfo = new System.Windows.Forms.ToolTip();
             theInfo.SetToolTip(btnSave, Messages.S_TXT_WARNING_MSG);
         }
         /// <summary>
@@ -348,7 +345,6 @@ namespace HealthBook.Forms
         /// <param name="c"></param>
         private void btnOk_MouseHover(object a, EventArgs c)
         {
-            System.Windows.Forms.ToolTip theInfo = new System.Windows.Forms.ToolTip();
             theInfo.SetToolTip(btnOk, Messages.S_TXT_WARNING_MSG_OUT);
         }
     }
