@@ -220,6 +220,7 @@ namespace HealthBook.Forms
                 return;
 
             this.Cursor = Cursors.WaitCursor;
+            bool errore = false;
 
             foreach (DataGridViewRow dataGridViewRow in dataGridViewPazienti.SelectedRows)
             {
@@ -245,16 +246,18 @@ namespace HealthBook.Forms
                 }
                 catch (Exception ex)
                 {
+                    errore = true;
                     MessageBox.Show(Resources.ErroreAction + Environment.NewLine + 
                                     Resources.msgErrElimina +
                                     ex.Message +
                                     Resources.msgRiprova, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
-            MessageBox.Show((dataGridViewPazienti.SelectedRows.Count == 1 ? Resources.msgDisassociatePatientSuccess : Resources.msgDeactivateMultipleSucc) +
-                            Resources.msgEffectiva +
-                            (dataGridViewPazienti.SelectedRows.Count == 1 ? Resources.msgRicorda: Resources.msgRicordaPlur) + 
-                            Resources.msgDopo24h, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            if (!errore)
+                MessageBox.Show((dataGridViewPazienti.SelectedRows.Count == 1 ? Resources.msgDisassociatePatientSuccess : Resources.msgDeactivateMultipleSucc) +
+                                Resources.msgEffectiva +
+                                (dataGridViewPazienti.SelectedRows.Count == 1 ? Resources.msgRicorda: Resources.msgRicordaPlur) + 
+                                Resources.msgDopo24h, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             this.Cursor = Cursors.Default;
         }
 
@@ -270,7 +273,7 @@ namespace HealthBook.Forms
 
         private void dataGridViewPazienti_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
-            if (((System.Windows.Forms.DataGridView)sender).SelectedRows.Count <= 0)
+            if (e.RowIndex < 0)
                 return;
 
             try
