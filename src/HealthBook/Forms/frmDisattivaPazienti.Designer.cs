@@ -55,6 +55,7 @@ namespace HealthBook.Forms
         private System.Windows.Forms.DataGridViewTextBoxColumn lblDomCity;
         private System.Windows.Forms.DataGridViewTextBoxColumn email;
         private System.Windows.Forms.DataGridViewCheckBoxColumn lblOccuparsiPazientee;
+        private System.Windows.Forms.ToolTip infoPulsanti;
         #region Friendly methods
         /// <summary>
         /// frmDisattivaPazienti constructor
@@ -166,12 +167,10 @@ namespace HealthBook.Forms
         }
         private void BtnDisattivaCancel_MouseHover(object sender, EventArgs e)
         {
-            System.Windows.Forms.ToolTip infoPulsanti = new System.Windows.Forms.ToolTip();
             infoPulsanti.SetToolTip(BtnDisattivaCancel, Resources.btnInsertDoctor);
         }
         private void BtnDisattivaSave_MouseHover(object sender, EventArgs e)
         {
-            System.Windows.Forms.ToolTip infoPulsanti = new System.Windows.Forms.ToolTip();
             infoPulsanti.SetToolTip(BtnDisattivaSave, Resources.btnCancel);
         }
 
@@ -221,6 +220,7 @@ namespace HealthBook.Forms
                 return;
 
             this.Cursor = Cursors.WaitCursor;
+            bool errore = false;
 
             foreach (DataGridViewRow dataGridViewRow in dataGridViewPazienti.SelectedRows)
             {
@@ -246,16 +246,18 @@ namespace HealthBook.Forms
                 }
                 catch (Exception ex)
                 {
+                    errore = true;
                     MessageBox.Show(Resources.ErroreAction + Environment.NewLine + 
                                     Resources.msgErrElimina +
                                     ex.Message +
                                     Resources.msgRiprova, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
-            MessageBox.Show((dataGridViewPazienti.SelectedRows.Count == 1 ? Resources.msgDisassociatePatientSuccess : Resources.msgDeactivateMultipleSucc) +
-                            Resources.msgEffectiva +
-                            (dataGridViewPazienti.SelectedRows.Count == 1 ? Resources.msgRicorda: Resources.msgRicordaPlur) + 
-                            Resources.msgDopo24h, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            if (!errore)
+                MessageBox.Show((dataGridViewPazienti.SelectedRows.Count == 1 ? Resources.msgDisassociatePatientSuccess : Resources.msgDeactivateMultipleSucc) +
+                                Resources.msgEffectiva +
+                                (dataGridViewPazienti.SelectedRows.Count == 1 ? Resources.msgRicorda: Resources.msgRicordaPlur) + 
+                                Resources.msgDopo24h, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             this.Cursor = Cursors.Default;
         }
 
@@ -271,7 +273,7 @@ namespace HealthBook.Forms
 
         private void dataGridViewPazienti_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
-            if (((System.Windows.Forms.DataGridView)sender).SelectedRows.Count <= 0)
+            if (e.RowIndex < 0)
                 return;
 
             try
@@ -316,6 +318,7 @@ namespace HealthBook.Forms
             this.lblPatient = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.txtDataMorte = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.patientMWBindingSource = new System.Windows.Forms.BindingSource(this.components);
+            this.infoPulsanti = new System.Windows.Forms.ToolTip(this.components);
             this.txtName = new System.Windows.Forms.TextBox();
             this.lblNome = new System.Windows.Forms.Label();
             this.txtSurname = new System.Windows.Forms.TextBox();
