@@ -107,9 +107,7 @@ namespace HealthBook.Forms
                         using (MilleDbStorage db = new MilleDbStorage(_connectionParams))
                         {
 
-                            // Doctors are matched here by Matricola, while the dictionary and the
-                            // tree use the same id as CodiceFiscale.
-                            User medicoLoggato = _medici.FirstOrDefault(m => m.Matricola == _idMedico);
+                            User medicoLoggato = _medici.FirstOrDefault(m => m.CodiceFiscale == _idMedico);
 
                             List<string> cfMedici = new List<string>() { medicoLoggato.IdMw.IdStr };
 
