@@ -64,11 +64,12 @@ namespace HealthBook.Tests
         public void RefreshingAPatientShowsWhatTheCloudHolds()
         {
             Open();
-            Select("P|" + Verdi);
+            Control shown = Select("P|" + Verdi);
             OnCloud(Verdi).Dto.Permessi = new List<Permesso> { new Permesso("PERMISSION_SHOW") };
 
             Item("toolStripMenuItem_aggiorna").PerformClick();
 
+            Assert.True(shown.IsDisposed);
             Assert.Contains("Permessi: PERMISSION_SHOW", Ui.Find<TextBox>(RightPanel(), "txtDettagli").Text);
         }
 

@@ -548,8 +548,10 @@ namespace HealthBook.Forms
             panelPaziente panelPaziente = new panelPaziente(pazienteGestito,_millewin, selectedMedico);
             panelPaziente.Owner = this;
 
-            // The old panel is removed before the new one is added, so rightPanel.Controls[0] is
-            // always the current panel.
+            // The old panel is disposed and removed before the new one is added, so
+            // rightPanel.Controls[0] is always the current panel.
+            if (this.rightPanel.Controls.Count > 0)
+                this.rightPanel.Controls[0].Dispose();
             this.rightPanel.Controls.Clear();
             Application.DoEvents();
 

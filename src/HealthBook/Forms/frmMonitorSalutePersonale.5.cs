@@ -135,8 +135,10 @@ namespace HealthBook.Forms
             pendenzePanel.Owner = this;
 
             // DoEvents lets the wait cursor and the cleared panel paint before the new panel is
-            // built into the container.
+            // built into the container. The old panel is disposed as it goes.
             Application.DoEvents();
+            if (rightPanel.Controls.Count > 0)
+                rightPanel.Controls[0].Dispose();
             rightPanel.Controls.Clear();
             Application.DoEvents();
             rightPanel.Controls.Add(pendenzePanel);
@@ -360,6 +362,9 @@ namespace HealthBook.Forms
                     }
                     panelMedico pan = new panelMedico(_medici.Find(u => u.CodiceFiscale == tag), _mmgAuthList[tag], dati, _ambulatoriMedicoList[tag], _millewin, _connectionParams, _usrMsgForPatientsList);
                     pan.Owner = this;
+                    // The old panel is disposed as it goes.
+                    if (rightPanel.Controls.Count > 0)
+                        rightPanel.Controls[0].Dispose();
                     rightPanel.Controls.Clear();
                     rightPanel.Controls.Add(pan);
                 }
