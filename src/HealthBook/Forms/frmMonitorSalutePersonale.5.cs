@@ -570,11 +570,12 @@ namespace HealthBook.Forms
 
         private void ConfigureNotificationsToolStripMenuItem_Click(Object sender, EventArgs e)
         {
-            // Notifications are loaded once per user and cached for the rest of the session.
-            if (!_usrMsgForPatientsList.ContainsKey(((Beans.IPdsUser)_millewin.User).CodiceFiscale))
+            // Notifications are loaded once per doctor and cached for the rest of the session; the
+            // settings below are the selected doctor's.
+            if (!_usrMsgForPatientsList.ContainsKey(CodFiscMedSelezionato))
             {
                 var mmgC = new MMGCrud();
-                _usrMsgForPatientsList.Add(((Beans.IPdsUser)_millewin.User).CodiceFiscale, mmgC.GetNotifications(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], true));
+                _usrMsgForPatientsList.Add(CodFiscMedSelezionato, mmgC.GetNotifications(_mmgAuthList[CodFiscMedSelezionato], true));
             }
             SavePractitionerSettings();
         }
@@ -582,7 +583,7 @@ namespace HealthBook.Forms
         public void SavePractitionerSettings()
         {
             // CodFiscMedSelezionato is set by selecting a tree node and must be a key in both dictionaries.
-            // The result is saved under the logged-in user's key, though.
+            // The result is saved for that doctor, under his key and with his sign-in.
             var dtoD = _datiMedicoList[CodFiscMedSelezionato];
             // The broadcast message is recognised only by this exact text, which must stay
             // identical to the text inserted below.
@@ -603,10 +604,10 @@ namespace HealthBook.Forms
 
                         // OrganizationId is always sent as an empty list.
                         dtoD.OrganizationId = new List<string>(); //<-- TEMPORANEO PER COMPATIBILITà CON MODULI CLIENT PRECEDENTI
-                        mmgC.setDatiMedico(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], dtoD);
+                        mmgC.setDatiMedico(_mmgAuthList[CodFiscMedSelezionato], dtoD);
                         //aggiorno il medico nella lista dei medici
-                        _datiMedicoList.Remove(((Beans.IPdsUser)_millewin.User).CodiceFiscale);
-                        _datiMedicoList.Add(((Beans.IPdsUser)_millewin.User).CodiceFiscale, dtoD);
+                        _datiMedicoList.Remove(CodFiscMedSelezionato);
+                        _datiMedicoList.Add(CodFiscMedSelezionato, dtoD);
 
                         // aggiorno la lista dei pazienti se ho modificato il tipo di permessi sui pazienti cofirmati
                         if (utenti.ModificaPermessiPazienti)
@@ -620,12 +621,12 @@ namespace HealthBook.Forms
                         {
                             if (utenti.EnableMsgToCollabs)
                             {
-                                mmgC.InsertMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], "Comunicazione a tutti i collaboratori",
+                                mmgC.InsertMessaggioATutti(_mmgAuthList[CodFiscMedSelezionato], "Comunicazione a tutti i collaboratori",
                                     DateTime.Now, new DateTime(2099, 1, 1));
                             }
                             else
                             {
-                                mmgC.DeleteMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], msg.Id);
+                                mmgC.DeleteMessaggioATutti(_mmgAuthList[CodFiscMedSelezionato], msg.Id);
                             }
 
                             // Only an open doctor panel is refreshed; other panels are left as
