@@ -83,10 +83,12 @@ namespace HealthBook.Forms
                     //aggiorno totale request utente
                     if (!gtaSCOLPsN.ContainsKey(id))
                         gtaSCOLPsN.Add(id, 0);
-                    // Because the total is reset here and only this patient's count is added
-                    // below, after this call gtaSCOLPsN[id] holds just this one patient's pending
-                    // items.
-                    gtaSCOLPsN[id] = 0;
+                    bool tutteLePendenze = _millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]);
+                    // Only this patient's share of the user's total is replaced: the items its
+                    // details held (none when never fetched) are taken off here, and its new ones
+                    // are added below.
+                    if (paziente.PendenzePaziente != null)
+                        gtaSCOLPsN[id] -= paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + (tutteLePendenze ? paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Misure.Count : 0);
 
                     // The summary is matched on the patient's codice fiscale. When the server
                     // returns no entry for this patient, the previous summary is kept unchanged.
@@ -98,7 +100,7 @@ namespace HealthBook.Forms
                     // the per-user loop.
                     paziente.PendenzePaziente = mmgCrud.GetPendingRequests(_mmgAuthList[id], paziente.Paziente);
                     int ntotalereqcount = 0;
-                    if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]))
+                    if (tutteLePendenze)
                     {
                         ntotalereqcount = paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + paziente.PendenzePaziente.Misure.Count;
                     }
