@@ -165,9 +165,9 @@ namespace HealthBook.Forms
 
                 PazienteGestito pz = GetPazienteGestito(cf, id);
 
-                // This runs before the null check below, with pz possibly null. An exception from
-                // it is caught and logged inside the call, not here.
-                UpdateNumberOfPendingNotificationsByUserAndPatient(id, pz);
+                // A patient not found has no counts to update; the null check below skips him too.
+                if (pz != null)
+                    UpdateNumberOfPendingNotificationsByUserAndPatient(id, pz);
 
                 UpdateSelectedMedicoDatiMedici(treeView.SelectedNode);
 
