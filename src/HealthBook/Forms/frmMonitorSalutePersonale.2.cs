@@ -97,15 +97,17 @@ namespace HealthBook.Forms
             // empty list.
             if (consensiList.Count > 0)
             {
-                frmConsensoPaziente consenso = new frmConsensoPaziente(consensiList, consensiRegistratiList, isAdult, collaborator, isTake);
-                consenso.TopMost = true;
-                // Cancel means the user refused, so false tells the caller to stop; the out list
-                // stays empty in that case.
-                if (consenso.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
+                using (frmConsensoPaziente consenso = new frmConsensoPaziente(consensiList, consensiRegistratiList, isAdult, collaborator, isTake))
                 {
-                    return false;
+                    consenso.TopMost = true;
+                    // Cancel means the user refused, so false tells the caller to stop; the out list
+                    // stays empty in that case.
+                    if (consenso.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
+                    {
+                        return false;
+                    }
+                    consensiDaRegistrare = consenso.ConsensiDaRegistrare;
                 }
-                consensiDaRegistrare = consenso.ConsensiDaRegistrare;
             }
             return true;
         }
@@ -209,6 +211,7 @@ namespace HealthBook.Forms
                     _pazienti_gestiti[_millewin.User.CodiceFiscale].Sort(delegate(PazienteGestito c1, PazienteGestito c2) { return c1.Nominativo.CompareTo(c2.Nominativo); });
                     CheckForPendingRequests();
                 }
+                frmArruolaPaziente.Dispose();
 			}
 		}
 

@@ -181,19 +181,20 @@ namespace HealthBook.Forms
         {
             // Shows the local patient's problems next to those already on the portal so the user
             // can pick which to register.
-            frmProblemiPaziente fPr = new frmProblemiPaziente(paziente);
-
-            fPr.ProblemiAssociatiSulPortale = Problemi;
-            fPr.ShowDialog();
-
-            // The selection replaces the problems to register only on OK. Any other result leaves
-            // them untouched, and the caller treats it as a cancel.
-            if (fPr.DialogResult == DialogResult.OK)
+            using (frmProblemiPaziente fPr = new frmProblemiPaziente(paziente))
             {
-                pazEst.Paziente.Problemi = fPr.ProblemiSelezionati;
-            }
+                fPr.ProblemiAssociatiSulPortale = Problemi;
+                fPr.ShowDialog();
 
-            return fPr.DialogResult == DialogResult.OK;
+                // The selection replaces the problems to register only on OK. Any other result leaves
+                // them untouched, and the caller treats it as a cancel.
+                if (fPr.DialogResult == DialogResult.OK)
+                {
+                    pazEst.Paziente.Problemi = fPr.ProblemiSelezionati;
+                }
+
+                return fPr.DialogResult == DialogResult.OK;
+            }
         }
 
 
