@@ -218,9 +218,10 @@ namespace HealthBook.Forms
 
             treeView.Nodes.Clear();
             string maxText = string.Empty;
-            Font _bold = new Font(treeView.Font, FontStyle.Bold);
-            Font _italic = new Font(treeView.Font, FontStyle.Italic);
-            Font _strike = new Font(treeView.Font, FontStyle.Strikeout);
+            // The three fonts are made on the first build and serve every later one.
+            _bold = _bold ?? new Font(treeView.Font, FontStyle.Bold);
+            _italic = _italic ?? new Font(treeView.Font, FontStyle.Italic);
+            _strike = _strike ?? new Font(treeView.Font, FontStyle.Strikeout);
             // The selection is saved before the rebuild because clearing the nodes and the
             // simulated click below can overwrite it. It is restored afterwards.
             string save_pazienteSelezionato = this.CodFiscPazSelezionato;
@@ -339,7 +340,9 @@ namespace HealthBook.Forms
 
             // Adds a 50 px margin and grows the form only by the shortfall. Example: text 300 px,
             // tree 280 px gives form width +70 and splitter 350.
-            SizeF textSize = Graphics.FromHwnd(treeView.Handle).MeasureString(maxText, _bold);
+            SizeF textSize;
+            using (Graphics grafica = Graphics.FromHwnd(treeView.Handle))
+                textSize = grafica.MeasureString(maxText, _bold);
             if (treeView.Width < textSize.Width + 50)
             {
                 Width += (int)textSize.Width + 50 - treeView.Width;

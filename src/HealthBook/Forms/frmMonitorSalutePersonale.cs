@@ -47,6 +47,8 @@ namespace HealthBook.Forms
         private List<Beans.User> _medici = new List<Beans.User>();
         /// <summary>Pending items of each doctor's patients, keyed by the doctor's codice fiscale.</summary>
         private Dictionary<string, int> gtaSCOLPsN = new Dictionary<string, int>();
+        /// <summary>Fonts of the tree's patient nodes: with pending items, not created, disabled.</summary>
+        private System.Drawing.Font _bold, _italic, _strike;
         private string CodFiscMedSelezionato;
         private string CodFiscPazSelezionato;
         private string _selectPatientIdMedico;
