@@ -123,6 +123,26 @@ namespace HealthBook.Tests
         }
 
         [Fact]
+        public void ASecretaryWorksOnHerDoctorsPatients()
+        {
+            Cloud.SignIn("2", Eu.Dedalus.MilleCommons.Beans.TipoUtente.SECRETARIO);
+            Open();
+            Select("P|" + Verdi);
+
+            new Script().Run(() => Item("toolStripMenuItem_disattiva").PerformClick());
+            Assert.True(OnCloud(Verdi).Dto.Disabilitato);
+            Assert.Equal(new[] { "Sincronizzazione effettuata." }, new Script().Run(() => Item("toolStripButton_aggiorna").PerformClick()));
+            new Script().Then<frmArruolaPaziente>(form =>
+            {
+                Ui.Find<TextBox>(form, "txtCodiceFiscale").Text = "blumrc90e05h501e";
+                Ui.Find<CheckBox>(form, "chkLettura").Checked = true;
+                Ui.Find<Button>(form, "btnOk").PerformClick();
+            }).Run(() => Item("toolStripMenuItem_arruola").PerformClick());
+
+            Assert.Equal("Blu Marco (0)", Node("P|BLUMRC90E05H501E|" + Rossi).Text);
+        }
+
+        [Fact]
         public void PatientsRevokedInTheHostAreDeactivated()
         {
             // Gialli (104) is revoked too, but already disabled on the cloud: she is not listed.

@@ -201,14 +201,14 @@ namespace HealthBook.Forms
                         paziente.SummaryPendenzePaziente.Misure = 0;
                         paziente.SummaryPendenzePaziente.Prescrizioni = 0;
 
-                        _pazienti_gestiti[_millewin.User.CodiceFiscale].Add(paziente);
+                        _pazienti_gestiti[CodFiscMedSelezionato].Add(paziente);
                         // After the loop the selection points at the last enrolled patient.
                         CodFiscPazSelezionato = item.CodiceFiscale;
                     }
 
                     // The list is re-sorted by name after the additions so the display stays
                     // alphabetical, then the doctor view is reloaded.
-                    _pazienti_gestiti[_millewin.User.CodiceFiscale].Sort(delegate(PazienteGestito c1, PazienteGestito c2) { return c1.Nominativo.CompareTo(c2.Nominativo); });
+                    _pazienti_gestiti[CodFiscMedSelezionato].Sort(delegate(PazienteGestito c1, PazienteGestito c2) { return c1.Nominativo.CompareTo(c2.Nominativo); });
                     CheckForPendingRequests();
                 }
                 frmArruolaPaziente.Dispose();
@@ -259,9 +259,8 @@ namespace HealthBook.Forms
 			// it.
 			this.PingTimerActivity(false);
 
-            // Patients are looked up under the logged-in user's tax code, not the selected
-            // doctor's.
-            PazienteGestito pazienteGestito = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
+            // Patients are looked up under the selected doctor's tax code, the key of his list.
+            PazienteGestito pazienteGestito = GetPazienteGestito(CodFiscPazSelezionato, CodFiscMedSelezionato);
             this.SetPatient(pazienteGestito.DatiPaziente, _millewin.User.CodiceFiscale, false);
 
             this.PingTimerActivity(true);
@@ -393,7 +392,7 @@ namespace HealthBook.Forms
             {
                 this.Cursor = Cursors.WaitCursor;
                 this.PingTimerActivity(false);
-                PazienteGestito pazienteGestito = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
+                PazienteGestito pazienteGestito = GetPazienteGestito(CodFiscPazSelezionato, CodFiscMedSelezionato);
                 // The success message appears only when synchronization reports true; a false
                 // result shows nothing.
                 if (SetPatient(pazienteGestito.DatiPaziente, CodFiscMedSelezionato, true))

@@ -382,7 +382,7 @@ namespace HealthBook.Forms
             this.Cursor = Cursors.WaitCursor;
             try
             {
-                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
+                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, CodFiscMedSelezionato);
                 DialogResult dr = MessageBox.Show("Disattivare il paziente" + Environment.NewLine + paziente.Nominativo + Environment.NewLine + "visibile al gestionale Dedicated PortaleSociale?",
                         SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (dr == DialogResult.No) return;
@@ -431,7 +431,7 @@ namespace HealthBook.Forms
             this.Cursor = Cursors.WaitCursor;
             try
             {
-                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
+                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, CodFiscMedSelezionato);
                 DialogResult dr = MessageBox.Show("Attivare il paziente" + Environment.NewLine + paziente.Nominativo + Environment.NewLine + "visibile al gestionale Dedicated PortaleSociale?",
                         SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (dr == DialogResult.No) return;
