@@ -64,11 +64,12 @@ namespace HealthBook.Tests
         public void RefreshingAPatientShowsWhatTheCloudHolds()
         {
             Open();
-            Select("P|" + Verdi);
+            Control shown = Select("P|" + Verdi);
             OnCloud(Verdi).Dto.Permessi = new List<Permesso> { new Permesso("PERMISSION_SHOW") };
 
             Item("toolStripMenuItem_aggiorna").PerformClick();
 
+            Assert.True(shown.IsDisposed);
             Assert.Contains("Permessi: PERMISSION_SHOW", Ui.Find<TextBox>(RightPanel(), "txtDettagli").Text);
         }
 
@@ -119,6 +120,26 @@ namespace HealthBook.Tests
             new Script().Run(() => Item("toolStripMenuItem_riattiva").PerformClick());
             Assert.False(OnCloud(Verdi).Dto.Disabilitato);
             Assert.Contains("101", HostData.Current.Registries[Registry]);
+        }
+
+        [Fact]
+        public void ASecretaryWorksOnHerDoctorsPatients()
+        {
+            Cloud.SignIn("2", Eu.Dedalus.MilleCommons.Beans.TipoUtente.SECRETARIO);
+            Open();
+            Select("P|" + Verdi);
+
+            new Script().Run(() => Item("toolStripMenuItem_disattiva").PerformClick());
+            Assert.True(OnCloud(Verdi).Dto.Disabilitato);
+            Assert.Equal(new[] { "Sincronizzazione effettuata." }, new Script().Run(() => Item("toolStripButton_aggiorna").PerformClick()));
+            new Script().Then<frmArruolaPaziente>(form =>
+            {
+                Ui.Find<TextBox>(form, "txtCodiceFiscale").Text = "blumrc90e05h501e";
+                Ui.Find<CheckBox>(form, "chkLettura").Checked = true;
+                Ui.Find<Button>(form, "btnOk").PerformClick();
+            }).Run(() => Item("toolStripMenuItem_arruola").PerformClick());
+
+            Assert.Equal("Blu Marco (0)", Node("P|BLUMRC90E05H501E|" + Rossi).Text);
         }
 
         [Fact]

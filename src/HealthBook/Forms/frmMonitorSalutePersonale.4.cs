@@ -181,19 +181,20 @@ namespace HealthBook.Forms
         {
             // Shows the local patient's problems next to those already on the portal so the user
             // can pick which to register.
-            frmProblemiPaziente fPr = new frmProblemiPaziente(paziente);
-
-            fPr.ProblemiAssociatiSulPortale = Problemi;
-            fPr.ShowDialog();
-
-            // The selection replaces the problems to register only on OK. Any other result leaves
-            // them untouched, and the caller treats it as a cancel.
-            if (fPr.DialogResult == DialogResult.OK)
+            using (frmProblemiPaziente fPr = new frmProblemiPaziente(paziente))
             {
-                pazEst.Paziente.Problemi = fPr.ProblemiSelezionati;
-            }
+                fPr.ProblemiAssociatiSulPortale = Problemi;
+                fPr.ShowDialog();
 
-            return fPr.DialogResult == DialogResult.OK;
+                // The selection replaces the problems to register only on OK. Any other result leaves
+                // them untouched, and the caller treats it as a cancel.
+                if (fPr.DialogResult == DialogResult.OK)
+                {
+                    pazEst.Paziente.Problemi = fPr.ProblemiSelezionati;
+                }
+
+                return fPr.DialogResult == DialogResult.OK;
+            }
         }
 
 
@@ -381,7 +382,7 @@ namespace HealthBook.Forms
             this.Cursor = Cursors.WaitCursor;
             try
             {
-                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
+                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, CodFiscMedSelezionato);
                 DialogResult dr = MessageBox.Show("Disattivare il paziente" + Environment.NewLine + paziente.Nominativo + Environment.NewLine + "visibile al gestionale Dedicated PortaleSociale?",
                         SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (dr == DialogResult.No) return;
@@ -430,7 +431,7 @@ namespace HealthBook.Forms
             this.Cursor = Cursors.WaitCursor;
             try
             {
-                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, _millewin.User.CodiceFiscale);
+                PazienteGestito paziente = GetPazienteGestito(CodFiscPazSelezionato, CodFiscMedSelezionato);
                 DialogResult dr = MessageBox.Show("Attivare il paziente" + Environment.NewLine + paziente.Nominativo + Environment.NewLine + "visibile al gestionale Dedicated PortaleSociale?",
                         SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (dr == DialogResult.No) return;

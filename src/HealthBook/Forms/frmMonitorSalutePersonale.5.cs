@@ -83,10 +83,12 @@ namespace HealthBook.Forms
                     //aggiorno totale request utente
                     if (!gtaSCOLPsN.ContainsKey(id))
                         gtaSCOLPsN.Add(id, 0);
-                    // Because the total is reset here and only this patient's count is added
-                    // below, after this call gtaSCOLPsN[id] holds just this one patient's pending
-                    // items.
-                    gtaSCOLPsN[id] = 0;
+                    bool tutteLePendenze = _millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]);
+                    // Only this patient's share of the user's total is replaced: the items its
+                    // details held (none when never fetched) are taken off here, and its new ones
+                    // are added below.
+                    if (paziente.PendenzePaziente != null)
+                        gtaSCOLPsN[id] -= paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + (tutteLePendenze ? paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Misure.Count : 0);
 
                     // The summary is matched on the patient's codice fiscale. When the server
                     // returns no entry for this patient, the previous summary is kept unchanged.
@@ -98,7 +100,7 @@ namespace HealthBook.Forms
                     // the per-user loop.
                     paziente.PendenzePaziente = mmgCrud.GetPendingRequests(_mmgAuthList[id], paziente.Paziente);
                     int ntotalereqcount = 0;
-                    if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]))
+                    if (tutteLePendenze)
                     {
                         ntotalereqcount = paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + paziente.PendenzePaziente.Misure.Count;
                     }
@@ -135,8 +137,10 @@ namespace HealthBook.Forms
             pendenzePanel.Owner = this;
 
             // DoEvents lets the wait cursor and the cleared panel paint before the new panel is
-            // built into the container.
+            // built into the container. The old panel is disposed as it goes.
             Application.DoEvents();
+            if (rightPanel.Controls.Count > 0)
+                rightPanel.Controls[0].Dispose();
             rightPanel.Controls.Clear();
             Application.DoEvents();
             rightPanel.Controls.Add(pendenzePanel);
@@ -161,9 +165,9 @@ namespace HealthBook.Forms
 
                 PazienteGestito pz = GetPazienteGestito(cf, id);
 
-                // This runs before the null check below, with pz possibly null. An exception from
-                // it is caught and logged inside the call, not here.
-                UpdateNumberOfPendingNotificationsByUserAndPatient(id, pz);
+                // A patient not found has no counts to update; the null check below skips him too.
+                if (pz != null)
+                    UpdateNumberOfPendingNotificationsByUserAndPatient(id, pz);
 
                 UpdateSelectedMedicoDatiMedici(treeView.SelectedNode);
 
@@ -360,6 +364,9 @@ namespace HealthBook.Forms
                     }
                     panelMedico pan = new panelMedico(_medici.Find(u => u.CodiceFiscale == tag), _mmgAuthList[tag], dati, _ambulatoriMedicoList[tag], _millewin, _connectionParams, _usrMsgForPatientsList);
                     pan.Owner = this;
+                    // The old panel is disposed as it goes.
+                    if (rightPanel.Controls.Count > 0)
+                        rightPanel.Controls[0].Dispose();
                     rightPanel.Controls.Clear();
                     rightPanel.Controls.Add(pan);
                 }
@@ -565,11 +572,12 @@ namespace HealthBook.Forms
 
         private void ConfigureNotificationsToolStripMenuItem_Click(Object sender, EventArgs e)
         {
-            // Notifications are loaded once per user and cached for the rest of the session.
-            if (!_usrMsgForPatientsList.ContainsKey(((Beans.IPdsUser)_millewin.User).CodiceFiscale))
+            // Notifications are loaded once per doctor and cached for the rest of the session; the
+            // settings below are the selected doctor's.
+            if (!_usrMsgForPatientsList.ContainsKey(CodFiscMedSelezionato))
             {
                 var mmgC = new MMGCrud();
-                _usrMsgForPatientsList.Add(((Beans.IPdsUser)_millewin.User).CodiceFiscale, mmgC.GetNotifications(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], true));
+                _usrMsgForPatientsList.Add(CodFiscMedSelezionato, mmgC.GetNotifications(_mmgAuthList[CodFiscMedSelezionato], true));
             }
             SavePractitionerSettings();
         }
@@ -577,7 +585,7 @@ namespace HealthBook.Forms
         public void SavePractitionerSettings()
         {
             // CodFiscMedSelezionato is set by selecting a tree node and must be a key in both dictionaries.
-            // The result is saved under the logged-in user's key, though.
+            // The result is saved for that doctor, under his key and with his sign-in.
             var dtoD = _datiMedicoList[CodFiscMedSelezionato];
             // The broadcast message is recognised only by this exact text, which must stay
             // identical to the text inserted below.
@@ -598,10 +606,10 @@ namespace HealthBook.Forms
 
                         // OrganizationId is always sent as an empty list.
                         dtoD.OrganizationId = new List<string>(); //<-- TEMPORANEO PER COMPATIBILITà CON MODULI CLIENT PRECEDENTI
-                        mmgC.setDatiMedico(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], dtoD);
+                        mmgC.setDatiMedico(_mmgAuthList[CodFiscMedSelezionato], dtoD);
                         //aggiorno il medico nella lista dei medici
-                        _datiMedicoList.Remove(((Beans.IPdsUser)_millewin.User).CodiceFiscale);
-                        _datiMedicoList.Add(((Beans.IPdsUser)_millewin.User).CodiceFiscale, dtoD);
+                        _datiMedicoList.Remove(CodFiscMedSelezionato);
+                        _datiMedicoList.Add(CodFiscMedSelezionato, dtoD);
 
                         // aggiorno la lista dei pazienti se ho modificato il tipo di permessi sui pazienti cofirmati
                         if (utenti.ModificaPermessiPazienti)
@@ -615,12 +623,12 @@ namespace HealthBook.Forms
                         {
                             if (utenti.EnableMsgToCollabs)
                             {
-                                mmgC.InsertMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], "Comunicazione a tutti i collaboratori",
+                                mmgC.InsertMessaggioATutti(_mmgAuthList[CodFiscMedSelezionato], "Comunicazione a tutti i collaboratori",
                                     DateTime.Now, new DateTime(2099, 1, 1));
                             }
                             else
                             {
-                                mmgC.DeleteMessaggioATutti(_mmgAuthList[((Beans.IPdsUser)_millewin.User).CodiceFiscale], msg.Id);
+                                mmgC.DeleteMessaggioATutti(_mmgAuthList[CodFiscMedSelezionato], msg.Id);
                             }
 
                             // Only an open doctor panel is refreshed; other panels are left as
