@@ -22,10 +22,11 @@ namespace WindowMessaging
 	internal class MessageWindow : NativeWindow
 	{				
 		private HealthBook.DeviceVolumeMonitor mParent;
-		private uint mWM_DEVICECHANGE;
-
-		[DllImport("user32.dll", SetLastError=true, CharSet=CharSet.Auto)]
-		private static extern uint RegisterWindowMessage( string aMessageName );
+		// The system's device-change message, its event types and the volume device type.
+		private const int WM_DEVICECHANGE = 0x0219;
+		private const int DBT_DEVICEARRIVAL = 0x8000;
+		private const int DBT_DEVICEREMOVECOMPLETE = 0x8004;
+		private const int DBT_DEVTYP_VOLUME = 0x0002;
         
 		public MessageWindow( HealthBook.DeviceVolumeMonitor aParent )
 		{
@@ -37,11 +38,16 @@ namespace WindowMessaging
 			// Default processing runs before any event is raised, so a handler that throws cannot
 			// stop the window's own handling of the message.
 			base.WndProc( ref m );
-			// The message id is registered on first use and kept. A zero result means it is not
-			// registered yet, so registration is tried again on the next message.
-			if ( mWM_DEVICECHANGE == 0 ) mWM_DEVICECHANGE = RegisterWindowMessage( "WM_DEVICECHANGE" );
-			// WParam is passed on unchanged as the drive index given to the handlers.
-			if ( m.Msg == (int)mWM_DEVICECHANGE ) mParent.RaiseVolumeEvent( false, (int)m.WParam );
+			// WParam holds the event type; on arrival and removal LParam points to a
+			// DEV_BROADCAST_HDR (device type at offset 4), for a volume a DEV_BROADCAST_VOLUME whose
+			// unit mask (offset 12) has one bit per drive letter, bit 0 = A.
+			if ( m.Msg == WM_DEVICECHANGE && ( (int)m.WParam == DBT_DEVICEARRIVAL || (int)m.WParam == DBT_DEVICEREMOVECOMPLETE )
+				&& Marshal.ReadInt32( m.LParam, 4 ) == DBT_DEVTYP_VOLUME )
+			{
+				int unitMask = Marshal.ReadInt32( m.LParam, 12 );
+				for ( int drive = 0; drive < 26; drive++ )
+					if ( ( unitMask & ( 1 << drive ) ) != 0 ) mParent.RaiseVolumeEvent( (int)m.WParam == DBT_DEVICEARRIVAL, drive );
+			}
 		}
 	}
 }
@@ -140,12 +146,15 @@ namespace HealthBook
 		// General functions 
 		internal void RaiseVolumeEvent( bool mode, int driveLetterIndex )
 		{
-			// In async mode handlers run on a thread-pool thread, not the UI thread.
+			// Nothing to raise when no handler is subscribed to this event.
+			if ( ( mode ? mOnVolumeInserted : mOnVolumeRemoved ) == null ) return;
+			// In async mode handlers run on a thread-pool thread, not the UI thread. BeginInvoke
+			// takes a delegate with one target only, so each handler is begun on its own.
 			if ( mAsyncMode )
 				if ( mode ) 
-					mOnVolumeInserted.BeginInvoke ( driveLetterIndex, null, null );	// raise async
+					foreach ( DeviceVolumeAction handler in mOnVolumeInserted.GetInvocationList() ) handler.BeginInvoke ( driveLetterIndex, null, null );	// raise async, one call per handler
 				else
-					mOnVolumeRemoved.BeginInvoke ( driveLetterIndex, null, null );	// raise async	
+					foreach ( DeviceVolumeAction handler in mOnVolumeRemoved.GetInvocationList() ) handler.BeginInvoke ( driveLetterIndex, null, null );	// raise async, one call per handler	
 			else
 				if ( mode ) 
 					mOnVolumeInserted ( driveLetterIndex );							// raise sync
