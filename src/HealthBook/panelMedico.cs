@@ -174,11 +174,10 @@ namespace HealthBook
 
         private void refreshAmbulatori()
         {
-            // Not idempotent: each call appends " - " plus the address to the name and then clears
-            // the address. Name "Studio" with address "Via Roma 1" becomes "Studio - Via Roma 1".
-            // A second pass on the same item gives "Studio - Via Roma 1 - ". Only call this after
-            // a fresh add or remove.
-            _ambulatori.ForEach(a => a.name = (a.name + " - " + a.address).TrimStart());
+            // Appends " - " plus the address to the name and then clears the address, so each item
+            // is merged once: name "Studio" with address "Via Roma 1" becomes "Studio - Via Roma 1",
+            // and a later call (after an add or remove, or on a new panel on the same list) leaves it.
+            _ambulatori.FindAll(a => !string.IsNullOrEmpty(a.address)).ForEach(a => a.name = (a.name + " - " + a.address).TrimStart());
             // The address column stays hidden, so clearing the address here leaves the merged name
             // as the only visible text.
             _ambulatori.ForEach(a => a.address = string.Empty);

@@ -54,7 +54,8 @@ namespace HealthBook.Tests
             CloudServer.LocationRecord added = Cloud.Server.State.Locations.Single(l => l.name == "Studio Centro");
             Assert.Equal(new[] { "Via Nazionale 3", "org-1" }, new[] { added.address, added.organizationId });
             DataGridView grid = Ui.Find<DataGridView>(page, "dataGridViewAmbulatorio");
-            Assert.Equal(3, grid.Rows.Count);
+            Assert.Equal(new[] { "Studio Via Roma - Via Roma 12, 00184 Roma", "Studio Piazza Verdi - Piazza Giuseppe Verdi 5, 00198 Roma", "Studio Centro - Via Nazionale 3" },
+                grid.Rows.Cast<DataGridViewRow>().Select(r => ((MilleLocation)r.DataBoundItem).name));
 
             Delete<MilleLocation>(grid, l => l.id == added.id);
 
