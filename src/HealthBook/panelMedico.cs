@@ -554,33 +554,46 @@ namespace HealthBook
                 var result = form.ShowDialog();
                 if (result == DialogResult.OK)
                 {
-                    this.Cursor = Cursors.WaitCursor;
-
-                    MilleLocation _LocationResponse = form.Ambulatorio;
-                    // The practitioner id is taken from the JWT, and the organization from the
-                    // local database, before the location is created.
-                    _LocationResponse.practitionerId = GenericUtility.GetDoctorIdFromToken(this.mmgAuth.JwtToken);
-                    using (MilleDbStorage mill = new MilleDbStorage(this.connectionParams))
-                    {                        
-                        _LocationResponse.organizationId = mill.getOrganization();
-                    }
-                    MMGCalendarInfo mMGCalendarInfo = new MMGCalendarInfo(GenericUtility.GetCalendarUrl(), this.mmgAuth.Timeout, this.mmgAuth.Proxy);
-                    // The service response replaces the local object. A null response means
-                    // nothing was created, and the list is left untouched.
-                    _LocationResponse = mMGCalendarInfo.LocationCreate(_LocationResponse, this.mmgAuth.JwtToken);
-
-                    if (_LocationResponse != null)
+                    try
                     {
-                        // The grid is unbound first so that rebinding to the same list instance
-                        // shows the newly added location.
-                        dataGridViewAmbulatorio.DataSource = null;
-                        this._ambulatori.Add(_LocationResponse);
-                        refreshAmbulatori();
-                        dataGridViewAmbulatorio.Refresh();
+                        // The finally block restores the cursor on every path, including a failed
+                        // lookup or creation.
+                        this.Cursor = Cursors.WaitCursor;
 
-                        labelAmbulatorioNonSelezionato.Visible = _ambulatori.Count == 0 && HealthBook.Utility.GenericUtility.PermessoConcesso(_medico.Permessi, "AMB");
+                        MilleLocation _LocationResponse = form.Ambulatorio;
+                        // The practitioner id is taken from the JWT, and the organization from the
+                        // local database, before the location is created.
+                        _LocationResponse.practitionerId = GenericUtility.GetDoctorIdFromToken(this.mmgAuth.JwtToken);
+                        using (MilleDbStorage mill = new MilleDbStorage(this.connectionParams))
+                        {                        
+                            _LocationResponse.organizationId = mill.getOrganization();
+                        }
+                        MMGCalendarInfo mMGCalendarInfo = new MMGCalendarInfo(GenericUtility.GetCalendarUrl(), this.mmgAuth.Timeout, this.mmgAuth.Proxy);
+                        // The service response replaces the local object. A null response means
+                        // nothing was created, and the list is left untouched.
+                        _LocationResponse = mMGCalendarInfo.LocationCreate(_LocationResponse, this.mmgAuth.JwtToken);
+
+                        if (_LocationResponse != null)
+                        {
+                            // The grid is unbound first so that rebinding to the same list instance
+                            // shows the newly added location.
+                            dataGridViewAmbulatorio.DataSource = null;
+                            this._ambulatori.Add(_LocationResponse);
+                            refreshAmbulatori();
+                            dataGridViewAmbulatorio.Refresh();
+
+                            labelAmbulatorioNonSelezionato.Visible = _ambulatori.Count == 0 && HealthBook.Utility.GenericUtility.PermessoConcesso(_medico.Permessi, "AMB");
+                        }
                     }
-                    this.Cursor = Cursors.Default;
+                    catch (Exception ex)
+                    {
+                        System.Windows.Forms.MessageBox.Show("Errore :" + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        log.Error(ex);
+                    }
+                    finally
+                    {
+                        this.Cursor = Cursors.Default;
+                    }
                 }
             }
         }
