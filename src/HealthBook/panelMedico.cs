@@ -67,6 +67,7 @@ namespace HealthBook
         private PictureBox pictureBoxMessaggi;
         private Button buttonAddAmbulatorio;
         private Label labelAmbulatorioNonSelezionato;
+        private ToolTip toolTip1;
 
         public Object Owner
         {
@@ -393,13 +394,11 @@ namespace HealthBook
 
         private void buttonRefreshDoctor_MouseHover(object sender, EventArgs e)
         {
-            ToolTip toolTip1 = new ToolTip();
             toolTip1.SetToolTip(this.buttonAddAmbulatorio, "Aggiorna profilo");
         }
 
         private void buttonGravatar_MouseHover(object sender, EventArgs e)
         {
-            ToolTip toolTip1 = new ToolTip();
             toolTip1.SetToolTip(this.buttonGravatar, "Cambia Icona");
         }
 
@@ -462,9 +461,10 @@ namespace HealthBook
                     e.CellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
                     e.Paint(e.CellBounds, DataGridViewPaintParts.All);
                     using (Stream myStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("HealthBook.Resources.trash.png"))
+                    using (Image trash = Image.FromStream(myStream))
                     {
                         // An 18x18 icon with a 1 px offset fits inside the 20 px delete column.
-                        e.Graphics.DrawImage(Image.FromStream(myStream), e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
+                        e.Graphics.DrawImage(trash, e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
                     }
                     e.Handled = true;
                 }
@@ -625,8 +625,9 @@ namespace HealthBook
                         // An 18x18 icon at a 1 px offset fits the 20 px column. Handled stops the
                         // default button from drawing over it.
                         using (Stream myStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("HealthBook.Resources.trash.png"))
+                        using (Image trash = Image.FromStream(myStream))
                         {
-                            e.Graphics.DrawImage(Image.FromStream(myStream), e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
+                            e.Graphics.DrawImage(trash, e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
                         }
                         e.Handled = true;
                     }
@@ -700,7 +701,9 @@ namespace HealthBook
 
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(panelMedico));
+            this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.textBoxUser = new System.Windows.Forms.TextBox();
             this.groupBoxAmbulatori = new System.Windows.Forms.GroupBox();
             this.labelAmbulatorioNonSelezionato = new System.Windows.Forms.Label();
