@@ -1124,7 +1124,7 @@ namespace HealthBook
         #region Utility
         public void StoptWaitForSelectPatient()
         {
-            attesaSelezionePaziente.Reset();
+            attesaSelezionePaziente.Set();
         }
 
         private bool OnCLick_FollowSendingResultOfPrescription(bool accetta, bool statusModificationIsValid,
@@ -1233,6 +1233,8 @@ namespace HealthBook
             {
                 var idMedico = dataManager_.GetIdMwProfessionistaByCodiceFiscale(idMedicoOnSite);
                 var idPaziente = dataManager_.GetIdPazienteByCodiceFiscaleAndTitolare(idPazienteOnSite, idMedico);
+                // A signal left from an earlier selection must not end this wait.
+                attesaSelezionePaziente.Reset();
                 new System.Threading.Tasks.Task(() => dataManager_.SetCurrentPatient(idPaziente)).Start();
                 System.Windows.Forms.Application.DoEvents();
                 attesaSelezionePaziente.WaitOne(10000);

@@ -135,6 +135,30 @@ namespace HealthBook.Tests
         }
 
         [Fact]
+        public void APrescriptionWaitsOnlyUntilTheHostHasOpenedThePatient()
+        {
+            Open();
+            panelPendenze panel = Pending("prescrizione");
+            Ui.Row<PrescriptionRequest>(Grid(panel), p => p.RichiestaID == "pr-201");
+            // Once the host has opened Verdi's record it tells the window, which stops the panel's wait.
+            System.Threading.Tasks.Task host = System.Threading.Tasks.Task.Run(() =>
+            {
+                while (HostData.Current.CurrentPatientId != "101")
+                {
+                    System.Threading.Thread.Sleep(50);
+                }
+                panel.StoptWaitForSelectPatient();
+            });
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+            new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
+
+            Assert.True(host.Wait(0));
+            Assert.InRange(clock.Elapsed.TotalSeconds, 0, 8);
+            Assert.True(VerdiOnCloud.Prescrizioni.Single().Accettata);
+        }
+
+        [Fact]
         public void AnAcceptedMeasureIsWrittenInTheHostsRecord()
         {
             Open();
