@@ -685,6 +685,9 @@ namespace HealthBook
             {
                 System.Windows.Forms.MessageBox.Show(errorMessage, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
+            // Nothing was sent: the request stays to answer.
+            if (!valoreDelRitorno)
+                return false;
 
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PendenzeTotali--;
 

@@ -108,8 +108,16 @@ namespace HealthBook.Tests
         {
             Open();
             panelPendenze panel = Pending("appuntamento");
-            Ui.Row<AppointmentRequest>(Grid(panel), a => a.RichiestaID == "ap-301");
+            DataGridViewRow row = Ui.Row<AppointmentRequest>(Grid(panel), a => a.RichiestaID == "ap-301");
             Ui.Find<TextBox>(panel, "txtRisposta").Text = "Agenda piena, richiami lunedi'.";
+            int pending = monitor.PendenzeTotaliPerMedico(Rossi);
+
+            // The cloud refuses the answer once: nothing is sent, so the request stays to answer.
+            AppointmentRequest request = VerdiOnCloud.Appuntamenti.Single();
+            VerdiOnCloud.Appuntamenti.Clear();
+            Assert.StartsWith("Proposta non inviata.", Assert.Single(new Script().Run(() => Ui.Find<Button>(panel, "btnAnnulla").PerformClick())));
+            Assert.Equal(new object[] { "In attesa", pending }, new object[] { ((AppointmentRequest)row.DataBoundItem).Stato, monitor.PendenzeTotaliPerMedico(Rossi) });
+            VerdiOnCloud.Appuntamenti.Add(request);
 
             new Script().Run(() => Ui.Find<Button>(panel, "btnAnnulla").PerformClick());
 
