@@ -630,6 +630,11 @@ namespace HealthBook
                                     }
                                 }
                             }
+                            else
+                            {
+                                System.Windows.Forms.MessageBox.Show("Impossibile salvare l'allegato in cartella." + Environment.NewLine + "La richiesta resta da evadere.", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                return false;
+                            }
 
                             #endregion
                         }

@@ -75,7 +75,18 @@ namespace HealthBook.Tests
             Ui.Row<DtoMessage>(Grid(panel), m => m.MessaggioID == "msg-120");
             Ui.Find<TextBox>(panel, "txtRisposta").Text = "Ricevuto, grazie.";
 
+            // The host's images folder cannot be made (a file stands in its way): the attachment
+            // is not filed, the user is told, and the message stays to answer.
+            string file = Path.GetTempFileName();
+            HostData.Current.Nation[HostData.Key("", "DirImmagini")] = Path.Combine(file, "immagini");
             List<string> told = new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
+            Assert.Equal(new[] { "Vuoi scaricare l'allegato ?", "Impossibile salvare l'allegato in cartella." + Environment.NewLine + "La richiesta resta da evadere." }, told);
+            Assert.Equal("In attesa", VerdiOnCloud.Messaggi.Find(m => m.MessaggioID == "msg-120").Stato);
+            Assert.Empty(HostData.Current.Patients.Find(p => p.CodiceFiscale == Verdi).Allegati);
+            HostData.Current.Nation.Remove(HostData.Key("", "DirImmagini"));
+            File.Delete(file);
+
+            told = new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
 
             DtoMessage answered = VerdiOnCloud.Messaggi.Find(m => m.MessaggioID == "msg-120");
             Assert.Equal(new[] { "Risposto", "Ricevuto, grazie." }, new[] { answered.Stato, answered.Risposta });
