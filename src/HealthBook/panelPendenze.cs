@@ -484,6 +484,8 @@ namespace HealthBook
                     else
                     {
                         mis = (Measure)bsPendenze.Current;
+                        if (mis == null)
+                            return;
                         gbMessaggio.Text = "Nota del " + mis.DataRilevazione + (mis.DataRisposta.HasValue ? " - Risposta del " + mis.DataRisposta : string.Empty);
                     }
                     foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
