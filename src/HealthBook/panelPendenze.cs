@@ -43,6 +43,7 @@ namespace HealthBook
         private string inMemory_paethFahFile3Open;
         private int ultimaColonnaOrdinata;
         private bool ordinamentoCrescente;
+        private ToolTip toolTip;
 
         public bool SelectPatientForSendPrescriptions
         {
@@ -87,6 +88,7 @@ namespace HealthBook
 
             EnableDoubleBuffering();
             InitializeComponent();
+            toolTip = new ToolTip(components);
 
             xPosBtnOK = btnOK.Left;
             xPosBtnAnnulla = btnAnnulla.Left;
@@ -1119,13 +1121,11 @@ namespace HealthBook
         #region Tooltip invio messaggio
         private void inviaMessaggioTooltip(object sender, System.EventArgs e)
         {
-            ToolTip toolTip = new ToolTip();
             toolTip.SetToolTip(btnInviaMessaggio, "Invia messaggio");
         }
 
         private void ricettaBiancaTooltip(object sender, System.EventArgs e)
         {
-            ToolTip toolTip = new ToolTip();
             toolTip.SetToolTip(chkRicettaBianca, "Segna la terapia come prescritta su ricetta bianca");
         }
 
@@ -1424,6 +1424,7 @@ namespace HealthBook
                     break;
             }
 
+            bsPendenze.CurrentChanged -= OnSelectedChanged_UpdateControlStatus;
             bsPendenze.CurrentChanged += OnSelectedChanged_UpdateControlStatus;
         }
         #endregion Utility
@@ -1490,13 +1491,11 @@ namespace HealthBook
         #endregion
         private void reguleTooltip(object s, EventArgs c)
         {
-            ToolTip tpDesc = new ToolTip();
-            tpDesc.SetToolTip(btnOK, "Conferma messaggio");
+            toolTip.SetToolTip(btnOK, "Conferma messaggio");
         }
         private void anulleTooltip(object s, EventArgs c)
         {
-            ToolTip tpDesc = new ToolTip();
-            tpDesc.SetToolTip(btnAnnulla, "Forza azione");
+            toolTip.SetToolTip(btnAnnulla, "Forza azione");
         }
         #region Bottone rifiuto
         /// <summary>
@@ -1645,8 +1644,9 @@ namespace HealthBook
                     e.CellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
                     e.Paint(e.CellBounds, DataGridViewPaintParts.All);
                     using (Stream icona = Assembly.GetExecutingAssembly().GetManifestResourceStream("HealthBook.Resources.allegato.png"))
+                    using (Image allegato = Image.FromStream(icona))
                     {
-                        e.Graphics.DrawImage(Image.FromStream(icona), e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
+                        e.Graphics.DrawImage(allegato, e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
                     }
                     e.Handled = true;
                     return;
