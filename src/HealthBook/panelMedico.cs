@@ -67,6 +67,7 @@ namespace HealthBook
         private PictureBox pictureBoxMessaggi;
         private Button buttonAddAmbulatorio;
         private Label labelAmbulatorioNonSelezionato;
+        private ToolTip toolTip1;
 
         public Object Owner
         {
@@ -174,11 +175,10 @@ namespace HealthBook
 
         private void refreshAmbulatori()
         {
-            // Not idempotent: each call appends " - " plus the address to the name and then clears
-            // the address. Name "Studio" with address "Via Roma 1" becomes "Studio - Via Roma 1".
-            // A second pass on the same item gives "Studio - Via Roma 1 - ". Only call this after
-            // a fresh add or remove.
-            _ambulatori.ForEach(a => a.name = (a.name + " - " + a.address).TrimStart());
+            // Appends " - " plus the address to the name and then clears the address, so each item
+            // is merged once: name "Studio" with address "Via Roma 1" becomes "Studio - Via Roma 1",
+            // and a later call (after an add or remove, or on a new panel on the same list) leaves it.
+            _ambulatori.FindAll(a => !string.IsNullOrEmpty(a.address)).ForEach(a => a.name = (a.name + " - " + a.address).TrimStart());
             // The address column stays hidden, so clearing the address here leaves the merged name
             // as the only visible text.
             _ambulatori.ForEach(a => a.address = string.Empty);
@@ -394,13 +394,11 @@ namespace HealthBook
 
         private void buttonRefreshDoctor_MouseHover(object sender, EventArgs e)
         {
-            ToolTip toolTip1 = new ToolTip();
             toolTip1.SetToolTip(this.buttonAddAmbulatorio, "Aggiorna profilo");
         }
 
         private void buttonGravatar_MouseHover(object sender, EventArgs e)
         {
-            ToolTip toolTip1 = new ToolTip();
             toolTip1.SetToolTip(this.buttonGravatar, "Cambia Icona");
         }
 
@@ -463,9 +461,10 @@ namespace HealthBook
                     e.CellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
                     e.Paint(e.CellBounds, DataGridViewPaintParts.All);
                     using (Stream myStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("HealthBook.Resources.trash.png"))
+                    using (Image trash = Image.FromStream(myStream))
                     {
                         // An 18x18 icon with a 1 px offset fits inside the 20 px delete column.
-                        e.Graphics.DrawImage(Image.FromStream(myStream), e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
+                        e.Graphics.DrawImage(trash, e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
                     }
                     e.Handled = true;
                 }
@@ -555,33 +554,46 @@ namespace HealthBook
                 var result = form.ShowDialog();
                 if (result == DialogResult.OK)
                 {
-                    this.Cursor = Cursors.WaitCursor;
-
-                    MilleLocation _LocationResponse = form.Ambulatorio;
-                    // The practitioner id is taken from the JWT, and the organization from the
-                    // local database, before the location is created.
-                    _LocationResponse.practitionerId = GenericUtility.GetDoctorIdFromToken(this.mmgAuth.JwtToken);
-                    using (MilleDbStorage mill = new MilleDbStorage(this.connectionParams))
-                    {                        
-                        _LocationResponse.organizationId = mill.getOrganization();
-                    }
-                    MMGCalendarInfo mMGCalendarInfo = new MMGCalendarInfo(GenericUtility.GetCalendarUrl(), this.mmgAuth.Timeout, this.mmgAuth.Proxy);
-                    // The service response replaces the local object. A null response means
-                    // nothing was created, and the list is left untouched.
-                    _LocationResponse = mMGCalendarInfo.LocationCreate(_LocationResponse, this.mmgAuth.JwtToken);
-
-                    if (_LocationResponse != null)
+                    try
                     {
-                        // The grid is unbound first so that rebinding to the same list instance
-                        // shows the newly added location.
-                        dataGridViewAmbulatorio.DataSource = null;
-                        this._ambulatori.Add(_LocationResponse);
-                        refreshAmbulatori();
-                        dataGridViewAmbulatorio.Refresh();
+                        // The finally block restores the cursor on every path, including a failed
+                        // lookup or creation.
+                        this.Cursor = Cursors.WaitCursor;
 
-                        labelAmbulatorioNonSelezionato.Visible = _ambulatori.Count == 0 && HealthBook.Utility.GenericUtility.PermessoConcesso(_medico.Permessi, "AMB");
+                        MilleLocation _LocationResponse = form.Ambulatorio;
+                        // The practitioner id is taken from the JWT, and the organization from the
+                        // local database, before the location is created.
+                        _LocationResponse.practitionerId = GenericUtility.GetDoctorIdFromToken(this.mmgAuth.JwtToken);
+                        using (MilleDbStorage mill = new MilleDbStorage(this.connectionParams))
+                        {                        
+                            _LocationResponse.organizationId = mill.getOrganization();
+                        }
+                        MMGCalendarInfo mMGCalendarInfo = new MMGCalendarInfo(GenericUtility.GetCalendarUrl(), this.mmgAuth.Timeout, this.mmgAuth.Proxy);
+                        // The service response replaces the local object. A null response means
+                        // nothing was created, and the list is left untouched.
+                        _LocationResponse = mMGCalendarInfo.LocationCreate(_LocationResponse, this.mmgAuth.JwtToken);
+
+                        if (_LocationResponse != null)
+                        {
+                            // The grid is unbound first so that rebinding to the same list instance
+                            // shows the newly added location.
+                            dataGridViewAmbulatorio.DataSource = null;
+                            this._ambulatori.Add(_LocationResponse);
+                            refreshAmbulatori();
+                            dataGridViewAmbulatorio.Refresh();
+
+                            labelAmbulatorioNonSelezionato.Visible = _ambulatori.Count == 0 && HealthBook.Utility.GenericUtility.PermessoConcesso(_medico.Permessi, "AMB");
+                        }
                     }
-                    this.Cursor = Cursors.Default;
+                    catch (Exception ex)
+                    {
+                        System.Windows.Forms.MessageBox.Show("Errore :" + ex.Message, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        log.Error(ex);
+                    }
+                    finally
+                    {
+                        this.Cursor = Cursors.Default;
+                    }
                 }
             }
         }
@@ -613,8 +625,9 @@ namespace HealthBook
                         // An 18x18 icon at a 1 px offset fits the 20 px column. Handled stops the
                         // default button from drawing over it.
                         using (Stream myStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("HealthBook.Resources.trash.png"))
+                        using (Image trash = Image.FromStream(myStream))
                         {
-                            e.Graphics.DrawImage(Image.FromStream(myStream), e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
+                            e.Graphics.DrawImage(trash, e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
                         }
                         e.Handled = true;
                     }
@@ -688,7 +701,9 @@ namespace HealthBook
 
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(panelMedico));
+            this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.textBoxUser = new System.Windows.Forms.TextBox();
             this.groupBoxAmbulatori = new System.Windows.Forms.GroupBox();
             this.labelAmbulatorioNonSelezionato = new System.Windows.Forms.Label();

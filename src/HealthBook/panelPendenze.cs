@@ -43,6 +43,7 @@ namespace HealthBook
         private string inMemory_paethFahFile3Open;
         private int ultimaColonnaOrdinata;
         private bool ordinamentoCrescente;
+        private ToolTip toolTip;
 
         public bool SelectPatientForSendPrescriptions
         {
@@ -87,6 +88,7 @@ namespace HealthBook
 
             EnableDoubleBuffering();
             InitializeComponent();
+            toolTip = new ToolTip(components);
 
             xPosBtnOK = btnOK.Left;
             xPosBtnAnnulla = btnAnnulla.Left;
@@ -484,6 +486,8 @@ namespace HealthBook
                     else
                     {
                         mis = (Measure)bsPendenze.Current;
+                        if (mis == null)
+                            return;
                         gbMessaggio.Text = "Nota del " + mis.DataRilevazione + (mis.DataRisposta.HasValue ? " - Risposta del " + mis.DataRisposta : string.Empty);
                     }
                     foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
@@ -630,6 +634,11 @@ namespace HealthBook
                                     }
                                 }
                             }
+                            else
+                            {
+                                System.Windows.Forms.MessageBox.Show("Impossibile salvare l'allegato in cartella." + Environment.NewLine + "La richiesta resta da evadere.", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                return false;
+                            }
 
                             #endregion
                         }
@@ -685,6 +694,9 @@ namespace HealthBook
             {
                 System.Windows.Forms.MessageBox.Show(errorMessage, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
+            // Nothing was sent: the request stays to answer.
+            if (!valoreDelRitorno)
+                return false;
 
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PendenzeTotali--;
 
@@ -1109,13 +1121,11 @@ namespace HealthBook
         #region Tooltip invio messaggio
         private void inviaMessaggioTooltip(object sender, System.EventArgs e)
         {
-            ToolTip toolTip = new ToolTip();
             toolTip.SetToolTip(btnInviaMessaggio, "Invia messaggio");
         }
 
         private void ricettaBiancaTooltip(object sender, System.EventArgs e)
         {
-            ToolTip toolTip = new ToolTip();
             toolTip.SetToolTip(chkRicettaBianca, "Segna la terapia come prescritta su ricetta bianca");
         }
 
@@ -1124,7 +1134,7 @@ namespace HealthBook
         #region Utility
         public void StoptWaitForSelectPatient()
         {
-            attesaSelezionePaziente.Reset();
+            attesaSelezionePaziente.Set();
         }
 
         private bool OnCLick_FollowSendingResultOfPrescription(bool accetta, bool statusModificationIsValid,
@@ -1233,6 +1243,8 @@ namespace HealthBook
             {
                 var idMedico = dataManager_.GetIdMwProfessionistaByCodiceFiscale(idMedicoOnSite);
                 var idPaziente = dataManager_.GetIdPazienteByCodiceFiscaleAndTitolare(idPazienteOnSite, idMedico);
+                // A signal left from an earlier selection must not end this wait.
+                attesaSelezionePaziente.Reset();
                 new System.Threading.Tasks.Task(() => dataManager_.SetCurrentPatient(idPaziente)).Start();
                 System.Windows.Forms.Application.DoEvents();
                 attesaSelezionePaziente.WaitOne(10000);
@@ -1412,6 +1424,7 @@ namespace HealthBook
                     break;
             }
 
+            bsPendenze.CurrentChanged -= OnSelectedChanged_UpdateControlStatus;
             bsPendenze.CurrentChanged += OnSelectedChanged_UpdateControlStatus;
         }
         #endregion Utility
@@ -1478,13 +1491,11 @@ namespace HealthBook
         #endregion
         private void reguleTooltip(object s, EventArgs c)
         {
-            ToolTip tpDesc = new ToolTip();
-            tpDesc.SetToolTip(btnOK, "Conferma messaggio");
+            toolTip.SetToolTip(btnOK, "Conferma messaggio");
         }
         private void anulleTooltip(object s, EventArgs c)
         {
-            ToolTip tpDesc = new ToolTip();
-            tpDesc.SetToolTip(btnAnnulla, "Forza azione");
+            toolTip.SetToolTip(btnAnnulla, "Forza azione");
         }
         #region Bottone rifiuto
         /// <summary>
@@ -1633,8 +1644,9 @@ namespace HealthBook
                     e.CellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
                     e.Paint(e.CellBounds, DataGridViewPaintParts.All);
                     using (Stream icona = Assembly.GetExecutingAssembly().GetManifestResourceStream("HealthBook.Resources.allegato.png"))
+                    using (Image allegato = Image.FromStream(icona))
                     {
-                        e.Graphics.DrawImage(Image.FromStream(icona), e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
+                        e.Graphics.DrawImage(allegato, e.CellBounds.Left + 1, e.CellBounds.Top + 1, 18, 18);
                     }
                     e.Handled = true;
                     return;

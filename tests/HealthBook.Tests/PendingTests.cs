@@ -75,7 +75,18 @@ namespace HealthBook.Tests
             Ui.Row<DtoMessage>(Grid(panel), m => m.MessaggioID == "msg-120");
             Ui.Find<TextBox>(panel, "txtRisposta").Text = "Ricevuto, grazie.";
 
+            // The host's images folder cannot be made (a file stands in its way): the attachment
+            // is not filed, the user is told, and the message stays to answer.
+            string file = Path.GetTempFileName();
+            HostData.Current.Nation[HostData.Key("", "DirImmagini")] = Path.Combine(file, "immagini");
             List<string> told = new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
+            Assert.Equal(new[] { "Vuoi scaricare l'allegato ?", "Impossibile salvare l'allegato in cartella." + Environment.NewLine + "La richiesta resta da evadere." }, told);
+            Assert.Equal("In attesa", VerdiOnCloud.Messaggi.Find(m => m.MessaggioID == "msg-120").Stato);
+            Assert.Empty(HostData.Current.Patients.Find(p => p.CodiceFiscale == Verdi).Allegati);
+            HostData.Current.Nation.Remove(HostData.Key("", "DirImmagini"));
+            File.Delete(file);
+
+            told = new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
 
             DtoMessage answered = VerdiOnCloud.Messaggi.Find(m => m.MessaggioID == "msg-120");
             Assert.Equal(new[] { "Risposto", "Ricevuto, grazie." }, new[] { answered.Stato, answered.Risposta });
@@ -108,8 +119,16 @@ namespace HealthBook.Tests
         {
             Open();
             panelPendenze panel = Pending("appuntamento");
-            Ui.Row<AppointmentRequest>(Grid(panel), a => a.RichiestaID == "ap-301");
+            DataGridViewRow row = Ui.Row<AppointmentRequest>(Grid(panel), a => a.RichiestaID == "ap-301");
             Ui.Find<TextBox>(panel, "txtRisposta").Text = "Agenda piena, richiami lunedi'.";
+            int pending = monitor.PendenzeTotaliPerMedico(Rossi);
+
+            // The cloud refuses the answer once: nothing is sent, so the request stays to answer.
+            AppointmentRequest request = VerdiOnCloud.Appuntamenti.Single();
+            VerdiOnCloud.Appuntamenti.Clear();
+            Assert.StartsWith("Proposta non inviata.", Assert.Single(new Script().Run(() => Ui.Find<Button>(panel, "btnAnnulla").PerformClick())));
+            Assert.Equal(new object[] { "In attesa", pending }, new object[] { ((AppointmentRequest)row.DataBoundItem).Stato, monitor.PendenzeTotaliPerMedico(Rossi) });
+            VerdiOnCloud.Appuntamenti.Add(request);
 
             new Script().Run(() => Ui.Find<Button>(panel, "btnAnnulla").PerformClick());
 
@@ -132,6 +151,30 @@ namespace HealthBook.Tests
             Beans.Terapia prescribed = Assert.Single(HostData.Current.Patients.Find(p => p.CodiceFiscale == Verdi).Prescrizioni);
             Assert.Equal("033475016", prescribed.CodiceMinsan);
             Assert.Equal("2", prescribed.Quantita);
+        }
+
+        [Fact]
+        public void APrescriptionWaitsOnlyUntilTheHostHasOpenedThePatient()
+        {
+            Open();
+            panelPendenze panel = Pending("prescrizione");
+            Ui.Row<PrescriptionRequest>(Grid(panel), p => p.RichiestaID == "pr-201");
+            // Once the host has opened Verdi's record it tells the window, which stops the panel's wait.
+            System.Threading.Tasks.Task host = System.Threading.Tasks.Task.Run(() =>
+            {
+                while (HostData.Current.CurrentPatientId != "101")
+                {
+                    System.Threading.Thread.Sleep(50);
+                }
+                panel.StoptWaitForSelectPatient();
+            });
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+            new Script().Run(() => Ui.Find<Button>(panel, "btnOK").PerformClick());
+
+            Assert.True(host.Wait(0));
+            Assert.InRange(clock.Elapsed.TotalSeconds, 0, 8);
+            Assert.True(VerdiOnCloud.Prescrizioni.Single().Accettata);
         }
 
         [Fact]
