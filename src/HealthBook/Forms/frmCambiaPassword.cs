@@ -114,7 +114,7 @@ namespace HealthBook.Forms
                     {
                         sam.SendVerifyMail(txtUsername.Text, webProxy);
                     }
-                    MessageBox.Show(Resources.frmCambioPassword_yhoZPaZO8U_msg, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show(Resources.frmCambioPassword_msgEmailInviata, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
             catch (Exception exc)

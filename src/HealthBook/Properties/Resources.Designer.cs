@@ -157,9 +157,9 @@ namespace HealthBook.Properties {
         /// <summary>
         ///   Cerca una stringa localizzata simile a Email inviata: inserire il codice di controllo ricevuto.
         /// </summary>
-        internal static string frmCambioPassword_yhoZPaZO8U_msg {
+        internal static string frmCambioPassword_msgEmailInviata {
             get {
-                return ResourceManager.GetString("frmCambioPassword_yhoZPaZO8U_msg", resourceCulture);
+                return ResourceManager.GetString("frmCambioPassword_msgEmailInviata", resourceCulture);
             }
         }
 
