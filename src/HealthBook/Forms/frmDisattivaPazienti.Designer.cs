@@ -167,7 +167,7 @@ namespace HealthBook.Forms
         }
         private void BtnDisattivaCancel_MouseHover(object sender, EventArgs e)
         {
-            infoPulsanti.SetToolTip(BtnDisattivaCancel, Resources.btnInsertDoctor);
+            infoPulsanti.SetToolTip(BtnDisattivaCancel, Resources.btnDisattivaPazienti);
         }
         private void BtnDisattivaSave_MouseHover(object sender, EventArgs e)
         {

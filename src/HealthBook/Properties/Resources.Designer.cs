@@ -76,9 +76,9 @@ namespace HealthBook.Properties {
         /// <summary>
         ///   Cerca una stringa localizzata simile a Disattiva i pazienti selezionati
         /// </summary>
-        internal static string btnInsertDoctor {
+        internal static string btnDisattivaPazienti {
             get {
-                return ResourceManager.GetString("btnInsertDoctor", resourceCulture);
+                return ResourceManager.GetString("btnDisattivaPazienti", resourceCulture);
             }
         }
 
