@@ -212,8 +212,7 @@ namespace HealthBook
         public string GetJwtToken(string userName, string password)
         {
             IHealthBookClient myClient = new HealthBookClient(url, userName, password, timeout, _proxy);
-            var token = myClient.JwtLogin(userName, password, "medico_mmg_pls");
-            return token;
+            return myClient.JwtLogin(userName, password, "medico_mmg_pls");
         }
 
         /**
@@ -260,8 +259,7 @@ namespace HealthBook
             medico.Asl = user.CodiceAsl;
             medico.Cognome = user.Cognome;
             medico.Nome = user.Nome;
-            string specializzazione = user.GetDescrizioneContratto();
-            medico.Specializzazione = specializzazione;
+            medico.Specializzazione = user.GetDescrizioneContratto();
             // A mobile number longer than 50 characters is sent as empty, not cut short. A null
             // number is also sent as empty.
             medico.Cellulare = user.Cellulare != null && user.Cellulare.Length <= 50 ? user.Cellulare : "";
@@ -282,9 +280,7 @@ namespace HealthBook
             {
                 IHealthBookClient myClient = new HealthBookClient(url, userAccount.UserName, userAccount.Password, timeout, _proxy);
 
-                var mmgDoctor = myClient.GetDoctorByCf(cfMedico, "medico", "mw");
-
-                return mmgDoctor;
+                return myClient.GetDoctorByCf(cfMedico, "medico", "mw");
             }
             catch (Exception ex)
             {
@@ -312,8 +308,7 @@ namespace HealthBook
                 medico.Username = this.userAccount.UserName;
                 medico.Password = this.userAccount.Password;
                 HealthBookClient myClient = new HealthBookClient(url, userAccount.UserName, userAccount.Password, newTimeout, _proxy);
-                DoctorDto2 dto2 = Utility.GenericUtility.DocToDto2(medico);
-                myClient.SetDoctor(dto2, "medico", "mw");
+                myClient.SetDoctor(Utility.GenericUtility.DocToDto2(medico), "medico", "mw");
             }
             catch (Exception ex)
             {
@@ -377,8 +372,7 @@ namespace HealthBook
         public List<ConsensoRegistratoDto> GetConsensiForUser(MMGAuthentication mmgAuth, string codiceFiscale)
         {
             HealthBookClient myClient = new HealthBookClient(mmgAuth.Url, string.Empty, string.Empty, mmgAuth.Timeout, mmgAuth.Proxy);
-            List<ConsensoRegistratoDto> result = myClient.GetConsent(codiceFiscale, "medico", "mw");
-            return result;
+            return myClient.GetConsent(codiceFiscale, "medico", "mw");
         }
 
     }

@@ -29,8 +29,7 @@ namespace HealthBook
             // The token is refreshed inside SetHealthBookClient, so JwtToken is read only after
             // that call.
             IHealthBookClient mmg = mmgAuth.SetHealthBookClient(mmgAuth);
-            PendingRequestsDto res = mmg.GetPendingRequests(mmgAuth.JwtToken, codiceFiscale);
-            return res;
+            return mmg.GetPendingRequests(mmgAuth.JwtToken, codiceFiscale);
         }
 
 
@@ -67,9 +66,7 @@ namespace HealthBook
             }
 
             IHealthBookClient mmg = mmgAuth.SetHealthBookClient(mmgAuth);
-            PendingRequestsDto res = mmg.GetRequests(mmgAuth.JwtToken, codiceFiscale, tipoPendenzaInt, giorni);
-
-            return res;
+            return mmg.GetRequests(mmgAuth.JwtToken, codiceFiscale, tipoPendenzaInt, giorni);
         }
 
         /// <summary>
@@ -132,9 +129,7 @@ namespace HealthBook
                 }
 
                 HealthBookClient myClient = new HealthBookClient(mmgAuth.Url, string.Empty, string.Empty, mmgAuth.Timeout, mmgAuth.Proxy);
-                List<ConsensoDto> consensi = myClient.GetConsensiAttivi(mmgEsterno);
-
-                return consensi;
+                return myClient.GetConsensiAttivi(mmgEsterno);
             }
             catch (Exception ex)
             {

@@ -170,8 +170,7 @@ namespace HealthBook
             // account credentials rather than from a JWT client.
             int timeout = mmgAuth.Timeout < 60000 ? 60000 : mmgAuth.Timeout;
             var healthBookClient = new HealthBookClient(mmgAuth.Url, mmgAuth.UserAccount.UserName, mmgAuth.UserAccount.Password, timeout, mmgAuth.Proxy);
-            var dto2 = HealthBook.Utility.GenericUtility.DocToDto2(doctorDto);
-            healthBookClient.SetDoctor(dto2, null, null);
+            healthBookClient.SetDoctor(HealthBook.Utility.GenericUtility.DocToDto2(doctorDto), null, null);
         }
 
         public void setDatiMedico(MMGAuthentication mmgAuth, DoctorDto2 doctorDto)
