@@ -172,12 +172,12 @@ namespace HealthBook.Utility
         /// <returns></returns>
         public static object setObjValue(object obJSource, object objDestination)
         {
-            List<PropertyInfo> UsrProperties = new List<PropertyInfo>(obJSource.GetType().GetProperties());
-            IList<PropertyInfo> TmpProperties = new List<PropertyInfo>(objDestination.GetType().GetProperties());
+            List<PropertyInfo> sourceProperties = new List<PropertyInfo>(obJSource.GetType().GetProperties());
+            IList<PropertyInfo> destinationProperties = new List<PropertyInfo>(objDestination.GetType().GetProperties());
 
-            foreach (PropertyInfo p in UsrProperties)
+            foreach (PropertyInfo p in sourceProperties)
             {
-                foreach (PropertyInfo s in TmpProperties)
+                foreach (PropertyInfo s in destinationProperties)
                 {
                     if (p.Name.Equals(s.Name))
                     {
@@ -208,8 +208,7 @@ namespace HealthBook.Utility
 
             if (pazMw.DataNascita != null)
             {
-                DateTime date = Convert.ToDateTime(pazMw.DataNascita);
-                pazienteDto.Datanascita = date;
+                pazienteDto.Datanascita = Convert.ToDateTime(pazMw.DataNascita);
             }
 
             pazienteDto.Sesso = pazMw.Sesso == Eu.Teltaza.MilleCommons.Beans.Sesso.Maschile ? "M" : "F";
@@ -536,7 +535,7 @@ namespace HealthBook.Utility
         public static DoctorDto2 DocToDto2(DoctorDto d)
 
         {
-            DoctorDto2 doctorDto = new DoctorDto2()
+            return new DoctorDto2()
             {
                 CodiceFiscale = d.CodiceFiscale,
                 Nome = d.Nome,
@@ -552,17 +551,14 @@ namespace HealthBook.Utility
                 studio = d.studio,
                 Permessi = d.Permessi
             };
-
-            return doctorDto;
         }
 
         public static string GetDoctorIdFromToken(string jwtToken)
         {
             var token = new JwtSecurityToken(jwtToken);
-            var claims = token.Claims;
 
 
-            return claims?.FirstOrDefault(e => e.Type.Equals("username"))?.Value;
+            return token.Claims?.FirstOrDefault(e => e.Type.Equals("username"))?.Value;
         }
 
 
@@ -622,8 +618,7 @@ namespace HealthBook.Utility
 			{
 				using (manageUserAccounts ssoaccountManager = new manageUserAccounts())
 				{
-					bool flag = ssoaccountManager.ExistAccountForCF(cfUser, proxy);
-					userExistence.Add(cfUser, flag);
+					userExistence.Add(cfUser, ssoaccountManager.ExistAccountForCF(cfUser, proxy));
 				}
 			}
 			return userExistence[cfUser];
