@@ -251,8 +251,7 @@ namespace HealthBook
         {
             _cachemode = CachingMode.Interactive;
             string[] scopes = new string[] { "openid", "offline_access", MillewinClient_ScopeUrl };
-            string redirectUri = RedirectUri;
-            IPublicClientApplication app = AcquireApp(MillewinClient_ClientId, AuthoritySignIn, redirectUri);
+            IPublicClientApplication app = AcquireApp(MillewinClient_ClientId, AuthoritySignIn, RedirectUri);
             IEnumerable<IAccount> accounts = app.GetAccountsAsync().Result;
             AuthenticationResult result = null;
             try
@@ -441,8 +440,7 @@ namespace HealthBook
         {
             try
             {
-                string val = $"{level} {message}{Environment.NewLine}";
-                File.AppendAllText(Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "MsalLog.txt"), val);
+                File.AppendAllText(Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "MsalLog.txt"), $"{level} {message}{Environment.NewLine}");
             } catch (Exception ex)
             {
                 _log.Error(ex);
@@ -458,8 +456,8 @@ namespace HealthBook
         public void SendVerifyMail(string emailToVerify, WebProxy proxy)
         {
             string url = GetRestServicesBaseUrl();
-            string BasicAuth_PwdKeyName, BasicAuth_UserKeyName;
-            GetRestServicesCredentials(out BasicAuth_PwdKeyName, out BasicAuth_UserKeyName);
+            string BasicAuth_User, BasicAuth_Pwd;
+            GetRestServicesCredentials(out BasicAuth_User, out BasicAuth_Pwd);
             try
             {
                 ServicePointManager.ServerCertificateValidationCallback = (a, c, d, e) => e == SslPolicyErrors.None;
@@ -471,7 +469,7 @@ namespace HealthBook
                 var request = new RestRequest();
                 request.Method = Method.Get;
                 //USER E PWD
-                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_PwdKeyName, BasicAuth_UserKeyName);
+                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_User, BasicAuth_Pwd);
 
                 client.Options.MaxTimeout = 10000;
                 request.Resource = "/email?destinatari=" + HttpUtility.UrlEncode(emailToVerify);
@@ -504,8 +502,8 @@ namespace HealthBook
         public void CheckControlCode(string emailToVerify, string code, WebProxy proxy)
         {
             string url = GetRestServicesBaseUrl();
-            string BasicAuth_PwdKeyName, BasicAuth_UserKeyName;
-            GetRestServicesCredentials(out BasicAuth_PwdKeyName, out BasicAuth_UserKeyName);
+            string BasicAuth_User, BasicAuth_Pwd;
+            GetRestServicesCredentials(out BasicAuth_User, out BasicAuth_Pwd);
 
             try
             {
@@ -519,7 +517,7 @@ namespace HealthBook
                 request.Method = Method.Get;
 
                 //USER E PWD
-                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_PwdKeyName, BasicAuth_UserKeyName);
+                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_User, BasicAuth_Pwd);
 
                 client.Options.MaxTimeout = 10000;
                 request.Resource = "/controlcode?email=" + HttpUtility.UrlEncode(emailToVerify) + "&code=" + code;
@@ -545,8 +543,8 @@ namespace HealthBook
         public void CreateUser(string firstName, string fiscalCode, string lastName, string password, string username, WebProxy proxy)
         {
             string url = GetRestServicesBaseUrl();
-            string BasicAuth_PwdKeyName, BasicAuth_UserKeyName;
-            GetRestServicesCredentials(out BasicAuth_PwdKeyName, out BasicAuth_UserKeyName);
+            string BasicAuth_User, BasicAuth_Pwd;
+            GetRestServicesCredentials(out BasicAuth_User, out BasicAuth_Pwd);
 
             try
             {
@@ -562,7 +560,7 @@ namespace HealthBook
                 var request = new RestRequest();
                 request.Method = Method.Post;
                 //USER E PWD
-                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_PwdKeyName, BasicAuth_UserKeyName);
+                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_User, BasicAuth_Pwd);
                 client.Options.MaxTimeout = 60000;
                 request.Resource = "/user/register";
                 request.RequestFormat = DataFormat.Json;
@@ -588,8 +586,8 @@ namespace HealthBook
         public void ChangePwd(string username, string password, string controlCode, WebProxy proxy)
         {
             string url = GetRestServicesBaseUrl();
-            string BasicAuth_PwdKeyName, BasicAuth_UserKeyName;
-            GetRestServicesCredentials(out BasicAuth_PwdKeyName, out BasicAuth_UserKeyName);
+            string BasicAuth_User, BasicAuth_Pwd;
+            GetRestServicesCredentials(out BasicAuth_User, out BasicAuth_Pwd);
 
             try
             {
@@ -605,7 +603,7 @@ namespace HealthBook
                 var request = new RestRequest();
                 request.Method = Method.Put;
                 //USER E PWD
-                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_PwdKeyName, BasicAuth_UserKeyName);
+                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_User, BasicAuth_Pwd);
 
                 client.Options.MaxTimeout = 60000;
                 request.Resource = "/user/changepwd";
@@ -638,8 +636,8 @@ namespace HealthBook
         public bool ExistAccountForCF(string fiscalCode, WebProxy proxy)
         {
             string url = GetRestServicesBaseUrl();
-            string BasicAuth_PwdKeyName, BasicAuth_UserKeyName;
-            GetRestServicesCredentials(out BasicAuth_PwdKeyName, out BasicAuth_UserKeyName);
+            string BasicAuth_User, BasicAuth_Pwd;
+            GetRestServicesCredentials(out BasicAuth_User, out BasicAuth_Pwd);
             try
             {
                 ServicePointManager.ServerCertificateValidationCallback = (a, c, d, e) => e == SslPolicyErrors.None;
@@ -652,7 +650,7 @@ namespace HealthBook
                 request.Method = Method.Get;
 
                 //USER E PWD
-                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_PwdKeyName, BasicAuth_UserKeyName);
+                client.Authenticator = new HttpBasicAuthenticator(BasicAuth_User, BasicAuth_Pwd);
 
                 client.Options.MaxTimeout = 10000;
                 request.Resource = "/user/" + fiscalCode;
@@ -694,70 +692,70 @@ namespace HealthBook
             return url;
         }
 
-        private static void GetRestServicesCredentials(out string BasicAuth_PwdKeyName, out string BasicAuth_UserKeyName)
+        private static void GetRestServicesCredentials(out string BasicAuth_User, out string BasicAuth_Pwd)
         {
-            BasicAuth_PwdKeyName = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "Safe");
-            if (string.IsNullOrEmpty(BasicAuth_PwdKeyName))
+            BasicAuth_User = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "Safe");
+            if (string.IsNullOrEmpty(BasicAuth_User))
             {
-                BasicAuth_PwdKeyName = "<BASIC_AUTH_USERNAME>";
+                BasicAuth_User = "<BASIC_AUTH_USERNAME>";
             }
             else
             {
-                BasicAuth_PwdKeyName = DecryptStringFromBytes(BasicAuth_PwdKeyName, "<DES_KEY>", true).Replace("\u0000", string.Empty);
+                BasicAuth_User = DecryptStringFromBytes(BasicAuth_User, "<DES_KEY>", true).Replace("\u0000", string.Empty);
             }
-            BasicAuth_UserKeyName = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "Box");
-            if (string.IsNullOrEmpty(BasicAuth_UserKeyName))
+            BasicAuth_Pwd = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "Box");
+            if (string.IsNullOrEmpty(BasicAuth_Pwd))
             {
-                BasicAuth_UserKeyName = "<BASIC_AUTH_PASSWORD>";
+                BasicAuth_Pwd = "<BASIC_AUTH_PASSWORD>";
             }
             else
             {
-                BasicAuth_UserKeyName = DecryptStringFromBytes(BasicAuth_UserKeyName, "<DES_KEY>", true).Replace("\u0000", string.Empty);
+                BasicAuth_Pwd = DecryptStringFromBytes(BasicAuth_Pwd, "<DES_KEY>", true).Replace("\u0000", string.Empty);
             }
         }
 
         private static string DecryptStringFromBytes(string cipherText, string key, bool CompatControlChar = false)
         {
-            string base64Decoded = string.Empty;
-            string data1 = string.Empty;
+            string decrypted = string.Empty;
+            string decryptedLine = string.Empty;
             try
             {
                 foreach (string s in cipherText.Split(new string[] { "\n" }, StringSplitOptions.None))
                 {
                     foreach (string l in s.Split(new string[] { "\r", "\n" }, StringSplitOptions.None))
                     {
-                        data1 = EncryptDecryptAccount(l, key);
-                        base64Decoded = base64Decoded + (!string.IsNullOrEmpty(data1) ? data1 : l) + "\r";
+                        decryptedLine = DecryptAccount(l, key);
+                        decrypted = decrypted + (!string.IsNullOrEmpty(decryptedLine) ? decryptedLine : l) + "\r";
                     }
-                    base64Decoded += "\n";
+                    decrypted += "\n";
                 }
                 if (!CompatControlChar)
                 {
-                    base64Decoded = base64Decoded.Remove(base64Decoded.Length - 2);
+                    decrypted = decrypted.Remove(decrypted.Length - 2);
                 }
             }
             catch (Exception)
             {
             }
-            return base64Decoded;
+            return decrypted;
         }
-        private static string EncryptDecryptAccount(string data, string key)
+        private static string DecryptAccount(string data, string key)
         {
             string res = string.Empty;
             byte[] keyArray = new byte[0];
 
             byte[] IV = new byte[] { 0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef };
-            byte[] Texttobeencrypted = new byte[data.Length];
+            byte[] encryptedBytes = new byte[data.Length];
 
             try
             {
                 keyArray = Encoding.UTF8.GetBytes(key.Substring(0, 8));
                 DESCryptoServiceProvider decryptServiceProvider = new DESCryptoServiceProvider();
-                Texttobeencrypted = Convert.FromBase64String(data);
+                encryptedBytes = Convert.FromBase64String(data);
 
                 MemoryStream memStream = new MemoryStream();
                 CryptoStream decStream = new CryptoStream(memStream, decryptServiceProvider.CreateDecryptor(keyArray, IV), CryptoStreamMode.Write);
-                decStream.Write(Texttobeencrypted, 0, Texttobeencrypted.Length);
+                decStream.Write(encryptedBytes, 0, encryptedBytes.Length);
                 decStream.FlushFinalBlock();
                 res = new string(memStream.ToArray().Select(Convert.ToChar).ToArray());
             }
