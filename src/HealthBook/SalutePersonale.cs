@@ -1009,8 +1009,7 @@ namespace HealthBook
         public string ListaAmbulatori(string sUserID)
         {
             string strFuncName = "ISalutePersonale.ListaAmbulatori";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID });
         }
 
         /// <summary>
@@ -1022,120 +1021,103 @@ namespace HealthBook
         public string ListaAgendePerAmbulatorio(string sUserID, string sSurgeryID)
         {
             string strFuncName = "ISalutePersonale.ListaAgendePerAmbulatorio";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sSurgeryID });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sSurgeryID });
         }
 
         public string ListaAgendePerMedico(string sUserID)
         {
             string strFuncName = "ISalutePersonale.ListaAgendePerMedico";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID });
         }
 
         public string DettagliAgenda(string sUserID, string sNoteBookID)
         {
             string strFuncName = "ISalutePersonale.DettagliAgenda";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID });
         }
 
         public string PartecipantiAgenda(string sUserID, string sNoteBookID)
         {
             string strFuncName = "ISalutePersonale.PartecipantiAgenda";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID });
         }
 
         public string DistribuzioneAppuntamentiPerAgenda(string sUserID, string sNoteBookID, string sDate)
         {
             string strFuncName = "ISalutePersonale.DistribuzioneAppuntamentiPerAgenda";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
         }
 
         public string DistribuzioneNotePerAgenda(string sUserID, string sNoteBookID, string sDate)
         {
             string strFuncName = "ISalutePersonale.DistribuzioneNotePerAgenda";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
         }
 
         public string DistribuzioneSlotPerAgenda(string sUserID, string sNoteBookID, string sDate)
         {
             string strFuncName = "ISalutePersonale.DistribuzioneSlotPerAgenda";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
         }
 
         public string ListaSlotAgendaPerGiorno(string sUserID, string sNoteBookID, string sDate)
         {
             string strFuncName = "ISalutePersonale.ListaSlotAgendaPerGiorno";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
         }
 
         public string AggiungiAppuntamento(string sUserID, string sNoteBookID, string sBookingXML)
         {
             string strFuncName = "ISalutePersonale.AggiungiAppuntamento";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sBookingXML });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sBookingXML });
         }
 
         public string EliminaAppuntamento(string sUserID, string sNoteBookID, string sBookingID)
         {
             string strFuncName = "ISalutePersonale.EliminaAppuntamento";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sBookingID });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sBookingID });
         }
 
         public string ModificaAppuntamento(string sUserID, string sNoteBookID, string sBookingXML)
         {
             string strFuncName = "ISalutePersonale.ModificaAppuntamento";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sBookingXML });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sBookingXML });
         }
 
         public string AggiungiAppuntamentoFuoriOrario(string sUserID, string sNoteBookID, string sBookingXML)
         {
             string strFuncName = "ISalutePersonale.AggiungiAppuntamentoFuoriOrario";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sBookingXML });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sBookingXML });
         }
 
         public string URLTelevisita(string sUserID, string sNoteBookID, string sAppointmentID)
         {
             string strFuncName = "ISalutePersonale.URLTelevisita";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sAppointmentID });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sAppointmentID });
         }
 
         public string LeggiNotaDelGiorno(string sUserID, string sNoteBookID, string sDate)
         {
             string strFuncName = "ISalutePersonale.LeggiNotaDelGiorno";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate });
         }
 
         public string AggiungiNotaDelGiorno(string sUserID, string sNoteBookID, string sDate, string sAnnotation)
         {
             string strFuncName = "ISalutePersonale.AggiungiNotaDelGiorno";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate, sAnnotation });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sDate, sAnnotation });
         }
 
         public string EliminaNotaDelGiorno(string sUserID, string sNoteBookID, string sAnnotationID)
         {
             string strFuncName = "ISalutePersonale.EliminaNotaDelGiorno";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sAnnotationID });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sAnnotationID });
         }
 
         public string ModificaNotaDelGiorno(string sUserID, string sNoteBookID, string sAnnotationID, string sAnnotation)
         {
             string strFuncName = "ISalutePersonale.ModificaNotaDelGiorno";
-            string sRet = GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sAnnotationID, sAnnotation });
-            return sRet;
+            return GlobalStub(strFuncName, new string[] { sUserID, sNoteBookID, sAnnotationID, sAnnotation });
         }
 
         /// <summary>
@@ -1190,7 +1172,7 @@ namespace HealthBook
                         if (!(item1.StartsWith("<?xml")))
                         {
                             MessageBean itemMsg = ParseMessaggio(item1);
-                            if ((object)itemMsg != null)
+                            if (itemMsg != null)
                             {
                                 LogLine(strFuncName +
                                     ": Messaggio è valido : ShowOn=" + itemMsg.ShowOn +
@@ -1523,14 +1505,14 @@ namespace HealthBook
             global::Beans.User user = GetUserFromCod(userid);
             using (manageUserAccounts ssoAccountManager = new manageUserAccounts(user.IdMw.IdStr))
             {
-                MMGAuthentication accessToken = new MMGAuthentication(strCloudUrl, user, intTimeout, webProxy);
+                MMGAuthentication mmgAuth = new MMGAuthentication(strCloudUrl, user, intTimeout, webProxy);
                 if (!HealthBook.Utility.GenericUtility.ExistAccountForCF(_userExistence, user.CodiceFiscale, webProxy))
                 {
                     if (user.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MEDICO)
                     {
                         Logger.Debug("GetMwMessages: medico senza account, verifico la registrazione");
 
-                        if (accessToken.GetDoctorByCf(user.CodiceFiscale) != null)
+                        if (mmgAuth.GetDoctorByCf(user.CodiceFiscale) != null)
                         {
                             Logger.Debug(userid + ": cercherò in MW");
 
