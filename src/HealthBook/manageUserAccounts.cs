@@ -315,14 +315,13 @@ namespace HealthBook
         {
             _cachemode = CachingMode.Interactive;
             string[] scopes = new string[] { "openid", "offline_access", MillewinClient_ScopeUrl };
-            string redirectUri = RedirectUri;
             string passwordResetPolicy = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("B2C_ResetPasswordPolicy", "");
             if (string.IsNullOrEmpty(passwordResetPolicy))
             {
                 passwordResetPolicy = "B2C_1_reset_password";
             }
             var authorityPasswordReset = AuthorityBase + passwordResetPolicy;
-            IPublicClientApplication app = AcquireApp(MillewinClient_ClientId, authorityPasswordReset, redirectUri);
+            IPublicClientApplication app = AcquireApp(MillewinClient_ClientId, authorityPasswordReset, RedirectUri);
             IEnumerable<IAccount> accounts = app.GetAccountsAsync().Result;
             AuthenticationResult result = null;
             try
