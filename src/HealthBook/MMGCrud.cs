@@ -247,8 +247,7 @@ namespace HealthBook
         public void InsertMessaggioATutti(MMGAuthentication mmgAuth, String messaggio, DateTime data_inizio, DateTime data_fine)
         {
             var healthBookClient = mmgAuth.SetHealthBookClient(mmgAuth, 15000);
-            NotificationDto2 not = getNotificationDto(messaggio, data_inizio, data_fine);
-            healthBookClient.SetNotification(mmgAuth.JwtToken, not);
+            healthBookClient.SetNotification(mmgAuth.JwtToken, getNotificationDto(messaggio, data_inizio, data_fine));
         }
 
         /// <summary>
