@@ -170,8 +170,7 @@ namespace HealthBook
             // account credentials rather than from a JWT client.
             int timeout = mmgAuth.Timeout < 60000 ? 60000 : mmgAuth.Timeout;
             var healthBookClient = new HealthBookClient(mmgAuth.Url, mmgAuth.UserAccount.UserName, mmgAuth.UserAccount.Password, timeout, mmgAuth.Proxy);
-            var dto2 = HealthBook.Utility.GenericUtility.DocToDto2(doctorDto);
-            healthBookClient.SetDoctor(dto2, null, null);
+            healthBookClient.SetDoctor(HealthBook.Utility.GenericUtility.DocToDto2(doctorDto), null, null);
         }
 
         public void setDatiMedico(MMGAuthentication mmgAuth, DoctorDto2 doctorDto)
@@ -248,8 +247,7 @@ namespace HealthBook
         public void InsertMessaggioATutti(MMGAuthentication mmgAuth, String messaggio, DateTime data_inizio, DateTime data_fine)
         {
             var healthBookClient = mmgAuth.SetHealthBookClient(mmgAuth, 15000);
-            NotificationDto2 not = getNotificationDto(messaggio, data_inizio, data_fine);
-            healthBookClient.SetNotification(mmgAuth.JwtToken, not);
+            healthBookClient.SetNotification(mmgAuth.JwtToken, getNotificationDto(messaggio, data_inizio, data_fine));
         }
 
         /// <summary>
