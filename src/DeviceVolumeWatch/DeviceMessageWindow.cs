@@ -32,7 +32,7 @@ namespace DeviceVolumeWatch
 			// message reaches here; WParam is passed to the monitor as an int.
 			if (message.Msg==(int) this.messageId)
 			{
-				this.monitor.Ymva5qCeFa(false, message.WParam.ToInt32());
+				this.monitor.RaiseVolumeEvent(false, message.WParam.ToInt32());
 			}
 		}
 	}
