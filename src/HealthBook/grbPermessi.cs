@@ -12,7 +12,7 @@ namespace HealthBook
     {
         public delegate void ControlChangedEventHandler(object sender, EventArgs e);
 
-        private ControlChangedEventHandler OnUserControl_ControlChanged1;
+        private ControlChangedEventHandler controlChangedHandler;
         private IContainer components;
         private GroupBox gruppoPermessi;
         private CheckBox chkVaccinazioni;
@@ -83,8 +83,8 @@ namespace HealthBook
 
         public event ControlChangedEventHandler OnUserControl_ControlChanged
         {
-            add { OnUserControl_ControlChanged1 += value; }
-            remove { OnUserControl_ControlChanged1 -= value; }
+            add { controlChangedHandler += value; }
+            remove { controlChangedHandler -= value; }
         }
 
         /// <summary>
@@ -93,8 +93,8 @@ namespace HealthBook
         /// </summary>
         public void c_ControlChanged(object sender, EventArgs e)
         {
-            if (OnUserControl_ControlChanged1 != null)
-                OnUserControl_ControlChanged1(this, e);
+            if (controlChangedHandler != null)
+                controlChangedHandler(this, e);
         }
 
         private void chkAbilitaAccessoFarmaci_CheckedChanged(object sender, EventArgs e)
@@ -143,7 +143,7 @@ namespace HealthBook
         /// <summary>
         /// Rule: delegation requires read. Checking delegation also checks read.
         /// </summary>
-        private void chkModificaPreferiti_CheckedChanged(object sender, EventArgs e)
+        private void chkAggiuntaDelega_CheckedChanged(object sender, EventArgs e)
         {
             if (chkAggiuntaDelega.Checked)
                 chkLettura.Checked = true;
@@ -234,7 +234,7 @@ namespace HealthBook
             this.chkAggiuntaDelega.TabIndex = 6;
             this.chkAggiuntaDelega.Text = "Aggiunta delega";
             this.chkAggiuntaDelega.UseVisualStyleBackColor = true;
-            this.chkAggiuntaDelega.CheckedChanged += new System.EventHandler(chkModificaPreferiti_CheckedChanged);
+            this.chkAggiuntaDelega.CheckedChanged += new System.EventHandler(chkAggiuntaDelega_CheckedChanged);
             this.chkAggiuntaDelega.Enter += new System.EventHandler(this.chkPermissionManageDelegate_Enter);
             // 
             // chkVisualizzazione
