@@ -59,13 +59,13 @@ namespace HealthBook
         private PictureBox pictureBoxTitle;
         private Button buttonGravatar;
         private DataGridView dataGridViewAmbulatorio;
-        private Button buttonUploadPhotoForDoctors;
+        private Button buttonAddAmbulatorio;
         private PictureBox pictureBoxAmbulatori;
         private GroupBox groupBoxMessaggi;
-        private Button buttonRefreshDoctor;
+        private Button buttonInviaNotifica;
         private DataGridView dataGridViewMessaggiPaziente;
         private PictureBox pictureBoxMessaggi;
-        private Button buttonAddAmbulatorio;
+        private Button buttonRefreshDoctor;
         private Label labelAmbulatorioNonSelezionato;
         private ToolTip toolTip1;
 
@@ -91,11 +91,11 @@ namespace HealthBook
             this._ambulatori = ambulatori;
             // The save button starts disabled. Setting the contact text in inizializza fires
             // TextChanged, which enables it for MEDICO users only.
-            buttonAddAmbulatorio.Enabled = false;
-            // Only MEDICO users can upload, send messages or edit contacts. Every other user type
+            buttonRefreshDoctor.Enabled = false;
+            // Only MEDICO users can add surgeries, send messages or edit contacts. Every other user type
             // sees these controls read-only.
-            buttonUploadPhotoForDoctors.Enabled = dataManager.User.Tipo == TipoUtente.MEDICO;
-            buttonRefreshDoctor.Enabled = dataManager.User.Tipo == TipoUtente.MEDICO;
+            buttonAddAmbulatorio.Enabled = dataManager.User.Tipo == TipoUtente.MEDICO;
+            buttonInviaNotifica.Enabled = dataManager.User.Tipo == TipoUtente.MEDICO;
             textBoxCellulare.ReadOnly = !(dataManager.User.Tipo == TipoUtente.MEDICO);
             textBoxDoctorMail.ReadOnly = !(dataManager.User.Tipo == TipoUtente.MEDICO);
             this.connectionParams = connectionParams;
@@ -394,7 +394,7 @@ namespace HealthBook
 
         private void buttonRefreshDoctor_MouseHover(object sender, EventArgs e)
         {
-            toolTip1.SetToolTip(this.buttonAddAmbulatorio, "Aggiorna profilo");
+            toolTip1.SetToolTip(this.buttonRefreshDoctor, "Aggiorna profilo");
         }
 
         private void buttonGravatar_MouseHover(object sender, EventArgs e)
@@ -600,12 +600,12 @@ namespace HealthBook
 
         private void textBoxTelefono_TextChanged(object sender, EventArgs e)
         {
-            buttonAddAmbulatorio.Enabled = dataManager.User.Tipo == TipoUtente.MEDICO;
+            buttonRefreshDoctor.Enabled = dataManager.User.Tipo == TipoUtente.MEDICO;
         }
 
         private void textBoxEmail_TextChanged(object sender, EventArgs e)
         {
-            buttonAddAmbulatorio.Enabled = dataManager.User.Tipo == TipoUtente.MEDICO;
+            buttonRefreshDoctor.Enabled = dataManager.User.Tipo == TipoUtente.MEDICO;
         }
 
         private void dataGridViewAmb_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
@@ -644,7 +644,7 @@ namespace HealthBook
             }
         }
 
-        private void buttonRefreshConfig_Click(object sender, EventArgs e)
+        private void buttonRefreshDoctor_Click(object sender, EventArgs e)
         {
             // The confirmation appears only when salvaDati returned true. Failures have already
             // shown their own message.
@@ -708,10 +708,10 @@ namespace HealthBook
             this.groupBoxAmbulatori = new System.Windows.Forms.GroupBox();
             this.labelAmbulatorioNonSelezionato = new System.Windows.Forms.Label();
             this.pictureBoxAmbulatori = new System.Windows.Forms.PictureBox();
-            this.buttonUploadPhotoForDoctors = new System.Windows.Forms.Button();
+            this.buttonAddAmbulatorio = new System.Windows.Forms.Button();
             this.dataGridViewAmbulatorio = new System.Windows.Forms.DataGridView();
             this.groupBoxContatti = new System.Windows.Forms.GroupBox();
-            this.buttonAddAmbulatorio = new System.Windows.Forms.Button();
+            this.buttonRefreshDoctor = new System.Windows.Forms.Button();
             this.textBoxCellulare = new System.Windows.Forms.TextBox();
             this.textBoxDoctorMail = new System.Windows.Forms.TextBox();
             this.pictureBoxMail = new System.Windows.Forms.PictureBox();
@@ -721,7 +721,7 @@ namespace HealthBook
             this.buttonGravatar = new System.Windows.Forms.Button();
             this.pictureBoxTitle = new System.Windows.Forms.PictureBox();
             this.groupBoxMessaggi = new System.Windows.Forms.GroupBox();
-            this.buttonRefreshDoctor = new System.Windows.Forms.Button();
+            this.buttonInviaNotifica = new System.Windows.Forms.Button();
             this.dataGridViewMessaggiPaziente = new System.Windows.Forms.DataGridView();
             this.pictureBoxMessaggi = new System.Windows.Forms.PictureBox();
             this.groupBoxAmbulatori.SuspendLayout();
@@ -749,7 +749,7 @@ namespace HealthBook
             // 
             this.groupBoxAmbulatori.Controls.Add(this.labelAmbulatorioNonSelezionato);
             this.groupBoxAmbulatori.Controls.Add(this.pictureBoxAmbulatori);
-            this.groupBoxAmbulatori.Controls.Add(this.buttonUploadPhotoForDoctors);
+            this.groupBoxAmbulatori.Controls.Add(this.buttonAddAmbulatorio);
             this.groupBoxAmbulatori.Controls.Add(this.dataGridViewAmbulatorio);
             this.groupBoxAmbulatori.Location = new System.Drawing.Point(24, 160);
             this.groupBoxAmbulatori.Name = "groupBoxAmbulatori";
@@ -778,15 +778,15 @@ namespace HealthBook
             this.pictureBoxAmbulatori.TabIndex = 36;
             this.pictureBoxAmbulatori.TabStop = false;
             // 
-            // buttonUploadPhotoForDoctors
+            // buttonAddAmbulatorio
             // 
-            this.buttonUploadPhotoForDoctors.Image = ((System.Drawing.Image)(resources.GetObject("buttonUploadPhotoForDoctors.Image")));
-            this.buttonUploadPhotoForDoctors.Location = new System.Drawing.Point(497, 25);
-            this.buttonUploadPhotoForDoctors.Name = "buttonUploadPhotoForDoctors";
-            this.buttonUploadPhotoForDoctors.Size = new System.Drawing.Size(36, 31);
-            this.buttonUploadPhotoForDoctors.TabIndex = 41;
-            this.buttonUploadPhotoForDoctors.UseVisualStyleBackColor = true;
-            this.buttonUploadPhotoForDoctors.Click += new System.EventHandler(this.buttonAddAmbulatorio_Click);
+            this.buttonAddAmbulatorio.Image = ((System.Drawing.Image)(resources.GetObject("buttonAddAmbulatorio.Image")));
+            this.buttonAddAmbulatorio.Location = new System.Drawing.Point(497, 25);
+            this.buttonAddAmbulatorio.Name = "buttonAddAmbulatorio";
+            this.buttonAddAmbulatorio.Size = new System.Drawing.Size(36, 31);
+            this.buttonAddAmbulatorio.TabIndex = 41;
+            this.buttonAddAmbulatorio.UseVisualStyleBackColor = true;
+            this.buttonAddAmbulatorio.Click += new System.EventHandler(this.buttonAddAmbulatorio_Click);
             // 
             // dataGridViewAmbulatorio
             // 
@@ -803,7 +803,7 @@ namespace HealthBook
             // 
             // groupBoxContatti
             // 
-            this.groupBoxContatti.Controls.Add(this.buttonAddAmbulatorio);
+            this.groupBoxContatti.Controls.Add(this.buttonRefreshDoctor);
             this.groupBoxContatti.Controls.Add(this.textBoxCellulare);
             this.groupBoxContatti.Controls.Add(this.textBoxDoctorMail);
             this.groupBoxContatti.Controls.Add(this.pictureBoxMail);
@@ -815,15 +815,15 @@ namespace HealthBook
             this.groupBoxContatti.TabStop = false;
             this.groupBoxContatti.Text = "Contatti";
             // 
-            // buttonAddAmbulatorio
+            // buttonRefreshDoctor
             // 
-            this.buttonAddAmbulatorio.Image = ((System.Drawing.Image)(resources.GetObject("buttonAddAmbulatorio.Image")));
-            this.buttonAddAmbulatorio.Location = new System.Drawing.Point(497, 22);
-            this.buttonAddAmbulatorio.Name = "buttonAddAmbulatorio";
-            this.buttonAddAmbulatorio.Size = new System.Drawing.Size(35, 31);
-            this.buttonAddAmbulatorio.TabIndex = 32;
-            this.buttonAddAmbulatorio.UseVisualStyleBackColor = true;
-            this.buttonAddAmbulatorio.Click += new System.EventHandler(this.buttonRefreshConfig_Click);
+            this.buttonRefreshDoctor.Image = ((System.Drawing.Image)(resources.GetObject("buttonRefreshDoctor.Image")));
+            this.buttonRefreshDoctor.Location = new System.Drawing.Point(497, 22);
+            this.buttonRefreshDoctor.Name = "buttonRefreshDoctor";
+            this.buttonRefreshDoctor.Size = new System.Drawing.Size(35, 31);
+            this.buttonRefreshDoctor.TabIndex = 32;
+            this.buttonRefreshDoctor.UseVisualStyleBackColor = true;
+            this.buttonRefreshDoctor.Click += new System.EventHandler(this.buttonRefreshDoctor_Click);
             // 
             // textBoxCellulare
             // 
@@ -900,7 +900,7 @@ namespace HealthBook
             // 
             // groupBoxMessaggi
             // 
-            this.groupBoxMessaggi.Controls.Add(this.buttonRefreshDoctor);
+            this.groupBoxMessaggi.Controls.Add(this.buttonInviaNotifica);
             this.groupBoxMessaggi.Controls.Add(this.dataGridViewMessaggiPaziente);
             this.groupBoxMessaggi.Location = new System.Drawing.Point(24, 323);
             this.groupBoxMessaggi.Name = "groupBoxMessaggi";
@@ -909,15 +909,15 @@ namespace HealthBook
             this.groupBoxMessaggi.TabStop = false;
             this.groupBoxMessaggi.Text = "Messaggi ai pazienti";
             // 
-            // buttonRefreshDoctor
+            // buttonInviaNotifica
             // 
-            this.buttonRefreshDoctor.Image = ((System.Drawing.Image)(resources.GetObject("buttonRefreshDoctor.Image")));
-            this.buttonRefreshDoctor.Location = new System.Drawing.Point(497, 25);
-            this.buttonRefreshDoctor.Name = "buttonRefreshDoctor";
-            this.buttonRefreshDoctor.Size = new System.Drawing.Size(36, 31);
-            this.buttonRefreshDoctor.TabIndex = 42;
-            this.buttonRefreshDoctor.UseVisualStyleBackColor = true;
-            this.buttonRefreshDoctor.Click += new System.EventHandler(this.buttonInviaNotifica_Click);
+            this.buttonInviaNotifica.Image = ((System.Drawing.Image)(resources.GetObject("buttonInviaNotifica.Image")));
+            this.buttonInviaNotifica.Location = new System.Drawing.Point(497, 25);
+            this.buttonInviaNotifica.Name = "buttonInviaNotifica";
+            this.buttonInviaNotifica.Size = new System.Drawing.Size(36, 31);
+            this.buttonInviaNotifica.TabIndex = 42;
+            this.buttonInviaNotifica.UseVisualStyleBackColor = true;
+            this.buttonInviaNotifica.Click += new System.EventHandler(this.buttonInviaNotifica_Click);
             // 
             // dataGridViewMessaggiPaziente
             // 

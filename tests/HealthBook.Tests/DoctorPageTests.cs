@@ -31,7 +31,7 @@ namespace HealthBook.Tests
             Ui.Find<TextBox>(page, "textBoxCellulare").Text = "3479876543";
             Ui.Find<TextBox>(page, "textBoxDoctorMail").Text = "studio.rossi@example.it";
 
-            List<string> told = new Script().Run(() => Ui.Find<Button>(page, "buttonAddAmbulatorio").PerformClick());
+            List<string> told = new Script().Run(() => Ui.Find<Button>(page, "buttonRefreshDoctor").PerformClick());
 
             DoctorDto2 saved = Cloud.Server.State.FindDoctor(Rossi).Dto;
             Assert.Equal(new[] { "3479876543", "studio.rossi@example.it" }, new[] { saved.Cellulare, saved.EMAIL });
@@ -49,7 +49,7 @@ namespace HealthBook.Tests
                 Ui.Find<TextBox>(form, "txtNome").Text = "Studio Centro";
                 Ui.Find<TextBox>(form, "txtIndirizzo").Text = "Via Nazionale 3";
                 Ui.Find<Button>(form, button).PerformClick();
-            }).Run(() => Ui.Find<Button>(page, "buttonUploadPhotoForDoctors").PerformClick());
+            }).Run(() => Ui.Find<Button>(page, "buttonAddAmbulatorio").PerformClick());
 
             add("btnAnnulla");
             Assert.DoesNotContain(Cloud.Server.State.Locations, l => l.name == "Studio Centro");
@@ -77,7 +77,7 @@ namespace HealthBook.Tests
             {
                 Ui.Find<TextBox>(form, "txtMessaggio").Text = "Lo studio resta chiuso venerdi'.";
                 Ui.Find<Button>(form, "btnInvia").PerformClick();
-            }).Run(() => Ui.Find<Button>(page, "buttonRefreshDoctor").PerformClick());
+            }).Run(() => Ui.Find<Button>(page, "buttonInviaNotifica").PerformClick());
 
             NotificationDto2 sent = Cloud.Server.State.Notifications.Last().Dto;
             Assert.Equal(new[] { null, "Lo studio resta chiuso venerdi'." }, new[] { sent.CodiceFiscale, sent.Message });
