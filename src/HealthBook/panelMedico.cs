@@ -132,7 +132,7 @@ namespace HealthBook
 
             dataGridViewAmbulatorio.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 
-            dataGridViewAmbulatorio.RowPrePaint += DataGridView_RowPrePaint2;
+            dataGridViewAmbulatorio.RowPrePaint += dataGridViewAmbulatorio_RowPrePaint;
             dataGridViewAmbulatorio.RowHeadersVisible = false;
             // Under Mono a grid makes its columns from the data when its window is made, and
             // makes none once AutoGenerateColumns is off: the windows are made first.
@@ -161,7 +161,7 @@ namespace HealthBook
             dataGridViewMessaggiPaziente.DataSource = notifiche;
             dataGridViewMessaggiPaziente.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 
-            dataGridViewMessaggiPaziente.RowPrePaint += DataGridView_RowPrePaint;
+            dataGridViewMessaggiPaziente.RowPrePaint += dataGridViewMessaggiPaziente_RowPrePaint;
             dataGridViewMessaggiPaziente.RowHeadersVisible = false;
             handle = dataGridViewMessaggiPaziente.Handle;
 
@@ -185,13 +185,13 @@ namespace HealthBook
             dataGridViewAmbulatorio.DataSource = _ambulatori;
         }
 
-        void DataGridView_RowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e)
+        void dataGridViewMessaggiPaziente_RowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e)
         {
             dataGridViewMessaggiPaziente.AutoResizeRow(e.RowIndex);
         }
 
 
-        void DataGridView_RowPrePaint2(object sender, DataGridViewRowPrePaintEventArgs e)
+        void dataGridViewAmbulatorio_RowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e)
         {
             // Errors while resizing a row are shown in a message box instead of escaping the paint
             // cycle.
@@ -931,7 +931,7 @@ namespace HealthBook
             this.dataGridViewMessaggiPaziente.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridViewMessaggiPaziente_CellContentClick);
             this.dataGridViewMessaggiPaziente.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler(this.dataGridViewMessaggiPaziente_CellPainting);
             this.dataGridViewMessaggiPaziente.RowPostPaint += new System.Windows.Forms.DataGridViewRowPostPaintEventHandler(this.dataGridView1_RowPostPaint);
-            this.dataGridViewMessaggiPaziente.RowPrePaint += new System.Windows.Forms.DataGridViewRowPrePaintEventHandler(this.DataGridView_RowPrePaint);
+            this.dataGridViewMessaggiPaziente.RowPrePaint += new System.Windows.Forms.DataGridViewRowPrePaintEventHandler(this.dataGridViewMessaggiPaziente_RowPrePaint);
             // 
             // pictureBoxMessaggi
             // 
