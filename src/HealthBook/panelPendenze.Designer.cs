@@ -159,7 +159,7 @@ namespace HealthBook
             this.btnInviaMessaggio.Size = new System.Drawing.Size(73, 42);
             this.btnInviaMessaggio.TabIndex = 38;
             this.btnInviaMessaggio.UseVisualStyleBackColor = true;
-            this.btnInviaMessaggio.Click += new System.EventHandler(this.OnClick_GoToPatient);
+            this.btnInviaMessaggio.Click += new System.EventHandler(this.OnClick_InviaMessaggio);
             this.btnInviaMessaggio.MouseHover += new System.EventHandler(this.inviaMessaggioTooltip);
             // 
             // chkRicettaBianca
@@ -193,8 +193,8 @@ namespace HealthBook
             this.btnOK.Size = new System.Drawing.Size(73, 42);
             this.btnOK.TabIndex = 15;
             this.btnOK.UseVisualStyleBackColor = true;
-            this.btnOK.Click += new System.EventHandler(this.OnClick_DoExtraProceduresAfterConfirmRequest);
-            this.btnOK.MouseHover += new System.EventHandler(this.reguleTooltip);
+            this.btnOK.Click += new System.EventHandler(this.OnClick_Conferma);
+            this.btnOK.MouseHover += new System.EventHandler(this.confermaTooltip);
             // 
             // btnAnnulla
             // 
@@ -205,8 +205,8 @@ namespace HealthBook
             this.btnAnnulla.Size = new System.Drawing.Size(73, 42);
             this.btnAnnulla.TabIndex = 14;
             this.btnAnnulla.UseVisualStyleBackColor = true;
-            this.btnAnnulla.Click += new System.EventHandler(this.OnClick_ForceUpdateForUnsupportedRequests);
-            this.btnAnnulla.MouseHover += new System.EventHandler(this.anulleTooltip);
+            this.btnAnnulla.Click += new System.EventHandler(this.OnClick_Rifiuta);
+            this.btnAnnulla.MouseHover += new System.EventHandler(this.annullaTooltip);
             // 
             // txtRisposta
             // 

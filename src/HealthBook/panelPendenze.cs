@@ -69,7 +69,7 @@ namespace HealthBook
         }
 
 
-        private void OnClick_ManageForceDisplayingOfLastUsedColumns(object sender, DataGridViewRowPrePaintEventArgs e)
+        private void OnRowPrePaint_AdattaRiga(object sender, DataGridViewRowPrePaintEventArgs e)
         {
             dgvPendenze.AutoResizeRow(e.RowIndex);
         }
@@ -105,7 +105,7 @@ namespace HealthBook
 
             dgvPendenze.DataSource = bsPendenze;
             dgvPendenze.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            dgvPendenze.RowPrePaint += new DataGridViewRowPrePaintEventHandler(OnClick_ManageForceDisplayingOfLastUsedColumns);
+            dgvPendenze.RowPrePaint += new DataGridViewRowPrePaintEventHandler(OnRowPrePaint_AdattaRiga);
             // Under Mono the grid makes its columns from the data when its window is made, and
             // makes none once AutoGenerateColumns is off: the window is made first.
             IntPtr handle = dgvPendenze.Handle;
@@ -1433,7 +1433,7 @@ namespace HealthBook
         #region Conferma richiesta messaggio
 
         #region Bottone conferma
-        private void OnClick_DoExtraProceduresAfterConfirmRequest(object sender, EventArgs e)
+        private void OnClick_Conferma(object sender, EventArgs e)
         {
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PingTimerActivity(false);
             try
@@ -1489,11 +1489,11 @@ namespace HealthBook
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PingTimerActivity(true);
         }
         #endregion
-        private void reguleTooltip(object s, EventArgs c)
+        private void confermaTooltip(object sender, EventArgs e)
         {
             toolTip.SetToolTip(btnOK, "Conferma messaggio");
         }
-        private void anulleTooltip(object s, EventArgs c)
+        private void annullaTooltip(object sender, EventArgs e)
         {
             toolTip.SetToolTip(btnAnnulla, "Forza azione");
         }
@@ -1501,7 +1501,7 @@ namespace HealthBook
         /// <summary>
         /// Invia il rifiuto delle richieste selezionate
         /// </summary>
-        private void OnClick_ForceUpdateForUnsupportedRequests(object sender, EventArgs e)
+        private void OnClick_Rifiuta(object sender, EventArgs e)
         {
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PingTimerActivity(false);
             try
@@ -1671,7 +1671,7 @@ namespace HealthBook
 
 
         #region Invia messaggio al paziente
-        private void OnClick_GoToPatient(object sender, EventArgs e)
+        private void OnClick_InviaMessaggio(object sender, EventArgs e)
         {
             try
             {
