@@ -539,9 +539,9 @@ namespace HealthBook
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PingTimerActivity(false);
             try
             {
-                if (dgvPendenze.SelectedRows.Count > 0 && OnCLick_SendResponse(true, true, txtRisposta.Text, dgvPendenze.SelectedRows[0], false))
+                if (dgvPendenze.SelectedRows.Count > 0 && InviaRisposta(true, true, txtRisposta.Text, dgvPendenze.SelectedRows[0], false))
                 {
-                    OnCLick_FollowSendingResultOfPrescription();
+                    RicaricaPendenzeDopoInvio();
                 }
             }
             catch (Exception ex)
@@ -575,7 +575,7 @@ namespace HealthBook
         /// <summary>
         /// Invia al paziente la risposta alla singola richiesta
         /// </summary>
-        private bool OnCLick_SendResponse(bool accetta, bool statusModificationIsValid, string notaeConfezioniPropostePerPaziente, DataGridViewRow dataGridViewRow, bool emailModal = false)
+        private bool InviaRisposta(bool accetta, bool statusModificationIsValid, string notaeConfezioniPropostePerPaziente, DataGridViewRow dataGridViewRow, bool emailModal = false)
         {
             bool valoreDelRitorno = false;
             MMGCrud mmgCrud = new MMGCrud();
@@ -1137,7 +1137,7 @@ namespace HealthBook
             attesaSelezionePaziente.Set();
         }
 
-        private bool OnCLick_FollowSendingResultOfPrescription(bool accetta, bool statusModificationIsValid,
+        private bool InviaRispostaPrescrizioni(bool accetta, bool statusModificationIsValid,
             string notaeConfezioniPropostePerPaziente)
         {
             bool invioSuccesso = false;
@@ -1265,7 +1265,7 @@ namespace HealthBook
         /// <summary>
         /// Ricarica le pendenze dopo l'invio della risposta
         /// </summary>
-        private void OnCLick_FollowSendingResultOfPrescription()
+        private void RicaricaPendenzeDopoInvio()
         {
             OnClick_ManageLoadingAndUpdate();
         }
@@ -1444,7 +1444,7 @@ namespace HealthBook
                 {
                     if (tipoPendenzaOnSite == "prescrizione")
                     {
-                        OnCLick_FollowSendingResultOfPrescription(accetta: true, statusModificationIsValid: true, txtRisposta.Text);
+                        InviaRispostaPrescrizioni(accetta: true, statusModificationIsValid: true, txtRisposta.Text);
                     }
                     else
                     {
@@ -1458,7 +1458,7 @@ namespace HealthBook
 
                         foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
                         {
-                            if (!OnCLick_SendResponse(accetta: true, statusModificationIsValid: true, txtRisposta.Text, item, sendToMail))
+                            if (!InviaRisposta(accetta: true, statusModificationIsValid: true, txtRisposta.Text, item, sendToMail))
                             {
                                 forceChangeToPatient = false;
                             }
@@ -1512,13 +1512,13 @@ namespace HealthBook
                 {
                     if (tipoPendenzaOnSite == "prescrizione")
                     {
-                        OnCLick_FollowSendingResultOfPrescription(accetta: false, statusModificationIsValid: true, txtRisposta.Text);
+                        InviaRispostaPrescrizioni(accetta: false, statusModificationIsValid: true, txtRisposta.Text);
                     }
                     else
                     {
                         foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
                         {
-                            OnCLick_SendResponse(accetta: false, statusModificationIsValid: true, txtRisposta.Text, item);
+                            InviaRisposta(accetta: false, statusModificationIsValid: true, txtRisposta.Text, item);
                         }
                     }
                 }
