@@ -881,11 +881,11 @@ namespace HealthBook
         {
             try
             {
-                PazienteService heaOnSiteService = new PazienteService(HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner)._connectionParams);
+                PazienteService pazienteService = new PazienteService(HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner)._connectionParams);
 
                 dataManager_.AggiuntiUtenteinUt_Story(HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).user_id_mb, HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).nome_utente_mb);
 
-                Beans.PazienteMW paziente = heaOnSiteService.GetPazienteByCodiceFiscale(user.IdMw, idPazienteOnSite);
+                Beans.PazienteMW paziente = pazienteService.GetPazienteByCodiceFiscale(user.IdMw, idPazienteOnSite);
 
                 if (paziente == null)
                 {
@@ -895,59 +895,59 @@ namespace HealthBook
 
                 String identificativoOnSite = paziente.IdMw.IdEsa;
 
-                var extractA = misureDto.BMIS.FindAll(item => item.GUID == misura.GUID);
-                if (extractA != null && extractA.Count > 0)
+                var recordsBmi = misureDto.BMIS.FindAll(item => item.GUID == misura.GUID);
+                if (recordsBmi != null && recordsBmi.Count > 0)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByNumerity(heaOnSiteService, identificativoOnSite, extractA);
+                    InviaDatiAvanzatiAssistenzaOnSiteByBMI(pazienteService, identificativoOnSite, recordsBmi);
                     return;
                 }
 
                 var recordFcDto = misureDto.FCS.Find(item => item.GUID == misura.GUID);
                 if (recordFcDto != null)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByBalancedByClient(heaOnSiteService, identificativoOnSite, recordFcDto);
+                    InviaDatiAvanzatiAssistenzaOnSiteByHeartRate(pazienteService, identificativoOnSite, recordFcDto);
                     return;
                 }
 
                 var recordGlycema = misureDto.Glicemie.Find(item => item.GUID == misura.GUID);
                 if (recordGlycema != null)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByGlycema(heaOnSiteService, identificativoOnSite, recordGlycema);
+                    InviaDatiAvanzatiAssistenzaOnSiteByGlycema(pazienteService, identificativoOnSite, recordGlycema);
                     return;
                 }
 
                 var recordInr = misureDto.INRS.Find(item => item.GUID == misura.GUID);
                 if (recordInr != null)
                 {
-                    InviaDatiAvanzatiAAssistenzaOnSiteINR(heaOnSiteService, identificativoOnSite, recordInr);
+                    InviaDatiAvanzatiAAssistenzaOnSiteINR(pazienteService, identificativoOnSite, recordInr);
                     return;
                 }
 
-                var recordPclassA = misureDto.PAS.FindAll(item => item.GUID == misura.GUID);
-                if (recordPclassA != null && recordPclassA.Count > 0)
+                var recordsPa = misureDto.PAS.FindAll(item => item.GUID == misura.GUID);
+                if (recordsPa != null && recordsPa.Count > 0)
                 {
-                    InviaDatiAvanzatiAAssistenzaOnSiteByPressure(heaOnSiteService, identificativoOnSite, recordPclassA);
+                    InviaDatiAvanzatiAAssistenzaOnSiteByPressure(pazienteService, identificativoOnSite, recordsPa);
                     return;
                 }
 
                 var recordTemperatura = misureDto.Temperature.Find(item => item.GUID == misura.GUID);
                 if (recordTemperatura != null)
                 {
-                    InviaDatiAvanzatiAAssistenzaOnSiteByTemperature(heaOnSiteService, identificativoOnSite, recordTemperatura);
+                    InviaDatiAvanzatiAAssistenzaOnSiteByTemperature(pazienteService, identificativoOnSite, recordTemperatura);
                     return;
                 }
 
                 var recordOXYGEN = misureDto.SPO2S.Find(item => item.GUID == misura.GUID);
                 if (recordOXYGEN != null)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByOxygenSpO2(heaOnSiteService, identificativoOnSite, recordOXYGEN);
+                    InviaDatiAvanzatiAssistenzaOnSiteByOxygenSpO2(pazienteService, identificativoOnSite, recordOXYGEN);
                     return;
                 }
 
                 var recordRespiriratoria = misureDto.FRS.Find(item => item.GUID == misura.GUID);
                 if (recordRespiriratoria != null)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByBreathFrequency(heaOnSiteService, identificativoOnSite, recordRespiriratoria);
+                    InviaDatiAvanzatiAssistenzaOnSiteByBreathFrequency(pazienteService, identificativoOnSite, recordRespiriratoria);
                 }
             }
             catch (Exception ex)
@@ -958,7 +958,7 @@ namespace HealthBook
 
         }
 
-        private void InviaDatiAvanzatiAssistenzaOnSiteByGlycema(PazienteService heaOnSiteService, string identificativoOnSiteService, Glicemia recordGlycema)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByGlycema(PazienteService pazienteService, string identificativoOnSiteService, Glicemia recordGlycema)
         {
             Beans.Glicemia glicemia = new Beans.Glicemia();
 
@@ -968,16 +968,16 @@ namespace HealthBook
             glicemia.Valore = recordGlycema.Glucosio.ToString();
             glicemia.Risultato = "OK";
 
-            heaOnSiteService.SetGlicemiaPaziente(glicemia);
+            pazienteService.SetGlicemiaPaziente(glicemia);
         }
 
-        private void InviaDatiAvanzatiAAssistenzaOnSiteByPressure(PazienteService heaOnSiteService, string identificativoOnSite, List<PA>
-            recordPclassA)
+        private void InviaDatiAvanzatiAAssistenzaOnSiteByPressure(PazienteService pazienteService, string identificativoOnSite, List<PA>
+            recordsPa)
         {
             Beans.MisurePressione misurapressione = new Beans.MisurePressione();
 
 
-            foreach (var recordPa in recordPclassA)
+            foreach (var recordPa in recordsPa)
             {
                 if (recordPa.Massima != 0.0F)
                 {
@@ -990,15 +990,15 @@ namespace HealthBook
                 }
             }
 
-            misurapressione.DataEsecuzione = recordPclassA[0].DataRilevazione;
+            misurapressione.DataEsecuzione = recordsPa[0].DataRilevazione;
             misurapressione.IdMedico = new Beans.IdMwUser(HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).user_id_mb);
             misurapressione.IdPazienteMw = new Beans.IdMwUser(identificativoOnSite);
             misurapressione.Nota = "OK";
 
-            heaOnSiteService.SetMisurePressionePaziente(misurapressione);
+            pazienteService.SetMisurePressionePaziente(misurapressione);
         }
 
-        private void InviaDatiAvanzatiAssistenzaOnSiteByBalancedByClient(PazienteService heaOnSiteService, string identificativoOnSiteService, FC recordFcDto)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByHeartRate(PazienteService pazienteService, string identificativoOnSiteService, FC recordFcDto)
         {
             Beans.MisurePressione misura = new Beans.MisurePressione();
             misura.DataEsecuzione = recordFcDto.DataRilevazione;
@@ -1007,11 +1007,11 @@ namespace HealthBook
             misura.FrequenzaCardiaca = recordFcDto.Frequenza.ToString();
             misura.Nota = "OK";
 
-            heaOnSiteService.SetMisurePressionePaziente(misura);
+            pazienteService.SetMisurePressionePaziente(misura);
 
         }
 
-        private void InviaDatiAvanzatiAAssistenzaOnSiteINR(PazienteService heaOnSiteService, string identificativoOnSiteService, INR recordInr)
+        private void InviaDatiAvanzatiAAssistenzaOnSiteINR(PazienteService pazienteService, string identificativoOnSiteService, INR recordInr)
         {
             Beans.Accertamento inr = new Beans.Accertamento();
             inr.DataEsecuzione = recordInr.DataRilevazione;
@@ -1019,17 +1019,17 @@ namespace HealthBook
             inr.IdPazienteMw = new Beans.IdMwUser(identificativoOnSiteService);
             inr.ValoreBreve = recordInr.Valore.ToString();
             inr.Risultato = "OK";
-            heaOnSiteService.SetINRPaziente(inr);
+            pazienteService.SetINRPaziente(inr);
         }
 
-        private void InviaDatiAvanzatiAssistenzaOnSiteByNumerity(PazienteService hsService, string identificativoOnSite, List<BMI>
-            recordPesoA)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByBMI(PazienteService pazienteService, string identificativoOnSite, List<BMI>
+            recordsBmi)
         {
             Beans.Peso pesoBasic = null;
             Beans.Altezza altezzaBasic = null;
             Beans.BMI bmiBasic = null;
 
-            foreach (var recordBmi in recordPesoA)
+            foreach (var recordBmi in recordsBmi)
             {
                 if (recordBmi.Peso != 0.0F)
                 {
@@ -1040,7 +1040,7 @@ namespace HealthBook
                     pesoBasic.Valore = recordBmi.Peso.ToString();
                     pesoBasic.Nota = "OK";
 
-                    hsService.SetPesoPaziente(pesoBasic);
+                    pazienteService.SetPesoPaziente(pesoBasic);
                 }
 
                 if (recordBmi.Altezza != 0.0F)
@@ -1052,7 +1052,7 @@ namespace HealthBook
                     altezzaBasic.Valore = recordBmi.Altezza.ToString();
                     altezzaBasic.Nota = "OK";
 
-                    hsService.SetAltezzaPaziente(altezzaBasic);
+                    pazienteService.SetAltezzaPaziente(altezzaBasic);
                 }
 
                 if (recordBmi.IndiceBMI != 0.0F)
@@ -1064,7 +1064,7 @@ namespace HealthBook
                     bmiBasic.Valore = recordBmi.IndiceBMI.ToString();
                     bmiBasic.Nota = "OK";
 
-                    hsService.SetBMIPaziente(bmiBasic);
+                    pazienteService.SetBMIPaziente(bmiBasic);
                 }
             }
 
@@ -1079,11 +1079,11 @@ namespace HealthBook
                 bmiBasic.IdPazienteMw = new Beans.IdMwUser(identificativoOnSite);
                 bmiBasic.Valore = bmi.ToString();
 
-                hsService.SetBMIPaziente(bmiBasic);
+                pazienteService.SetBMIPaziente(bmiBasic);
             }
         }
 
-        private void InviaDatiAvanzatiAAssistenzaOnSiteByTemperature(PazienteService hsService, string identificativoOnSite, Temperatura recordTemperatura)
+        private void InviaDatiAvanzatiAAssistenzaOnSiteByTemperature(PazienteService pazienteService, string identificativoOnSite, Temperatura recordTemperatura)
         {
             Beans.Accertamento temperatura = new Beans.Accertamento();
             temperatura.DataEsecuzione = recordTemperatura.DataRilevazione;
@@ -1092,9 +1092,9 @@ namespace HealthBook
             temperatura.ValoreBreve = recordTemperatura.Valore.ToString();
             temperatura.Risultato = "OK";
 
-            hsService.SetTemperaturaPaziente(temperatura);
+            pazienteService.SetTemperaturaPaziente(temperatura);
         }
-        private void InviaDatiAvanzatiAssistenzaOnSiteByOxygenSpO2(PazienteService hsService, string identificativoOnSite, SPO2 recordOXYGEN)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByOxygenSpO2(PazienteService pazienteService, string identificativoOnSite, SPO2 recordOXYGEN)
         {
             Beans.Accertamento ossigeno_spO2 = new Beans.Accertamento();
             ossigeno_spO2.DataEsecuzione = recordOXYGEN.DataRilevazione;
@@ -1103,9 +1103,9 @@ namespace HealthBook
             ossigeno_spO2.ValoreBreve = recordOXYGEN.Valore.ToString();
             ossigeno_spO2.Risultato = "OK";
 
-            hsService.SetSaturazionePaziente(ossigeno_spO2);
+            pazienteService.SetSaturazionePaziente(ossigeno_spO2);
         }
-        private void InviaDatiAvanzatiAssistenzaOnSiteByBreathFrequency(PazienteService hsService, string identificativoOnSite, FR recordRespiriratoria)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByBreathFrequency(PazienteService pazienteService, string identificativoOnSite, FR recordRespiriratoria)
         {
             Beans.Accertamento breathFrequency = new Beans.Accertamento();
             breathFrequency.DataEsecuzione = recordRespiriratoria.DataRilevazione;
@@ -1114,7 +1114,7 @@ namespace HealthBook
             breathFrequency.ValoreBreve = recordRespiriratoria.Valore.ToString();
             breathFrequency.Risultato = "OK";
 
-            hsService.SetFRPaziente(breathFrequency);
+            pazienteService.SetFRPaziente(breathFrequency);
         }
         #endregion
 
