@@ -40,7 +40,7 @@ namespace HealthBook
         private object owner;
         private int xPosBtnOK;
         private int xPosBtnAnnulla;
-        private string inMemory_paethFahFile3Open;
+        private string percorsoAllegatoAperto;
         private int ultimaColonnaOrdinata;
         private bool ordinamentoCrescente;
         private ToolTip toolTip;
@@ -158,11 +158,11 @@ namespace HealthBook
             values.Add(new KeyValuePair<string, string>(
                 Common.Utility.GenericCommon.imageTags.bloodOxygenCatchedTag,
                 Common.Utility.GenericCommon.nameonTagOxygenSpO2));
-            DataGridViewComboBoxCell buttonCell = new DataGridViewComboBoxCell();
+            DataGridViewComboBoxCell comboCell = new DataGridViewComboBoxCell();
 
             foreach (KeyValuePair<string, string> item in values)
             {
-                buttonCell.Items.Add(item.Key);
+                comboCell.Items.Add(item.Key);
             }
             cmbTipoMisura.Items.Clear();
             cmbTipoMisura.DataSource = new BindingSource(values, null);
@@ -437,23 +437,23 @@ namespace HealthBook
                     allProposalChanged = true;
                     foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
                     {
-                        PrescriptionRequest ree = (PrescriptionRequest)item.DataBoundItem;
-                        if (ree != null)
+                        PrescriptionRequest richiesta = (PrescriptionRequest)item.DataBoundItem;
+                        if (richiesta != null)
                         {
                             // Farmaco
                             if (!string.IsNullOrEmpty(txtMessaggio.Text))
                                 txtMessaggio.Text += Environment.NewLine;
-                            txtMessaggio.Text += ree.FARMACO;
-                            if (ree.MINSAN != "")
-                                txtMessaggio.Text += "  Confezioni: " + ree.Confezioni + " ";
+                            txtMessaggio.Text += richiesta.FARMACO;
+                            if (richiesta.MINSAN != "")
+                                txtMessaggio.Text += "  Confezioni: " + richiesta.Confezioni + " ";
                             else
-                                txtMessaggio.Text += "  Note: " + ree.Nota;
+                                txtMessaggio.Text += "  Note: " + richiesta.Nota;
                             // Risposta
-                            txtRisposta.Text = ree.Risposta;
-                            txtRisposta.ReadOnly = ree.Stato == "Completata";
-                            chkRicettaBianca.Enabled = ree.Stato != "Completata";
+                            txtRisposta.Text = richiesta.Risposta;
+                            txtRisposta.ReadOnly = richiesta.Stato == "Completata";
+                            chkRicettaBianca.Enabled = richiesta.Stato != "Completata";
                             // Bottoni
-                            if (ree.Stato == "Completata" || ree.Stato == "Risposto")
+                            if (richiesta.Stato == "Completata" || richiesta.Stato == "Risposto")
                                 allProposalChanged = false;
                         }
                     }
@@ -1158,19 +1158,19 @@ namespace HealthBook
             {
                 foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
                 {
-                    PrescriptionRequest ree = (PrescriptionRequest)item.DataBoundItem;
+                    PrescriptionRequest richiesta = (PrescriptionRequest)item.DataBoundItem;
 
-                    if (ree != null)
+                    if (richiesta != null)
                     {
-                        if (ree.MINSAN != "" & accetta)
+                        if (richiesta.MINSAN != "" & accetta)
                         {
                             // Prescrivi terapia
-                            dataManager_.RiprescriviTerapia(ree.FARMACO, ree.MINSAN, string.Empty, pazienteSelezionato.IdMw.IdEsa, ree.Confezioni, ree.TerapiaId);
+                            dataManager_.RiprescriviTerapia(richiesta.FARMACO, richiesta.MINSAN, string.Empty, pazienteSelezionato.IdMw.IdEsa, richiesta.Confezioni, richiesta.TerapiaId);
                             bDaPrescrivereTerapia = true;
                         }
                         // Rispondi
-                        res.MessaggioID = ree.RichiestaID;
-                        res.TipoRisposta = ree.TipoRisposta;
+                        res.MessaggioID = richiesta.RichiestaID;
+                        res.TipoRisposta = richiesta.TipoRisposta;
                         res.Accettato = accetta;
                         res.Risposta = (notaeConfezioniPropostePerPaziente) + (accetta && chkRicettaBianca.Checked ? " - Terapia prescritta su 'Ricetta bianca'" : string.Empty);
                         mmgCrud.SetPatientResponse(mmgAuthentication, res);
@@ -1178,10 +1178,10 @@ namespace HealthBook
                         HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PendenzeTotali--;
                         aggiornaContatoriPendenze();
 
-                        ree.Stato = "Completata";
-                        ree.Risposta = res.Risposta;
-                        ree.DataRisposta = DateTime.Now;
-                        ree.Accettata = accetta;
+                        richiesta.Stato = "Completata";
+                        richiesta.Risposta = res.Risposta;
+                        richiesta.DataRisposta = DateTime.Now;
+                        richiesta.Accettata = accetta;
                     }
                 }
 
@@ -1276,13 +1276,13 @@ namespace HealthBook
         /// </summary>
         private void applicaFiltriEGestisciCaricamento()
         {
-            MMGCheck setRequestTypeObject;
+            MMGCheck mmgCheck;
             if (rbStorico.Checked)
             {
                 if (newPendingRequestsDto == null)
                 {
-                    setRequestTypeObject = new MMGCheck();
-                    newPendingRequestsDto = setRequestTypeObject.GetRequests(mmgAuthentication, idPazienteOnSite, tipoPendenzaOnSite, 30);
+                    mmgCheck = new MMGCheck();
+                    newPendingRequestsDto = mmgCheck.GetRequests(mmgAuthentication, idPazienteOnSite, tipoPendenzaOnSite, 30);
                 }
                 switch (tipoPendenzaOnSite)
                 {
@@ -1308,8 +1308,8 @@ namespace HealthBook
                 if (newPendingRequestsDto == null)
                 {
                     // premuto bottone assegnazioni
-                    MMGCheck setAssegnaAppuntamento = new MMGCheck();
-                    newPendingRequestsDto = setAssegnaAppuntamento.GetRequests(mmgAuthentication, idPazienteOnSite, tipoPendenzaOnSite, 30);
+                    MMGCheck mmgCheckAssegnazioni = new MMGCheck();
+                    newPendingRequestsDto = mmgCheckAssegnazioni.GetRequests(mmgAuthentication, idPazienteOnSite, tipoPendenzaOnSite, 30);
                 }
                 bsPendenze.DataSource = newPendingRequestsDto.Messaggi.FindAll(m => m.Messaggio.Equals("Assegnazione appuntamento"));
             }
@@ -1682,9 +1682,9 @@ namespace HealthBook
                     System.Windows.Forms.MessageBox.Show("Paziente non trovato!", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
-                frmInviaMessaggio frmInserimentoFarmaciAutomatico = new frmInviaMessaggio(mmgAuthentication, idPazienteOnSite, currentPatient.IdMw, pazienteGestito != null ? pazienteGestito.Nominativo : string.Empty, this, dataManager_);
+                frmInviaMessaggio frmMessaggio = new frmInviaMessaggio(mmgAuthentication, idPazienteOnSite, currentPatient.IdMw, pazienteGestito != null ? pazienteGestito.Nominativo : string.Empty, this, dataManager_);
 
-                if (frmInserimentoFarmaciAutomatico.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (frmMessaggio.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     newPendingRequestsDto = null;
                     if (rbStorico.Checked || rbAssegnazioni.Checked)
@@ -1799,9 +1799,9 @@ namespace HealthBook
                     var message = (DtoMessage)bsPendenze.Current;
                     try
                     {
-                        inMemory_paethFahFile3Open = DownloadDocumentFromUrl(message.Document);
+                        percorsoAllegatoAperto = DownloadDocumentFromUrl(message.Document);
 
-                        var procc = new Process { StartInfo = { FileName = inMemory_paethFahFile3Open } };
+                        var procc = new Process { StartInfo = { FileName = percorsoAllegatoAperto } };
                         procc.Start();
 
                         System.Threading.Thread.Sleep(5000);
@@ -1827,7 +1827,7 @@ namespace HealthBook
         {
             try
             {
-                File.Delete(inMemory_paethFahFile3Open);
+                File.Delete(percorsoAllegatoAperto);
             }
             catch (Exception)
             {
