@@ -776,8 +776,7 @@ namespace HealthBook
                 a.Titolo = "Documento inviato dall'utente";
                 a.Testo = null;
 
-                System.Collections.Generic.List<Beans.Allegato> SalePAllegatiData = new System.Collections.Generic.List<Beans.Allegato> { a };
-                if (allegatiModel.Store(SalePAllegatiData, true))
+                if (allegatiModel.Store(new System.Collections.Generic.List<Beans.Allegato> { a }, true))
                 {
                     return a;
                 }
