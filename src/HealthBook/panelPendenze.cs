@@ -40,7 +40,7 @@ namespace HealthBook
         private object owner;
         private int xPosBtnOK;
         private int xPosBtnAnnulla;
-        private string inMemory_paethFahFile3Open;
+        private string percorsoAllegatoAperto;
         private int ultimaColonnaOrdinata;
         private bool ordinamentoCrescente;
         private ToolTip toolTip;
@@ -69,7 +69,7 @@ namespace HealthBook
         }
 
 
-        private void OnClick_ManageForceDisplayingOfLastUsedColumns(object sender, DataGridViewRowPrePaintEventArgs e)
+        private void OnRowPrePaint_AdattaRiga(object sender, DataGridViewRowPrePaintEventArgs e)
         {
             dgvPendenze.AutoResizeRow(e.RowIndex);
         }
@@ -105,7 +105,7 @@ namespace HealthBook
 
             dgvPendenze.DataSource = bsPendenze;
             dgvPendenze.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            dgvPendenze.RowPrePaint += new DataGridViewRowPrePaintEventHandler(OnClick_ManageForceDisplayingOfLastUsedColumns);
+            dgvPendenze.RowPrePaint += new DataGridViewRowPrePaintEventHandler(OnRowPrePaint_AdattaRiga);
             // Under Mono the grid makes its columns from the data when its window is made, and
             // makes none once AutoGenerateColumns is off: the window is made first.
             IntPtr handle = dgvPendenze.Handle;
@@ -158,11 +158,11 @@ namespace HealthBook
             values.Add(new KeyValuePair<string, string>(
                 Common.Utility.GenericCommon.imageTags.bloodOxygenCatchedTag,
                 Common.Utility.GenericCommon.nameonTagOxygenSpO2));
-            DataGridViewComboBoxCell buttonCell = new DataGridViewComboBoxCell();
+            DataGridViewComboBoxCell comboCell = new DataGridViewComboBoxCell();
 
             foreach (KeyValuePair<string, string> item in values)
             {
-                buttonCell.Items.Add(item.Key);
+                comboCell.Items.Add(item.Key);
             }
             cmbTipoMisura.Items.Clear();
             cmbTipoMisura.DataSource = new BindingSource(values, null);
@@ -437,23 +437,23 @@ namespace HealthBook
                     allProposalChanged = true;
                     foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
                     {
-                        PrescriptionRequest ree = (PrescriptionRequest)item.DataBoundItem;
-                        if (ree != null)
+                        PrescriptionRequest richiesta = (PrescriptionRequest)item.DataBoundItem;
+                        if (richiesta != null)
                         {
                             // Farmaco
                             if (!string.IsNullOrEmpty(txtMessaggio.Text))
                                 txtMessaggio.Text += Environment.NewLine;
-                            txtMessaggio.Text += ree.FARMACO;
-                            if (ree.MINSAN != "")
-                                txtMessaggio.Text += "  Confezioni: " + ree.Confezioni + " ";
+                            txtMessaggio.Text += richiesta.FARMACO;
+                            if (richiesta.MINSAN != "")
+                                txtMessaggio.Text += "  Confezioni: " + richiesta.Confezioni + " ";
                             else
-                                txtMessaggio.Text += "  Note: " + ree.Nota;
+                                txtMessaggio.Text += "  Note: " + richiesta.Nota;
                             // Risposta
-                            txtRisposta.Text = ree.Risposta;
-                            txtRisposta.ReadOnly = ree.Stato == "Completata";
-                            chkRicettaBianca.Enabled = ree.Stato != "Completata";
+                            txtRisposta.Text = richiesta.Risposta;
+                            txtRisposta.ReadOnly = richiesta.Stato == "Completata";
+                            chkRicettaBianca.Enabled = richiesta.Stato != "Completata";
                             // Bottoni
-                            if (ree.Stato == "Completata" || ree.Stato == "Risposto")
+                            if (richiesta.Stato == "Completata" || richiesta.Stato == "Risposto")
                                 allProposalChanged = false;
                         }
                     }
@@ -539,9 +539,9 @@ namespace HealthBook
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PingTimerActivity(false);
             try
             {
-                if (dgvPendenze.SelectedRows.Count > 0 && OnCLick_SendResponse(true, true, txtRisposta.Text, dgvPendenze.SelectedRows[0], false))
+                if (dgvPendenze.SelectedRows.Count > 0 && InviaRisposta(true, true, txtRisposta.Text, dgvPendenze.SelectedRows[0], false))
                 {
-                    OnCLick_FollowSendingResultOfPrescription();
+                    RicaricaPendenzeDopoInvio();
                 }
             }
             catch (Exception ex)
@@ -575,7 +575,7 @@ namespace HealthBook
         /// <summary>
         /// Invia al paziente la risposta alla singola richiesta
         /// </summary>
-        private bool OnCLick_SendResponse(bool accetta, bool statusModificationIsValid, string notaeConfezioniPropostePerPaziente, DataGridViewRow dataGridViewRow, bool emailModal = false)
+        private bool InviaRisposta(bool accetta, bool statusModificationIsValid, string notaeConfezioniPropostePerPaziente, DataGridViewRow dataGridViewRow, bool emailModal = false)
         {
             bool valoreDelRitorno = false;
             MMGCrud mmgCrud = new MMGCrud();
@@ -776,8 +776,7 @@ namespace HealthBook
                 a.Titolo = "Documento inviato dall'utente";
                 a.Testo = null;
 
-                System.Collections.Generic.List<Beans.Allegato> SalePAllegatiData = new System.Collections.Generic.List<Beans.Allegato> { a };
-                if (allegatiModel.Store(SalePAllegatiData, true))
+                if (allegatiModel.Store(new System.Collections.Generic.List<Beans.Allegato> { a }, true))
                 {
                     return a;
                 }
@@ -881,11 +880,11 @@ namespace HealthBook
         {
             try
             {
-                PazienteService heaOnSiteService = new PazienteService(HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner)._connectionParams);
+                PazienteService pazienteService = new PazienteService(HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner)._connectionParams);
 
                 dataManager_.AggiuntiUtenteinUt_Story(HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).user_id_mb, HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).nome_utente_mb);
 
-                Beans.PazienteMW paziente = heaOnSiteService.GetPazienteByCodiceFiscale(user.IdMw, idPazienteOnSite);
+                Beans.PazienteMW paziente = pazienteService.GetPazienteByCodiceFiscale(user.IdMw, idPazienteOnSite);
 
                 if (paziente == null)
                 {
@@ -895,59 +894,59 @@ namespace HealthBook
 
                 String identificativoOnSite = paziente.IdMw.IdEsa;
 
-                var extractA = misureDto.BMIS.FindAll(item => item.GUID == misura.GUID);
-                if (extractA != null && extractA.Count > 0)
+                var recordsBmi = misureDto.BMIS.FindAll(item => item.GUID == misura.GUID);
+                if (recordsBmi != null && recordsBmi.Count > 0)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByNumerity(heaOnSiteService, identificativoOnSite, extractA);
+                    InviaDatiAvanzatiAssistenzaOnSiteByBMI(pazienteService, identificativoOnSite, recordsBmi);
                     return;
                 }
 
                 var recordFcDto = misureDto.FCS.Find(item => item.GUID == misura.GUID);
                 if (recordFcDto != null)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByBalancedByClient(heaOnSiteService, identificativoOnSite, recordFcDto);
+                    InviaDatiAvanzatiAssistenzaOnSiteByHeartRate(pazienteService, identificativoOnSite, recordFcDto);
                     return;
                 }
 
                 var recordGlycema = misureDto.Glicemie.Find(item => item.GUID == misura.GUID);
                 if (recordGlycema != null)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByGlycema(heaOnSiteService, identificativoOnSite, recordGlycema);
+                    InviaDatiAvanzatiAssistenzaOnSiteByGlycema(pazienteService, identificativoOnSite, recordGlycema);
                     return;
                 }
 
                 var recordInr = misureDto.INRS.Find(item => item.GUID == misura.GUID);
                 if (recordInr != null)
                 {
-                    InviaDatiAvanzatiAAssistenzaOnSiteINR(heaOnSiteService, identificativoOnSite, recordInr);
+                    InviaDatiAvanzatiAAssistenzaOnSiteINR(pazienteService, identificativoOnSite, recordInr);
                     return;
                 }
 
-                var recordPclassA = misureDto.PAS.FindAll(item => item.GUID == misura.GUID);
-                if (recordPclassA != null && recordPclassA.Count > 0)
+                var recordsPa = misureDto.PAS.FindAll(item => item.GUID == misura.GUID);
+                if (recordsPa != null && recordsPa.Count > 0)
                 {
-                    InviaDatiAvanzatiAAssistenzaOnSiteByPressure(heaOnSiteService, identificativoOnSite, recordPclassA);
+                    InviaDatiAvanzatiAAssistenzaOnSiteByPressure(pazienteService, identificativoOnSite, recordsPa);
                     return;
                 }
 
                 var recordTemperatura = misureDto.Temperature.Find(item => item.GUID == misura.GUID);
                 if (recordTemperatura != null)
                 {
-                    InviaDatiAvanzatiAAssistenzaOnSiteByTemperature(heaOnSiteService, identificativoOnSite, recordTemperatura);
+                    InviaDatiAvanzatiAAssistenzaOnSiteByTemperature(pazienteService, identificativoOnSite, recordTemperatura);
                     return;
                 }
 
                 var recordOXYGEN = misureDto.SPO2S.Find(item => item.GUID == misura.GUID);
                 if (recordOXYGEN != null)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByOxygenSpO2(heaOnSiteService, identificativoOnSite, recordOXYGEN);
+                    InviaDatiAvanzatiAssistenzaOnSiteByOxygenSpO2(pazienteService, identificativoOnSite, recordOXYGEN);
                     return;
                 }
 
                 var recordRespiriratoria = misureDto.FRS.Find(item => item.GUID == misura.GUID);
                 if (recordRespiriratoria != null)
                 {
-                    InviaDatiAvanzatiAssistenzaOnSiteByBreathFrequency(heaOnSiteService, identificativoOnSite, recordRespiriratoria);
+                    InviaDatiAvanzatiAssistenzaOnSiteByBreathFrequency(pazienteService, identificativoOnSite, recordRespiriratoria);
                 }
             }
             catch (Exception ex)
@@ -958,7 +957,7 @@ namespace HealthBook
 
         }
 
-        private void InviaDatiAvanzatiAssistenzaOnSiteByGlycema(PazienteService heaOnSiteService, string identificativoOnSiteService, Glicemia recordGlycema)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByGlycema(PazienteService pazienteService, string identificativoOnSiteService, Glicemia recordGlycema)
         {
             Beans.Glicemia glicemia = new Beans.Glicemia();
 
@@ -968,16 +967,16 @@ namespace HealthBook
             glicemia.Valore = recordGlycema.Glucosio.ToString();
             glicemia.Risultato = "OK";
 
-            heaOnSiteService.SetGlicemiaPaziente(glicemia);
+            pazienteService.SetGlicemiaPaziente(glicemia);
         }
 
-        private void InviaDatiAvanzatiAAssistenzaOnSiteByPressure(PazienteService heaOnSiteService, string identificativoOnSite, List<PA>
-            recordPclassA)
+        private void InviaDatiAvanzatiAAssistenzaOnSiteByPressure(PazienteService pazienteService, string identificativoOnSite, List<PA>
+            recordsPa)
         {
             Beans.MisurePressione misurapressione = new Beans.MisurePressione();
 
 
-            foreach (var recordPa in recordPclassA)
+            foreach (var recordPa in recordsPa)
             {
                 if (recordPa.Massima != 0.0F)
                 {
@@ -990,15 +989,15 @@ namespace HealthBook
                 }
             }
 
-            misurapressione.DataEsecuzione = recordPclassA[0].DataRilevazione;
+            misurapressione.DataEsecuzione = recordsPa[0].DataRilevazione;
             misurapressione.IdMedico = new Beans.IdMwUser(HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).user_id_mb);
             misurapressione.IdPazienteMw = new Beans.IdMwUser(identificativoOnSite);
             misurapressione.Nota = "OK";
 
-            heaOnSiteService.SetMisurePressionePaziente(misurapressione);
+            pazienteService.SetMisurePressionePaziente(misurapressione);
         }
 
-        private void InviaDatiAvanzatiAssistenzaOnSiteByBalancedByClient(PazienteService heaOnSiteService, string identificativoOnSiteService, FC recordFcDto)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByHeartRate(PazienteService pazienteService, string identificativoOnSiteService, FC recordFcDto)
         {
             Beans.MisurePressione misura = new Beans.MisurePressione();
             misura.DataEsecuzione = recordFcDto.DataRilevazione;
@@ -1007,11 +1006,11 @@ namespace HealthBook
             misura.FrequenzaCardiaca = recordFcDto.Frequenza.ToString();
             misura.Nota = "OK";
 
-            heaOnSiteService.SetMisurePressionePaziente(misura);
+            pazienteService.SetMisurePressionePaziente(misura);
 
         }
 
-        private void InviaDatiAvanzatiAAssistenzaOnSiteINR(PazienteService heaOnSiteService, string identificativoOnSiteService, INR recordInr)
+        private void InviaDatiAvanzatiAAssistenzaOnSiteINR(PazienteService pazienteService, string identificativoOnSiteService, INR recordInr)
         {
             Beans.Accertamento inr = new Beans.Accertamento();
             inr.DataEsecuzione = recordInr.DataRilevazione;
@@ -1019,17 +1018,17 @@ namespace HealthBook
             inr.IdPazienteMw = new Beans.IdMwUser(identificativoOnSiteService);
             inr.ValoreBreve = recordInr.Valore.ToString();
             inr.Risultato = "OK";
-            heaOnSiteService.SetINRPaziente(inr);
+            pazienteService.SetINRPaziente(inr);
         }
 
-        private void InviaDatiAvanzatiAssistenzaOnSiteByNumerity(PazienteService hsService, string identificativoOnSite, List<BMI>
-            recordPesoA)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByBMI(PazienteService pazienteService, string identificativoOnSite, List<BMI>
+            recordsBmi)
         {
             Beans.Peso pesoBasic = null;
             Beans.Altezza altezzaBasic = null;
             Beans.BMI bmiBasic = null;
 
-            foreach (var recordBmi in recordPesoA)
+            foreach (var recordBmi in recordsBmi)
             {
                 if (recordBmi.Peso != 0.0F)
                 {
@@ -1040,7 +1039,7 @@ namespace HealthBook
                     pesoBasic.Valore = recordBmi.Peso.ToString();
                     pesoBasic.Nota = "OK";
 
-                    hsService.SetPesoPaziente(pesoBasic);
+                    pazienteService.SetPesoPaziente(pesoBasic);
                 }
 
                 if (recordBmi.Altezza != 0.0F)
@@ -1052,7 +1051,7 @@ namespace HealthBook
                     altezzaBasic.Valore = recordBmi.Altezza.ToString();
                     altezzaBasic.Nota = "OK";
 
-                    hsService.SetAltezzaPaziente(altezzaBasic);
+                    pazienteService.SetAltezzaPaziente(altezzaBasic);
                 }
 
                 if (recordBmi.IndiceBMI != 0.0F)
@@ -1064,7 +1063,7 @@ namespace HealthBook
                     bmiBasic.Valore = recordBmi.IndiceBMI.ToString();
                     bmiBasic.Nota = "OK";
 
-                    hsService.SetBMIPaziente(bmiBasic);
+                    pazienteService.SetBMIPaziente(bmiBasic);
                 }
             }
 
@@ -1079,11 +1078,11 @@ namespace HealthBook
                 bmiBasic.IdPazienteMw = new Beans.IdMwUser(identificativoOnSite);
                 bmiBasic.Valore = bmi.ToString();
 
-                hsService.SetBMIPaziente(bmiBasic);
+                pazienteService.SetBMIPaziente(bmiBasic);
             }
         }
 
-        private void InviaDatiAvanzatiAAssistenzaOnSiteByTemperature(PazienteService hsService, string identificativoOnSite, Temperatura recordTemperatura)
+        private void InviaDatiAvanzatiAAssistenzaOnSiteByTemperature(PazienteService pazienteService, string identificativoOnSite, Temperatura recordTemperatura)
         {
             Beans.Accertamento temperatura = new Beans.Accertamento();
             temperatura.DataEsecuzione = recordTemperatura.DataRilevazione;
@@ -1092,9 +1091,9 @@ namespace HealthBook
             temperatura.ValoreBreve = recordTemperatura.Valore.ToString();
             temperatura.Risultato = "OK";
 
-            hsService.SetTemperaturaPaziente(temperatura);
+            pazienteService.SetTemperaturaPaziente(temperatura);
         }
-        private void InviaDatiAvanzatiAssistenzaOnSiteByOxygenSpO2(PazienteService hsService, string identificativoOnSite, SPO2 recordOXYGEN)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByOxygenSpO2(PazienteService pazienteService, string identificativoOnSite, SPO2 recordOXYGEN)
         {
             Beans.Accertamento ossigeno_spO2 = new Beans.Accertamento();
             ossigeno_spO2.DataEsecuzione = recordOXYGEN.DataRilevazione;
@@ -1103,9 +1102,9 @@ namespace HealthBook
             ossigeno_spO2.ValoreBreve = recordOXYGEN.Valore.ToString();
             ossigeno_spO2.Risultato = "OK";
 
-            hsService.SetSaturazionePaziente(ossigeno_spO2);
+            pazienteService.SetSaturazionePaziente(ossigeno_spO2);
         }
-        private void InviaDatiAvanzatiAssistenzaOnSiteByBreathFrequency(PazienteService hsService, string identificativoOnSite, FR recordRespiriratoria)
+        private void InviaDatiAvanzatiAssistenzaOnSiteByBreathFrequency(PazienteService pazienteService, string identificativoOnSite, FR recordRespiriratoria)
         {
             Beans.Accertamento breathFrequency = new Beans.Accertamento();
             breathFrequency.DataEsecuzione = recordRespiriratoria.DataRilevazione;
@@ -1114,7 +1113,7 @@ namespace HealthBook
             breathFrequency.ValoreBreve = recordRespiriratoria.Valore.ToString();
             breathFrequency.Risultato = "OK";
 
-            hsService.SetFRPaziente(breathFrequency);
+            pazienteService.SetFRPaziente(breathFrequency);
         }
         #endregion
 
@@ -1137,7 +1136,7 @@ namespace HealthBook
             attesaSelezionePaziente.Set();
         }
 
-        private bool OnCLick_FollowSendingResultOfPrescription(bool accetta, bool statusModificationIsValid,
+        private bool InviaRispostaPrescrizioni(bool accetta, bool statusModificationIsValid,
             string notaeConfezioniPropostePerPaziente)
         {
             bool invioSuccesso = false;
@@ -1158,19 +1157,19 @@ namespace HealthBook
             {
                 foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
                 {
-                    PrescriptionRequest ree = (PrescriptionRequest)item.DataBoundItem;
+                    PrescriptionRequest richiesta = (PrescriptionRequest)item.DataBoundItem;
 
-                    if (ree != null)
+                    if (richiesta != null)
                     {
-                        if (ree.MINSAN != "" & accetta)
+                        if (richiesta.MINSAN != "" & accetta)
                         {
                             // Prescrivi terapia
-                            dataManager_.RiprescriviTerapia(ree.FARMACO, ree.MINSAN, string.Empty, pazienteSelezionato.IdMw.IdEsa, ree.Confezioni, ree.TerapiaId);
+                            dataManager_.RiprescriviTerapia(richiesta.FARMACO, richiesta.MINSAN, string.Empty, pazienteSelezionato.IdMw.IdEsa, richiesta.Confezioni, richiesta.TerapiaId);
                             bDaPrescrivereTerapia = true;
                         }
                         // Rispondi
-                        res.MessaggioID = ree.RichiestaID;
-                        res.TipoRisposta = ree.TipoRisposta;
+                        res.MessaggioID = richiesta.RichiestaID;
+                        res.TipoRisposta = richiesta.TipoRisposta;
                         res.Accettato = accetta;
                         res.Risposta = (notaeConfezioniPropostePerPaziente) + (accetta && chkRicettaBianca.Checked ? " - Terapia prescritta su 'Ricetta bianca'" : string.Empty);
                         mmgCrud.SetPatientResponse(mmgAuthentication, res);
@@ -1178,10 +1177,10 @@ namespace HealthBook
                         HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PendenzeTotali--;
                         aggiornaContatoriPendenze();
 
-                        ree.Stato = "Completata";
-                        ree.Risposta = res.Risposta;
-                        ree.DataRisposta = DateTime.Now;
-                        ree.Accettata = accetta;
+                        richiesta.Stato = "Completata";
+                        richiesta.Risposta = res.Risposta;
+                        richiesta.DataRisposta = DateTime.Now;
+                        richiesta.Accettata = accetta;
                     }
                 }
 
@@ -1265,7 +1264,7 @@ namespace HealthBook
         /// <summary>
         /// Ricarica le pendenze dopo l'invio della risposta
         /// </summary>
-        private void OnCLick_FollowSendingResultOfPrescription()
+        private void RicaricaPendenzeDopoInvio()
         {
             OnClick_ManageLoadingAndUpdate();
         }
@@ -1276,13 +1275,13 @@ namespace HealthBook
         /// </summary>
         private void applicaFiltriEGestisciCaricamento()
         {
-            MMGCheck setRequestTypeObject;
+            MMGCheck mmgCheck;
             if (rbStorico.Checked)
             {
                 if (newPendingRequestsDto == null)
                 {
-                    setRequestTypeObject = new MMGCheck();
-                    newPendingRequestsDto = setRequestTypeObject.GetRequests(mmgAuthentication, idPazienteOnSite, tipoPendenzaOnSite, 30);
+                    mmgCheck = new MMGCheck();
+                    newPendingRequestsDto = mmgCheck.GetRequests(mmgAuthentication, idPazienteOnSite, tipoPendenzaOnSite, 30);
                 }
                 switch (tipoPendenzaOnSite)
                 {
@@ -1308,8 +1307,8 @@ namespace HealthBook
                 if (newPendingRequestsDto == null)
                 {
                     // premuto bottone assegnazioni
-                    MMGCheck setAssegnaAppuntamento = new MMGCheck();
-                    newPendingRequestsDto = setAssegnaAppuntamento.GetRequests(mmgAuthentication, idPazienteOnSite, tipoPendenzaOnSite, 30);
+                    MMGCheck mmgCheckAssegnazioni = new MMGCheck();
+                    newPendingRequestsDto = mmgCheckAssegnazioni.GetRequests(mmgAuthentication, idPazienteOnSite, tipoPendenzaOnSite, 30);
                 }
                 bsPendenze.DataSource = newPendingRequestsDto.Messaggi.FindAll(m => m.Messaggio.Equals("Assegnazione appuntamento"));
             }
@@ -1433,7 +1432,7 @@ namespace HealthBook
         #region Conferma richiesta messaggio
 
         #region Bottone conferma
-        private void OnClick_DoExtraProceduresAfterConfirmRequest(object sender, EventArgs e)
+        private void OnClick_Conferma(object sender, EventArgs e)
         {
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PingTimerActivity(false);
             try
@@ -1444,7 +1443,7 @@ namespace HealthBook
                 {
                     if (tipoPendenzaOnSite == "prescrizione")
                     {
-                        OnCLick_FollowSendingResultOfPrescription(accetta: true, statusModificationIsValid: true, txtRisposta.Text);
+                        InviaRispostaPrescrizioni(accetta: true, statusModificationIsValid: true, txtRisposta.Text);
                     }
                     else
                     {
@@ -1458,7 +1457,7 @@ namespace HealthBook
 
                         foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
                         {
-                            if (!OnCLick_SendResponse(accetta: true, statusModificationIsValid: true, txtRisposta.Text, item, sendToMail))
+                            if (!InviaRisposta(accetta: true, statusModificationIsValid: true, txtRisposta.Text, item, sendToMail))
                             {
                                 forceChangeToPatient = false;
                             }
@@ -1489,11 +1488,11 @@ namespace HealthBook
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PingTimerActivity(true);
         }
         #endregion
-        private void reguleTooltip(object s, EventArgs c)
+        private void confermaTooltip(object sender, EventArgs e)
         {
             toolTip.SetToolTip(btnOK, "Conferma messaggio");
         }
-        private void anulleTooltip(object s, EventArgs c)
+        private void annullaTooltip(object sender, EventArgs e)
         {
             toolTip.SetToolTip(btnAnnulla, "Forza azione");
         }
@@ -1501,7 +1500,7 @@ namespace HealthBook
         /// <summary>
         /// Invia il rifiuto delle richieste selezionate
         /// </summary>
-        private void OnClick_ForceUpdateForUnsupportedRequests(object sender, EventArgs e)
+        private void OnClick_Rifiuta(object sender, EventArgs e)
         {
             HealthBook.Utility.GenericUtility.DirectCast<HealthBook.Forms.frmMonitorSalutePersonale>(owner).PingTimerActivity(false);
             try
@@ -1512,13 +1511,13 @@ namespace HealthBook
                 {
                     if (tipoPendenzaOnSite == "prescrizione")
                     {
-                        OnCLick_FollowSendingResultOfPrescription(accetta: false, statusModificationIsValid: true, txtRisposta.Text);
+                        InviaRispostaPrescrizioni(accetta: false, statusModificationIsValid: true, txtRisposta.Text);
                     }
                     else
                     {
                         foreach (DataGridViewRow item in dgvPendenze.SelectedRows)
                         {
-                            OnCLick_SendResponse(accetta: false, statusModificationIsValid: true, txtRisposta.Text, item);
+                            InviaRisposta(accetta: false, statusModificationIsValid: true, txtRisposta.Text, item);
                         }
                     }
                 }
@@ -1671,7 +1670,7 @@ namespace HealthBook
 
 
         #region Invia messaggio al paziente
-        private void OnClick_GoToPatient(object sender, EventArgs e)
+        private void OnClick_InviaMessaggio(object sender, EventArgs e)
         {
             try
             {
@@ -1682,9 +1681,9 @@ namespace HealthBook
                     System.Windows.Forms.MessageBox.Show("Paziente non trovato!", SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
-                frmInviaMessaggio frmInserimentoFarmaciAutomatico = new frmInviaMessaggio(mmgAuthentication, idPazienteOnSite, currentPatient.IdMw, pazienteGestito != null ? pazienteGestito.Nominativo : string.Empty, this, dataManager_);
+                frmInviaMessaggio frmMessaggio = new frmInviaMessaggio(mmgAuthentication, idPazienteOnSite, currentPatient.IdMw, pazienteGestito != null ? pazienteGestito.Nominativo : string.Empty, this, dataManager_);
 
-                if (frmInserimentoFarmaciAutomatico.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (frmMessaggio.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     newPendingRequestsDto = null;
                     if (rbStorico.Checked || rbAssegnazioni.Checked)
@@ -1799,9 +1798,9 @@ namespace HealthBook
                     var message = (DtoMessage)bsPendenze.Current;
                     try
                     {
-                        inMemory_paethFahFile3Open = DownloadDocumentFromUrl(message.Document);
+                        percorsoAllegatoAperto = DownloadDocumentFromUrl(message.Document);
 
-                        var procc = new Process { StartInfo = { FileName = inMemory_paethFahFile3Open } };
+                        var procc = new Process { StartInfo = { FileName = percorsoAllegatoAperto } };
                         procc.Start();
 
                         System.Threading.Thread.Sleep(5000);
@@ -1827,7 +1826,7 @@ namespace HealthBook
         {
             try
             {
-                File.Delete(inMemory_paethFahFile3Open);
+                File.Delete(percorsoAllegatoAperto);
             }
             catch (Exception)
             {
