@@ -396,7 +396,7 @@ namespace HealthBook.Forms
             lblVerifyInfo.Name = "lblVerifyInfo";
             lblVerifyInfo.Size = new Size(481, 84);
             lblVerifyInfo.TabIndex = 52;
-            lblVerifyInfo.Text = resources.GetString("ufqZLt9d42.Text");
+            lblVerifyInfo.Text = resources.GetString("lblVerifyInfo.Text");
             // 
             // btnExit
             // 
