@@ -48,7 +48,7 @@ namespace HealthBook.Tests
                 {
                     Ui.Find<Button>(form, "btnRichiediCodice").PerformClick();
                     Ui.Find<TextBox>(form, "txtCodice").Text = Cloud.Server.State.ControlCodes["mario.rossi@example.it"];
-                    Ui.Find<Button>(form, "btnOK_1").PerformClick();
+                    Ui.Find<Button>(form, "btnVerificaCodice").PerformClick();
                     // The doctor corrects his name and mobile in step two.
                     Ui.Find<TextBox>(form, "txtNome").Text = "Mario Luigi";
                     Ui.Find<TextBox>(form, "txtCell").Text = "3331234567";

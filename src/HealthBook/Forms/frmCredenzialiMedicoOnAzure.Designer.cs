@@ -25,7 +25,7 @@ namespace HealthBook.Forms
             this.lblInfoCodice = new System.Windows.Forms.Label();
             this.lblInfoEMail = new System.Windows.Forms.Label();
             this.lblTitoloEMail = new System.Windows.Forms.Label();
-            this.btnOK_1 = new System.Windows.Forms.Button();
+            this.btnVerificaCodice = new System.Windows.Forms.Button();
             this.pnlInsDati = new System.Windows.Forms.Panel();
             this.picLogo = new System.Windows.Forms.PictureBox();
             this.btnAvanti = new System.Windows.Forms.Button();
@@ -112,7 +112,7 @@ namespace HealthBook.Forms
             this.pnlEMail.Controls.Add(this.lblInfoEMail);
             this.pnlEMail.Controls.Add(this.lblTitoloEMail);
             this.pnlEMail.Controls.Add(this.txtEMail);
-            this.pnlEMail.Controls.Add(this.btnOK_1);
+            this.pnlEMail.Controls.Add(this.btnVerificaCodice);
             this.pnlEMail.Controls.Add(this.lblEMail);
             this.pnlEMail.Controls.Add(this.txtCodice);
             this.pnlEMail.Controls.Add(this.btnRichiediCodice);
@@ -159,16 +159,16 @@ namespace HealthBook.Forms
             this.lblTitoloEMail.TabIndex = 43;
             this.lblTitoloEMail.Text = "Verifica EMail";
             // 
-            // btnOK_1
+            // btnVerificaCodice
             // 
-            this.btnOK_1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnOK_1.Image = global::HealthBook.Properties.Resources.ok;
-            this.btnOK_1.Location = new System.Drawing.Point(406, 279);
-            this.btnOK_1.Name = "btnOK_1";
-            this.btnOK_1.Size = new System.Drawing.Size(73, 42);
-            this.btnOK_1.TabIndex = 42;
-            this.btnOK_1.UseVisualStyleBackColor = true;
-            this.btnOK_1.Click += new System.EventHandler(this.btnOK_1_Click);
+            this.btnVerificaCodice.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnVerificaCodice.Image = global::HealthBook.Properties.Resources.ok;
+            this.btnVerificaCodice.Location = new System.Drawing.Point(406, 279);
+            this.btnVerificaCodice.Name = "btnVerificaCodice";
+            this.btnVerificaCodice.Size = new System.Drawing.Size(73, 42);
+            this.btnVerificaCodice.TabIndex = 42;
+            this.btnVerificaCodice.UseVisualStyleBackColor = true;
+            this.btnVerificaCodice.Click += new System.EventHandler(this.btnVerificaCodice_Click);
             // 
             // pnlInsDati
             // 
@@ -540,7 +540,7 @@ namespace HealthBook.Forms
         private System.Windows.Forms.Label lblEMail;
         private System.Windows.Forms.Button btnRichiediCodice;
         private System.Windows.Forms.TextBox txtCodice;
-        private System.Windows.Forms.Button btnOK_1;
+        private System.Windows.Forms.Button btnVerificaCodice;
         private System.Windows.Forms.Panel pnlEMail;
         private System.Windows.Forms.Panel pnlInsDati;
         private System.Windows.Forms.TextBox txtNome;

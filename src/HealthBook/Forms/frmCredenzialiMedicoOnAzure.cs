@@ -85,7 +85,7 @@ namespace HealthBook.Forms
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void btnOK_1_Click(object sender, EventArgs e)
+        private void btnVerificaCodice_Click(object sender, EventArgs e)
         {
             if (!ValidateData(ValidationStep.First))
                 return;
