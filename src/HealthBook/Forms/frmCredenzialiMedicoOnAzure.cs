@@ -360,10 +360,9 @@ namespace HealthBook.Forms
 
                     MessageBox.Show(str, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
-                    string _unused;
                     // The out value is discarded. The call runs with the new username and password
                     // just after the account is created.
-                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text, manageUserAccounts.CachingMode.ChechOnline, out _unused);
+                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text, manageUserAccounts.CachingMode.ChechOnline, out _);
 
                     DialogResult = DialogResult.OK;
                     Close();
