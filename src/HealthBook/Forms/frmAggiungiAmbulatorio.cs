@@ -22,7 +22,7 @@ namespace HealthBook.Forms
         private TextBox txtTelefono;
         private TextBox txtDescrizione;
         private TextBox txtNome;
-        private PictureBox pwdInserisciAmb;
+        private PictureBox picInserisciAmb;
         private Label LabAmbuNome;
         private Label lblAmbuIndirizzo;
         private TextBox txtIndirizzo;
@@ -75,7 +75,7 @@ namespace HealthBook.Forms
         private void txtDescrizione_Leave(object sender, System.EventArgs e)
         {
             // Restores the hint and grey colour when the field is left empty. The text must match
-            // the designer's initial hint, since line 47 relies on the colour pairing.
+            // the designer's initial hint, since ConfermaClick relies on the colour pairing.
             if (string.IsNullOrEmpty(txtDescrizione.Text))
             {
                 txtDescrizione.Text = "Descrizione ambulatorio";
@@ -103,14 +103,14 @@ namespace HealthBook.Forms
             txtTelefono = new TextBox();
             txtDescrizione = new TextBox();
             txtNome = new TextBox();
-            pwdInserisciAmb = new PictureBox();
+            picInserisciAmb = new PictureBox();
             LabAmbuNome = new Label();
             lblAmbuIndirizzo = new Label();
             txtIndirizzo = new TextBox();
             lblAmbuDescrizione = new Label();
             lblAmbuTelefono = new Label();
             lblAmbuFax = new Label();
-            ((System.ComponentModel.ISupportInitialize)(pwdInserisciAmb)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(picInserisciAmb)).BeginInit();
             this.SuspendLayout();
             btnConferma.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             btnConferma.Image = (System.Drawing.Image)(resources.GetObject("btnConferma.Image"));
@@ -153,12 +153,12 @@ namespace HealthBook.Forms
             txtNome.Name = "txtNome";
             txtNome.Size = new System.Drawing.Size(405, 20);
             txtNome.TabIndex = 0;
-            pwdInserisciAmb.Image = (System.Drawing.Image)(resources.GetObject("pwdInserisciAmb.Image"));
-            pwdInserisciAmb.Location = new System.Drawing.Point(12, 22);
-            pwdInserisciAmb.Name = "pwdInserisciAmb";
-            pwdInserisciAmb.Size = new System.Drawing.Size(29, 29);
-            pwdInserisciAmb.TabIndex = 47;
-            pwdInserisciAmb.TabStop = false;
+            picInserisciAmb.Image = (System.Drawing.Image)(resources.GetObject("picInserisciAmb.Image"));
+            picInserisciAmb.Location = new System.Drawing.Point(12, 22);
+            picInserisciAmb.Name = "picInserisciAmb";
+            picInserisciAmb.Size = new System.Drawing.Size(29, 29);
+            picInserisciAmb.TabIndex = 47;
+            picInserisciAmb.TabStop = false;
             LabAmbuNome.AutoSize = true;
             LabAmbuNome.Location = new System.Drawing.Point(59, 28);
             LabAmbuNome.Name = "LabAmbuNome";
@@ -203,7 +203,7 @@ namespace HealthBook.Forms
             this.Controls.Add(this.lblAmbuIndirizzo);
             this.Controls.Add(this.txtIndirizzo);
             this.Controls.Add(this.LabAmbuNome);
-            this.Controls.Add(this.pwdInserisciAmb);
+            this.Controls.Add(this.picInserisciAmb);
             this.Controls.Add(this.txtFax);
             this.Controls.Add(this.txtTelefono);
             this.Controls.Add(this.txtDescrizione);
@@ -217,7 +217,7 @@ namespace HealthBook.Forms
             this.Name = "frmAggiungiAmbulatorio";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Inserisci ambulatorio";
-            ((System.ComponentModel.ISupportInitialize)(pwdInserisciAmb)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(picInserisciAmb)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }
