@@ -117,7 +117,7 @@ namespace HealthBook.Forms
             this.chkEnableMsgToCollabs.Text = "Consenti l\'invio di messaggi ai collaboratori abilitati per alcuni permessi per i" +
     "l paziente";
             this.chkEnableMsgToCollabs.UseVisualStyleBackColor = true;
-            this.chkEnableMsgToCollabs.CheckedChanged += new System.EventHandler(this.chkEnableMsgCheckBox_CheckChanged);
+            this.chkEnableMsgToCollabs.CheckedChanged += new System.EventHandler(this.chkEnableMsgToCollabs_CheckChanged);
             // 
             // cmbDaysForShare
             // 
@@ -172,7 +172,7 @@ namespace HealthBook.Forms
             this.btnSave.Size = new System.Drawing.Size(73, 42);
             this.btnSave.TabIndex = 14;
             this.btnSave.UseVisualStyleBackColor = true;
-            this.btnSave.Click += new System.EventHandler(this.btnOk_Click);
+            this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
             this.btnSave.MouseHover += new System.EventHandler(this.btnSave_MouseHover);
             // 
             // grbPermessiUtente

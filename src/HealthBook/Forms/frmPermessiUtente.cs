@@ -168,7 +168,7 @@ namespace HealthBook.Forms
         /// </summary>
         /// <param name="a"></param>
         /// <param name="c"></param>
-        private void btnOk_Click(object a, EventArgs c)
+        private void btnSave_Click(object a, EventArgs c)
         {
             // Without a prior change in grbPermessiUtente by a Delegato, saving goes ahead with no
             // confirmation prompt.
@@ -227,7 +227,7 @@ namespace HealthBook.Forms
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void chkEnableMsgCheckBox_CheckChanged(object sender, EventArgs e)
+        private void chkEnableMsgToCollabs_CheckChanged(object sender, EventArgs e)
         {
             enableMsgToCollabs = chkEnableMsgToCollabs.Checked;
         }
