@@ -63,16 +63,16 @@ namespace HealthBook.Forms
         /// Form per la gestione dei permessi per l'utente all'Health
         /// </summary>
         /// <param name="dataManager"></param>
-        ///<param name="chkEnableMsgToCollabs"></param>
-        public frmPermessiUtente(IMillewin dataManager, bool chkEnableMsgToCollabs, bool chkEnableCollabsToAddPatients)
+        ///<param name="enableMsgToCollabs"></param>
+        public frmPermessiUtente(IMillewin dataManager, bool enableMsgToCollabs, bool enableCollabsToAddPatients)
         {
             InitializeComponent();
             this.dataManager = dataManager;
-            EnableMsgToCollabs = chkEnableMsgToCollabs;
+            EnableMsgToCollabs = enableMsgToCollabs;
             // Setting Checked here raises the CheckedChanged handler wired in InitializeComponent,
             // which writes the same value back to the field.
             this.chkEnableMsgToCollabs.Checked = EnableMsgToCollabs;
-            EnableCollabsToAddPatients = chkEnableCollabsToAddPatients;
+            EnableCollabsToAddPatients = enableCollabsToAddPatients;
             this.chkEnableCollabsToAddPatients.Checked = EnableCollabsToAddPatients;
         }
         /// <summary>
@@ -80,7 +80,7 @@ namespace HealthBook.Forms
         /// ai permessi richiesti
         /// </summary>
         /// <param name="c"></param>
-        private void GetChildAtPointRecurse(Control c)
+        private void AttachChangeHandler(Control c)
         {
             if (c is CheckBox)
                 ((CheckBox)c).CheckedChanged += new EventHandler(CheckBox_OnChange);
@@ -95,9 +95,9 @@ namespace HealthBook.Forms
         /// Un permesso è stato cambiato, se non ci sono le condizioni per salvarlo 
         /// l'utente non potrà salvare i suoi permessi
         /// </summary>
-        /// <param name="a"></param>
-        /// <param name="c"></param>
-        private void CheckBox_OnChange(object a, EventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void CheckBox_OnChange(object sender, EventArgs e)
         {
             // The Save button is enabled only for a Delegato user, whatever control changed. For
             // any other user type, a change turns Save off.
@@ -166,9 +166,9 @@ namespace HealthBook.Forms
         /// Handler del pulsante di salvataggio, valorizza tutte le impostazioni sul permesso di collaborazione e, se ci sono i diritti 
         /// per salvare procede al salvataggio delle informazioni
         /// </summary>
-        /// <param name="a"></param>
-        /// <param name="c"></param>
-        private void btnSave_Click(object a, EventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnSave_Click(object sender, EventArgs e)
         {
             // Without a prior change in grbPermessiUtente by a Delegato, saving goes ahead with no
             // confirmation prompt.
@@ -266,9 +266,9 @@ namespace HealthBook.Forms
         /// <summary>
         /// Evento iniziale del form, utile per aggiornamento dei permessi utente
         /// </summary>
-        /// <param name="a"></param>
-        /// <param name="c"></param>
-        private void frmPermessiUtente_Load(object a, EventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void frmPermessiUtente_Load(object sender, EventArgs e)
         {
             // Change handlers are hooked only on the direct children of gbxOtherSettings. The
             // checkboxes in grpMessaging are not hooked. Because this runs before
@@ -276,7 +276,7 @@ namespace HealthBook.Forms
             // CheckBox_OnChange.
             foreach (Control Ctrl in gbxOtherSettings.Controls)
             {
-                GetChildAtPointRecurse(Ctrl);
+                AttachChangeHandler(Ctrl);
             }
             if (nuovoUtente)
             {
@@ -319,9 +319,9 @@ namespace HealthBook.Forms
         /// <summary>
         /// Annulla tutte le modifiche o permessi impostati
         /// </summary>
-        /// <param name="a"></param>
-        /// <param name="c"></param>
-        private void btnAnnulla_Click(object a, EventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnAnnulla_Click(object sender, EventArgs e)
         {
             // Cancel leaves the caller's list as it was loaded, because saving builds a new list.
             DialogResult = System.Windows.Forms.DialogResult.Cancel;
@@ -331,9 +331,9 @@ namespace HealthBook.Forms
         /// Rimane attivo il pulsante di salvataggio anche se c'è qualcosa di sbagliato, il messaggio
         /// informa l'utente
         /// </summary>
-        /// <param name="a"></param>
-        /// <param name="c"></param>
-        private void btnSave_MouseHover(object a, EventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnSave_MouseHover(object sender, EventArgs e)
         {
             theInfo.SetToolTip(btnSave, Messages.S_TXT_WARNING_MSG);
         }
@@ -341,9 +341,9 @@ namespace HealthBook.Forms
         /// Rimane attivo il pulsante di salvataggio ed Ok anche se c'è qualcosa di sbagliato, il messaggio
         /// informa l'utente
         /// </summary>
-        /// <param name="a"></param>
-        /// <param name="c"></param>
-        private void btnOk_MouseHover(object a, EventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnOk_MouseHover(object sender, EventArgs e)
         {
             theInfo.SetToolTip(btnOk, Messages.S_TXT_WARNING_MSG_OUT);
         }
