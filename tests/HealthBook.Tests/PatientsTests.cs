@@ -158,8 +158,8 @@ namespace HealthBook.Tests
                 DataGridView grid = Ui.Find<DataGridView>(form, "dataGridViewPazienti");
                 Assert.Equal(new object[] { "NREPLA72C03H501C" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["txtFiscalCode"].Value));
                 Ui.Find<Button>(form, "btnSelect").PerformClick();
-                Ui.Find<Button>(form, "BtnDisattivaCancel").PerformClick();
-                Ui.Find<Button>(form, "BtnDisattivaSave").PerformClick();
+                Ui.Find<Button>(form, "BtnDisattiva").PerformClick();
+                Ui.Find<Button>(form, "BtnChiudi").PerformClick();
             }).Run(() => Item("toolStripMenuItem_disattivaPazienti").PerformClick());
 
             Assert.True(OnCloud("NREPLA72C03H501C").Dto.Disabilitato);

@@ -22,8 +22,8 @@ namespace HealthBook.Forms
         private System.Windows.Forms.Label lblCognome;
         private System.Windows.Forms.BindingSource patientMWBindingSource;
         private System.Windows.Forms.Button BtnSearch;
-        private System.Windows.Forms.Button BtnDisattivaCancel;
-        private System.Windows.Forms.Button BtnDisattivaSave;
+        private System.Windows.Forms.Button BtnDisattiva;
+        private System.Windows.Forms.Button BtnChiudi;
         private System.Windows.Forms.Button btnSelect;
         private System.Windows.Forms.DataGridViewCheckBoxColumn frm_checked;
         private System.Windows.Forms.DataGridViewTextBoxColumn lblDeathData;
@@ -84,7 +84,7 @@ namespace HealthBook.Forms
                 MessageBox.Show(Resources.msgUnMatch, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }
-        private void BtnDisattivaSave_Click(object sender, EventArgs e)
+        private void BtnChiudi_Click(object sender, EventArgs e)
         {
             Close();
 
@@ -165,13 +165,13 @@ namespace HealthBook.Forms
                     MessageBoxIcon.Information);
             }
         }
-        private void BtnDisattivaCancel_MouseHover(object sender, EventArgs e)
+        private void BtnDisattiva_MouseHover(object sender, EventArgs e)
         {
-            infoPulsanti.SetToolTip(BtnDisattivaCancel, Resources.btnInsertDoctor);
+            infoPulsanti.SetToolTip(BtnDisattiva, Resources.btnInsertDoctor);
         }
-        private void BtnDisattivaSave_MouseHover(object sender, EventArgs e)
+        private void BtnChiudi_MouseHover(object sender, EventArgs e)
         {
-            infoPulsanti.SetToolTip(BtnDisattivaSave, Resources.btnCancel);
+            infoPulsanti.SetToolTip(BtnChiudi, Resources.btnCancel);
         }
 
         private void txtSurname_TextChanged(object sender, EventArgs e)
@@ -197,7 +197,7 @@ namespace HealthBook.Forms
             }
             return false;
         }
-        private void BtnDisattivaCancel_Click(object sender, EventArgs e)
+        private void BtnDisattiva_Click(object sender, EventArgs e)
         {
             if (dataGridViewPazienti.SelectedRows.Count <= 0)
             {
@@ -323,8 +323,8 @@ namespace HealthBook.Forms
             this.lblNome = new System.Windows.Forms.Label();
             this.txtSurname = new System.Windows.Forms.TextBox();
             this.lblCognome = new System.Windows.Forms.Label();
-            this.BtnDisattivaCancel = new System.Windows.Forms.Button();
-            this.BtnDisattivaSave = new System.Windows.Forms.Button();
+            this.BtnDisattiva = new System.Windows.Forms.Button();
+            this.BtnChiudi = new System.Windows.Forms.Button();
             this.btnSelect = new System.Windows.Forms.Button();
             this.txtIdDb = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.comuneDomicilioCodice = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -503,29 +503,29 @@ namespace HealthBook.Forms
             this.lblCognome.TabIndex = 0;
             this.lblCognome.Text = "Cognome";
             // 
-            // BtnDisattivaCancel
+            // BtnDisattiva
             // 
-            this.BtnDisattivaCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.BtnDisattivaCancel.Image = ((System.Drawing.Image)(resources.GetObject("BtnDisattivaCancel.Image")));
-            this.BtnDisattivaCancel.Location = new System.Drawing.Point(610, 335);
-            this.BtnDisattivaCancel.Name = "BtnDisattivaCancel";
-            this.BtnDisattivaCancel.Size = new System.Drawing.Size(73, 42);
-            this.BtnDisattivaCancel.TabIndex = 3;
-            this.BtnDisattivaCancel.UseVisualStyleBackColor = true;
-            this.BtnDisattivaCancel.Click += new System.EventHandler(this.BtnDisattivaCancel_Click);
-            this.BtnDisattivaCancel.MouseHover += new System.EventHandler(this.BtnDisattivaCancel_MouseHover);
+            this.BtnDisattiva.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.BtnDisattiva.Image = ((System.Drawing.Image)(resources.GetObject("BtnDisattiva.Image")));
+            this.BtnDisattiva.Location = new System.Drawing.Point(610, 335);
+            this.BtnDisattiva.Name = "BtnDisattiva";
+            this.BtnDisattiva.Size = new System.Drawing.Size(73, 42);
+            this.BtnDisattiva.TabIndex = 3;
+            this.BtnDisattiva.UseVisualStyleBackColor = true;
+            this.BtnDisattiva.Click += new System.EventHandler(this.BtnDisattiva_Click);
+            this.BtnDisattiva.MouseHover += new System.EventHandler(this.BtnDisattiva_MouseHover);
             // 
-            // BtnDisattivaSave
+            // BtnChiudi
             // 
-            this.BtnDisattivaSave.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.BtnDisattivaSave.Image = ((System.Drawing.Image)(resources.GetObject("BtnDisattivaSave.Image")));
-            this.BtnDisattivaSave.Location = new System.Drawing.Point(690, 335);
-            this.BtnDisattivaSave.Name = "BtnDisattivaSave";
-            this.BtnDisattivaSave.Size = new System.Drawing.Size(73, 42);
-            this.BtnDisattivaSave.TabIndex = 4;
-            this.BtnDisattivaSave.UseVisualStyleBackColor = true;
-            this.BtnDisattivaSave.Click += new System.EventHandler(this.BtnDisattivaSave_Click);
-            this.BtnDisattivaSave.MouseHover += new System.EventHandler(this.BtnDisattivaSave_MouseHover);
+            this.BtnChiudi.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.BtnChiudi.Image = ((System.Drawing.Image)(resources.GetObject("BtnChiudi.Image")));
+            this.BtnChiudi.Location = new System.Drawing.Point(690, 335);
+            this.BtnChiudi.Name = "BtnChiudi";
+            this.BtnChiudi.Size = new System.Drawing.Size(73, 42);
+            this.BtnChiudi.TabIndex = 4;
+            this.BtnChiudi.UseVisualStyleBackColor = true;
+            this.BtnChiudi.Click += new System.EventHandler(this.BtnChiudi_Click);
+            this.BtnChiudi.MouseHover += new System.EventHandler(this.BtnChiudi_MouseHover);
             // 
             // btnSelect
             // 
@@ -732,8 +732,8 @@ namespace HealthBook.Forms
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(773, 384);
             this.Controls.Add(this.btnSelect);
-            this.Controls.Add(this.BtnDisattivaSave);
-            this.Controls.Add(this.BtnDisattivaCancel);
+            this.Controls.Add(this.BtnChiudi);
+            this.Controls.Add(this.BtnDisattiva);
             this.Controls.Add(this.grbPazienti);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;
