@@ -393,11 +393,11 @@ namespace HealthBook.Forms
             // Printing needs the third-step checks to pass, so it never prints a password that
             // differs from its confirmation or fails the policy.
             PrintDocument doc = new PrintDocument();
-            doc.PrintPage += new PrintPageEventHandler(ReportGenerator_PrintPage);
+            doc.PrintPage += new PrintPageEventHandler(printDocument_PrintPage);
             doc.Print();
         }
 
-        private void ReportGenerator_PrintPage(object sender, PrintPageEventArgs e)
+        private void printDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
             float left = 15;
             float top = 25;
