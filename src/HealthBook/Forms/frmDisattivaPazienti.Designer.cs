@@ -232,8 +232,6 @@ namespace HealthBook.Forms
                     crud.DeactivatePatient(mmgAuthentication, cF);
                     try
                     {
-                        var service = new Manager.Services.PazienteService(dbConnectionParams);
-
                         var idMw = ((Beans.IdMwPatient)dataGridViewRow.Cells[lblPatient.Name].Value);
                         millewin.RimuoviDaRegistro(true, idMw, "Radio lock");
 
