@@ -85,7 +85,7 @@ namespace HealthBook.Forms
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void btnOK_1_Click(object sender, EventArgs e)
+        private void btnVerificaCodice_Click(object sender, EventArgs e)
         {
             if (!ValidateData(ValidationStep.First))
                 return;
@@ -360,10 +360,9 @@ namespace HealthBook.Forms
 
                     MessageBox.Show(str, SalutePersonale.programName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
-                    string _unused;
                     // The out value is discarded. The call runs with the new username and password
                     // just after the account is created.
-                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text, manageUserAccounts.CachingMode.ChechOnline, out _unused);
+                    accountManager.GetAccessTokenByUserAndPwd(txtUsername.Text, txtPwd1.Text, manageUserAccounts.CachingMode.ChechOnline, out _);
 
                     DialogResult = DialogResult.OK;
                     Close();
@@ -394,11 +393,11 @@ namespace HealthBook.Forms
             // Printing needs the third-step checks to pass, so it never prints a password that
             // differs from its confirmation or fails the policy.
             PrintDocument doc = new PrintDocument();
-            doc.PrintPage += new PrintPageEventHandler(ReportGenerator_PrintPage);
+            doc.PrintPage += new PrintPageEventHandler(printDocument_PrintPage);
             doc.Print();
         }
 
-        private void ReportGenerator_PrintPage(object sender, PrintPageEventArgs e)
+        private void printDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
             float left = 15;
             float top = 25;
