@@ -23,11 +23,11 @@ namespace HealthBook.Forms
                 {
                     var mmgCrud = new MMGCheck();
                     //aggiorno totale request utente
-                    if (!gtaSCOLPsN.ContainsKey(id))
-                        gtaSCOLPsN.Add(id, 0);
+                    if (!_pendenzeTotaliPerMedico.ContainsKey(id))
+                        _pendenzeTotaliPerMedico.Add(id, 0);
                     // The total for id is reset to zero on every call and rebuilt from scratch, so
                     // repeated calls never accumulate.
-                    gtaSCOLPsN[id] = 0;
+                    _pendenzeTotaliPerMedico[id] = 0;
                     // _pazienti_gestiti must hold a patient list for every id found in _mmgAuthList; a
                     // missing key throws and ends up in the catch below.
                     foreach (PazienteGestito pz in _pazienti_gestiti[id])
@@ -54,7 +54,7 @@ namespace HealthBook.Forms
                                 //nascondo le notifiche x tutti
                                 ntotalereqcount = pz.PendenzePaziente.Prescrizioni.Count + pz.PendenzePaziente.Appuntamenti.Count;
                             }
-                            gtaSCOLPsN[id] += ntotalereqcount;
+                            _pendenzeTotaliPerMedico[id] += ntotalereqcount;
                         }
 
                     }
@@ -81,14 +81,14 @@ namespace HealthBook.Forms
                 {
                     var mmgCrud = new MMGCheck();
                     //aggiorno totale request utente
-                    if (!gtaSCOLPsN.ContainsKey(id))
-                        gtaSCOLPsN.Add(id, 0);
+                    if (!_pendenzeTotaliPerMedico.ContainsKey(id))
+                        _pendenzeTotaliPerMedico.Add(id, 0);
                     bool tutteLePendenze = _millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]);
                     // Only this patient's share of the user's total is replaced: the items its
                     // details held (none when never fetched) are taken off here, and its new ones
                     // are added below.
                     if (paziente.PendenzePaziente != null)
-                        gtaSCOLPsN[id] -= paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + (tutteLePendenze ? paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Misure.Count : 0);
+                        _pendenzeTotaliPerMedico[id] -= paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + (tutteLePendenze ? paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Misure.Count : 0);
 
                     // The summary is matched on the patient's codice fiscale. When the server
                     // returns no entry for this patient, the previous summary is kept unchanged.
@@ -109,7 +109,7 @@ namespace HealthBook.Forms
                         //nascondo le notifiche x tutti
                         ntotalereqcount = paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count;
                     }
-                    gtaSCOLPsN[id] += ntotalereqcount;
+                    _pendenzeTotaliPerMedico[id] += ntotalereqcount;
                 }
             }
             catch (Exception ex)
@@ -260,7 +260,7 @@ namespace HealthBook.Forms
                 foreach (Beans.User u in _medici)
                 {
                     MMGCheck mmgChk = new MMGCheck();
-                    // Every user in _medici needs entries in _mmgAuthList, gtaSCOLPsN and, for
+                    // Every user in _medici needs entries in _mmgAuthList, _pendenzeTotaliPerMedico and, for
                     // collaborators, _authToPatientsMsgList. A missing key throws, is logged by
                     // the catch, and leaves result false so polling resumes.
                     var pendenzeList = mmgChk.CheckPendingRequests(_mmgAuthList[u.CodiceFiscale]);
@@ -268,7 +268,7 @@ namespace HealthBook.Forms
                     foreach (var pnd in pendenzeList)
                     {
                         // The same visibility rule is used as in the detailed counts, so the
-                        // server summary total is comparable with the cached gtaSCOLPsN value.
+                        // server summary total is comparable with the cached _pendenzeTotaliPerMedico value.
                         if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[u.CodiceFiscale]))
                         {
                             tot += pnd.Messaggi + pnd.Appuntamenti + pnd.Prescrizioni + pnd.Misure;
@@ -281,7 +281,7 @@ namespace HealthBook.Forms
                     }
                     // Only the first user whose total differs triggers a refresh; the remaining
                     // users are not checked in this tick.
-                    if (tot != gtaSCOLPsN[u.CodiceFiscale])
+                    if (tot != _pendenzeTotaliPerMedico[u.CodiceFiscale])
                     {
                         result = true;
                         // If the worker is already running, result stays true, so the timer is not

@@ -46,7 +46,7 @@ namespace HealthBook.Forms
         /// <summary>Doctors shown in the tree: the logged doctor, or those a secretary works for.</summary>
         private List<Beans.User> _medici = new List<Beans.User>();
         /// <summary>Pending items of each doctor's patients, keyed by the doctor's codice fiscale.</summary>
-        private Dictionary<string, int> gtaSCOLPsN = new Dictionary<string, int>();
+        private Dictionary<string, int> _pendenzeTotaliPerMedico = new Dictionary<string, int>();
         /// <summary>Fonts of the tree's patient nodes: with pending items, not created, disabled.</summary>
         private System.Drawing.Font _bold, _italic, _strike;
         private string CodFiscMedSelezionato;
@@ -97,12 +97,12 @@ namespace HealthBook.Forms
         public int PendenzeTotali
         {
             get { return PendenzeTotaliPerMedico(CodFiscMedSelezionato); }
-            set { gtaSCOLPsN[CodFiscMedSelezionato] = value; }
+            set { _pendenzeTotaliPerMedico[CodFiscMedSelezionato] = value; }
         }
 
         public int PendenzeTotaliPerMedico(string cfMedico)
         {
-            return gtaSCOLPsN.ContainsKey(cfMedico) ? gtaSCOLPsN[cfMedico] : 0;
+            return _pendenzeTotaliPerMedico.ContainsKey(cfMedico) ? _pendenzeTotaliPerMedico[cfMedico] : 0;
         }
 
         /// <summary>
