@@ -131,7 +131,7 @@ namespace HealthBook.Forms
 
             // The panel receives the already loaded PendenzePaziente, so it shows whatever the
             // last update fetched.
-            var pendenzePanel = new panelPendenze(cf, id, pid, pz.PendenzePaziente, _mmgAuthList[id], xD1SQ8kVLo, _millewin, userDetail);
+            var pendenzePanel = new panelPendenze(cf, id, pid, pz.PendenzePaziente, _mmgAuthList[id], _siteUrl, _millewin, userDetail);
             pendenzePanel.AggiornaPendenzePaziente += Pendenze_UpdatePendencies;
 
             pendenzePanel.Owner = this;

@@ -31,7 +31,7 @@ namespace HealthBook.Forms
         private string _redirect_uri;
         private int _timeoutpost;
         /// <summary>Address of the customer's site.</summary>
-        private string xD1SQ8kVLo;
+        private string _siteUrl;
         public string user_id_mb;
         public string nome_utente_mb;
         private static readonly ILog _logger = LogManager.GetLogger("HealthBook", "frmMonitorSalutePersonale");
@@ -83,7 +83,7 @@ namespace HealthBook.Forms
             _connectionParams = connectionParams;
             _wp = GenericUtility.GetProxy(connectionParams);
             _redirect_uri = salutePersonale.Url;
-            xD1SQ8kVLo = salutePersonale.SiteUrl;
+            _siteUrl = salutePersonale.SiteUrl;
             _timeoutpost = salutePersonale.Timeout;
             user_id_mb = millewin.User.IdMw.IdStr;
             nome_utente_mb = millewin.User.Cognome + " " + millewin.User.Nome;
