@@ -192,9 +192,9 @@ namespace HealthBook.Forms
 
             // The timer fires once in practice: the handler stops it on its first tick, 2000 ms
             // after start.
-            bZfSyKFBBE = new global::Utility.Timer(2000);
-            bZfSyKFBBE.Elapsed += ClosePopUpTimer_Tick;
-            bZfSyKFBBE.Start();
+            _closePopUpTimer = new global::Utility.Timer(2000);
+            _closePopUpTimer.Elapsed += ClosePopUpTimer_Tick;
+            _closePopUpTimer.Start();
         }
 
         private void ClosePopUpTimer_Tick(Object sender, EventArgs ev)
@@ -211,7 +211,7 @@ namespace HealthBook.Forms
             }
             try
             {
-                bZfSyKFBBE.Stop();
+                _closePopUpTimer.Stop();
                 SalutePersonale_Shown();
             }
             catch (Exception exc)

@@ -57,7 +57,7 @@ namespace HealthBook.Forms
         private bool _istErrorExit;
         private int _tempoRefreshNotifiche;
         private global::Utility.Timer _timer;
-        private global::Utility.Timer bZfSyKFBBE;
+        private global::Utility.Timer _closePopUpTimer;
         private bool w4eS1CyocR;
         private string RhWSEfurdO;
         private string opzioneRegistrazione;
