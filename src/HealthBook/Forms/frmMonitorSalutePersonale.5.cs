@@ -452,16 +452,16 @@ namespace HealthBook.Forms
 
         private void versioneModificataToolStripMenuItem_Click(object sender, bool changeMonitorMode)
         {
-            O46F0wjbbp.Checked = false;
-            OnZFZ3UOFX.Checked = false;
-            vpyFjYseM6.Checked = false;
-            QkBFSnPeVG.Checked = false;
-            gBEFFnhtiK.Checked = false;
-            priFkMeTSJ.Checked = false;
-            gVYFyvQbVT.Checked = false;
+            mnxModalitaMonitor1.Checked = false;
+            mnxModalitaMonitor2.Checked = false;
+            mnxModalitaMonitor3.Checked = false;
+            mnxModalitaMonitor4.Checked = false;
+            mnxModalitaMonitor5.Checked = false;
+            mnxModalitaMonitor6.Checked = false;
+            mnxModalitaMonitor7.Checked = false;
             // The menu item's Tag is both the mode name shown in the label and the value saved as
             // an option.
-            IsKFOSahhT.Text = Resources.Resource_frmMonitorSalutePersonale_MonitorMode + ((ToolStripMenuItem)sender).Tag;
+            toolStripStatusLabel_modalitaMonitor.Text = Resources.Resource_frmMonitorSalutePersonale_MonitorMode + ((ToolStripMenuItem)sender).Tag;
             ((ToolStripMenuItem)sender).Checked = true;
 
             if (changeMonitorMode)
@@ -475,7 +475,7 @@ namespace HealthBook.Forms
             // Switching to "Portable" from an already set mode asks the user first; answering No
             // skips saving the option. Selecting "Portable" or "Tot" with no previous mode is
             // never saved.
-            if (RhWSEfurdO != null && ((ToolStripMenuItem)sender).Tag.ToString().Equals("Portable"))
+            if (_modalitaMonitor != null && ((ToolStripMenuItem)sender).Tag.ToString().Equals("Portable"))
             {
                 if (MessageBox.Show(Resources.Resource_frmMonitorSalutePersonale_CloseApplication_Q + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_PortableModeAppChange + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Apply_Q, SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                 {
@@ -492,7 +492,7 @@ namespace HealthBook.Forms
                 _millewin.SetOpzione(Beans.TipoOpzione.UTENTE, "modalita_monitor", ((ToolStripMenuItem)sender).Tag.ToString());
             }
             // The current mode is recorded even when it was not written to the options.
-            RhWSEfurdO = ((ToolStripMenuItem)sender).Tag.ToString();
+            _modalitaMonitor = ((ToolStripMenuItem)sender).Tag.ToString();
         }
 
         void tsbExport_Click(object sender, EventArgs e)

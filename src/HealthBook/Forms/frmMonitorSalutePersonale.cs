@@ -59,7 +59,7 @@ namespace HealthBook.Forms
         private global::Utility.Timer _timer;
         private global::Utility.Timer _closePopUpTimer;
         private bool w4eS1CyocR;
-        private string RhWSEfurdO;
+        private string _modalitaMonitor;
         private string opzioneRegistrazione;
         private string lang;
         // Filters of the patient list: every patient of the doctor is listed.
@@ -71,8 +71,8 @@ namespace HealthBook.Forms
         private ToolStripMenuItem mnxPrescrizioni = new ToolStripMenuItem();
         private ToolStripMenuItem mnxPrescrizioniSA = new ToolStripMenuItem();
         // Items of the monitor-mode menu, which this window does not show.
-        private ToolStripMenuItem O46F0wjbbp, OnZFZ3UOFX, vpyFjYseM6, QkBFSnPeVG, gBEFFnhtiK, priFkMeTSJ, gVYFyvQbVT;
-        private ToolStripStatusLabel IsKFOSahhT;
+        private ToolStripMenuItem mnxModalitaMonitor1, mnxModalitaMonitor2, mnxModalitaMonitor3, mnxModalitaMonitor4, mnxModalitaMonitor5, mnxModalitaMonitor6, mnxModalitaMonitor7;
+        private ToolStripStatusLabel toolStripStatusLabel_modalitaMonitor;
 
         /// <summary>
         /// The doctor's monitor, created by the host for its logged user.
