@@ -287,7 +287,7 @@ namespace HealthBook.Forms
                         // If the worker is already running, result stays true, so the timer is not
                         // restarted and no second run is queued.
                         if (reloadManager.IsBusy) break;
-                        w4eS1CyocR = true;
+                        _reloadRequested = true;
                         if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG)
                         {
                             //Utilizzo esistente

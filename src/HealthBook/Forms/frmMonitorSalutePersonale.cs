@@ -58,7 +58,7 @@ namespace HealthBook.Forms
         private int _tempoRefreshNotifiche;
         private global::Utility.Timer _timer;
         private global::Utility.Timer _closePopUpTimer;
-        private bool w4eS1CyocR;
+        private bool _reloadRequested;
         private string _modalitaMonitor;
         private string opzioneRegistrazione;
         private string lang;
