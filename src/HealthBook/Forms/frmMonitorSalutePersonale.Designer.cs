@@ -434,9 +434,9 @@ namespace HealthBook.Forms
             this.treeView.SelectedImageIndex = 0;
             this.treeView.Size = new System.Drawing.Size(237, 525);
             this.treeView.TabIndex = 10;
-            this.treeView.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.TreeView1BeforeSelect);
-            this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.PatientsTreeDoubleClick);
-            this.treeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.trePazienti_MouseClick);
+            this.treeView.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeView_BeforeSelect);
+            this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView_AfterSelect);
+            this.treeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeView_NodeMouseClick);
             // 
             // rightPanel
             // 

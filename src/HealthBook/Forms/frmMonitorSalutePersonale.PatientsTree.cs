@@ -335,7 +335,7 @@ namespace HealthBook.Forms
                 treeView.Nodes[0].Expand();
                 treeView.SelectedNode = treeView.Nodes[0];
                 TreeNodeMouseClickEventArgs ee = new TreeNodeMouseClickEventArgs(treeView.SelectedNode, System.Windows.Forms.MouseButtons.Left, 1, 0, 0);
-                trePazienti_MouseClick(null, ee);
+                treeView_NodeMouseClick(null, ee);
             }
 
             // Adds a 50 px margin and grows the form only by the shortfall. Example: text 300 px,
@@ -367,7 +367,7 @@ namespace HealthBook.Forms
             this.Cursor = Cursors.Default;
         }
 
-        private void trePazienti_MouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        private void treeView_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             label2.Visible = false;
             if (e.Button == MouseButtons.Right)
@@ -500,7 +500,7 @@ namespace HealthBook.Forms
                             // Selection alone does not load the panel, so a left click is
                             // simulated.
                             TreeNodeMouseClickEventArgs ee = new TreeNodeMouseClickEventArgs(treeView.SelectedNode, System.Windows.Forms.MouseButtons.Left, 1, 0, 0);
-                            trePazienti_MouseClick(null, ee);
+                            treeView_NodeMouseClick(null, ee);
                             trovato = true;
                             break;
                         }

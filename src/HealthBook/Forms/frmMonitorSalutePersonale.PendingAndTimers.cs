@@ -436,7 +436,7 @@ namespace HealthBook.Forms
         }
 
 
-        void TreeView1BeforeSelect(object sender, TreeViewCancelEventArgs e)
+        void treeView_BeforeSelect(object sender, TreeViewCancelEventArgs e)
         {
             if (treeView.SelectedNode != null)
             {
@@ -518,7 +518,7 @@ namespace HealthBook.Forms
             }
         }
 
-        void PatientsTreeDoubleClick(object sender, TreeViewEventArgs e)
+        void treeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
             UpdateSelectedMedicoDatiMedici(e.Node);
         }
