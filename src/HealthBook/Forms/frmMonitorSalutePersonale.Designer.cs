@@ -295,8 +295,8 @@ namespace HealthBook.Forms
             this.toolStripTextBox_cerca.Size = new System.Drawing.Size(100, 25);
             this.toolStripTextBox_cerca.Visible = false;
             this.toolStripTextBox_cerca.Leave += new System.EventHandler(this.SearchBox_LostFocus);
-            this.toolStripTextBox_cerca.KeyDown += new System.Windows.Forms.KeyEventHandler(this.SearchBox_KeyUp);
-            this.toolStripTextBox_cerca.TextChanged += new System.EventHandler(this.tsbExport_Click);
+            this.toolStripTextBox_cerca.KeyDown += new System.Windows.Forms.KeyEventHandler(this.SearchBox_KeyDown);
+            this.toolStripTextBox_cerca.TextChanged += new System.EventHandler(this.SearchBox_TextChanged);
             // 
             // toolStripSeparator5
             // 
@@ -466,7 +466,7 @@ namespace HealthBook.Forms
             this.Name = "frmMonitorSalutePersonale";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "MONITOR DOCTOR";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormClosing_Form1);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMonitorSalutePersonale_FormClosing);
             this.Shown += new System.EventHandler(this.frmMonitorSalutePersonale_Shown);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();

@@ -408,7 +408,7 @@ namespace HealthBook.Forms
             }
         }
 
-        void FormClosing_Form1(object sender, System.Windows.Forms.FormClosingEventArgs e)
+        void frmMonitorSalutePersonale_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             // A user close only minimizes the window. The form actually closes only when
             // _istErrorExit is true.
@@ -495,7 +495,7 @@ namespace HealthBook.Forms
             _modalitaMonitor = ((ToolStripMenuItem)sender).Tag.ToString();
         }
 
-        void tsbExport_Click(object sender, EventArgs e)
+        void SearchBox_TextChanged(object sender, EventArgs e)
         {
             // Searching needs more than two characters.
             if (toolStripTextBox_cerca.Text.Length > 2)
@@ -510,7 +510,7 @@ namespace HealthBook.Forms
             toolStripTextBox_cerca.Visible = false;
         }
 
-        void SearchBox_KeyUp(object sender, KeyEventArgs e)
+        void SearchBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Enter)
             {
