@@ -120,18 +120,18 @@ namespace HealthBook.Forms
 
         }
 
-        private void ShowPatientPendencies(string pid, string cf, string id)
+        private void ShowPatientPendencies(string tipoPendenza, string cfPaziente, string cfMedico)
         {
             this.Cursor = Cursors.WaitCursor;
 
             //aggiorno il sommario appuntamenti utente
-            var pz = _pazienti_gestiti[id].Find(p => p.Paziente.Equals(cf));
+            var pz = _pazienti_gestiti[cfMedico].Find(p => p.Paziente.Equals(cfPaziente));
 
-            var userDetail = _medici.Find(u => u.CodiceFiscale == id);
+            var userDetail = _medici.Find(u => u.CodiceFiscale == cfMedico);
 
             // The panel receives the already loaded PendenzePaziente, so it shows whatever the
             // last update fetched.
-            var pendenzePanel = new panelPendenze(cf, id, pid, pz.PendenzePaziente, _mmgAuthList[id], _siteUrl, _millewin, userDetail);
+            var pendenzePanel = new panelPendenze(cfPaziente, cfMedico, tipoPendenza, pz.PendenzePaziente, _mmgAuthList[cfMedico], _siteUrl, _millewin, userDetail);
             pendenzePanel.AggiornaPendenzePaziente += Pendenze_UpdatePendencies;
 
             pendenzePanel.Owner = this;
@@ -347,7 +347,7 @@ namespace HealthBook.Forms
                 //dati medico
                 if (node.Tag.ToString().StartsWith("M|"))
                 {
-                    // The tag formats are "M|key", "P|api|pid", and otherwise "type|api|cf"
+                    // The tag formats are "M|doctor", "P|patient|doctor", and otherwise "type|patient|doctor"
                     // for a patient's pending items of one type.
                     var tag = node.Tag.ToString().Split('|')[1];
                     CodFiscPazSelezionato = String.Empty;
@@ -373,23 +373,23 @@ namespace HealthBook.Forms
                 else if (node.Tag.ToString().StartsWith("P|"))
                 {
                     var tag = node.Tag.ToString().Split('|');
-                    var api = tag[1];
-                    var pid = tag[2];
-                    CodFiscPazSelezionato = api;
-                    CodFiscMedSelezionato = pid;
-                    LoadSectionGroupAppointment(api, pid, false);
+                    var cfPaziente = tag[1];
+                    var cfMedico = tag[2];
+                    CodFiscPazSelezionato = cfPaziente;
+                    CodFiscMedSelezionato = cfMedico;
+                    LoadSectionGroupAppointment(cfPaziente, cfMedico, false);
                 }
                 else
                 { //paziente delegato
                     var tag = node.Tag.ToString().Split('|');
-                    var pid = tag[0];
-                    var api = tag[1];
-                    var cf = tag[2];
-                    CodFiscPazSelezionato = api;
-                    CodFiscMedSelezionato = cf;
-                    // Arguments map to ShowPatientPendencies(pid, cf, id), so api is passed as the
-                    // patient key and cf as the doctor key.
-                    ShowPatientPendencies(pid, api, cf);
+                    var tipoPendenza = tag[0];
+                    var cfPaziente = tag[1];
+                    var cfMedico = tag[2];
+                    CodFiscPazSelezionato = cfPaziente;
+                    CodFiscMedSelezionato = cfMedico;
+                    // Arguments map to ShowPatientPendencies(tipoPendenza, cfPaziente, cfMedico): the
+                    // pending type, then the patient key, then the doctor key.
+                    ShowPatientPendencies(tipoPendenza, cfPaziente, cfMedico);
                 }
             }
             catch (Exception excpt)
