@@ -254,23 +254,23 @@ namespace HealthBook.Forms
                 {
                     foreach (PazienteGestito paziente in _pazienti_gestiti[_medico.CodiceFiscale])
                     {
-                        int SpesaTotale;
+                        int numeroPendenze;
 
                         // A doctor, or a secretary authorised for that doctor, counts all four
                         // kinds. Other users count prescriptions and appointments only. Example: 2
                         // messages, 1 request, 0 appointments, 3 measurements gives 6 for a doctor
                         // and 1 otherwise.
                         if ((this._millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO) || showPatientsMsgs)
-                            SpesaTotale = paziente.SummaryPendenzePaziente.Messaggi + paziente.SummaryPendenzePaziente.Prescrizioni + paziente.SummaryPendenzePaziente.Appuntamenti + paziente.SummaryPendenzePaziente.Misure;
+                            numeroPendenze = paziente.SummaryPendenzePaziente.Messaggi + paziente.SummaryPendenzePaziente.Prescrizioni + paziente.SummaryPendenzePaziente.Appuntamenti + paziente.SummaryPendenzePaziente.Misure;
                         else
-                            SpesaTotale = paziente.SummaryPendenzePaziente.Prescrizioni + paziente.SummaryPendenzePaziente.Appuntamenti;
+                            numeroPendenze = paziente.SummaryPendenzePaziente.Prescrizioni + paziente.SummaryPendenzePaziente.Appuntamenti;
 
                         // Disabled patients show no count.
-                        TreeNode tn2 = new TreeNode(paziente.Nominativo + (!paziente.DatiPaziente.Disabilitato ? " (" + SpesaTotale + ")" : ""), 1, 1);
+                        TreeNode tn2 = new TreeNode(paziente.Nominativo + (!paziente.DatiPaziente.Disabilitato ? " (" + numeroPendenze + ")" : ""), 1, 1);
                         tn2.Tag = @"P|" + paziente.Paziente + @"|" + _medico.CodiceFiscale; //v3.0
                         // Pending items take precedence, so a disabled or not-created patient with
                         // pending items is still bold rather than grey.
-                        if (SpesaTotale > 0)
+                        if (numeroPendenze > 0)
                         {
                             tn2.NodeFont = _bold;
                         }
@@ -298,26 +298,26 @@ namespace HealthBook.Forms
                             // messaggi
                             if ((this._millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO) || showPatientsMsgs)
                             {
-                                SpesaTotale = paziente.SummaryPendenzePaziente.Messaggi;
-                                TreeNode tn2_1 = new TreeNode("Messaggi: " + SpesaTotale.ToString() + " nuovi", 2, 2);
+                                numeroPendenze = paziente.SummaryPendenzePaziente.Messaggi;
+                                TreeNode tn2_1 = new TreeNode("Messaggi: " + numeroPendenze.ToString() + " nuovi", 2, 2);
                                 tn2_1.Tag = @"messaggio|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
                                 tn2.Nodes.Add(tn2_1);
                             }
                             // richieste
-                            SpesaTotale = paziente.SummaryPendenzePaziente.Prescrizioni;
-                            TreeNode tn2_2 = new TreeNode("Richieste: " + SpesaTotale.ToString() + " nuove", 3, 3);
+                            numeroPendenze = paziente.SummaryPendenzePaziente.Prescrizioni;
+                            TreeNode tn2_2 = new TreeNode("Richieste: " + numeroPendenze.ToString() + " nuove", 3, 3);
                             tn2_2.Tag = @"prescrizione|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
                             tn2.Nodes.Add(tn2_2);
                             // appuntamenti
-                            SpesaTotale = paziente.SummaryPendenzePaziente.Appuntamenti;
-                            TreeNode tn2_3 = new TreeNode("Appuntamenti: " + SpesaTotale.ToString() + " nuovi", 4, 4);
+                            numeroPendenze = paziente.SummaryPendenzePaziente.Appuntamenti;
+                            TreeNode tn2_3 = new TreeNode("Appuntamenti: " + numeroPendenze.ToString() + " nuovi", 4, 4);
                             tn2_3.Tag = @"appuntamento|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
                             tn2.Nodes.Add(tn2_3);
                             // misure
                             if ((this._millewin.User.Tipo == Eu.Dedalus.MilleCommons.Beans.TipoUtente.MEDICO) || showPatientsMsgs)
                             {
-                                SpesaTotale = paziente.SummaryPendenzePaziente.Misure;
-                                TreeNode tn2_4 = new TreeNode("Misure: " + SpesaTotale.ToString() + " nuove", 5, 5);
+                                numeroPendenze = paziente.SummaryPendenzePaziente.Misure;
+                                TreeNode tn2_4 = new TreeNode("Misure: " + numeroPendenze.ToString() + " nuove", 5, 5);
                                 tn2_4.Tag = @"misura|" + paziente.Paziente + @"|" + _medico.CodiceFiscale;
                                 tn2.Nodes.Add(tn2_4);
                             }
@@ -411,7 +411,7 @@ namespace HealthBook.Forms
 
         public bool SelectPatient(string codice)
         {
-            _selectPatientIdMedico = codice;
+            _selectPatientId = codice;
             SelectPatient_checkFocus();
 
             return true;
@@ -464,11 +464,11 @@ namespace HealthBook.Forms
                     return;
                 }
 
-                if (string.IsNullOrEmpty(_selectPatientIdMedico))
+                if (string.IsNullOrEmpty(_selectPatientId))
                     return;
 
                 //v7.8
-                Paziente p = _millewin.GetPazientePerFlussi(_selectPatientIdMedico);
+                Paziente p = _millewin.GetPazientePerFlussi(_selectPatientId);
                 if (p == null)
                     return;
 

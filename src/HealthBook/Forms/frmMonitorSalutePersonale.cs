@@ -51,7 +51,7 @@ namespace HealthBook.Forms
         private System.Drawing.Font _bold, _italic, _strike;
         private string CodFiscMedSelezionato;
         private string CodFiscPazSelezionato;
-        private string _selectPatientIdMedico;
+        private string _selectPatientId;
         private bool firstBaseView = true;
         private bool isIntegrato;
         private bool _istErrorExit;
