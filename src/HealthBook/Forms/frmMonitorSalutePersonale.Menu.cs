@@ -89,7 +89,7 @@ namespace HealthBook.Forms
                 // with none, consensiList stays empty and no dialog opens.
                 if (consensiRegistratiList.Count > 0)
                 {
-                    consensiList = CriptaConsensoRegistrato(consensiRegistratiList);
+                    consensiList = ConvertiConsensiRegistrati(consensiRegistratiList);
                 }
             }
 

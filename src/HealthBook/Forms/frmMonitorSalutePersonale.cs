@@ -629,7 +629,7 @@ namespace HealthBook.Forms
         /// Copies the consent fields and detail fields one to one. Null-valued fields are copied as
         /// they are. A null list or a null Detail makes the loop throw.
         /// </summary>
-        private List<ConsensoDto> CriptaConsensoRegistrato(List<ConsensoRegistratoDto> modifiche)
+        private List<ConsensoDto> ConvertiConsensiRegistrati(List<ConsensoRegistratoDto> modifiche)
         {
             List<ConsensoDto> result = new List<ConsensoDto>();
             foreach (ConsensoRegistratoDto consenso_in in modifiche)
