@@ -362,12 +362,12 @@ namespace HealthBook.Forms
             {
                 // Only patients still enrolled with the doctor or on the platform are synchronized
                 // again.
-                List<PatientDto4> pazientiNonRevocatiAncoraRevocati = listaPazienti.FindAll(x => x.ArruolatoMMG == true || x.ArruolatoPDS == true);
+                List<PatientDto4> pazientiArruolati = listaPazienti.FindAll(x => x.ArruolatoMMG == true || x.ArruolatoPDS == true);
 
                 // The timer is paused for the whole loop; an exception jumps to the catch, which
                 // turns it back on.
                 PingTimerActivity(false);
-                foreach (PatientDto3 item in pazientiNonRevocatiAncoraRevocati)
+                foreach (PatientDto3 item in pazientiArruolati)
                 {
                     SetPatient(item, _millewin.User.CodiceFiscale, true);
                 }
