@@ -558,7 +558,7 @@ namespace HealthBook.Forms
         private void ResendHealthRecordConsentToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
             var consensi = new List<ConsensoRegistratoDetailDto>();
-            var mMGAuthentication = new MMGAuthentication(this._redirect_uri, (Beans.User)this._millewin.User, this._timeoutpost, this._wp);
+            var mMGAuthentication = new MMGAuthentication(this._redirect_uri, this._millewin.User, this._timeoutpost, this._wp);
             bool flag = this.registraConsenso(true, false, mMGAuthentication, false, out consensi);
             // Consents are sent only when loading succeeded and returned at least one entry.
             if (flag)

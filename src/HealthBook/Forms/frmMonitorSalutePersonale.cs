@@ -188,7 +188,7 @@ namespace HealthBook.Forms
             _medici.Clear();
             using (var mgr = new manageUserAccounts(_millewin.User.IdMw.IdStr))
             {
-                _MmgAuthentication = new MMGAuthentication(_redirect_uri, (Beans.User)_millewin.User, _timeoutpost, _wp);
+                _MmgAuthentication = new MMGAuthentication(_redirect_uri, _millewin.User, _timeoutpost, _wp);
 
                 bool accountExist = GenericUtility.ExistAccountForCF(SalutePersonale._userExistence, _millewin.User.CodiceFiscale, _wp);
 
@@ -473,7 +473,7 @@ namespace HealthBook.Forms
                     {
                         // Each linked doctor gets its own authentication object, so the tokens
                         // obtained for one doctor do not overwrite those of another.
-                        MMGAuthentication temp = new MMGAuthentication(_redirect_uri, (Beans.User)_millewin.User, _timeoutpost, _wp);
+                        MMGAuthentication temp = new MMGAuthentication(_redirect_uri, _millewin.User, _timeoutpost, _wp);
                         try
                         {
                             temp.GetJwtToken_ByAzureToken(temp, msEntraToken, item.CodiceFiscale);
@@ -536,7 +536,7 @@ namespace HealthBook.Forms
                         if (GenericUtils.string2logic(string.IsNullOrEmpty(nation) ? UTConstants.False : nation))
                         {
                             MilleMessage.MilleMessage msgDialog = new MilleMessage.MilleMessage(MilleMessage.MilleMessageType.DOCUMENTS, _millewin);
-                            ((Form)msgDialog).ShowDialog();
+                            msgDialog.ShowDialog();
                         }
                     }
                     var organization = DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(SalutePersonale.SystemPath, UTConstants.TYPE_USER);
@@ -548,7 +548,7 @@ namespace HealthBook.Forms
                         if (organization.Contains(_millewin.User.Tipo.ToString().Substring(0, 1)))
                         {
                             MilleMessage.MilleMessage msgDialog = new MilleMessage.MilleMessage(MilleMessage.MilleMessageType.ITA, _millewin);
-                            ((Form)msgDialog).ShowDialog();
+                            msgDialog.ShowDialog();
                         }
                     }
                 }
@@ -603,7 +603,7 @@ namespace HealthBook.Forms
 
                     this.Cursor = Cursors.Default;
                     string message = string.Empty;
-                    if ((string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForRegion(string.Empty, ResourceHubBeans.ResourceHubTag.CODEREGION.getTag(), _millewin.User.CodiceRegione) == UTConstants.MMG1)
+                    if (DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForRegion(string.Empty, ResourceHubBeans.ResourceHubTag.CODEREGION.getTag(), _millewin.User.CodiceRegione) == UTConstants.MMG1)
                         message = "Benvenuto nella applicazione" + Environment.NewLine + "Utente :" + _millewin.User.Nome + ' ' + _millewin.User.Cognome + (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MEDICO ? Environment.NewLine + "Dottore" : string.Empty);
                     else
                         message = "Aggiornato Token di :" + Environment.NewLine + _millewin.User.Nome + ' ' + _millewin.User.Cognome + (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MEDICO ? Environment.NewLine + "Medico di base" : string.Empty);
