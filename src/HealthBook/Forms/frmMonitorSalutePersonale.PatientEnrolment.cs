@@ -327,9 +327,8 @@ namespace HealthBook.Forms
                             PazienteService pazService = new PazienteService(_connectionParams);
 
                             Paziente paz = pazService.GetPazienteByCodiceFiscale(_millewin.User.IdMw, pat.CodiceFiscale);
-                            IdMwPatient id_mw_paz_new = paz.IdMw;
 
-                            _millewin.InserisciInRegistro(true, id_mw_paz_new, "USt5gQDj");
+                            _millewin.InserisciInRegistro(true, paz.IdMw, "USt5gQDj");
                         }
                         catch (Exception ex)
                         {
@@ -394,9 +393,8 @@ namespace HealthBook.Forms
                 {
                     PazienteService pazService = new PazienteService(_connectionParams);
                     Paziente pat = pazService.GetPazienteByCodiceFiscale(_millewin.User.IdMw, CodFiscPazSelezionato);
-                    IdMwPatient id_mw_paz_new = pat.IdMw;
 
-                    _millewin.RimuoviDaRegistro(true, id_mw_paz_new, "USt5gQDj");
+                    _millewin.RimuoviDaRegistro(true, pat.IdMw, "USt5gQDj");
                 }
                 catch (Exception ex)
                 {
@@ -443,9 +441,8 @@ namespace HealthBook.Forms
                 {
                     PazienteService pazService = new PazienteService(_connectionParams);
                     Paziente pat = pazService.GetPazienteByCodiceFiscale(_millewin.User.IdMw, CodFiscPazSelezionato);
-                    IdMwPatient id_mw_paz_new = pat.IdMw;
 
-                    _millewin.InserisciInRegistro(true, id_mw_paz_new, "USt5gQDj");
+                    _millewin.InserisciInRegistro(true, pat.IdMw, "USt5gQDj");
                 }
                 catch (Exception ex)
                 {

@@ -378,8 +378,7 @@ namespace HealthBook.Forms
                 {
                     if (string.IsNullOrEmpty(CodFiscPazSelezionato))
                     {
-                        string[] stringSeparators = new string[] { @"|" };
-                        string[] array = e.Node.Tag.ToString().Split(stringSeparators, StringSplitOptions.None);
+                        string[] array = e.Node.Tag.ToString().Split(new string[] { @"|" }, StringSplitOptions.None);
                         CodFiscPazSelezionato = array[1];
                     }
                     PazienteGestito selectedPaziente = this.GetPazienteGestito(CodFiscPazSelezionato, CodFiscMedSelezionato);

@@ -492,8 +492,7 @@ namespace HealthBook.Forms
 
                                 _medici.Add(item);
 
-                                var doctor = m.getDoctorDto2(temp);
-                                _datiMedicoList.Add(item.CodiceFiscale, doctor);
+                                _datiMedicoList.Add(item.CodiceFiscale, m.getDoctorDto2(temp));
 
                                 MMGCalendarInfo calendarAgent = new MMGCalendarInfo(GenericUtility.GetCalendarUrl(), _timeoutpost, _wp);
                                 _ambulatoriMedicoList.Add(item.CodiceFiscale, calendarAgent.LocationList(GenericUtility.GetDoctorIdFromToken(temp.JwtToken), temp.JwtToken));
@@ -596,8 +595,7 @@ namespace HealthBook.Forms
                         }
                         else
                         {
-                            String ssoEmail = MilleSSO.MilleSSO.GetSsoEmailFromLocal(_millewin.User);
-                            _MmgAuthentication.SetDoctor2(org, ssoEmail);
+                            _MmgAuthentication.SetDoctor2(org, MilleSSO.MilleSSO.GetSsoEmailFromLocal(_millewin.User));
                         }
                     }
 
