@@ -140,7 +140,7 @@ namespace HealthBook.Forms
             this.toolStripButton_guardaMMG.Name = "toolStripButton_guardaMMG";
             this.toolStripButton_guardaMMG.Size = new System.Drawing.Size(23, 22);
             this.toolStripButton_guardaMMG.ToolTipText = "Salva";
-            this.toolStripButton_guardaMMG.Click += new System.EventHandler(this.ResendFromMilleAccountToAzureAccountToolStripMenuItem_Click);
+            this.toolStripButton_guardaMMG.Click += new System.EventHandler(this.toolStripButton_guardaMMG_Click);
             // 
             // toolStripButton_nuovo
             // 

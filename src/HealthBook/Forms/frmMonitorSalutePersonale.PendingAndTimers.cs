@@ -523,7 +523,7 @@ namespace HealthBook.Forms
             UpdateSelectedMedicoDatiMedici(e.Node);
         }
 
-        private void ResendFromMilleAccountToAzureAccountToolStripMenuItem_Click(Object sender, EventArgs e)
+        private void toolStripButton_guardaMMG_Click(Object sender, EventArgs e)
         {
             using (MilleDbStorage mDs = new MilleDbStorage(_connectionParams))
             {
