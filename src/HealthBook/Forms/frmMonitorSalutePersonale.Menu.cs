@@ -283,7 +283,7 @@ namespace HealthBook.Forms
 		public void toolStripMenuItem_aggiorna_Click(object sender, EventArgs e)
 		{
 			this.PingTimerActivity(false);
-            LoadSectionGroupAppointment(CodFiscPazSelezionato, CodFiscMedSelezionato, true);
+            LoadPatientPanel(CodFiscPazSelezionato, CodFiscMedSelezionato, true);
             this.PingTimerActivity(true);
 		}
 

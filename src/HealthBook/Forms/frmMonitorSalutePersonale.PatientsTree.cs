@@ -521,7 +521,7 @@ namespace HealthBook.Forms
             return _pazienti_gestiti[idMedico].Find(x => x.Paziente == idPaziente);
         }
 
-        private void LoadSectionGroupAppointment(string patientCID, string medicCID, bool forceReload)
+        private void LoadPatientPanel(string patientCID, string medicCID, bool forceReload)
         {
             this.Cursor = Cursors.WaitCursor;
             toolStripStatusLabel.Text = @"Caricamento informazioni relative al paziente per " + SalutePersonale.programName + @", attendere prego...";

@@ -377,7 +377,7 @@ namespace HealthBook.Forms
                     var cfMedico = tag[2];
                     CodFiscPazSelezionato = cfPaziente;
                     CodFiscMedSelezionato = cfMedico;
-                    LoadSectionGroupAppointment(cfPaziente, cfMedico, false);
+                    LoadPatientPanel(cfPaziente, cfMedico, false);
                 }
                 else
                 { //paziente delegato
