@@ -140,7 +140,7 @@ namespace HealthBook.Forms
             this.toolStripButton_guardaMMG.Name = "toolStripButton_guardaMMG";
             this.toolStripButton_guardaMMG.Size = new System.Drawing.Size(23, 22);
             this.toolStripButton_guardaMMG.ToolTipText = "Salva";
-            this.toolStripButton_guardaMMG.Click += new System.EventHandler(this.ResendFromMilleAccountToAzureAccountToolStripMenuItem_Click);
+            this.toolStripButton_guardaMMG.Click += new System.EventHandler(this.toolStripButton_guardaMMG_Click);
             // 
             // toolStripButton_nuovo
             // 
@@ -295,8 +295,8 @@ namespace HealthBook.Forms
             this.toolStripTextBox_cerca.Size = new System.Drawing.Size(100, 25);
             this.toolStripTextBox_cerca.Visible = false;
             this.toolStripTextBox_cerca.Leave += new System.EventHandler(this.SearchBox_LostFocus);
-            this.toolStripTextBox_cerca.KeyDown += new System.Windows.Forms.KeyEventHandler(this.SearchBox_KeyUp);
-            this.toolStripTextBox_cerca.TextChanged += new System.EventHandler(this.tsbExport_Click);
+            this.toolStripTextBox_cerca.KeyDown += new System.Windows.Forms.KeyEventHandler(this.SearchBox_KeyDown);
+            this.toolStripTextBox_cerca.TextChanged += new System.EventHandler(this.SearchBox_TextChanged);
             // 
             // toolStripSeparator5
             // 
@@ -434,9 +434,9 @@ namespace HealthBook.Forms
             this.treeView.SelectedImageIndex = 0;
             this.treeView.Size = new System.Drawing.Size(237, 525);
             this.treeView.TabIndex = 10;
-            this.treeView.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.TreeView1BeforeSelect);
-            this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.PatientsTreeDoubleClick);
-            this.treeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.trePazienti_MouseClick);
+            this.treeView.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeView_BeforeSelect);
+            this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView_AfterSelect);
+            this.treeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeView_NodeMouseClick);
             // 
             // rightPanel
             // 
@@ -466,7 +466,7 @@ namespace HealthBook.Forms
             this.Name = "frmMonitorSalutePersonale";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "MONITOR DOCTOR";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormClosing_Form1);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMonitorSalutePersonale_FormClosing);
             this.Shown += new System.EventHandler(this.frmMonitorSalutePersonale_Shown);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();

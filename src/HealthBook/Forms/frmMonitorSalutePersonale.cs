@@ -31,7 +31,7 @@ namespace HealthBook.Forms
         private string _redirect_uri;
         private int _timeoutpost;
         /// <summary>Address of the customer's site.</summary>
-        private string xD1SQ8kVLo;
+        private string _siteUrl;
         public string user_id_mb;
         public string nome_utente_mb;
         private static readonly ILog _logger = LogManager.GetLogger("HealthBook", "frmMonitorSalutePersonale");
@@ -46,20 +46,20 @@ namespace HealthBook.Forms
         /// <summary>Doctors shown in the tree: the logged doctor, or those a secretary works for.</summary>
         private List<Beans.User> _medici = new List<Beans.User>();
         /// <summary>Pending items of each doctor's patients, keyed by the doctor's codice fiscale.</summary>
-        private Dictionary<string, int> gtaSCOLPsN = new Dictionary<string, int>();
+        private Dictionary<string, int> _pendenzeTotaliPerMedico = new Dictionary<string, int>();
         /// <summary>Fonts of the tree's patient nodes: with pending items, not created, disabled.</summary>
         private System.Drawing.Font _bold, _italic, _strike;
         private string CodFiscMedSelezionato;
         private string CodFiscPazSelezionato;
-        private string _selectPatientIdMedico;
+        private string _selectPatientId;
         private bool firstBaseView = true;
         private bool isIntegrato;
         private bool _istErrorExit;
         private int _tempoRefreshNotifiche;
         private global::Utility.Timer _timer;
-        private global::Utility.Timer bZfSyKFBBE;
-        private bool w4eS1CyocR;
-        private string RhWSEfurdO;
+        private global::Utility.Timer _closePopUpTimer;
+        private bool _reloadRequested;
+        private string _modalitaMonitor;
         private string opzioneRegistrazione;
         private string lang;
         // Filters of the patient list: every patient of the doctor is listed.
@@ -71,8 +71,8 @@ namespace HealthBook.Forms
         private ToolStripMenuItem mnxPrescrizioni = new ToolStripMenuItem();
         private ToolStripMenuItem mnxPrescrizioniSA = new ToolStripMenuItem();
         // Items of the monitor-mode menu, which this window does not show.
-        private ToolStripMenuItem O46F0wjbbp, OnZFZ3UOFX, vpyFjYseM6, QkBFSnPeVG, gBEFFnhtiK, priFkMeTSJ, gVYFyvQbVT;
-        private ToolStripStatusLabel IsKFOSahhT;
+        private ToolStripMenuItem mnxModalitaMonitor1, mnxModalitaMonitor2, mnxModalitaMonitor3, mnxModalitaMonitor4, mnxModalitaMonitor5, mnxModalitaMonitor6, mnxModalitaMonitor7;
+        private ToolStripStatusLabel toolStripStatusLabel_modalitaMonitor;
 
         /// <summary>
         /// The doctor's monitor, created by the host for its logged user.
@@ -83,7 +83,7 @@ namespace HealthBook.Forms
             _connectionParams = connectionParams;
             _wp = GenericUtility.GetProxy(connectionParams);
             _redirect_uri = salutePersonale.Url;
-            xD1SQ8kVLo = salutePersonale.SiteUrl;
+            _siteUrl = salutePersonale.SiteUrl;
             _timeoutpost = salutePersonale.Timeout;
             user_id_mb = millewin.User.IdMw.IdStr;
             nome_utente_mb = millewin.User.Cognome + " " + millewin.User.Nome;
@@ -97,12 +97,12 @@ namespace HealthBook.Forms
         public int PendenzeTotali
         {
             get { return PendenzeTotaliPerMedico(CodFiscMedSelezionato); }
-            set { gtaSCOLPsN[CodFiscMedSelezionato] = value; }
+            set { _pendenzeTotaliPerMedico[CodFiscMedSelezionato] = value; }
         }
 
         public int PendenzeTotaliPerMedico(string cfMedico)
         {
-            return gtaSCOLPsN.ContainsKey(cfMedico) ? gtaSCOLPsN[cfMedico] : 0;
+            return _pendenzeTotaliPerMedico.ContainsKey(cfMedico) ? _pendenzeTotaliPerMedico[cfMedico] : 0;
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace HealthBook.Forms
             _medici.Clear();
             using (var mgr = new manageUserAccounts(_millewin.User.IdMw.IdStr))
             {
-                _MmgAuthentication = new MMGAuthentication(_redirect_uri, (Beans.User)_millewin.User, _timeoutpost, _wp);
+                _MmgAuthentication = new MMGAuthentication(_redirect_uri, _millewin.User, _timeoutpost, _wp);
 
                 bool accountExist = GenericUtility.ExistAccountForCF(SalutePersonale._userExistence, _millewin.User.CodiceFiscale, _wp);
 
@@ -473,7 +473,7 @@ namespace HealthBook.Forms
                     {
                         // Each linked doctor gets its own authentication object, so the tokens
                         // obtained for one doctor do not overwrite those of another.
-                        MMGAuthentication temp = new MMGAuthentication(_redirect_uri, (Beans.User)_millewin.User, _timeoutpost, _wp);
+                        MMGAuthentication temp = new MMGAuthentication(_redirect_uri, _millewin.User, _timeoutpost, _wp);
                         try
                         {
                             temp.GetJwtToken_ByAzureToken(temp, msEntraToken, item.CodiceFiscale);
@@ -492,8 +492,7 @@ namespace HealthBook.Forms
 
                                 _medici.Add(item);
 
-                                var doctor = m.getDoctorDto2(temp);
-                                _datiMedicoList.Add(item.CodiceFiscale, doctor);
+                                _datiMedicoList.Add(item.CodiceFiscale, m.getDoctorDto2(temp));
 
                                 MMGCalendarInfo calendarAgent = new MMGCalendarInfo(GenericUtility.GetCalendarUrl(), _timeoutpost, _wp);
                                 _ambulatoriMedicoList.Add(item.CodiceFiscale, calendarAgent.LocationList(GenericUtility.GetDoctorIdFromToken(temp.JwtToken), temp.JwtToken));
@@ -536,7 +535,7 @@ namespace HealthBook.Forms
                         if (GenericUtils.string2logic(string.IsNullOrEmpty(nation) ? UTConstants.False : nation))
                         {
                             MilleMessage.MilleMessage msgDialog = new MilleMessage.MilleMessage(MilleMessage.MilleMessageType.DOCUMENTS, _millewin);
-                            ((Form)msgDialog).ShowDialog();
+                            msgDialog.ShowDialog();
                         }
                     }
                     var organization = DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(SalutePersonale.SystemPath, UTConstants.TYPE_USER);
@@ -548,7 +547,7 @@ namespace HealthBook.Forms
                         if (organization.Contains(_millewin.User.Tipo.ToString().Substring(0, 1)))
                         {
                             MilleMessage.MilleMessage msgDialog = new MilleMessage.MilleMessage(MilleMessage.MilleMessageType.ITA, _millewin);
-                            ((Form)msgDialog).ShowDialog();
+                            msgDialog.ShowDialog();
                         }
                     }
                 }
@@ -596,14 +595,13 @@ namespace HealthBook.Forms
                         }
                         else
                         {
-                            String ssoEmail = MilleSSO.MilleSSO.GetSsoEmailFromLocal(_millewin.User);
-                            _MmgAuthentication.SetDoctor2(org, ssoEmail);
+                            _MmgAuthentication.SetDoctor2(org, MilleSSO.MilleSSO.GetSsoEmailFromLocal(_millewin.User));
                         }
                     }
 
                     this.Cursor = Cursors.Default;
                     string message = string.Empty;
-                    if ((string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForRegion(string.Empty, ResourceHubBeans.ResourceHubTag.CODEREGION.getTag(), _millewin.User.CodiceRegione) == UTConstants.MMG1)
+                    if (DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForRegion(string.Empty, ResourceHubBeans.ResourceHubTag.CODEREGION.getTag(), _millewin.User.CodiceRegione) == UTConstants.MMG1)
                         message = "Benvenuto nella applicazione" + Environment.NewLine + "Utente :" + _millewin.User.Nome + ' ' + _millewin.User.Cognome + (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MEDICO ? Environment.NewLine + "Dottore" : string.Empty);
                     else
                         message = "Aggiornato Token di :" + Environment.NewLine + _millewin.User.Nome + ' ' + _millewin.User.Cognome + (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MEDICO ? Environment.NewLine + "Medico di base" : string.Empty);
@@ -629,7 +627,7 @@ namespace HealthBook.Forms
         /// Copies the consent fields and detail fields one to one. Null-valued fields are copied as
         /// they are. A null list or a null Detail makes the loop throw.
         /// </summary>
-        private List<ConsensoDto> CriptaConsensoRegistrato(List<ConsensoRegistratoDto> modifiche)
+        private List<ConsensoDto> ConvertiConsensiRegistrati(List<ConsensoRegistratoDto> modifiche)
         {
             List<ConsensoDto> result = new List<ConsensoDto>();
             foreach (ConsensoRegistratoDto consenso_in in modifiche)

@@ -23,11 +23,11 @@ namespace HealthBook.Forms
                 {
                     var mmgCrud = new MMGCheck();
                     //aggiorno totale request utente
-                    if (!gtaSCOLPsN.ContainsKey(id))
-                        gtaSCOLPsN.Add(id, 0);
+                    if (!_pendenzeTotaliPerMedico.ContainsKey(id))
+                        _pendenzeTotaliPerMedico.Add(id, 0);
                     // The total for id is reset to zero on every call and rebuilt from scratch, so
                     // repeated calls never accumulate.
-                    gtaSCOLPsN[id] = 0;
+                    _pendenzeTotaliPerMedico[id] = 0;
                     // _pazienti_gestiti must hold a patient list for every id found in _mmgAuthList; a
                     // missing key throws and ends up in the catch below.
                     foreach (PazienteGestito pz in _pazienti_gestiti[id])
@@ -54,7 +54,7 @@ namespace HealthBook.Forms
                                 //nascondo le notifiche x tutti
                                 ntotalereqcount = pz.PendenzePaziente.Prescrizioni.Count + pz.PendenzePaziente.Appuntamenti.Count;
                             }
-                            gtaSCOLPsN[id] += ntotalereqcount;
+                            _pendenzeTotaliPerMedico[id] += ntotalereqcount;
                         }
 
                     }
@@ -81,14 +81,14 @@ namespace HealthBook.Forms
                 {
                     var mmgCrud = new MMGCheck();
                     //aggiorno totale request utente
-                    if (!gtaSCOLPsN.ContainsKey(id))
-                        gtaSCOLPsN.Add(id, 0);
+                    if (!_pendenzeTotaliPerMedico.ContainsKey(id))
+                        _pendenzeTotaliPerMedico.Add(id, 0);
                     bool tutteLePendenze = _millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[id]);
                     // Only this patient's share of the user's total is replaced: the items its
                     // details held (none when never fetched) are taken off here, and its new ones
                     // are added below.
                     if (paziente.PendenzePaziente != null)
-                        gtaSCOLPsN[id] -= paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + (tutteLePendenze ? paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Misure.Count : 0);
+                        _pendenzeTotaliPerMedico[id] -= paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count + (tutteLePendenze ? paziente.PendenzePaziente.Messaggi.Count + paziente.PendenzePaziente.Misure.Count : 0);
 
                     // The summary is matched on the patient's codice fiscale. When the server
                     // returns no entry for this patient, the previous summary is kept unchanged.
@@ -109,7 +109,7 @@ namespace HealthBook.Forms
                         //nascondo le notifiche x tutti
                         ntotalereqcount = paziente.PendenzePaziente.Prescrizioni.Count + paziente.PendenzePaziente.Appuntamenti.Count;
                     }
-                    gtaSCOLPsN[id] += ntotalereqcount;
+                    _pendenzeTotaliPerMedico[id] += ntotalereqcount;
                 }
             }
             catch (Exception ex)
@@ -120,18 +120,18 @@ namespace HealthBook.Forms
 
         }
 
-        private void ShowPatientPendencies(string pid, string cf, string id)
+        private void ShowPatientPendencies(string tipoPendenza, string cfPaziente, string cfMedico)
         {
             this.Cursor = Cursors.WaitCursor;
 
             //aggiorno il sommario appuntamenti utente
-            var pz = _pazienti_gestiti[id].Find(p => p.Paziente.Equals(cf));
+            var pz = _pazienti_gestiti[cfMedico].Find(p => p.Paziente.Equals(cfPaziente));
 
-            var userDetail = _medici.Find(u => u.CodiceFiscale == id);
+            var userDetail = _medici.Find(u => u.CodiceFiscale == cfMedico);
 
             // The panel receives the already loaded PendenzePaziente, so it shows whatever the
             // last update fetched.
-            var pendenzePanel = new panelPendenze(cf, id, pid, pz.PendenzePaziente, _mmgAuthList[id], xD1SQ8kVLo, _millewin, userDetail);
+            var pendenzePanel = new panelPendenze(cfPaziente, cfMedico, tipoPendenza, pz.PendenzePaziente, _mmgAuthList[cfMedico], _siteUrl, _millewin, userDetail);
             pendenzePanel.AggiornaPendenzePaziente += Pendenze_UpdatePendencies;
 
             pendenzePanel.Owner = this;
@@ -192,9 +192,9 @@ namespace HealthBook.Forms
 
             // The timer fires once in practice: the handler stops it on its first tick, 2000 ms
             // after start.
-            bZfSyKFBBE = new global::Utility.Timer(2000);
-            bZfSyKFBBE.Elapsed += ClosePopUpTimer_Tick;
-            bZfSyKFBBE.Start();
+            _closePopUpTimer = new global::Utility.Timer(2000);
+            _closePopUpTimer.Elapsed += ClosePopUpTimer_Tick;
+            _closePopUpTimer.Start();
         }
 
         private void ClosePopUpTimer_Tick(Object sender, EventArgs ev)
@@ -211,7 +211,7 @@ namespace HealthBook.Forms
             }
             try
             {
-                bZfSyKFBBE.Stop();
+                _closePopUpTimer.Stop();
                 SalutePersonale_Shown();
             }
             catch (Exception exc)
@@ -260,7 +260,7 @@ namespace HealthBook.Forms
                 foreach (Beans.User u in _medici)
                 {
                     MMGCheck mmgChk = new MMGCheck();
-                    // Every user in _medici needs entries in _mmgAuthList, gtaSCOLPsN and, for
+                    // Every user in _medici needs entries in _mmgAuthList, _pendenzeTotaliPerMedico and, for
                     // collaborators, _authToPatientsMsgList. A missing key throws, is logged by
                     // the catch, and leaves result false so polling resumes.
                     var pendenzeList = mmgChk.CheckPendingRequests(_mmgAuthList[u.CodiceFiscale]);
@@ -268,7 +268,7 @@ namespace HealthBook.Forms
                     foreach (var pnd in pendenzeList)
                     {
                         // The same visibility rule is used as in the detailed counts, so the
-                        // server summary total is comparable with the cached gtaSCOLPsN value.
+                        // server summary total is comparable with the cached _pendenzeTotaliPerMedico value.
                         if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG || ((_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.Collaboratore) && _authToPatientsMsgList[u.CodiceFiscale]))
                         {
                             tot += pnd.Messaggi + pnd.Appuntamenti + pnd.Prescrizioni + pnd.Misure;
@@ -281,13 +281,13 @@ namespace HealthBook.Forms
                     }
                     // Only the first user whose total differs triggers a refresh; the remaining
                     // users are not checked in this tick.
-                    if (tot != gtaSCOLPsN[u.CodiceFiscale])
+                    if (tot != _pendenzeTotaliPerMedico[u.CodiceFiscale])
                     {
                         result = true;
                         // If the worker is already running, result stays true, so the timer is not
                         // restarted and no second run is queued.
                         if (reloadManager.IsBusy) break;
-                        w4eS1CyocR = true;
+                        _reloadRequested = true;
                         if (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MMG)
                         {
                             //Utilizzo esistente
@@ -347,7 +347,7 @@ namespace HealthBook.Forms
                 //dati medico
                 if (node.Tag.ToString().StartsWith("M|"))
                 {
-                    // The tag formats are "M|key", "P|api|pid", and otherwise "type|api|cf"
+                    // The tag formats are "M|doctor", "P|patient|doctor", and otherwise "type|patient|doctor"
                     // for a patient's pending items of one type.
                     var tag = node.Tag.ToString().Split('|')[1];
                     CodFiscPazSelezionato = String.Empty;
@@ -373,23 +373,23 @@ namespace HealthBook.Forms
                 else if (node.Tag.ToString().StartsWith("P|"))
                 {
                     var tag = node.Tag.ToString().Split('|');
-                    var api = tag[1];
-                    var pid = tag[2];
-                    CodFiscPazSelezionato = api;
-                    CodFiscMedSelezionato = pid;
-                    LoadSectionGroupAppointment(api, pid, false);
+                    var cfPaziente = tag[1];
+                    var cfMedico = tag[2];
+                    CodFiscPazSelezionato = cfPaziente;
+                    CodFiscMedSelezionato = cfMedico;
+                    LoadPatientPanel(cfPaziente, cfMedico, false);
                 }
                 else
                 { //paziente delegato
                     var tag = node.Tag.ToString().Split('|');
-                    var pid = tag[0];
-                    var api = tag[1];
-                    var cf = tag[2];
-                    CodFiscPazSelezionato = api;
-                    CodFiscMedSelezionato = cf;
-                    // Arguments map to ShowPatientPendencies(pid, cf, id), so api is passed as the
-                    // patient key and cf as the doctor key.
-                    ShowPatientPendencies(pid, api, cf);
+                    var tipoPendenza = tag[0];
+                    var cfPaziente = tag[1];
+                    var cfMedico = tag[2];
+                    CodFiscPazSelezionato = cfPaziente;
+                    CodFiscMedSelezionato = cfMedico;
+                    // Arguments map to ShowPatientPendencies(tipoPendenza, cfPaziente, cfMedico): the
+                    // pending type, then the patient key, then the doctor key.
+                    ShowPatientPendencies(tipoPendenza, cfPaziente, cfMedico);
                 }
             }
             catch (Exception excpt)
@@ -408,7 +408,7 @@ namespace HealthBook.Forms
             }
         }
 
-        void FormClosing_Form1(object sender, System.Windows.Forms.FormClosingEventArgs e)
+        void frmMonitorSalutePersonale_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             // A user close only minimizes the window. The form actually closes only when
             // _istErrorExit is true.
@@ -436,7 +436,7 @@ namespace HealthBook.Forms
         }
 
 
-        void TreeView1BeforeSelect(object sender, TreeViewCancelEventArgs e)
+        void treeView_BeforeSelect(object sender, TreeViewCancelEventArgs e)
         {
             if (treeView.SelectedNode != null)
             {
@@ -452,16 +452,16 @@ namespace HealthBook.Forms
 
         private void versioneModificataToolStripMenuItem_Click(object sender, bool changeMonitorMode)
         {
-            O46F0wjbbp.Checked = false;
-            OnZFZ3UOFX.Checked = false;
-            vpyFjYseM6.Checked = false;
-            QkBFSnPeVG.Checked = false;
-            gBEFFnhtiK.Checked = false;
-            priFkMeTSJ.Checked = false;
-            gVYFyvQbVT.Checked = false;
+            mnxModalitaMonitor1.Checked = false;
+            mnxModalitaMonitor2.Checked = false;
+            mnxModalitaMonitor3.Checked = false;
+            mnxModalitaMonitor4.Checked = false;
+            mnxModalitaMonitor5.Checked = false;
+            mnxModalitaMonitor6.Checked = false;
+            mnxModalitaMonitor7.Checked = false;
             // The menu item's Tag is both the mode name shown in the label and the value saved as
             // an option.
-            IsKFOSahhT.Text = Resources.Resource_frmMonitorSalutePersonale_MonitorMode + ((ToolStripMenuItem)sender).Tag;
+            toolStripStatusLabel_modalitaMonitor.Text = Resources.Resource_frmMonitorSalutePersonale_MonitorMode + ((ToolStripMenuItem)sender).Tag;
             ((ToolStripMenuItem)sender).Checked = true;
 
             if (changeMonitorMode)
@@ -475,7 +475,7 @@ namespace HealthBook.Forms
             // Switching to "Portable" from an already set mode asks the user first; answering No
             // skips saving the option. Selecting "Portable" or "Tot" with no previous mode is
             // never saved.
-            if (RhWSEfurdO != null && ((ToolStripMenuItem)sender).Tag.ToString().Equals("Portable"))
+            if (_modalitaMonitor != null && ((ToolStripMenuItem)sender).Tag.ToString().Equals("Portable"))
             {
                 if (MessageBox.Show(Resources.Resource_frmMonitorSalutePersonale_CloseApplication_Q + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_PortableModeAppChange + Environment.NewLine + Resources.Resource_frmMonitorSalutePersonale_Apply_Q, SalutePersonale.programName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                 {
@@ -492,10 +492,10 @@ namespace HealthBook.Forms
                 _millewin.SetOpzione(Beans.TipoOpzione.UTENTE, "modalita_monitor", ((ToolStripMenuItem)sender).Tag.ToString());
             }
             // The current mode is recorded even when it was not written to the options.
-            RhWSEfurdO = ((ToolStripMenuItem)sender).Tag.ToString();
+            _modalitaMonitor = ((ToolStripMenuItem)sender).Tag.ToString();
         }
 
-        void tsbExport_Click(object sender, EventArgs e)
+        void SearchBox_TextChanged(object sender, EventArgs e)
         {
             // Searching needs more than two characters.
             if (toolStripTextBox_cerca.Text.Length > 2)
@@ -510,7 +510,7 @@ namespace HealthBook.Forms
             toolStripTextBox_cerca.Visible = false;
         }
 
-        void SearchBox_KeyUp(object sender, KeyEventArgs e)
+        void SearchBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Enter)
             {
@@ -518,12 +518,12 @@ namespace HealthBook.Forms
             }
         }
 
-        void PatientsTreeDoubleClick(object sender, TreeViewEventArgs e)
+        void treeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
             UpdateSelectedMedicoDatiMedici(e.Node);
         }
 
-        private void ResendFromMilleAccountToAzureAccountToolStripMenuItem_Click(Object sender, EventArgs e)
+        private void toolStripButton_guardaMMG_Click(Object sender, EventArgs e)
         {
             using (MilleDbStorage mDs = new MilleDbStorage(_connectionParams))
             {
@@ -558,7 +558,7 @@ namespace HealthBook.Forms
         private void ResendHealthRecordConsentToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
             var consensi = new List<ConsensoRegistratoDetailDto>();
-            var mMGAuthentication = new MMGAuthentication(this._redirect_uri, (Beans.User)this._millewin.User, this._timeoutpost, this._wp);
+            var mMGAuthentication = new MMGAuthentication(this._redirect_uri, this._millewin.User, this._timeoutpost, this._wp);
             bool flag = this.registraConsenso(true, false, mMGAuthentication, false, out consensi);
             // Consents are sent only when loading succeeded and returned at least one entry.
             if (flag)
