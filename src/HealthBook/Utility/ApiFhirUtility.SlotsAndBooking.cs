@@ -1,4 +1,4 @@
-namespace H4bvmxP7AChNUu0vdyF
+namespace HealthBook.Utility
 {
 	using System;
 	using RestSharp;
@@ -12,7 +12,7 @@ namespace H4bvmxP7AChNUu0vdyF
     using System.Collections.Generic;
     using System.Globalization;
 
-	internal static partial class o8DZi5PfEK5R75o0INc
+	internal static partial class ApiFhirUtility
 	{
         /// <summary>
         /// Return list of slot for the specific date

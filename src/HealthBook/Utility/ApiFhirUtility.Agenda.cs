@@ -1,4 +1,4 @@
-namespace H4bvmxP7AChNUu0vdyF
+namespace HealthBook.Utility
 {
     using Hl7.Fhir.Model;
     using Hl7.Fhir.Serialization;
@@ -6,7 +6,7 @@ namespace H4bvmxP7AChNUu0vdyF
     using RestSharp.Authenticators;
     using System;
 
-    internal static partial class o8DZi5PfEK5R75o0INc
+    internal static partial class ApiFhirUtility
     {
         /// <param name="sJWTToken">Token JWT.</param>
         /// <param name="sNoteBookID">ID del NoteBook correlato.</param>

@@ -5,9 +5,9 @@ using System;
 using System.Collections.Generic;
 using d0yaZyABfdoMgnQ6XtT;
 
-namespace H4bvmxP7AChNUu0vdyF
+namespace HealthBook.Utility
 {
-    internal static partial class o8DZi5PfEK5R75o0INc
+    internal static partial class ApiFhirUtility
     {
         /// <summary>
         /// Both apiId and parametersJson are sent as GET or POST parameters rather than headers,

@@ -1,6 +1,6 @@
-using HealthBook;using System; using System . Collections . Generic; using System . Linq; using System . Text; using System . IO; using System . Xml ; using System . Xml . Serialization ; using System . Net ; using System . Globalization ; using Newtonsoft.Json; using RestSharp; using RestSharp.Authenticators; using Eu.Dedalus.MilleCommons.Utility;namespace H4bvmxP7AChNUu0vdyF {
+using HealthBook;using System; using System . Collections . Generic; using System . Linq; using System . Text; using System . IO; using System . Xml ; using System . Xml . Serialization ; using System . Net ; using System . Globalization ; using Newtonsoft.Json; using RestSharp; using RestSharp.Authenticators; using Eu.Dedalus.MilleCommons.Utility;namespace HealthBook.Utility {
 
-internal static partial class o8DZi5PfEK5R75o0INc {
+internal static partial class ApiFhirUtility {
 
 public static  SalutePersonale BTlb5P5Hdy;
 

@@ -13,9 +13,9 @@ using Hl7.Fhir.Serialization;
 using Hl7.Fhir.Model;
 using System.Xml;
 
-namespace H4bvmxP7AChNUu0vdyF
+namespace HealthBook.Utility
 {
-    static partial class o8DZi5PfEK5R75o0INc
+    static partial class ApiFhirUtility
     {
         public static string GetCdaConvertUrl(string sXSLsPath, string sClinicalContentId, string sCountryLanguage, string sEPOutputPath)
         {

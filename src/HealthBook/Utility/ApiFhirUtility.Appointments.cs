@@ -7,9 +7,9 @@ using Hl7.Fhir.Model;
 using Hl7.Fhir.Serialization;
 using Newtonsoft.Json;
 
-namespace H4bvmxP7AChNUu0vdyF
+namespace HealthBook.Utility
 {
-    internal static partial class o8DZi5PfEK5R75o0INc
+    internal static partial class ApiFhirUtility
     {
         /// <summary>
         /// Reads one member by name from an object whose type is known only at run time, such as
@@ -20,7 +20,7 @@ namespace H4bvmxP7AChNUu0vdyF
             // Builds a late-bound member read through the C# runtime binder, the same lookup a
             // dynamic member access performs; reading a member that is absent from the object
             // throws at run time.
-            CallSite<Func<CallSite, object, object>> site = CallSite<Func<CallSite, object, object>>.Create(Binder.GetMember(CSharpBinderFlags.None, sMemberName, typeof(o8DZi5PfEK5R75o0INc), new[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+            CallSite<Func<CallSite, object, object>> site = CallSite<Func<CallSite, object, object>>.Create(Binder.GetMember(CSharpBinderFlags.None, sMemberName, typeof(ApiFhirUtility), new[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
             return site.Target(site, oTarget);
         }
 
