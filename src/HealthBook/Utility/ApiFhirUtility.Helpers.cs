@@ -9,7 +9,7 @@ public static  SalutePersonale BTlb5P5Hdy;
 
   static string vjwb6STmO9;
 
-private static void vlNPDf8RnW(this   List<d0yaZyABfdoMgnQ6XtT . CkLvrDAomab4gmkfkfG> list  , string name , string value , ParameterType type   ) {d0yaZyABfdoMgnQ6XtT . CkLvrDAomab4gmkfkfG  parameter  = new d0yaZyABfdoMgnQ6XtT . CkLvrDAomab4gmkfkfG();   parameter . LVYAERjUKZ = name ; parameter . SkcACtxHYX = value ; parameter . AeWAGGNmrf = type ; list.Add( parameter ); }
+private static void vlNPDf8RnW(this   List<RequestParameters . RequestParameter> list  , string name , string value , ParameterType type   ) {RequestParameters . RequestParameter  parameter  = new RequestParameters . RequestParameter();   parameter . Name = name ; parameter . Value = value ; parameter . Type = type ; list.Add( parameter ); }
 
 public static   DateTime pekPk5DSNo(this   DateTime date  )
     {      return new  DateTime( date.Year , date.Month,1);
@@ -263,7 +263,7 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
             return toRet;
         }
 
-        private static string leiPGSw5xR(String querystr, String operation, String reqNumber, String servname, List<d0yaZyABfdoMgnQ6XtT.CkLvrDAomab4gmkfkfG> aParams) {
+        private static string leiPGSw5xR(String querystr, String operation, String reqNumber, String servname, List<RequestParameters.RequestParameter> aParams) {
             const string mpuri = "https://api.health-region.example/wslg/healthbook-api/api/"   ;
             RestClient restClient = new RestClient();
             string baseUrl = mpuri;
@@ -276,7 +276,7 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
             restClient.Options.Timeout = 60000;
             if (aParams != null && aParams.Count > 0 ) {
                 foreach (
-                var par in aParams ) {req.AddParameter( par.LVYAERjUKZ , par.SkcACtxHYX , par.AeWAGGNmrf , true ); } }
+                var par in aParams ) {req.AddParameter( par.Name , par.Value , par.Type , true ); } }
    
     req.Resource = servname ;
                 req.RequestFormat = DataFormat.Json;

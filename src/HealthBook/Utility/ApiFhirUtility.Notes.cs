@@ -3,7 +3,7 @@ using RestSharp;
 using RestSharp.Authenticators;
 using System;
 using System.Collections.Generic;
-using d0yaZyABfdoMgnQ6XtT;
+using RequestParameters;
 
 namespace HealthBook.Utility
 {
@@ -22,7 +22,7 @@ namespace HealthBook.Utility
             var _method = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1089954623 ^ 1089938991);
             string jsonResponse = "";
             string resource = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(159191703 ^ 159212689);
-            var userHeaders = new List<CkLvrDAomab4gmkfkfG>();
+            var userHeaders = new List<RequestParameter>();
             vlNPDf8RnW(userHeaders, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(959054053 ^ 959084237), apiId, ParameterType.GetOrPost);
             vlNPDf8RnW(userHeaders, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~-1317549155 ^ 1317552674), parametersJson, ParameterType.GetOrPost);
 

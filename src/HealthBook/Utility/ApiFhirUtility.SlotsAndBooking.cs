@@ -6,7 +6,7 @@ namespace HealthBook.Utility
 	using Hl7.Fhir.Model;
 	using System.IdentityModel.Tokens.Jwt;
     using Hl7.Fhir.Serialization;
-    using d0yaZyABfdoMgnQ6XtT;
+    using RequestParameters;
 	using C3FDRDvsrBdfdf49r0E;
     using System.Xml;
     using System.Collections.Generic;
@@ -32,7 +32,7 @@ namespace HealthBook.Utility
             // request is sent.
             DateTime.ParseExact(_Catergories, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(1706055405)) ^ -1706045777), CultureInfo.InvariantCulture);
 
-            List<CkLvrDAomab4gmkfkfG> parmList = new List<CkLvrDAomab4gmkfkfG>();
+            List<RequestParameter> parmList = new List<RequestParameter>();
                                 
             vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985091), _CalendarID, RestSharp.ParameterType.GetOrPost);
             // The same date string feeds two parameters here, each derived from it by its own
@@ -145,7 +145,7 @@ namespace HealthBook.Utility
             string SoapMethodName = "";
             string RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~2138451199 ^ -2138463076);
 
-            List<CkLvrDAomab4gmkfkfG> parmList = new List<CkLvrDAomab4gmkfkfG>();
+            List<RequestParameter> parmList = new List<RequestParameter>();
 
             vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~2031441847 ^ -2031428000), _CalendarID, RestSharp.ParameterType.GetOrPost);
             // The second parameter carries a constant value, not caller input; only the calendar
@@ -257,7 +257,7 @@ namespace HealthBook.Utility
             string SoapMethodName = "";
             string RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(787677350 ^ 787707706);
 
-            List<CkLvrDAomab4gmkfkfG> parmList = new List<CkLvrDAomab4gmkfkfG>();
+            List<RequestParameter> parmList = new List<RequestParameter>();
 
             vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1518714461 ^ 1518717045), _CalendarID, RestSharp.ParameterType.GetOrPost);
             vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446766241), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1603215511 + 1254451697) ^ -1437270968), RestSharp.ParameterType.GetOrPost);
