@@ -141,7 +141,7 @@ namespace HealthBook
             {
                 RestClient objclient = new RestClient();
 
-                objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+                objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
                 objclient.Authenticator = new JwtAuthenticator(sJWTToken);
                 objclient.Options.MaxTimeout = 60000;
                 RestRequest objRequest = new RestRequest();
@@ -219,7 +219,7 @@ namespace HealthBook
 
             RestClient objclient = new RestClient();
 
-            objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+            objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
             objclient.Authenticator = new JwtAuthenticator(sJWTToken);
             objclient.Options.MaxTimeout = 60000;
             String sResource = "Appointment/{idappointment}/$hb-appointment-create-link";
@@ -264,7 +264,7 @@ namespace HealthBook
 
             RestClient objclient = new RestClient();
 
-            objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+            objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
             objclient.Authenticator = new JwtAuthenticator(sJWTToken);
             objclient.Options.MaxTimeout = 60000;
             // The notebook id is placed directly into the path, so it must not contain '/' or
@@ -352,7 +352,7 @@ namespace HealthBook
             {
                 RestClient objclient = new RestClient();
 
-                objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+                objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
                 objclient.Authenticator = new JwtAuthenticator(sJWTToken);
                 objclient.Options.MaxTimeout = 60000;
                 String sResource = "Annotation";
@@ -443,7 +443,7 @@ namespace HealthBook
 
                 RestClient objclient = new RestClient();
 
-                objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+                objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
                 objclient.Authenticator = new JwtAuthenticator(sJWTToken);
                 objclient.Options.Timeout = 60000;
                 String sResource = "Annotation/{id}";
@@ -531,7 +531,7 @@ namespace HealthBook
             {
                 RestClient objclient = new RestClient();
 
-                objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+                objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
                 objclient.Authenticator = new JwtAuthenticator(sJWTToken);
                 objclient.Options.MaxTimeout = 60000;
                 String sResource = "Annotation/{id}";

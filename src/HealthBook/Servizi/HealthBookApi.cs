@@ -62,7 +62,7 @@ namespace HealthBook.Servizi
 			xDoc.AppendChild(root);
 
 			RestClient myRestClient = new RestClient();
-			myRestClient.Options.BaseUrl = new Uri(xHwbMvICfB);
+			myRestClient.Options.BaseUrl = new Uri(FHIRBaseURL);
 			myRestClient.Authenticator = new JwtAuthenticator(sJWTToken);
 			// Timeout in milliseconds: 60000 is one minute.
 			myRestClient.Options.MaxTimeout = 60000;
@@ -192,7 +192,7 @@ namespace HealthBook.Servizi
 			parames.Add(Decodifica(-1457298451 ^ -1457319439), new ResourceReference(Decodifica(1713713826 ^ 1713717486) + sFHIRRefPractitioner));
 
 			RestClient myRestClient = new RestClient();
-			myRestClient.Options.BaseUrl = new Uri(xHwbMvICfB);
+			myRestClient.Options.BaseUrl = new Uri(FHIRBaseURL);
 
 			myRestClient.Authenticator = new JwtAuthenticator(sJWTToken);
 			myRestClient.Options.MaxTimeout = 60000;

@@ -30,7 +30,7 @@ namespace HealthBook.Utility
             // helpers.
             string sResult = "", sEncryptPassword = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1652966639 ^ 1652949031);
 
-            RestClient client = new RestClient(baseUrl: new Uri(xHwbMvICfB)); client.Authenticator = new JwtAuthenticator(sJWTToken);
+            RestClient client = new RestClient(baseUrl: new Uri(FHIRBaseURL)); client.Authenticator = new JwtAuthenticator(sJWTToken);
 
             // Sixty-second ceiling on the whole call; the value is in milliseconds.
             client.Options.MaxTimeout = 60000;
@@ -77,7 +77,7 @@ namespace HealthBook.Utility
             // no escaping or validation.
             parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(959054053 ^ 959084003), new ResourceReference(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1401700419 ^ 1401697645) + sNoteBookID));
 
-            RestClient client = new RestClient(baseUrl: new Uri(xHwbMvICfB));
+            RestClient client = new RestClient(baseUrl: new Uri(FHIRBaseURL));
             client.Authenticator = new JwtAuthenticator(sJWTToken);
             client.Options.MaxTimeout = 60000;
 
@@ -120,7 +120,7 @@ namespace HealthBook.Utility
             // calendar by prefix plus sNoteBookID.
             parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1546422989 ^ 1546452811), new FhirDateTime(gcVPe4kN0B(sDate))); parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(642963584 ^ 642952468), new FhirDateTime(EYUP5oi4nA(sDate))); parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-56523481 ^ -56496095), new ResourceReference(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1042159133 ^ 1042178867) + sNoteBookID));
 
-            RestClient client = new RestClient(baseUrl: new Uri(xHwbMvICfB));
+            RestClient client = new RestClient(baseUrl: new Uri(FHIRBaseURL));
             client.Authenticator = new JwtAuthenticator(sJWTToken);
             client.Options.MaxTimeout = 60000;
 

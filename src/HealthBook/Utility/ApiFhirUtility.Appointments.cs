@@ -94,7 +94,7 @@ namespace HealthBook.Utility
             if (iErr == 0)
             {
                 RestClient client = new RestClient();
-                client.Options.BaseUrl = new Uri(xHwbMvICfB);
+                client.Options.BaseUrl = new Uri(FHIRBaseURL);
                 client.Authenticator = new RestSharp.Authenticators.JwtAuthenticator(sJWTToken);
                 // Timeout in milliseconds, 60000 being one minute; the FHIR paths set it on each
                 // new client.
@@ -172,7 +172,7 @@ namespace HealthBook.Utility
                 Hl7.Fhir.Model.Parameters parameters = new Hl7.Fhir.Model.Parameters();
                 parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(868243143 >> 4 ^ 54296540), new FhirString(booking.Note));
                 RestClient client = new RestClient();
-                client.Options.BaseUrl = new Uri(xHwbMvICfB);
+                client.Options.BaseUrl = new Uri(FHIRBaseURL);
                 client.Authenticator = new RestSharp.Authenticators.JwtAuthenticator(sJWTToken);
                 client.Options.MaxTimeout = 60000;
                 String sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(917457104 ^ 228792226 ^ 990651202);

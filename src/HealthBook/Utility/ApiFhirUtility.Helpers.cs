@@ -2,12 +2,12 @@ using HealthBook;using System; using System . Collections . Generic; using Syste
 
 internal static partial class ApiFhirUtility {
 
-public static  SalutePersonale BTlb5P5Hdy;
+public static  SalutePersonale oSalutePersonale;
 
-  static string Sv3bQekB2N;
-  static string xHwbMvICfB;
+  static string LastError;
+  static string FHIRBaseURL;
 
-  static string vjwb6STmO9;
+  static string BasePath;
 
 private static void vlNPDf8RnW(this   List<RequestParameters . RequestParameter> list  , string name , string value , ParameterType type   ) {RequestParameters . RequestParameter  parameter  = new RequestParameters . RequestParameter();   parameter . Name = name ; parameter . Value = value ; parameter . Type = type ; list.Add( parameter ); }
 
@@ -39,7 +39,7 @@ private static string ProcessedFolder {
 
      get {
          // Creating the folder on every read means callers never have to check that it exists.
-         string path = Path.Combine(   vjwb6STmO9 , "Processed" ) ;
+         string path = Path.Combine(   BasePath , "Processed" ) ;
             if ( !Directory.Exists( path ) ) {
                 Directory.CreateDirectory( path ) ;
             }
@@ -48,7 +48,7 @@ private static string ProcessedFolder {
 
 private static string TransactionLogFolder {       
     get {
-         string path = Path.Combine(  vjwb6STmO9, "Log_TRANSACTION"  );
+         string path = Path.Combine(  BasePath, "Log_TRANSACTION"  );
             if ( !Directory.Exists( path ) ) {
                 Directory.CreateDirectory( path ) ;
                 // The Receive and Send subfolders are created only together with a new parent. If

@@ -77,7 +77,7 @@ namespace HealthBook.Utility
             var _method = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1217264039 ^ 1217248511);
 
             RestClient client = new RestClient();
-            client.Options.BaseUrl = new Uri(xHwbMvICfB);
+            client.Options.BaseUrl = new Uri(FHIRBaseURL);
             // The bearer token comes from the caller on every call; nothing here caches or
             // refreshes it.
             client.Authenticator = new JwtAuthenticator(jwtToken);

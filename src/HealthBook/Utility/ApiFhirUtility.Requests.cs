@@ -95,7 +95,7 @@ namespace HealthBook.Utility
             // binding file.
             if (!"".Equals(mimicModeStatus, StringComparison.OrdinalIgnoreCase))
             {
-                BTlb5P5Hdy?.LogLine("fhir call" + sCallName, HealthBook.SalutePersonale.DebugLevel.Info);
+                oSalutePersonale?.LogLine("fhir call" + sCallName, HealthBook.SalutePersonale.DebugLevel.Info);
                 System.Diagnostics.Stopwatch watch = new System.Diagnostics.Stopwatch();
                 watch.Start();
                 response = client.Execute(request);
@@ -127,7 +127,7 @@ namespace HealthBook.Utility
                 // folder. Dots in the resource become underscores.
                 string bindingFilePath = dorbkpyg31() + "MyMimicBindings" + sType + @"\binding_" + replaceParameters + "_" + sResource.Replace(@".", @"_") + ".txt";
 
-                BTlb5P5Hdy?.LogLine("fhir call (mimic):" + sCallName + " " + bindingFilePath, HealthBook.SalutePersonale.DebugLevel.Info);
+                oSalutePersonale?.LogLine("fhir call (mimic):" + sCallName + " " + bindingFilePath, HealthBook.SalutePersonale.DebugLevel.Info);
 
                 // A missing file throws here, and so does a file with fewer than three lines when
                 // the header is read below.
@@ -151,7 +151,7 @@ namespace HealthBook.Utility
                 response.Content = bindingFileReadedParsed.ToString();
             }
 
-            BTlb5P5Hdy?.LogLine("fhir call note" + sCallName + " time elapsed" + bindingFile + " ms", HealthBook.SalutePersonale.DebugLevel.Info);
+            oSalutePersonale?.LogLine("fhir call note" + sCallName + " time elapsed" + bindingFile + " ms", HealthBook.SalutePersonale.DebugLevel.Info);
 
             return response;
         }
@@ -167,13 +167,13 @@ namespace HealthBook.Utility
             // successful call keeps the previous message.
             if (response.ErrorException != null)
             {
-                Sv3bQekB2N = response.ErrorMessage;
+                LastError = response.ErrorMessage;
             }
         }
 
         public static string GetLastError()
         {
-            return Sv3bQekB2N;
+            return LastError;
         }
 
         #region /* LISTA AMBULATORI */
@@ -214,7 +214,7 @@ namespace HealthBook.Utility
             p.Add("fhirrefpractitioner", new ResourceReference("Practitioner/" + sFHIRRefPractitioner));
 
             RestClient client = new RestClient();
-            client.Options.BaseUrl = new Uri(xHwbMvICfB);
+            client.Options.BaseUrl = new Uri(FHIRBaseURL);
             client.Authenticator = new JwtAuthenticator(sJWTToken);
             client.Options.MaxTimeout = 60000;
 

@@ -99,7 +99,7 @@ namespace HealthBook.Utility
             var client = new RestClient();
             // Every FHIR call builds a new client with the same base address, JWT authenticator
             // and a 60000 ms (60 second) timeout, so no client state carries over between calls.
-            client.Options.BaseUrl = new Uri(xHwbMvICfB);
+            client.Options.BaseUrl = new Uri(FHIRBaseURL);
             client.Authenticator = new JwtAuthenticator(_JWTToken);
             client.Options.MaxTimeout = 60000;
 
@@ -214,7 +214,7 @@ namespace HealthBook.Utility
             if (inHealthApp == 0)
             {
                 var client = new RestClient();
-                client.Options.BaseUrl = new Uri(xHwbMvICfB);
+                client.Options.BaseUrl = new Uri(FHIRBaseURL);
                 client.Authenticator = new JwtAuthenticator(sJWTToken);
                 client.Options.MaxTimeout = 60000;
                 SoapMethodName = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985181);
@@ -320,7 +320,7 @@ namespace HealthBook.Utility
             {
                 RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(444453431 ^ 444443163);
                 RestSharp.RestClient client = new RestSharp.RestClient();
-                client.Options.BaseUrl = new Uri(xHwbMvICfB);
+                client.Options.BaseUrl = new Uri(FHIRBaseURL);
                 client.Authenticator = new JwtAuthenticator(sJWTToken);
                 client.Options.MaxTimeout = 60000;
                 RestRequest request_ = new RestRequest();

@@ -12,10 +12,10 @@ namespace HealthBook.Utility
     {
         static ApiFhirUtility()
         {
-            BTlb5P5Hdy = null;
-            Sv3bQekB2N = "";
-            xHwbMvICfB = GenericUtility.GetCalendarUrl();
-            vjwb6STmO9 = AppDomain.CurrentDomain.BaseDirectory;
+            oSalutePersonale = null;
+            LastError = "";
+            FHIRBaseURL = GenericUtility.GetCalendarUrl();
+            BasePath = AppDomain.CurrentDomain.BaseDirectory;
         }
 
         public static string ElencoMessaggiCloud(string sUserID, string sOperation)
@@ -23,19 +23,19 @@ namespace HealthBook.Utility
             string ElencoMessaggi = "";
             string sPathFileMessaggi = "";
             if (sOperation == "recuperoMessaggiVAL")
-                sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiVal.txt";
+                sPathFileMessaggi = BasePath + "/ElencoMessaggiVal.txt";
             else if (sOperation == "recuperoMessaggiINT")
-                sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiInt.txt";
+                sPathFileMessaggi = BasePath + "/ElencoMessaggiInt.txt";
             else if (sOperation == "recuperoMessaggiPROD")
             {
                 if (sUserID == "UTENTE1")
-                    sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiProd.txt";
+                    sPathFileMessaggi = BasePath + "/ElencoMessaggiProd.txt";
                 else if (sUserID == "UTENTE2")
-                    sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiLoginVal.txt";
+                    sPathFileMessaggi = BasePath + "/ElencoMessaggiLoginVal.txt";
                 else if (sUserID == "UTENTE3")
-                    sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiLoginInt.txt";
+                    sPathFileMessaggi = BasePath + "/ElencoMessaggiLoginInt.txt";
                 else if (sUserID == "UTENTE4")
-                    sPathFileMessaggi = vjwb6STmO9 + "/ElencoMessaggiLoginProd.txt";
+                    sPathFileMessaggi = BasePath + "/ElencoMessaggiLoginProd.txt";
             }
 
             if (System.IO.File.Exists(sPathFileMessaggi))
