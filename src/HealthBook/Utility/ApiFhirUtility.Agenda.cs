@@ -14,9 +14,9 @@ namespace HealthBook.Utility
         {
             var sResult = "";
 
-            // The STU3 call runs only when LfgPq9Qy3V accepts the given key; otherwise the empty
+            // The STU3 call runs only when IsFHIRMethod accepts the given key; otherwise the empty
             // string is returned and no request is made.
-            if (LfgPq9Qy3V(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-674725258 ^ -674707778)))
+            if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-674725258 ^ -674707778)))
                 sResult = DettagliAgendaSTU3(sJWTToken, sNoteBookID);
 
             return sResult;
@@ -41,17 +41,17 @@ namespace HealthBook.Utility
             // sets whether the value is URL-encoded.
             request.AddUrlSegment(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1432461117 - 1762052960) ^ -329603277), sNoteBookID, true);
 
-            // The resource is set again after the constructor so that LWYPuuvKor receives the same
+            // The resource is set again after the constructor so that ExecuteRequest receives the same
             // template it is also given as sResource.
             request.Resource = sResource;
             request.RequestFormat = DataFormat.Json;
-            // LWYPuuvKor takes the client and request by ref, so it may replace either one; the
+            // ExecuteRequest takes the client and request by ref, so it may replace either one; the
             // lines below must read the variables only after this call.
-            RestResponse response = LWYPuuvKor(ref client, ref request, sResource, sEncryptPassword, "", true);
-            ikVbdsZ5S4(response, false); XA0PaGhJjS(sResource, sEncryptPassword, "", client, request, response, true);
-            // The body is handed to d1cPCA7Bmx with the same password used for the request, so
+            RestResponse response = ExecuteRequest(ref client, ref request, sResource, sEncryptPassword, "", true);
+            SaveLastError(response, false); LogXMLRequestAndResponse(sResource, sEncryptPassword, "", client, request, response, true);
+            // The body is handed to GetTrimmedFhirResponse with the same password used for the request, so
             // both must come from the same literal for the reply to decode.
-            sResult = d1cPCA7Bmx(response.Content, sEncryptPassword, ""); JBKPoTVB8K(sResource, sEncryptPassword, "", sResult, true);
+            sResult = GetTrimmedFhirResponse(response.Content, sEncryptPassword, ""); LogXMLReturnedToMW(sResource, sEncryptPassword, "", sResult, true);
             return sResult;
         }
 
@@ -63,7 +63,7 @@ namespace HealthBook.Utility
 
             // Same gate as the calendar details: with the check false the caller gets an empty
             // string, not an error.
-            if (LfgPq9Qy3V(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-2049132197 ^ -2049114701)))
+            if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-2049132197 ^ -2049114701)))
                 sResult = PartecipantiAgendaSTU3(sJWTToken, sNoteBookID);
 
             return sResult;
@@ -89,7 +89,7 @@ namespace HealthBook.Utility
             request.Resource = sResource;
             // Order matters: the response is checked, then logged raw, then decrypted, then the
             // plain result is logged.
-            request.RequestFormat = DataFormat.Json; RestResponse response = LWYPuuvKor(ref client, ref request, sResource, sEncryptPassword, "", true); ikVbdsZ5S4(response, false); XA0PaGhJjS(sResource, sEncryptPassword, "", client, request, response, true); sJson = response.Content; sResult = d1cPCA7Bmx(sJson, sEncryptPassword, ""); JBKPoTVB8K(sResource, sEncryptPassword, "", sResult, true); return sResult;
+            request.RequestFormat = DataFormat.Json; RestResponse response = ExecuteRequest(ref client, ref request, sResource, sEncryptPassword, "", true); SaveLastError(response, false); LogXMLRequestAndResponse(sResource, sEncryptPassword, "", client, request, response, true); sJson = response.Content; sResult = GetTrimmedFhirResponse(sJson, sEncryptPassword, ""); LogXMLReturnedToMW(sResource, sEncryptPassword, "", sResult, true); return sResult;
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace HealthBook.Utility
 
             // Unlike the other two entry points, a false check falls back to RNIbXVtovb with the
             // same three arguments instead of returning empty.
-            if (LfgPq9Qy3V(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~1521654984 ^ -1521670617)))
+            if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~1521654984 ^ -1521670617)))
                 sResult = DistribuzioneAppuntamentiPerAgendaSTU3(sJWTToken, sNoteBookID, sDate);
             else
                 sResult = RNIbXVtovb(sJWTToken, sNoteBookID, sDate);
@@ -115,10 +115,10 @@ namespace HealthBook.Utility
         public static string DistribuzioneAppuntamentiPerAgendaSTU3(string sJWTToken, string sNoteBookID, string sDate)
         {
             string sResult = ""; string sEncryptPassword = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1555051383 + 367047431) ^ 1922081646), sJson = ""; Parameters parameters = new Parameters();
-            // Both bounds come from the same sDate through gcVPe4kN0B and EYUP5oi4nA, so one date
+            // Both bounds come from the same sDate through GetDateStart and GetDateEnd, so one date
             // string yields a single range for the day; the third parameter references the
             // calendar by prefix plus sNoteBookID.
-            parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1546422989 ^ 1546452811), new FhirDateTime(gcVPe4kN0B(sDate))); parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(642963584 ^ 642952468), new FhirDateTime(EYUP5oi4nA(sDate))); parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-56523481 ^ -56496095), new ResourceReference(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1042159133 ^ 1042178867) + sNoteBookID));
+            parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1546422989 ^ 1546452811), new FhirDateTime(GetDateStart(sDate))); parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(642963584 ^ 642952468), new FhirDateTime(GetDateEnd(sDate))); parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-56523481 ^ -56496095), new ResourceReference(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1042159133 ^ 1042178867) + sNoteBookID));
 
             RestClient client = new RestClient(baseUrl: new Uri(FHIRBaseURL));
             client.Authenticator = new JwtAuthenticator(sJWTToken);
@@ -128,7 +128,7 @@ namespace HealthBook.Utility
             RestRequest request = new RestRequest(); request.Method = Method.Post;
             sJson = parameters.ToJson(); request.AddParameter(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(917457104 ^ 228792226 ^ 990644504), sJson, ParameterType.RequestBody, true);
             request.Resource = sResource;
-            request.RequestFormat = DataFormat.Json; RestResponse response = LWYPuuvKor(ref client, ref request, sResource, sEncryptPassword, "", true); ikVbdsZ5S4(response, false); XA0PaGhJjS(sResource, sEncryptPassword, "", client, request, response, true); sJson = response.Content; sResult = d1cPCA7Bmx(sJson, sEncryptPassword, ""); JBKPoTVB8K(sResource, sEncryptPassword, "", sResult, true); return sResult;
+            request.RequestFormat = DataFormat.Json; RestResponse response = ExecuteRequest(ref client, ref request, sResource, sEncryptPassword, "", true); SaveLastError(response, false); LogXMLRequestAndResponse(sResource, sEncryptPassword, "", client, request, response, true); sJson = response.Content; sResult = GetTrimmedFhirResponse(sJson, sEncryptPassword, ""); LogXMLReturnedToMW(sResource, sEncryptPassword, "", sResult, true); return sResult;
         }
     }
 }

@@ -32,9 +32,9 @@ namespace HealthBook.Utility
             String sResponse = "";
             String sMethodSuffix = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1979784921 ^ -1979803123);
             String sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1445420169 ^ -1445406645);
-            HealthBook.BookingBean booking = hAaP6yhARc(sBookingXML);
+            HealthBook.BookingBean booking = GetBookingFromXML(sBookingXML);
             String sBody = booking.GetJSON(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1555051383 + 367047431) ^ 1922080084));
-            sResponse = oeVP1CnpqT(sJWTToken, sMethodName + sMethodSuffix, "", sResource, sBody);
+            sResponse = executeRestPost(sJWTToken, sMethodName + sMethodSuffix, "", sResource, sBody);
             // A response that is not valid JSON throws here, before any logging, so the caller
             // receives the exception rather than an empty result.
             object oResult = JsonConvert.DeserializeObject(sResponse);
@@ -51,7 +51,7 @@ namespace HealthBook.Utility
                 sMethodSuffix = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-913930111 ^ -913902607);
                 sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-579460916 >> 6 ^ -9067769);
                 sBody = booking.GetJSON(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(961983904 ^ 961990352));
-                sResponse = Pl5PcffsXV(sJWTToken, sMethodName + sMethodSuffix, "", sResource, sBody);
+                sResponse = executeRestPut(sJWTToken, sMethodName + sMethodSuffix, "", sResource, sBody);
                 // The parsed value is discarded; the call only makes malformed JSON throw before
                 // the response is converted into the result text.
                 JsonConvert.DeserializeObject(sResponse);
@@ -59,10 +59,10 @@ namespace HealthBook.Utility
                 // once the second request has been sent.
                 if (bParseResponse)
                 {
-                    sRet = d1cPCA7Bmx(sResponse, sMethodName, "");
+                    sRet = GetTrimmedFhirResponse(sResponse, sMethodName, "");
                 }
             }
-            JBKPoTVB8K(sResource, sMethodName, "", sRet, true);
+            LogXMLReturnedToMW(sResource, sMethodName, "", sRet, true);
             return sRet;
         }
 
@@ -71,8 +71,8 @@ namespace HealthBook.Utility
             String sRet = "";
 
             // Chooses between the FHIR path and the older JSON path on every call, using the flag
-            // checked by LfgPq9Qy3V.
-            if (LfgPq9Qy3V(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-1846627387 + -280475747) ^ -2127119030)))
+            // checked by IsFHIRMethod.
+            if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-1846627387 + -280475747) ^ -2127119030)))
             {
                 sRet = EQdbjL2fqj(sJWTToken, sNoteBookID, sBookingXML);
             }
@@ -89,7 +89,7 @@ namespace HealthBook.Utility
             String sRet = "";
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-379620905 ^ -379635713);
             int iErr = 0;
-            HealthBook.FHIRBookingBean booking = YEuPH6Xicl(sBookingXML);
+            HealthBook.FHIRBookingBean booking = GetFHIRBookingFromXML(sBookingXML);
             // iErr is never changed after it is set to zero, so this block always runs.
             if (iErr == 0)
             {
@@ -109,11 +109,11 @@ namespace HealthBook.Utility
                 // No body format is set and no body is added, so the operation is identified only
                 // by the resource path and the ID.
                 request.RequestFormat = RestSharp.DataFormat.None;
-                RestSharp.RestResponse response = LWYPuuvKor(ref client, ref request, sResource, sMethodName, "", true);
-                ikVbdsZ5S4(response, false);
-                XA0PaGhJjS(sResource, sMethodName, "", client, request, response, true);
+                RestSharp.RestResponse response = ExecuteRequest(ref client, ref request, sResource, sMethodName, "", true);
+                SaveLastError(response, false);
+                LogXMLRequestAndResponse(sResource, sMethodName, "", client, request, response, true);
                 client.Dispose();
-                JBKPoTVB8K(sResource, sMethodName, "", sRet, true);
+                LogXMLReturnedToMW(sResource, sMethodName, "", sRet, true);
             }
             // Always returns an empty string; the outcome of the request is visible only through
             // the calls made on the response.
@@ -126,26 +126,26 @@ namespace HealthBook.Utility
             int iParseResponse = 1;
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(868243143 >> 4 ^ 54281028);
             String sResponse = "";
-            HealthBook.BookingBean booking = hAaP6yhARc(sBookingXML);
+            HealthBook.BookingBean booking = GetBookingFromXML(sBookingXML);
             String sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1739051504 >> 6 ^ 27190453);
             String sBody = booking.GetJSON(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(802402955 ^ -1942282306 ^ -1545023211));
-            sResponse = ETRPh89Aww(sJWTToken, sMethodName, "", sResource, sBody);
+            sResponse = executeRestDelete(sJWTToken, sMethodName, "", sResource, sBody);
             // Result discarded; it serves only to throw on a response that is not JSON.
             JsonConvert.DeserializeObject(sResponse);
             // iParseResponse stays at 1, so this branch always runs.
             if (iParseResponse != 0)
             {
-                sRet = d1cPCA7Bmx(sResponse, sMethodName, "");
+                sRet = GetTrimmedFhirResponse(sResponse, sMethodName, "");
             }
 
-            JBKPoTVB8K(sResource, sMethodName, "", sRet, false);
+            LogXMLReturnedToMW(sResource, sMethodName, "", sRet, false);
             return sRet;
         }
 
         public static String ModificaAppuntamento(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
-            if (LfgPq9Qy3V(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(795520579 >> 2 ^ 198897090)))
+            if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(795520579 >> 2 ^ 198897090)))
             {
                 sRet = q6DbR69d6d(sJWTToken, sNoteBookID, sBookingXML);
             }
@@ -163,7 +163,7 @@ namespace HealthBook.Utility
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(802402955 ^ -1942282306 ^ -1545016473);
             String sJson = "";
             int iErr = 0;
-            HealthBook.FHIRBookingBean booking = YEuPH6Xicl(sBookingXML);
+            HealthBook.FHIRBookingBean booking = GetFHIRBookingFromXML(sBookingXML);
             XmlDocument xmlDoc = new XmlDocument();
             XmlElement xmlRoot = xmlDoc.CreateElement(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1401700419 ^ 1401700663));
             xmlDoc.AppendChild(xmlRoot);
@@ -185,9 +185,9 @@ namespace HealthBook.Utility
                 // body.
                 sJson = parameters.ToJson();
                 request.AddParameter(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-926044777 << 2 ^ 590798902), sJson, RestSharp.ParameterType.RequestBody, true);
-                RestSharp.RestResponse response = LWYPuuvKor(ref client, ref request, sResource, sMethodName, "", true);
-                ikVbdsZ5S4(response, false);
-                XA0PaGhJjS(sResource, sMethodName, "", client, request, response, true);
+                RestSharp.RestResponse response = ExecuteRequest(ref client, ref request, sResource, sMethodName, "", true);
+                SaveLastError(response, false);
+                LogXMLRequestAndResponse(sResource, sMethodName, "", client, request, response, true);
                 client.Dispose();
                 FhirJsonParser parser = new FhirJsonParser();
                 sJson = response.Content;
@@ -216,7 +216,7 @@ namespace HealthBook.Utility
                 // Serializes the root and every appended appointment element as one XML string,
                 // without an XML declaration.
                 sRet = xmlDoc.InnerXml;
-                JBKPoTVB8K(sResource, sMethodName, "", sRet, true);
+                LogXMLReturnedToMW(sResource, sMethodName, "", sRet, true);
             }
             return sRet;
         }
@@ -227,18 +227,18 @@ namespace HealthBook.Utility
             int iParseResponse = 1;
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~-581037572 ^ 581019729);
             String sResponse = "";
-            HealthBook.BookingBean booking = hAaP6yhARc(sBookingXML);
+            HealthBook.BookingBean booking = GetBookingFromXML(sBookingXML);
             String sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-848558565 >> 4 ^ -53036059);
             String sBody = booking.GetJSON(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-579460916 >> 6 ^ -9067533));
-            sResponse = Pl5PcffsXV(sJWTToken, sMethodName, "", sResource, sBody);
+            sResponse = executeRestPut(sJWTToken, sMethodName, "", sResource, sBody);
             // Result discarded; it serves only to throw on a response that is not JSON.
             JsonConvert.DeserializeObject(sResponse);
             if (iParseResponse != 0)
             {
-                sRet = d1cPCA7Bmx(sResponse, sMethodName, "");
+                sRet = GetTrimmedFhirResponse(sResponse, sMethodName, "");
             }
 
-            JBKPoTVB8K(sResource, sMethodName, "", sRet, false);
+            LogXMLReturnedToMW(sResource, sMethodName, "", sRet, false);
 
             return sRet;
         }
@@ -248,7 +248,7 @@ namespace HealthBook.Utility
             String sRet = "";
             // When the flag is false nothing is sent and an empty string is returned, since this
             // method has no JSON fallback.
-            if (LfgPq9Qy3V(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-625810047 + -293081079) ^ -918907916)))
+            if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-625810047 + -293081079) ^ -918907916)))
             {
                 sRet = lpbb4hbeGo(sJWTToken, sNoteBookID, sBookingXML, sFHIRRefPractitioner, sUserCF);
             }

@@ -9,30 +9,30 @@ public static  SalutePersonale oSalutePersonale;
 
   static string BasePath;
 
-private static void vlNPDf8RnW(this   List<RequestParameters . RequestParameter> list  , string name , string value , ParameterType type   ) {RequestParameters . RequestParameter  parameter  = new RequestParameters . RequestParameter();   parameter . Name = name ; parameter . Value = value ; parameter . Type = type ; list.Add( parameter ); }
+private static void AddOrUpdateAppendParameterString(this   List<RequestParameters . RequestParameter> list  , string name , string value , ParameterType type   ) {RequestParameters . RequestParameter  parameter  = new RequestParameters . RequestParameter();   parameter . Name = name ; parameter . Value = value ; parameter . Type = type ; list.Add( parameter ); }
 
-public static   DateTime pekPk5DSNo(this   DateTime date  )
+public static   DateTime FirstDayOfMonth(this   DateTime date  )
     {      return new  DateTime( date.Year , date.Month,1);
     }
 
-public static   DateTime KwVPy0DqdQ(this   DateTime date  )
+public static   DateTime LastDayOfMonth(this   DateTime date  )
     {
 // Uses the real length of the month, so February 2024 ends on the 29th and February 2023 on the
 // 28th.
 return new  DateTime( date.Year, date.Month,DateTime.DaysInMonth( date.Year, date.Month));
     }
 
-public static   string gcVPe4kN0B   (this   String date  )
+public static   string GetDateStart   (this   String date  )
     {
       // Accepts only yyyyMMdd, so "20240215" becomes "20240201". Any other layout throws
       // FormatException.
-      return DateTime.ParseExact( date , "yyyyMMdd" , CultureInfo.InvariantCulture ) . pekPk5DSNo() . ToString("yyyyMMdd") ;
+      return DateTime.ParseExact( date , "yyyyMMdd" , CultureInfo.InvariantCulture ) . FirstDayOfMonth() . ToString("yyyyMMdd") ;
     }
-    public static   string EYUP5oi4nA   (this   String date  )
+    public static   string GetDateEnd   (this   String date  )
     { 
 
       // "20240215" becomes "20240229", following the leap-year month length.
-      return DateTime.ParseExact( date , "yyyyMMdd" , CultureInfo.InvariantCulture ) .KwVPy0DqdQ() . ToString("yyyyMMdd") ;
+      return DateTime.ParseExact( date , "yyyyMMdd" , CultureInfo.InvariantCulture ) .LastDayOfMonth() . ToString("yyyyMMdd") ;
     }
 
 private static string ProcessedFolder {
@@ -64,18 +64,18 @@ private static string TransactionLogFolder {
 
     } }
 
- private static bool XYIPQ0wCAi(){
+ private static bool CheckResponseForFile(){
     String nationCode = (String) DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(  ""    , "InhealtlogActive"  ) ;
           // A missing setting yields false, so logging stays off unless the flag is explicitly "Y"
           // in any case.
           return  "Y".Equals(nationCode , StringComparison.OrdinalIgnoreCase)  ;
 }
 
-   private static string pHwPMWPNLm ( string xml ) { 
+   private static string XML2JSON ( string xml ) { 
     // The true argument omits the document root element from the JSON.
     XmlDocument doc = new  XmlDocument() ; doc . LoadXml( xml ) ;return JsonConvert.SerializeXmlNode( doc  , Newtonsoft.Json.Formatting . None , true)  ; }
 
-   private static BookingBean hAaP6yhARc( string xml ){
+   private static BookingBean GetBookingFromXML( string xml ){
        
        BookingBean t ;
        XmlSerializer xmlds = new  XmlSerializer( typeof(   BookingBean    ) );
@@ -85,7 +85,7 @@ private static string TransactionLogFolder {
        return t;
 }
 
-private static FHIRBookingBean YEuPH6Xicl(  String xml  ){
+private static FHIRBookingBean GetFHIRBookingFromXML(  String xml  ){
        
     FHIRBookingBean t ;
     XmlSerializer xmlds = new  XmlSerializer( typeof( FHIRBookingBean) );
@@ -95,7 +95,7 @@ private static FHIRBookingBean YEuPH6Xicl(  String xml  ){
     return t;
 }
 
-private static bool LfgPq9Qy3V(   string service ){
+private static bool IsFHIRMethod(   string service ){
     bool toReturn =false;
      string nationCode = (String) DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation( ""  , "INHEALTLOG_FHIR_ENABLED"  ) ;
 
@@ -109,9 +109,9 @@ private static bool LfgPq9Qy3V(   string service ){
       return toReturn;
 }
  
-        private static void XA0PaGhJjS( String url, String operation , String reqNumber ,  RestClient client , RestRequest req , RestResponse res  ,Boolean updateAppDataFolder ){
+        private static void LogXMLRequestAndResponse( String url, String operation , String reqNumber ,  RestClient client , RestRequest req , RestResponse res  ,Boolean updateAppDataFolder ){
           
-    if(  XYIPQ0wCAi() ){
+    if(  CheckResponseForFile() ){
 
          String key = "" ;
          // The key is the operation alone when there is no request number, otherwise the operation
@@ -161,14 +161,14 @@ private static bool LfgPq9Qy3V(   string service ){
 
                 File.WriteAllText( TransactionLogFolder + @"\" + externalFolder + "_" + key +  "_"   + url.Replace("?", "_")  + ".txt",     risultato ) ;
 
-             String response =  zKXPEFLUhZ ( content , operation , reqNumber, url ) ;
+             String response =  ConvertJSONToXML ( content , operation , reqNumber, url ) ;
             File.WriteAllText(   TransactionLogFolder + @"\" + externalFolder + "_" + key + "_"   + url.Replace("?", "_")  + ".txt"  , response)     ;
    if  (    res.StatusCode != HttpStatusCode.OK )    { 
             String aggInformazioni = String. Format("Error code: {0} - Error: {1} - Problem: {2}",  res.StatusCode, res.ErrorMessage, res.Content);
 
     File.WriteAllText(  TransactionLogFolder + @"\" + externalFolder + "_" + key + "_"   + url.Replace("?", "_") + ".txt"  , aggInformazioni  ) ;
 } } } }
-        private static void JBKPoTVB8K(  String url , String operation , String reqNumber , string query , bool updateAppDataFolder ){ if(  XYIPQ0wCAi() ){
+        private static void LogXMLReturnedToMW(  String url , String operation , String reqNumber , string query , bool updateAppDataFolder ){ if(  CheckResponseForFile() ){
    String key = "" ;
          if (String.IsNullOrEmpty( reqNumber )){
 
@@ -184,7 +184,7 @@ String externalFolder = ( updateAppDataFolder ) ? "Receive" : "Send"  ;
 // replaces any earlier file with the same name.
 File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"   + url.Replace("?","_")  + ".txt" , query ) ; } }
 
-        private static string WfBPBvpyhs ( string content ) {
+        private static string AddRootToJSON ( string content ) {
             string header = "InhealtlogMessage";
             string section = "Content";
             StringBuilder sb = new StringBuilder();
@@ -198,7 +198,7 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
             sb.AppendLine("}");
             return sb.ToString(); }
 
-        private static string zKXPEFLUhZ(string content , string operation ,  string reqNumber , string url )
+        private static string ConvertJSONToXML(string content , string operation ,  string reqNumber , string url )
         {
             string toReturn = "";
             string key = "";
@@ -217,12 +217,12 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
             // equal to "", so it reaches the wrapper.
             if (content != "")
             {
-                String j =  WfBPBvpyhs(content) ;
+                String j =  AddRootToJSON(content) ;
                 // Callers that pass "booking" as the url skip this write, so processed bookings
                 // leave no FHIR or OLD_XML trace here.
-                if (XYIPQ0wCAi() && url !="booking")
+                if (CheckResponseForFile() && url !="booking")
                 {
-                    String inhealtlogFolder = LfgPq9Qy3V(operation) ? "FHIR" : "OLD_XML" ;
+                    String inhealtlogFolder = IsFHIRMethod(operation) ? "FHIR" : "OLD_XML" ;
 
                     File.WriteAllText(    TransactionLogFolder + @"\" + inhealtlogFolder + "_" +key + "_"   + url.Replace("?", "_") + ".txt"    , j) ;
                 }
@@ -236,14 +236,14 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
             return toReturn;
         }
 
-        private static string d1cPCA7Bmx(String content, String operation, String reqNumber) {
-            String toRet = zKXPEFLUhZ(content ,  operation , reqNumber , "booking");
+        private static string GetTrimmedFhirResponse(String content, String operation, String reqNumber) {
+            String toRet = ConvertJSONToXML(content ,  operation , reqNumber , "booking");
             String localPath = "";
 
              // The FHIR check picks the template file, for example "uscita.xml" versus
              // "uscita_old.xml". With no template file, the converted XML is returned
              // untransformed.
-             if ( LfgPq9Qy3V(operation) ) { 
+             if ( IsFHIRMethod(operation) ) { 
 
              localPath = ProcessedFolder + @"\" + operation + ".xml" ;
 
@@ -263,7 +263,7 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
             return toRet;
         }
 
-        private static string leiPGSw5xR(String querystr, String operation, String reqNumber, String servname, List<RequestParameters.RequestParameter> aParams) {
+        private static string executeRestGet(String querystr, String operation, String reqNumber, String servname, List<RequestParameters.RequestParameter> aParams) {
             const string mpuri = "https://api.health-region.example/wslg/healthbook-api/api/"   ;
             RestClient restClient = new RestClient();
             string baseUrl = mpuri;
@@ -282,13 +282,13 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
                 req.RequestFormat = DataFormat.Json;
                 
                 RestResponse restRes =  restClient.Execute  ( req ) ;
-                ikVbdsZ5S4(restRes , false )    ;
+                SaveLastError(restRes , false )    ;
                 String ReturnToSendBack =  restRes.Content;
 
-                XA0PaGhJjS(servname , operation , reqNumber , restClient, req, restRes , false) ;
+                LogXMLRequestAndResponse(servname , operation , reqNumber , restClient, req, restRes , false) ;
                return ReturnToSendBack;}
 
-        private static String NxJPrFR4FU(String querystr, String operation, String reqNumber, String servname, params string[] aParams) { 
+        private static String executeRestGetWithParams(String querystr, String operation, String reqNumber, String servname, params string[] aParams) { 
             
             RestClient restClient = new RestClient();
 
@@ -309,13 +309,13 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
                             req.RequestFormat = DataFormat.Json;
                 
                 RestResponse restRes = restClient.Execute( req ) ;
-                                        ikVbdsZ5S4(restRes , false )    ;
+                                        SaveLastError(restRes , false )    ;
                 String ReturnToSendBack  = restRes.Content;
-                XA0PaGhJjS(servname.Replace("/", "_"), operation , reqNumber , restClient, req , restRes , false);
+                LogXMLRequestAndResponse(servname.Replace("/", "_"), operation , reqNumber , restClient, req , restRes , false);
 
                return ReturnToSendBack;}
 
-        private static string oeVP1CnpqT( string querystr,  string operation, string reqNumber, string servname, string body) {
+        private static string executeRestPost( string querystr,  string operation, string reqNumber, string servname, string body) {
             bool has = true;
             RestClient restClient = new RestClient();
 
@@ -333,13 +333,13 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
                 req.RequestFormat = DataFormat.Json;
                 
                 RestResponse restRes = restClient.Execute  ( req ) ;
-                ikVbdsZ5S4(restRes , false )    ;
+                SaveLastError(restRes , false )    ;
                 body = restRes.Content;
-                XA0PaGhJjS(servname , operation , reqNumber ,  restClient, req, restRes , false) ;
+                LogXMLRequestAndResponse(servname , operation , reqNumber ,  restClient, req, restRes , false) ;
                 
             }
                 return body;}
-        private static string Pl5PcffsXV(  string querystr,   string operation, string reqNumber, string servname, string body) {bool has=true;  
+        private static string executeRestPut(  string querystr,   string operation, string reqNumber, string servname, string body) {bool has=true;  
             RestClient restClient = new RestClient();
             restClient.Options.BaseUrl = new Uri("https://api.health-region.example/wslg/healthbook-api/api/"); RestRequest req = new RestRequest();
 
@@ -349,11 +349,11 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
             if (!has){ req.Resource = servname; req.RequestFormat = DataFormat.Json;
 
                 RestResponse restRes =  restClient.Execute  ( req ) ;
-                ikVbdsZ5S4(restRes , false )    ;
+                SaveLastError(restRes , false )    ;
 
                 body = restRes.Content;
 
 
-                XA0PaGhJjS(servname, operation , reqNumber , restClient , req, restRes , false )     ;                } 
+                LogXMLRequestAndResponse(servname, operation , reqNumber , restClient , req, restRes , false )     ;                } 
              
                 return body;}}}

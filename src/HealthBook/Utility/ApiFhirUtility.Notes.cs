@@ -23,18 +23,18 @@ namespace HealthBook.Utility
             string jsonResponse = "";
             string resource = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(159191703 ^ 159212689);
             var userHeaders = new List<RequestParameter>();
-            vlNPDf8RnW(userHeaders, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(959054053 ^ 959084237), apiId, ParameterType.GetOrPost);
-            vlNPDf8RnW(userHeaders, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~-1317549155 ^ 1317552674), parametersJson, ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(userHeaders, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(959054053 ^ 959084237), apiId, ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(userHeaders, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~-1317549155 ^ 1317552674), parametersJson, ParameterType.GetOrPost);
 
             // Esegui l'invocazione della richiesta
-            jsonResponse = leiPGSw5xR(pathParam, _method, "", resource, userHeaders);
+            jsonResponse = executeRestGet(pathParam, _method, "", resource, userHeaders);
             // The raw JSON is passed through the same response parser as the notes call before
             // logging, so the logged and returned text match.
-            res = d1cPCA7Bmx(jsonResponse, _method, "");
+            res = GetTrimmedFhirResponse(jsonResponse, _method, "");
 
             // Log response comunication.
             // ==========================.
-            JBKPoTVB8K(resource, _method, "", res, false);
+            LogXMLReturnedToMW(resource, _method, "", res, false);
             return res;
         }
 
@@ -54,7 +54,7 @@ namespace HealthBook.Utility
             string res = "";
             // A configuration flag picks the newer service call; when it is off, the older call is
             // kept as the fallback with the same arguments.
-            if (LfgPq9Qy3V(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1793466062 ^ 1793481622)))
+            if (IsFHIRMethod(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1793466062 ^ 1793481622)))
                 res = hc5bl7Lv1u(sJWTToken, sNoteBookID, sDate);   // Nuova API.
             else
                 res = Ds1bxkn3Yu(sJWTToken, sNoteBookID, sDate);   // Vecchia API.
@@ -90,20 +90,20 @@ namespace HealthBook.Utility
             // The notebook id and two values derived from the same dtData go as GET query
             // parameters; the trailing true asks RestSharp to URL-encode them.
             RestRequestExtensions.AddParameter(request, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-341092836 ^ -341106636), IdNotebook, ParameterType.GetOrPost, true);
-            RestRequestExtensions.AddParameter(request, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1287612489 << 3 ^ -1710962626), gcVPe4kN0B(dtData), ParameterType.GetOrPost, true);
-            RestRequestExtensions.AddParameter(request, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1064970355 ^ -1064984039), EYUP5oi4nA(dtData), ParameterType.GetOrPost, true);
+            RestRequestExtensions.AddParameter(request, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1287612489 << 3 ^ -1710962626), GetDateStart(dtData), ParameterType.GetOrPost, true);
+            RestRequestExtensions.AddParameter(request, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1064970355 ^ -1064984039), GetDateEnd(dtData), ParameterType.GetOrPost, true);
             request.Resource = s;
             request.RequestFormat = DataFormat.Json;
             // The send helper receives client and request by ref, so it may replace either before
             // the status check and logging below read them.
-            var responseMilleware_GetReport = LWYPuuvKor(ref client, ref request, s, _method, "", true);
-            ikVbdsZ5S4(responseMilleware_GetReport, false);
-            XA0PaGhJjS(s, _method, "", client, request, responseMilleware_GetReport, true);
+            var responseMilleware_GetReport = ExecuteRequest(ref client, ref request, s, _method, "", true);
+            SaveLastError(responseMilleware_GetReport, false);
+            LogXMLRequestAndResponse(s, _method, "", client, request, responseMilleware_GetReport, true);
 
             // The result is parsed from the raw response body with the same method value used for
             // the request, so both must stay aligned.
-            lResult = d1cPCA7Bmx(responseMilleware_GetReport.Content, _method, "");
-            JBKPoTVB8K(s, _method, "", lResult, true);
+            lResult = GetTrimmedFhirResponse(responseMilleware_GetReport.Content, _method, "");
+            LogXMLReturnedToMW(s, _method, "", lResult, true);
 
             return lResult;
         }

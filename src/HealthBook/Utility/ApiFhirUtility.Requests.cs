@@ -80,7 +80,7 @@ namespace HealthBook.Utility
                 ErrorException = response.ErrorException
             });
 
-            XA0PaGhJjS(sResource, sFHIRRefOrganization, sFHIRRefPractitioner, client, request, response, false);
+            LogXMLRequestAndResponse(sResource, sFHIRRefOrganization, sFHIRRefPractitioner, client, request, response, false);
             return sParameters;
         }
 
@@ -125,7 +125,7 @@ namespace HealthBook.Utility
                 // "ListaAmbulatori" and log true give
                 // "MyMimicBindings_log\binding_ListaAmbulatori_ListaAmbulatori.txt" under the base
                 // folder. Dots in the resource become underscores.
-                string bindingFilePath = dorbkpyg31() + "MyMimicBindings" + sType + @"\binding_" + replaceParameters + "_" + sResource.Replace(@".", @"_") + ".txt";
+                string bindingFilePath = GetApplicationDir() + "MyMimicBindings" + sType + @"\binding_" + replaceParameters + "_" + sResource.Replace(@".", @"_") + ".txt";
 
                 oSalutePersonale?.LogLine("fhir call (mimic):" + sCallName + " " + bindingFilePath, HealthBook.SalutePersonale.DebugLevel.Info);
 
@@ -185,7 +185,7 @@ namespace HealthBook.Utility
         {
             string algo = "";
 
-            if (LfgPq9Qy3V("ricarica"))
+            if (IsFHIRMethod("ricarica"))
             {
                 algo = CaricaListaAmbulatori(sJWTToken, sFHIRRefOrganization, sFHIRRefPractitioner);
             }
@@ -231,7 +231,7 @@ namespace HealthBook.Utility
             // mode status is set.
             RestResponse response = ExecuteRequest(ref client, ref request, sResource, resourceName, "", true);
             SaveLastError(response, false);
-            XA0PaGhJjS(sResource, resourceName, "", client, request, response, true);
+            LogXMLRequestAndResponse(sResource, resourceName, "", client, request, response, true);
 
             FhirJsonParser parser = new FhirJsonParser();
             sParameters = response.Content;
@@ -258,7 +258,7 @@ namespace HealthBook.Utility
 
             sRetVal = xmlDoc.InnerXml;
 
-            JBKPoTVB8K(sResource, resourceName, "", sRetVal, true);
+            LogXMLReturnedToMW(sResource, resourceName, "", sRetVal, true);
             return sRetVal;
         }
         #endregion

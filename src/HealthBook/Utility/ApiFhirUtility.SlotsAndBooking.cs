@@ -34,22 +34,22 @@ namespace HealthBook.Utility
 
             List<RequestParameter> parmList = new List<RequestParameter>();
                                 
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985091), _CalendarID, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985091), _CalendarID, RestSharp.ParameterType.GetOrPost);
             // The same date string feeds two parameters here, each derived from it by its own
             // helper, so both values always come from one input day.
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-389462882 ^ -389467232), gcVPe4kN0B(_Catergories), RestSharp.ParameterType.GetOrPost);
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-785630011 >> 6 ^ -12269693), EYUP5oi4nA(_Catergories), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-389462882 ^ -389467232), GetDateStart(_Catergories), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-785630011 >> 6 ^ -12269693), GetDateEnd(_Catergories), RestSharp.ParameterType.GetOrPost);
 
             // The reply is handed straight to the parser below, and the result is logged whether
             // or not it is empty.
-            string response = leiPGSw5xR(_JWTToken, FUNCTIONNAME, "", SoapMethodName, parmList);
+            string response = executeRestGet(_JWTToken, FUNCTIONNAME, "", SoapMethodName, parmList);
             
             if (true)
             {
-                retvalue = d1cPCA7Bmx(response, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(response, FUNCTIONNAME, "");
             }
 
-            JBKPoTVB8K(SoapMethodName, FUNCTIONNAME, "", retvalue, false);
+            LogXMLReturnedToMW(SoapMethodName, FUNCTIONNAME, "", retvalue, false);
 
             return retvalue;
         }
@@ -64,7 +64,7 @@ namespace HealthBook.Utility
             // The flag looked up by this key picks the transport for every call; the FHIR and
             // legacy variants take the same three arguments, so callers need not know which one
             // ran.
-            if (LfgPq9Qy3V(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(1895089356)) ^ -1895072092)))
+            if (IsFHIRMethod(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(1895089356)) ^ -1895072092)))
             {
                 retvalue = DistribuzioneSlotPerAgendaFhir(sJWTToken, sNoteBookID, sDate);
             }
@@ -90,8 +90,8 @@ namespace HealthBook.Utility
             // Both date parameters come from the single date string, converted by two separate
             // helpers, so the FHIR request covers a range derived from one day rather than two
             // caller values.
-            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1452558366 >> 1 ^ 726290825), new FhirDateTime(gcVPe4kN0B(_Catergories)));
-            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(386858959 ^ 386828891), new FhirDateTime(EYUP5oi4nA(_Catergories)));
+            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1452558366 >> 1 ^ 726290825), new FhirDateTime(GetDateStart(_Catergories)));
+            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(386858959 ^ 386828891), new FhirDateTime(GetDateEnd(_Catergories)));
             // The calendar id is appended to a fixed prefix to form a resource reference; an empty
             // id still produces a reference holding only the prefix.
             myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-247880912 ^ -247867850), new ResourceReference(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(797097380 ^ 797100170) + _CalendarID));
@@ -116,18 +116,18 @@ namespace HealthBook.Utility
             request_.Resource = RESTUrl;
             request_.RequestFormat = RestSharp.DataFormat.Json;
 
-            var response_ = LWYPuuvKor(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
+            var response_ = ExecuteRequest(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
 
             // The response is passed on for checking and logging before its Content is read; the
             // Content is then parsed regardless of the status code.
-            ikVbdsZ5S4(response_, false);
-            XA0PaGhJjS(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
+            SaveLastError(response_, false);
+            LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
 
             SoapMethodName = response_.Content;
 
-            retvalue = d1cPCA7Bmx(SoapMethodName, FUNCTIONNAME, "");
+            retvalue = GetTrimmedFhirResponse(SoapMethodName, FUNCTIONNAME, "");
 
-            JBKPoTVB8K(RESTUrl, FUNCTIONNAME, "", retvalue, true);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, true);
 
             return retvalue;
         }
@@ -147,20 +147,20 @@ namespace HealthBook.Utility
 
             List<RequestParameter> parmList = new List<RequestParameter>();
 
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~2031441847 ^ -2031428000), _CalendarID, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~2031441847 ^ -2031428000), _CalendarID, RestSharp.ParameterType.GetOrPost);
             // The second parameter carries a constant value, not caller input; only the calendar
             // id and the date come from the arguments.
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1354310552 ^ 1354323024), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368991239), RestSharp.ParameterType.GetOrPost);
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-132545645 ^ 1226440835 ^ -1325140656), _Catergories, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1354310552 ^ 1354323024), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368991239), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-132545645 ^ 1226440835 ^ -1325140656), _Catergories, RestSharp.ParameterType.GetOrPost);
             
-            SoapMethodName = leiPGSw5xR(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
+            SoapMethodName = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
 
             if (funcCode != 0)
             {
-                retvalue = d1cPCA7Bmx(SoapMethodName, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(SoapMethodName, FUNCTIONNAME, "");
             }
 
-            JBKPoTVB8K(RESTUrl, FUNCTIONNAME, "", retvalue, false);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, false);
 
             return retvalue;
         }
@@ -172,7 +172,7 @@ namespace HealthBook.Utility
         {
             string retvalue = "";
 
-            if (LfgPq9Qy3V(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1004921088 ^ 1004905672)))
+            if (IsFHIRMethod(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1004921088 ^ 1004905672)))
             {
                 retvalue = ListaSlotAgendaPerGiornoFhir(sJWTToken, sNoteBookID, sDate, sFHIRRefPractitioner);
             }
@@ -228,17 +228,17 @@ namespace HealthBook.Utility
                 request_.Resource = SoapMethodName;
                 request_.RequestFormat = RestSharp.DataFormat.Json;
 
-                var response_ = LWYPuuvKor(ref client, ref request_, SoapMethodName, FUNCTIONNAME, "", true);
+                var response_ = ExecuteRequest(ref client, ref request_, SoapMethodName, FUNCTIONNAME, "", true);
 
-                ikVbdsZ5S4(response_, false);
-                XA0PaGhJjS(SoapMethodName, FUNCTIONNAME, "", client, request_, response_, true);
+                SaveLastError(response_, false);
+                LogXMLRequestAndResponse(SoapMethodName, FUNCTIONNAME, "", client, request_, response_, true);
 
                 xmldocslot = response_.Content;
 
-                retvalue = d1cPCA7Bmx(xmldocslot, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(xmldocslot, FUNCTIONNAME, "");
             }
 
-            JBKPoTVB8K(SoapMethodName, FUNCTIONNAME, "", retvalue, true);
+            LogXMLReturnedToMW(SoapMethodName, FUNCTIONNAME, "", retvalue, true);
 
             return retvalue;
         }
@@ -259,18 +259,18 @@ namespace HealthBook.Utility
 
             List<RequestParameter> parmList = new List<RequestParameter>();
 
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1518714461 ^ 1518717045), _CalendarID, RestSharp.ParameterType.GetOrPost);
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446766241), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1603215511 + 1254451697) ^ -1437270968), RestSharp.ParameterType.GetOrPost);
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-926044777 << 2 ^ 590790684), _Catergories, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1518714461 ^ 1518717045), _CalendarID, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446766241), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1603215511 + 1254451697) ^ -1437270968), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-926044777 << 2 ^ 590790684), _Catergories, RestSharp.ParameterType.GetOrPost);
 
-            SoapMethodName = leiPGSw5xR(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
+            SoapMethodName = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
 
             if (inHealthApp != 0)
             {
-                retvalue = d1cPCA7Bmx(SoapMethodName, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(SoapMethodName, FUNCTIONNAME, "");
             }
 
-            JBKPoTVB8K(RESTUrl, FUNCTIONNAME, "", retvalue, false);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, false);
 
             return retvalue;
         }
@@ -282,7 +282,7 @@ namespace HealthBook.Utility
         {
             string retvalue = "";
 
-            if (LfgPq9Qy3V(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(917457104 ^ 228792226 ^ 990648974)))
+            if (IsFHIRMethod(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(917457104 ^ 228792226 ^ 990648974)))
             {
                 retvalue = AggiungiAppuntamentoFhir(sJWTToken, sNoteBookID, sBookingXML);
             }
@@ -314,7 +314,7 @@ namespace HealthBook.Utility
 
             // The booking XML is turned into a bean once; every field read below (BookingID, Code,
             // Categories, Services, Practitioner, Location, Note) comes from this one object.
-            HealthBook.FHIRBookingBean btnewAppointment = YEuPH6Xicl(sBookingXML);
+            HealthBook.FHIRBookingBean btnewAppointment = GetFHIRBookingFromXML(sBookingXML);
 
             if (funcCode == 0)
             {
@@ -333,10 +333,10 @@ namespace HealthBook.Utility
 
                 request_.RequestFormat = RestSharp.DataFormat.Json;
 
-                var response_ = LWYPuuvKor(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
+                var response_ = ExecuteRequest(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
 
-                ikVbdsZ5S4(response_, false);
-                XA0PaGhJjS(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
+                SaveLastError(response_, false);
+                LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
 
                 FhirJsonParser parser_ = new FhirJsonParser();
                 SoapMethodName = response_.Content;
@@ -464,11 +464,11 @@ namespace HealthBook.Utility
                         SoapMethodName = rs.ToJson();
                         requestB.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446774531), SoapMethodName, RestSharp.ParameterType.RequestBody);
 
-                        response_ = LWYPuuvKor(ref client, ref requestB, RESTUrl, FUNCTIONNAME, "", true);
+                        response_ = ExecuteRequest(ref client, ref requestB, RESTUrl, FUNCTIONNAME, "", true);
 
-                        ikVbdsZ5S4(response_, false);
+                        SaveLastError(response_, false);
 
-                        XA0PaGhJjS(RESTUrl, FUNCTIONNAME, "", client, requestB, response_, true);
+                        LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, requestB, response_, true);
 
                         FhirJsonParser parserb = new FhirJsonParser();
                         SoapMethodName = response_.Content;
@@ -505,7 +505,7 @@ namespace HealthBook.Utility
 
             // The last RESTUrl is logged: the second operation when an appointment was found,
             // otherwise the first.
-            JBKPoTVB8K(RESTUrl, FUNCTIONNAME, "", retvalue, true);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, true);
 
             return retvalue;
         }
