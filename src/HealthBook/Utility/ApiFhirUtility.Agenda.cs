@@ -102,12 +102,12 @@ namespace HealthBook.Utility
         {
             var sResult = "";
 
-            // Unlike the other two entry points, a false check falls back to RNIbXVtovb with the
+            // Unlike the other two entry points, a false check falls back to DistribuzioneAppuntamentiPerAgendaLegacy with the
             // same three arguments instead of returning empty.
             if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~1521654984 ^ -1521670617)))
                 sResult = DistribuzioneAppuntamentiPerAgendaSTU3(sJWTToken, sNoteBookID, sDate);
             else
-                sResult = RNIbXVtovb(sJWTToken, sNoteBookID, sDate);
+                sResult = DistribuzioneAppuntamentiPerAgendaLegacy(sJWTToken, sNoteBookID, sDate);
 
             return sResult;
         }

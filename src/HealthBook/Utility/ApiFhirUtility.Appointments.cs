@@ -24,7 +24,7 @@ namespace HealthBook.Utility
             return site.Target(site, oTarget);
         }
 
-        public static String od1bZH5keV(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String AggiungiAppuntamentoLegacy(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             bool bParseResponse = true;
@@ -74,17 +74,17 @@ namespace HealthBook.Utility
             // checked by IsFHIRMethod.
             if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-1846627387 + -280475747) ^ -2127119030)))
             {
-                sRet = EQdbjL2fqj(sJWTToken, sNoteBookID, sBookingXML);
+                sRet = EliminaAppuntamentoFhir(sJWTToken, sNoteBookID, sBookingXML);
             }
             else
             {
-                sRet = fbvbOKOAdB(sJWTToken, sNoteBookID, sBookingXML);
+                sRet = EliminaAppuntamentoLegacy(sJWTToken, sNoteBookID, sBookingXML);
             }
 
             return sRet;
         }
 
-        public static String EQdbjL2fqj(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String EliminaAppuntamentoFhir(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-379620905 ^ -379635713);
@@ -120,7 +120,7 @@ namespace HealthBook.Utility
             return sRet;
         }
 
-        public static String fbvbOKOAdB(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String EliminaAppuntamentoLegacy(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             int iParseResponse = 1;
@@ -147,17 +147,17 @@ namespace HealthBook.Utility
             String sRet = "";
             if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(795520579 >> 2 ^ 198897090)))
             {
-                sRet = q6DbR69d6d(sJWTToken, sNoteBookID, sBookingXML);
+                sRet = ModificaAppuntamentoFhir(sJWTToken, sNoteBookID, sBookingXML);
             }
             else
             {
-                sRet = jsCbN3nYSr(sJWTToken, sNoteBookID, sBookingXML);
+                sRet = ModificaAppuntamentoLegacy(sJWTToken, sNoteBookID, sBookingXML);
             }
 
             return sRet;
         }
 
-        public static String q6DbR69d6d(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String ModificaAppuntamentoFhir(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(802402955 ^ -1942282306 ^ -1545016473);
@@ -221,7 +221,7 @@ namespace HealthBook.Utility
             return sRet;
         }
 
-        public static String jsCbN3nYSr(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String ModificaAppuntamentoLegacy(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             int iParseResponse = 1;
@@ -250,7 +250,7 @@ namespace HealthBook.Utility
             // method has no JSON fallback.
             if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-625810047 + -293081079) ^ -918907916)))
             {
-                sRet = lpbb4hbeGo(sJWTToken, sNoteBookID, sBookingXML, sFHIRRefPractitioner, sUserCF);
+                sRet = AggiungiAppuntamentoFuoriOrarioFhir(sJWTToken, sNoteBookID, sBookingXML, sFHIRRefPractitioner, sUserCF);
             }
             return sRet;
         }

@@ -13,7 +13,7 @@ namespace HealthBook.Utility
         /// Both apiId and parametersJson are sent as GET or POST parameters rather than headers,
         /// despite the list name.
         /// </summary>
-        public static string RNIbXVtovb(string pathParam, string apiId, string parametersJson)
+        public static string DistribuzioneAppuntamentiPerAgendaLegacy(string pathParam, string apiId, string parametersJson)
         {
             string res = "";
 
@@ -55,9 +55,9 @@ namespace HealthBook.Utility
             // A configuration flag picks the newer service call; when it is off, the older call is
             // kept as the fallback with the same arguments.
             if (IsFHIRMethod(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1793466062 ^ 1793481622)))
-                res = hc5bl7Lv1u(sJWTToken, sNoteBookID, sDate);   // Nuova API.
+                res = DistribuzioneNotePerAgendaFhir(sJWTToken, sNoteBookID, sDate);   // Nuova API.
             else
-                res = Ds1bxkn3Yu(sJWTToken, sNoteBookID, sDate);   // Vecchia API.
+                res = DistribuzioneNotePerAgendaLegacy(sJWTToken, sNoteBookID, sDate);   // Vecchia API.
 
             return res;
         }
@@ -70,7 +70,7 @@ namespace HealthBook.Utility
         /// <returns>
         /// la lista delle note di un Agenda
         /// </returns>
-        public static string hc5bl7Lv1u(string jwtToken, string IdNotebook, string dtData)
+        public static string DistribuzioneNotePerAgendaFhir(string jwtToken, string IdNotebook, string dtData)
         {
             string lResult = "";
             // Set HTTP Method.

@@ -191,7 +191,7 @@ namespace HealthBook.Utility
             }
             else
             {
-                algo = QWlbmghtIi(sJWTToken);
+                algo = ListaAmbulatoriLegacy(sJWTToken);
             }
 
             return algo;

@@ -288,7 +288,7 @@ namespace HealthBook.Utility
             }
             else
             {
-                retvalue = od1bZH5keV(sJWTToken, sNoteBookID, sBookingXML);
+                retvalue = AggiungiAppuntamentoLegacy(sJWTToken, sNoteBookID, sBookingXML);
             }
 
             return retvalue;
