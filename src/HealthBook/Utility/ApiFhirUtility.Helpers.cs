@@ -65,7 +65,7 @@ private static string TransactionLogFolder {
     } }
 
  private static bool CheckResponseForFile(){
-    String nationCode = (String) DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(  ""    , "InhealtlogActive"  ) ;
+    String nationCode = DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(  ""    , "InhealtlogActive"  ) ;
           // A missing setting yields false, so logging stays off unless the flag is explicitly "Y"
           // in any case.
           return  "Y".Equals(nationCode , StringComparison.OrdinalIgnoreCase)  ;
@@ -97,7 +97,7 @@ private static FHIRBookingBean GetFHIRBookingFromXML(  String xml  ){
 
 private static bool IsFHIRMethod(   string service ){
     bool toReturn =false;
-     string nationCode = (String) DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation( ""  , "INHEALTLOG_FHIR_ENABLED"  ) ;
+     string nationCode = DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation( ""  , "INHEALTLOG_FHIR_ENABLED"  ) ;
 
       if ( "Y"  .Equals (  nationCode , StringComparison.OrdinalIgnoreCase) ){
           // True only when INHEALTLOG_FHIR_ENABLED is "Y" (a null setting counts as not "Y")
@@ -123,7 +123,7 @@ private static bool IsFHIRMethod(   string service ){
 
          key = operation + "_"+     reqNumber ;
     }
-    String nationCode = (String)   DAO . Millewin .ManagerProxy . getInstance().PropertiesManager . getResourceForNation ( ""  , "Store_Transaction_Processed"  ) ;
+    String nationCode = DAO . Millewin .ManagerProxy . getInstance().PropertiesManager . getResourceForNation ( ""  , "Store_Transaction_Processed"  ) ;
 
        // Transactions are stored unless the setting is exactly "N" in any case. A missing (null)
        // setting also stores them.
@@ -257,8 +257,7 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
                  String substitute = File.ReadAllText(  localPath)  ; 
                 // The template file is used as a stylesheet, and the manager's resolver resolves
                 // any external references in it.
-                String refined = toRet.TransformXml( substitute , DAO.Millewin.ManagerProxy.getInstance().XmlResolver) ;
-                toRet = refined ; 
+                toRet = toRet.TransformXml( substitute , DAO.Millewin.ManagerProxy.getInstance().XmlResolver) ;
             }
             return toRet;
         }
@@ -266,8 +265,7 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
         private static string executeRestGet(String querystr, String operation, String reqNumber, String servname, List<RequestParameters.RequestParameter> aParams) {
             const string mpuri = "https://api.health-region.example/wslg/healthbook-api/api/"   ;
             RestClient restClient = new RestClient();
-            string baseUrl = mpuri;
-            restClient.Options.BaseUrl = new Uri(baseUrl);
+            restClient.Options.BaseUrl = new Uri(mpuri);
             RestRequest req = new RestRequest();
             req.Method = Method.Get;
             // The querystr argument is sent as the bearer token, not as a query string.

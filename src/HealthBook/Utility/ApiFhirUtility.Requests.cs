@@ -21,7 +21,7 @@ namespace HealthBook.Utility
         {
             string sMyMimicConvertUrl = string.Empty;
 
-            sMyMimicConvertUrl = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "CDAConvertAndRender_ConvertWebService");
+            sMyMimicConvertUrl = DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "CDAConvertAndRender_ConvertWebService");
 
             // An empty or missing property falls back to the built-in address, so the placeholder
             // replacements below always work on a non-empty template.
@@ -88,7 +88,7 @@ namespace HealthBook.Utility
         {
             RestResponse response = null;
             
-            string mimicModeStatus = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(string.Empty, "MYMIMIC_MODE_STATUS");
+            string mimicModeStatus = DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(string.Empty, "MYMIMIC_MODE_STATUS");
             string bindingFile = "";
 
             // Any non-empty mode status makes a live call. Only an empty status replays a recorded

@@ -352,7 +352,7 @@ namespace HealthBook.Utility
                         // Every Appointment in the bundle triggers its own second request, and
                         // SetID overwrites the bean id each time, so with several appointments the
                         // last one wins.
-                        sAppointmentID = ((Hl7.Fhir.Model.Resource)((Appointment)entry.Resource)).Id;
+                        sAppointmentID = ((Appointment)entry.Resource).Id;
                         btnewAppointment.SetID(sAppointmentID);
                         var rs = new Parameters();
 
@@ -480,7 +480,7 @@ namespace HealthBook.Utility
                             {
                                 Appointment ap = (Appointment)enty.Resource;
 
-                                string PLValue = ((Hl7.Fhir.Model.Resource)ap).Id;
+                                string PLValue = ap.Id;
                                 // The Comment of the returned appointment and the bean's
                                 // CalendarID become attributes of the reply element; the names
                                 // ststart and stend do not describe their content.
