@@ -262,14 +262,14 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
             return toRet;
         }
 
-        private static string executeRestGet(String querystr, String operation, String reqNumber, String servname, List<RequestParameters.RequestParameter> aParams) {
+        private static string executeRestGet(String sJWTToken, String operation, String reqNumber, String servname, List<RequestParameters.RequestParameter> aParams) {
             const string mpuri = "https://api.health-region.example/wslg/healthbook-api/api/"   ;
             RestClient restClient = new RestClient();
             restClient.Options.BaseUrl = new Uri(mpuri);
             RestRequest req = new RestRequest();
             req.Method = Method.Get;
-            // The querystr argument is sent as the bearer token, not as a query string.
-            restClient.Authenticator = new JwtAuthenticator(  querystr);
+            // The sJWTToken argument is sent as the bearer token, not as a query string.
+            restClient.Authenticator = new JwtAuthenticator(  sJWTToken);
             // Requests are capped at 60000 ms, that is 60 seconds.
             restClient.Options.Timeout = 60000;
             if (aParams != null && aParams.Count > 0 ) {
@@ -286,13 +286,13 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
                 LogXMLRequestAndResponse(servname , operation , reqNumber , restClient, req, restRes , false) ;
                return ReturnToSendBack;}
 
-        private static String executeRestGetWithParams(String querystr, String operation, String reqNumber, String servname, params string[] aParams) { 
+        private static String executeRestGetWithParams(String sJWTToken, String operation, String reqNumber, String servname, params string[] aParams) { 
             
             RestClient restClient = new RestClient();
 
             restClient.Options.BaseUrl = new Uri("https://api.health-region.example/wslg/healthbook-api/api/");
     RestRequest req = new RestRequest();
-            req.Method = Method.Get; restClient.Authenticator = new JwtAuthenticator(querystr); restClient.Options.MaxTimeout = 60000;
+            req.Method = Method.Get; restClient.Authenticator = new JwtAuthenticator(sJWTToken); restClient.Options.MaxTimeout = 60000;
             // Each argument becomes a path segment, so servname "slots" with "A1" and "2024"
             // becomes "slots/A1/2024". No escaping is applied. The log file is named
             // "slots_A1_2024", so it stays in the log folder.
@@ -313,14 +313,14 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
 
                return ReturnToSendBack;}
 
-        private static string executeRestPost( string querystr,  string operation, string reqNumber, string servname, string body) {
+        private static string executeRestPost( string sJWTToken,  string operation, string reqNumber, string servname, string body) {
             bool has = true;
             RestClient restClient = new RestClient();
 
             restClient.Options.BaseUrl = new Uri("https://api.health-region.example/wslg/healthbook-api/api/");
             RestRequest req = new RestRequest();
 
-            req.Method = Method.Post ; restClient.Authenticator = new JwtAuthenticator(querystr); restClient.Options.MaxTimeout = 60000;
+            req.Method = Method.Post ; restClient.Authenticator = new JwtAuthenticator(sJWTToken); restClient.Options.MaxTimeout = 60000;
     
             // Only Booking and AddAnnotation send a request. For any other operation no call is
             // made and the input body is returned unchanged.
@@ -337,13 +337,13 @@ File . WriteAllText( TransactionLogFolder + @"\" +externalFolder + "_"+key + "_"
                 
             }
                 return body;}
-        private static string executeRestPut(  string querystr,   string operation, string reqNumber, string servname, string body) {bool has=true;  
+        private static string executeRestPut(  string sJWTToken,   string operation, string reqNumber, string servname, string body) {bool has=true;  
             RestClient restClient = new RestClient();
             restClient.Options.BaseUrl = new Uri("https://api.health-region.example/wslg/healthbook-api/api/"); RestRequest req = new RestRequest();
 
             // Only these three operations send a PUT, all with the BookingFinalize shape. Any
             // other operation returns the body unchanged without a call.
-            req.Method = Method.Put ; restClient.Authenticator = new JwtAuthenticator( querystr );restClient.Options.MaxTimeout = 60000;if (operation == "BookingFinalize"|| operation =="BookingReject" || operation =="BookingEdit" )            {has = false;req.AddJsonBody(JsonConvert.DeserializeObject<BookingFinalize>(body)); }
+            req.Method = Method.Put ; restClient.Authenticator = new JwtAuthenticator( sJWTToken );restClient.Options.MaxTimeout = 60000;if (operation == "BookingFinalize"|| operation =="BookingReject" || operation =="BookingEdit" )            {has = false;req.AddJsonBody(JsonConvert.DeserializeObject<BookingFinalize>(body)); }
             if (!has){ req.Resource = servname; req.RequestFormat = DataFormat.Json;
 
                 RestResponse restRes =  restClient.Execute  ( req ) ;
