@@ -18,8 +18,7 @@ namespace HealthBook
         }
         public String GetJSON()
         {
-            String strJSON = JsonConvert.SerializeObject(this);
-            return strJSON;
+            return JsonConvert.SerializeObject(this);
         }
 
     }

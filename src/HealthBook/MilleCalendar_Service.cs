@@ -78,10 +78,7 @@ namespace HealthBook
         public static string FirstDayOfMonth(this string sDate)
         {
             DateTime dDate = DateTime.ParseExact(sDate, "yyyy-MM-dd", CultureInfo.InvariantCulture);
-            DateTime firstOfMonth = FirstDayOfMonth(dDate);
-
-            string sRet = firstOfMonth.ToString("yyyy-MM-dd");
-            return sRet;
+            return FirstDayOfMonth(dDate).ToString("yyyy-MM-dd");
         }
         /// <summary>
         /// Returns the month's last day with leap years handled, for example 29 for February of a
@@ -90,10 +87,7 @@ namespace HealthBook
         public static string LastDayOfMonth(this string sDate)
         {
             DateTime dDate = DateTime.ParseExact(sDate, "yyyy-MM-dd", CultureInfo.InvariantCulture);
-            DateTime firstOfMonth = LastDayOfMonth(dDate);
-
-            string sRet = firstOfMonth.ToString("yyyy-MM-dd");
-            return sRet;
+            return LastDayOfMonth(dDate).ToString("yyyy-MM-dd");
         }
 
         /// <summary>
@@ -163,9 +157,7 @@ namespace HealthBook
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(sXML);
-            string sRet = JsonConvert.SerializeXmlNode(doc, Newtonsoft.Json.Formatting.None, true);
-
-            return sRet;
+            return JsonConvert.SerializeXmlNode(doc, Newtonsoft.Json.Formatting.None, true);
         }
 
         /// <summary>
@@ -358,9 +350,7 @@ namespace HealthBook
             sbJSON.AppendLine("}");
             sbJSON.AppendLine("}");
 
-            string sJSONRet = sbJSON.ToString();
-
-            return sJSONRet;
+            return sbJSON.ToString();
         }
 
         private static string ConvertJSONToXML(string sJSON, string sOperation, string sOptionalPostFix, string sResource)
@@ -443,8 +433,7 @@ namespace HealthBook
         private static string MakeGetRequest(string sJWTToken, string sOperation, string sOptionalPostFix, string sResource, List<MParameter> aParams)
         {
             RestClient client = new RestClient();
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest();
             request.Method = Method.Get;
@@ -483,8 +472,7 @@ namespace HealthBook
         {
             RestClient client = new RestClient();
 
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest();
             request.Method = Method.Get;
@@ -522,8 +510,7 @@ namespace HealthBook
 
             RestClient client = new RestClient();
 
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest();
             request.Method = Method.Post;
@@ -574,8 +561,7 @@ namespace HealthBook
 
             RestClient client = new RestClient();
 
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest();
             request.Method = Method.Put;
@@ -616,8 +602,7 @@ namespace HealthBook
         {
             RestClient client = new RestClient();
 
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest(sResource, Method.Delete);
 
@@ -732,9 +717,7 @@ namespace HealthBook
         /// </summary>
         private static string MakeFHIROperationRequest(string sJWTToken, string sOperation, string sResource, params string[] aParams)
         {
-            string sRet = "";
-
-            return sRet;
+            return "";
         }
 
         /// <summary>
@@ -779,7 +762,6 @@ namespace HealthBook
 
         public static string GetLastError()
         {
-            string sRet = LastError;
             return LastError;
         }
 
@@ -2144,9 +2126,7 @@ namespace HealthBook
 
             // The XML text is passed where JSON is expected, and AggiungiAppuntamento is not one
             // of the operations MakePostRequest sends, so the input comes back unchanged.
-            string json = MakePostRequest(sJWTToken, sOperation, "", resource, sXML);
-
-            return json;
+            return MakePostRequest(sJWTToken, sOperation, "", resource, sXML);
         }
 
         public static string EliminaAppuntamento(string sJWTToken, string sNoteBookID, string sBookingXML)
@@ -3102,9 +3082,7 @@ namespace HealthBook
                 sFiscalCode = oToken.Claims?.FirstOrDefault(c => c.Type.Equals("extension_CodiceFiscale"))?.Value;
             }
 
-            string sRet = GetFHIRIDFromFiscalCode(sFiscalCode, sJWTToken);
-
-            return sRet;
+            return GetFHIRIDFromFiscalCode(sFiscalCode, sJWTToken);
         }
 
         public static string ListaAppuntamentiPerAgenda(string sJWTToken, string sNoteBookID, string sDate)
@@ -3162,9 +3140,7 @@ namespace HealthBook
             RestResponse response = client.Execute(request);
             HandleResponse(response, false);
 
-            string json = response.Content;
-
-            return json;
+            return response.Content;
         }
 
         public static string ListaAgendePerAmbulatorio_old(string sJWTToken, string sSurgeryID, string sDate = "")
@@ -3250,9 +3226,7 @@ namespace HealthBook
             RestResponse response = client.Execute(request);
             HandleResponse(response, false);
 
-            string json = response.Content;
-
-            return json;
+            return response.Content;
         }
     }
 }
