@@ -15,20 +15,20 @@ namespace HealthBook.Servizi
 		{
 			string sReturn = "";
 			bool bFunziona = true;
-			string sWhere = Decodifica(-839786534 ^ -839804002);
-			string sAuthkey = "";
-			string sKeyWiFi = Decodifica(-785630011 >> 6 ^ -12270647);
+			string sOperation = Decodifica(-839786534 ^ -839804002);
+			string sResponse = "";
+			string sResource = Decodifica(-785630011 >> 6 ^ -12270647);
 			List<ApiParametri.Parametro> lstParameters = new List<ApiParametri.Parametro>();
 
-			sAuthkey = ChiamaApi(sJWTToken, sWhere, "", sKeyWiFi, lstParameters);
+			sResponse = ChiamaApi(sJWTToken, sOperation, "", sResource, lstParameters);
 
 			// This flag is never changed, so the transform always runs.
 			if (bFunziona != false)
 			{
-				sReturn = TrasformaOutput(sAuthkey, sWhere, "");
+				sReturn = TrasformaOutput(sResponse, sOperation, "");
 			}
 
-			Logga4Plain(sKeyWiFi, sWhere, "", sReturn, false);
+			Logga4Plain(sResource, sOperation, "", sReturn, false);
 
 			return sReturn;
 		}
@@ -55,7 +55,7 @@ namespace HealthBook.Servizi
 		public static string ListaAgendePerAmbulatorioFhir(string sJWTToken, string sSurgeryID, string sFHIRRefPractitioner)
 		{
 			string sOutput = "";
-			string sKeyWiFi = Decodifica(1713713826 ^ 1713731268);
+			string sOperation = Decodifica(1713713826 ^ 1713731268);
 
 			XmlDocument xDoc = new XmlDocument();
 			XmlElement root = xDoc.CreateElement(Decodifica(-446786409 ^ -446765259));
@@ -67,28 +67,28 @@ namespace HealthBook.Servizi
 			// Timeout in milliseconds: 60000 is one minute.
 			myRestClient.Options.MaxTimeout = 60000;
 
-			string sOperationMethod = Decodifica(-1069598305 << 2 ^ 16553422);
+			string sResource = Decodifica(-1069598305 << 2 ^ 16553422);
 			RestRequest myRestRequest = new RestRequest();
 			myRestRequest.Method = Method.Get;
 
 			// Both references are joined into a single string parameter; an empty practitioner
 			// still sends its prefix with nothing after it.
 			myRestRequest.AddParameter(Decodifica(1089954623 ^ 1089933561), new FhirString(Decodifica(-2114785683 ^ -2114806751) + sFHIRRefPractitioner + Decodifica(-1706055405 ^ -1706042065) + sSurgeryID), ParameterType.GetOrPost);
-			myRestRequest.Resource = sOperationMethod; 
+			myRestRequest.Resource = sResource; 
 			myRestRequest.RequestFormat = DataFormat.Json;
 
 			// Four-character tag from the first two and last two characters of the surgery ID,
 			// passed to the request and log calls. Needs an ID of at least two characters; a
 			// shorter one makes Substring throw, and a two- or three-character ID repeats
 			// characters.
-			string sAbi = sSurgeryID.Substring(0, 2) + sSurgeryID.Substring(sSurgeryID.Length - 2);
+			string sPostFix = sSurgeryID.Substring(0, 2) + sSurgeryID.Substring(sSurgeryID.Length - 2);
 
-			RestResponse myRestResponse = EseguiRichiesta(ref myRestClient, ref myRestRequest, sOperationMethod, sKeyWiFi, sAbi, true);
+			RestResponse myRestResponse = EseguiRichiesta(ref myRestClient, ref myRestRequest, sResource, sOperation, sPostFix, true);
 
 			// Checks the status before the body is read or parsed.
 			Verificastato(myRestResponse, false);
 
-			Osservabilità(sOperationMethod, sKeyWiFi, sAbi, myRestClient, myRestRequest, myRestResponse, true);
+			Osservabilità(sResource, sOperation, sPostFix, myRestClient, myRestRequest, myRestResponse, true);
 
 			FhirJsonParser parser = new FhirJsonParser();
 
@@ -136,7 +136,7 @@ namespace HealthBook.Servizi
 
 			// Logged only after the whole list is built, with the same four-character tag used for
 			// the request.
-			Logga4Plain(sOperationMethod, sKeyWiFi, sSurgeryID.Substring(0, 2) + sSurgeryID.Substring(sSurgeryID.Length - 2), sOutput, true);
+			Logga4Plain(sResource, sOperation, sSurgeryID.Substring(0, 2) + sSurgeryID.Substring(sSurgeryID.Length - 2), sOutput, true);
 
 			return sOutput;
 		}
@@ -145,19 +145,19 @@ namespace HealthBook.Servizi
 		{
 			string sOutput = "";
 			bool bFunziona = true;
-			string sARG = Decodifica(-637704930 ^ -637722248);
-			string sKeyWiFi = Decodifica(~-507314482 ^ 507344229);
+			string sOperation = Decodifica(-637704930 ^ -637722248);
+			string sResource = Decodifica(~-507314482 ^ 507344229);
 			List<ApiParametri.Parametro> lstParameters = new List<ApiParametri.Parametro>();
 			AggiungiParametro(lstParameters, Decodifica(~1521654984 ^ -1521674307), sSurgeryID, ParameterType.GetOrPost);
 
-			string rawOutput = ChiamaApi(sJWTToken, sARG, "", sKeyWiFi, lstParameters);
+			string rawOutput = ChiamaApi(sJWTToken, sOperation, "", sResource, lstParameters);
 
 			if (bFunziona != false)
 			{
-				sOutput = TrasformaOutput(rawOutput, sARG, "");
+				sOutput = TrasformaOutput(rawOutput, sOperation, "");
 			}
 
-			Logga4Plain(sKeyWiFi, sARG, "", sOutput, false);
+			Logga4Plain(sResource, sOperation, "", sOutput, false);
 
 			return sOutput;
 		}
@@ -180,7 +180,7 @@ namespace HealthBook.Servizi
 		public static string ListaAgendePerMedicoFhir(string sJWTToken, string sFHIRRefOrganization, string sFHIRRefPractitioner)
 		{
 			string sOutput = "";
-			string sKeyWiFi = Decodifica(-446786409 ^ -446771189);
+			string sOperation = Decodifica(-446786409 ^ -446771189);
 			string sParameters = "";
 
 			XmlDocument xDoc = new XmlDocument();
@@ -197,7 +197,7 @@ namespace HealthBook.Servizi
 			myRestClient.Authenticator = new JwtAuthenticator(sJWTToken);
 			myRestClient.Options.MaxTimeout = 60000;
 
-			string sOperationMethod = Decodifica(unchecked(-1910607386 - -666755932) ^ -1243864606);
+			string sResource = Decodifica(unchecked(-1910607386 - -666755932) ^ -1243864606);
 			RestRequest myRestRequest = new RestRequest();
 			myRestRequest.Method = Method.Post;
 
@@ -206,14 +206,14 @@ namespace HealthBook.Servizi
 
 			myRestRequest.AddParameter(Decodifica(1756000694 >> 5 ^ 54855143), sParameters, ParameterType.RequestBody);
 			
-			myRestRequest.Resource = sOperationMethod;
+			myRestRequest.Resource = sResource;
 			myRestRequest.RequestFormat = DataFormat.Json;
 
-			RestResponse myRestResponse = EseguiRichiesta(ref myRestClient, ref myRestRequest, sOperationMethod, sKeyWiFi, "", true);
+			RestResponse myRestResponse = EseguiRichiesta(ref myRestClient, ref myRestRequest, sResource, sOperation, "", true);
 
 			Verificastato(myRestResponse, false);
 
-			Osservabilità(sOperationMethod, sKeyWiFi, "", myRestClient, myRestRequest, myRestResponse, true);
+			Osservabilità(sResource, sOperation, "", myRestClient, myRestRequest, myRestResponse, true);
 
 			FhirJsonParser parser = new FhirJsonParser();
 
@@ -248,7 +248,7 @@ namespace HealthBook.Servizi
 			}
 			sOutput = xDoc.InnerXml;
 
-			Logga4Plain(sOperationMethod, sKeyWiFi, "", sOutput, true);
+			Logga4Plain(sResource, sOperation, "", sOutput, true);
 
 			return sOutput;
 		}
