@@ -17,7 +17,7 @@ namespace HealthBook.Utility
         /// <summary>
         /// Return list of slot for the specific date
         /// </summary>
-        public static string GetSlotsByDay(string _JWTToken, string _CalendarID, string _Catergories)
+        public static string GetSlotsByDay(string _JWTToken, string _CalendarID, string _Date)
         {
             // Each entry point starts from an empty string, so a caller gets "" whenever no
             // response is parsed; AggiungiAppuntamentoFhir, for example, returns "" when the first
@@ -30,15 +30,15 @@ namespace HealthBook.Utility
             // The ParseExact result is discarded; the call only makes a date string that does not
             // match the format throw a FormatException before any parameter is built or any
             // request is sent.
-            DateTime.ParseExact(_Catergories, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(1706055405)) ^ -1706045777), CultureInfo.InvariantCulture);
+            DateTime.ParseExact(_Date, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(1706055405)) ^ -1706045777), CultureInfo.InvariantCulture);
 
             List<RequestParameter> parmList = new List<RequestParameter>();
                                 
             AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985091), _CalendarID, RestSharp.ParameterType.GetOrPost);
             // The same date string feeds two parameters here, each derived from it by its own
             // helper, so both values always come from one input day.
-            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-389462882 ^ -389467232), GetDateStart(_Catergories), RestSharp.ParameterType.GetOrPost);
-            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-785630011 >> 6 ^ -12269693), GetDateEnd(_Catergories), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-389462882 ^ -389467232), GetDateStart(_Date), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-785630011 >> 6 ^ -12269693), GetDateEnd(_Date), RestSharp.ParameterType.GetOrPost);
 
             // The reply is handed straight to the parser below, and the result is logged whether
             // or not it is empty.
@@ -79,7 +79,7 @@ namespace HealthBook.Utility
         /// <summary>
         /// Return list of slot for the specific date
         /// </summary>
-        public static string DistribuzioneSlotPerAgendaFhir(string _JWTToken, string _CalendarID, string _Catergories)
+        public static string DistribuzioneSlotPerAgendaFhir(string _JWTToken, string _CalendarID, string _Date)
         {
             string retvalue = "";
 
@@ -90,8 +90,8 @@ namespace HealthBook.Utility
             // Both date parameters come from the single date string, converted by two separate
             // helpers, so the FHIR request covers a range derived from one day rather than two
             // caller values.
-            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1452558366 >> 1 ^ 726290825), new FhirDateTime(GetDateStart(_Catergories)));
-            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(386858959 ^ 386828891), new FhirDateTime(GetDateEnd(_Catergories)));
+            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1452558366 >> 1 ^ 726290825), new FhirDateTime(GetDateStart(_Date)));
+            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(386858959 ^ 386828891), new FhirDateTime(GetDateEnd(_Date)));
             // The calendar id is appended to a fixed prefix to form a resource reference; an empty
             // id still produces a reference holding only the prefix.
             myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-247880912 ^ -247867850), new ResourceReference(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(797097380 ^ 797100170) + _CalendarID));
@@ -135,7 +135,7 @@ namespace HealthBook.Utility
         /// <summary>
         /// Return list of slot for the specific date
         /// </summary>
-        public static string DistribuzioneSlotPerAgendaLegacy(string _JWTToken, string _CalendarID, string _Catergories)
+        public static string DistribuzioneSlotPerAgendaLegacy(string _JWTToken, string _CalendarID, string _Date)
         {
             string retvalue = "";
 
@@ -151,7 +151,7 @@ namespace HealthBook.Utility
             // The second parameter carries a constant value, not caller input; only the calendar
             // id and the date come from the arguments.
             AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1354310552 ^ 1354323024), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368991239), RestSharp.ParameterType.GetOrPost);
-            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-132545645 ^ 1226440835 ^ -1325140656), _Catergories, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-132545645 ^ 1226440835 ^ -1325140656), _Date, RestSharp.ParameterType.GetOrPost);
             
             SoapMethodName = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
 
@@ -246,7 +246,7 @@ namespace HealthBook.Utility
         /// <summary>
         /// Return the list of available time table for the specific date
         /// </summary>
-        public static string ListaSlotAgendaPerGiornoLegacy(string _JWTToken, string _CalendarID, string _Catergories, string _FHIRRefPractitioner = "")
+        public static string ListaSlotAgendaPerGiornoLegacy(string _JWTToken, string _CalendarID, string _Date, string _FHIRRefPractitioner = "")
         {
             string retvalue = "";
 
@@ -261,7 +261,7 @@ namespace HealthBook.Utility
 
             AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1518714461 ^ 1518717045), _CalendarID, RestSharp.ParameterType.GetOrPost);
             AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446766241), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1603215511 + 1254451697) ^ -1437270968), RestSharp.ParameterType.GetOrPost);
-            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-926044777 << 2 ^ 590790684), _Catergories, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-926044777 << 2 ^ 590790684), _Date, RestSharp.ParameterType.GetOrPost);
 
             SoapMethodName = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
 
