@@ -25,7 +25,7 @@ namespace HealthBook.Utility
             string retvalue = "";
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-53037985 ^ -53022457);
-            string SoapMethodName = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1152660731 ^ 788784456 ^ -1807198019);
+            string RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1152660731 ^ 788784456 ^ -1807198019);
 
             // The ParseExact result is discarded; the call only makes a date string that does not
             // match the format throw a FormatException before any parameter is built or any
@@ -42,14 +42,14 @@ namespace HealthBook.Utility
 
             // The reply is handed straight to the parser below, and the result is logged whether
             // or not it is empty.
-            string response = executeRestGet(_JWTToken, FUNCTIONNAME, "", SoapMethodName, parmList);
+            string response = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
             
             if (true)
             {
                 retvalue = GetTrimmedFhirResponse(response, FUNCTIONNAME, "");
             }
 
-            LogXMLReturnedToMW(SoapMethodName, FUNCTIONNAME, "", retvalue, false);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, false);
 
             return retvalue;
         }
@@ -84,7 +84,7 @@ namespace HealthBook.Utility
             string retvalue = "";
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1641310660 ^ -1641294932);
-            string SoapMethodName = "";
+            string sJson = "";
 
             Parameters myParams = new Parameters();
             // Both date parameters come from the single date string, converted by two separate
@@ -110,8 +110,8 @@ namespace HealthBook.Utility
 
             // The serialized Parameters JSON is kept in this variable so that the body sent to the
             // server is exactly the text logged with the request.
-            SoapMethodName = myParams.ToJson();
-            request_.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1739051504 >> 6 ^ 27183405), SoapMethodName, RestSharp.ParameterType.RequestBody);
+            sJson = myParams.ToJson();
+            request_.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1739051504 >> 6 ^ 27183405), sJson, RestSharp.ParameterType.RequestBody);
 
             request_.Resource = RESTUrl;
             request_.RequestFormat = RestSharp.DataFormat.Json;
@@ -123,9 +123,9 @@ namespace HealthBook.Utility
             SaveLastError(response_, false);
             LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
 
-            SoapMethodName = response_.Content;
+            sJson = response_.Content;
 
-            retvalue = GetTrimmedFhirResponse(SoapMethodName, FUNCTIONNAME, "");
+            retvalue = GetTrimmedFhirResponse(sJson, FUNCTIONNAME, "");
 
             LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, true);
 
@@ -142,7 +142,7 @@ namespace HealthBook.Utility
             // funcCode is fixed at 1, so the parsing branch below always runs.
             int funcCode = 1;
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(881372781 ^ 881388541);
-            string SoapMethodName = "";
+            string sJson = "";
             string RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~2138451199 ^ -2138463076);
 
             List<RequestParameter> parmList = new List<RequestParameter>();
@@ -153,11 +153,11 @@ namespace HealthBook.Utility
             AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1354310552 ^ 1354323024), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368991239), RestSharp.ParameterType.GetOrPost);
             AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-132545645 ^ 1226440835 ^ -1325140656), _Date, RestSharp.ParameterType.GetOrPost);
             
-            SoapMethodName = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
+            sJson = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
 
             if (funcCode != 0)
             {
-                retvalue = GetTrimmedFhirResponse(SoapMethodName, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(sJson, FUNCTIONNAME, "");
             }
 
             LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, false);
@@ -194,8 +194,8 @@ namespace HealthBook.Utility
             string retvalue = "";
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(444453431 ^ 444438527);
-            string SoapMethodName = "";
-            string xmldocslot = "";
+            string RESTUrl = "";
+            string sJson = "";
 
             // inHealthApp is fixed at 0, so the request block always runs; when no request is
             // made, retvalue stays empty and the operation name logged below stays "".
@@ -217,28 +217,28 @@ namespace HealthBook.Utility
                 client.Options.BaseUrl = new Uri(FHIRBaseURL);
                 client.Authenticator = new JwtAuthenticator(sJWTToken);
                 client.Options.MaxTimeout = 60000;
-                SoapMethodName = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985181);
+                RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985181);
 
                 RestRequest request_ = new RestRequest();
                 request_.Method = RestSharp.Method.Post;
 
-                xmldocslot = myParams.ToJson();
+                sJson = myParams.ToJson();
 
-                request_.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368983473), xmldocslot, RestSharp.ParameterType.RequestBody);
-                request_.Resource = SoapMethodName;
+                request_.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368983473), sJson, RestSharp.ParameterType.RequestBody);
+                request_.Resource = RESTUrl;
                 request_.RequestFormat = RestSharp.DataFormat.Json;
 
-                var response_ = ExecuteRequest(ref client, ref request_, SoapMethodName, FUNCTIONNAME, "", true);
+                var response_ = ExecuteRequest(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
 
                 SaveLastError(response_, false);
-                LogXMLRequestAndResponse(SoapMethodName, FUNCTIONNAME, "", client, request_, response_, true);
+                LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
 
-                xmldocslot = response_.Content;
+                sJson = response_.Content;
 
-                retvalue = GetTrimmedFhirResponse(xmldocslot, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(sJson, FUNCTIONNAME, "");
             }
 
-            LogXMLReturnedToMW(SoapMethodName, FUNCTIONNAME, "", retvalue, true);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, true);
 
             return retvalue;
         }
@@ -254,7 +254,7 @@ namespace HealthBook.Utility
             int inHealthApp = 1;
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368986643);
-            string SoapMethodName = "";
+            string sJson = "";
             string RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(787677350 ^ 787707706);
 
             List<RequestParameter> parmList = new List<RequestParameter>();
@@ -263,11 +263,11 @@ namespace HealthBook.Utility
             AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446766241), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1603215511 + 1254451697) ^ -1437270968), RestSharp.ParameterType.GetOrPost);
             AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-926044777 << 2 ^ 590790684), _Date, RestSharp.ParameterType.GetOrPost);
 
-            SoapMethodName = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
+            sJson = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
 
             if (inHealthApp != 0)
             {
-                retvalue = GetTrimmedFhirResponse(SoapMethodName, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(sJson, FUNCTIONNAME, "");
             }
 
             LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, false);
@@ -302,7 +302,7 @@ namespace HealthBook.Utility
             string retvalue = "";
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(225050064 ^ 225032236);
-            string SoapMethodName = "";
+            string sJson = "";
 
             int funcCode = 0;
 
@@ -339,10 +339,10 @@ namespace HealthBook.Utility
                 LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
 
                 FhirJsonParser parser_ = new FhirJsonParser();
-                SoapMethodName = response_.Content;
+                sJson = response_.Content;
                 // The response must parse as a FHIR Bundle; a body that is not a Bundle makes the
                 // parser throw, and nothing is logged for that call.
-                Bundle bundle_ = parser_.Parse<Bundle>(SoapMethodName);
+                Bundle bundle_ = parser_.Parse<Bundle>(sJson);
                 string sAppointmentID = "";
 
                 foreach (Bundle.EntryComponent entry in bundle_.Entry)
@@ -461,8 +461,8 @@ namespace HealthBook.Utility
                         // the parameters built above as its body.
                         requestB.AddUrlSegment(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1445420169 ^ -1445405947), btnewAppointment.BookingID);
 
-                        SoapMethodName = rs.ToJson();
-                        requestB.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446774531), SoapMethodName, RestSharp.ParameterType.RequestBody);
+                        sJson = rs.ToJson();
+                        requestB.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446774531), sJson, RestSharp.ParameterType.RequestBody);
 
                         response_ = ExecuteRequest(ref client, ref requestB, RESTUrl, FUNCTIONNAME, "", true);
 
@@ -471,8 +471,8 @@ namespace HealthBook.Utility
                         LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, requestB, response_, true);
 
                         FhirJsonParser parserb = new FhirJsonParser();
-                        SoapMethodName = response_.Content;
-                        Bundle bundleb = parserb.Parse<Bundle>(SoapMethodName);
+                        sJson = response_.Content;
+                        Bundle bundleb = parserb.Parse<Bundle>(sJson);
 
                         foreach (Bundle.EntryComponent enty in bundleb.Entry)
                         {
