@@ -89,18 +89,18 @@ namespace HealthBook.Utility
         public static string ExecuteGetCall(string sTokenPathApi) //Metodo che fa giusto la chiamata Get
         {
             string UrlSlash = @"/";
-            using var baseUrlClient2 = new RestClient();
-            baseUrlClient2.Options.BaseUrl = new Uri(GenericUtility.xHWApi);
+            using var restClient = new RestClient();
+            restClient.Options.BaseUrl = new Uri(GenericUtility.xHWApi);
 
-            var RequestClient2 = new RestRequest();
-            RequestClient2.Resource = UrlSlash;
-            RequestClient2.Method = Method.Get;
-            baseUrlClient2.Authenticator = new JwtAuthenticator(sTokenPathApi);
-            baseUrlClient2.Options.MaxTimeout = 60000;
-            RequestClient2.Resource = UrlSlash;
-            RequestClient2.RequestFormat = DataFormat.Json;
+            var requestApi = new RestRequest();
+            requestApi.Resource = UrlSlash;
+            requestApi.Method = Method.Get;
+            restClient.Authenticator = new JwtAuthenticator(sTokenPathApi);
+            restClient.Options.MaxTimeout = 60000;
+            requestApi.Resource = UrlSlash;
+            requestApi.RequestFormat = DataFormat.Json;
 
-            var responseFHIR = baseUrlClient2.Execute(RequestClient2);
+            var responseFHIR = restClient.Execute(requestApi);
             executeRestResponse(responseFHIR);
             return responseFHIR.Content;
         }
