@@ -296,7 +296,7 @@ namespace HealthBook
         public static string LegacyGetNoteByDay(string sJWTToken, string sNoteBookID, string sDate)
         {
             string strReturn = "";
-            int iPify = 1;
+            int iParseResponse = 1;
 
             string sOperationID = "";
             string strResourceGroup = "Annotation/$getdaybyday";
@@ -307,7 +307,7 @@ namespace HealthBook
             AddParameterToList(ListParameters, "end", sDate, ParameterType.GetOrPost);
 
             string strJSON = GetResponsefromWCF(sJWTToken, sOperationID, "", strResourceGroup, ListParameters);
-            if (iPify != 0)
+            if (iParseResponse != 0)
             {
                 strReturn = ExtractXMLFromJson(strJSON, sOperationID, "");
             }
@@ -379,7 +379,7 @@ namespace HealthBook
         public static string LegacyAddNoteByDay(string sJWTToken, string sNoteBookID, string sDate, string sAnnotation)
         {
             string strReturn = "";
-            int iPify = 1;
+            int iParseResponse = 1;
             string sOperationID = "";
             string strResourceGroup = "Annotation/$insert/";
 
@@ -393,7 +393,7 @@ namespace HealthBook
             // throws a JsonReaderException here, before the XML conversion.
             Newtonsoft.Json.JsonConvert.DeserializeObject(strJSONRess);
 
-            if (iPify != 0)
+            if (iParseResponse != 0)
             {
                 strReturn = ExtractXMLFromJson(strJSONRess, sOperationID, "");
             }
@@ -470,7 +470,7 @@ namespace HealthBook
         public static string LegacyDeleteNoteByDay(string sJWTToken, string sNoteBookID, string sAnnotationID)
         {
             string strReturn = "";
-            int iPify = 1;
+            int iParseResponse = 1;
 
             string sOperationID = "";
             string strResourceGroup = "Annotation/$delete/";
@@ -484,7 +484,7 @@ namespace HealthBook
             // used.
             Newtonsoft.Json.JsonConvert.DeserializeObject(strJSONRess);
 
-            if (iPify != 0)
+            if (iParseResponse != 0)
             {
                 strReturn = ExtractXMLFromJson(strJSONRess, sOperationID, "");
             }
@@ -559,7 +559,7 @@ namespace HealthBook
         public static string LegacyUpdateNoteByDay(string sJWTToken, string sNoteBookID, string sAnnotationID, string sAnnotation)
         {
             string strReturn = "";
-            int iPify = 1;
+            int iParseResponse = 1;
 
             string sOperationID = "";
             string strResourceGroup = "Annotation/$update/";
@@ -573,7 +573,7 @@ namespace HealthBook
             // object is discarded.
             Newtonsoft.Json.JsonConvert.DeserializeObject(strJSONRess);
 
-            if (iPify != 0)
+            if (iParseResponse != 0)
             {
                 strReturn = ExtractXMLFromJson(strJSONRess, sOperationID, "");
             }
