@@ -788,7 +788,7 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "ListaAmbulatori";
-            string sResource = "";
+            string sJSON = "";
 
             bool bUseRestSharp = false;
 
@@ -857,8 +857,8 @@ namespace HealthBook
 
                 // The Parameters resource is serialized as FHIR JSON and sent as the raw body,
                 // with the media type passed as the parameter name.
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sLocationResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -870,10 +870,10 @@ namespace HealthBook
 
                 FhirJsonParser parser = new FhirJsonParser();
 
-                sResource = rep.Content;
+                sJSON = rep.Content;
                 // Parsing throws if the body is not a Bundle, for example an empty body after a
                 // transport error.
-                bBundle = parser.Parse<Bundle>(sResource);
+                bBundle = parser.Parse<Bundle>(sJSON);
 
                 foreach (var bEntry in bBundle.Entry)
                 {
@@ -1157,7 +1157,7 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "ListaAgendePerMedico";
-            string sResource = "";
+            string sJSON = "";
 
             bool bUseRestSharp = false;
 
@@ -1224,8 +1224,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sScheduleResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1237,8 +1237,8 @@ namespace HealthBook
 
                 FhirJsonParser parser = new FhirJsonParser();
 
-                sResource = response.Content;
-                bBundle = parser.Parse<Bundle>(sResource);
+                sJSON = response.Content;
+                bBundle = parser.Parse<Bundle>(sJSON);
 
                 foreach (var bEntry in bBundle.Entry)
                 {
@@ -1302,7 +1302,7 @@ namespace HealthBook
             string sRet = "";
 
             string sOperation = "DettagliAgenda";
-            string sResource = "";
+            string sJSON = "";
 
             {
                 RestClient oClient = new RestClient();
@@ -1323,8 +1323,8 @@ namespace HealthBook
                 HandleResponse(response, false);
                 LogXMLRequestAndResponse(sScheduleResource, sOperation, "", oClient, oRequest, response, true);
 
-                sResource = response.Content;
-                sRet = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = response.Content;
+                sRet = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sScheduleResource, sOperation, "", sRet, true);
             }
@@ -1353,7 +1353,7 @@ namespace HealthBook
             string sRet = "";
 
             string sOperation = "PartecipantiAgenda";
-            string sResource = "";
+            string sJSON = "";
 
             // parameters
             Parameters oParams = new Parameters();
@@ -1369,8 +1369,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sScheduleResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1380,8 +1380,8 @@ namespace HealthBook
                 HandleResponse(response, false);
                 LogXMLRequestAndResponse(sScheduleResource, sOperation, "", oClient, oRequest, response, true);
 
-                sResource = response.Content;
-                sRet = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = response.Content;
+                sRet = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sScheduleResource, sOperation, "", sRet, true);
             }
@@ -1412,7 +1412,7 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "DistribuzioneAppuntamentiPerAgenda";
-            string sResource = "";
+            string sJSON = "";
 
             bool bUseRestSharp = false;
 
@@ -1489,8 +1489,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sSlotSummaryResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1500,8 +1500,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sSlotSummaryResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                sXML = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                sXML = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sSlotSummaryResource, sOperation, "", sXML, true);
             }
@@ -1587,7 +1587,7 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "DistribuzioneNotePerAgenda";
-            string sResource = "";
+            string sJSON = "";
 
             {
                 RestClient oClient = new RestClient();
@@ -1612,8 +1612,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sDailyNotesResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                sXML = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                sXML = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sDailyNotesResource, sOperation, "", sXML, true);
             }
@@ -1675,7 +1675,7 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "DistribuzioneSlotPerAgenda";
-            string sResource = "";
+            string sJSON = "";
 
             Parameters oParams = new Parameters();
             oParams.Add("start", new FhirDateTime(FirstDayOfMonth(sDate)));
@@ -1693,8 +1693,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sSlotsummaryResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1704,8 +1704,8 @@ namespace HealthBook
                 HandleResponse(response, false);
                 LogXMLRequestAndResponse(sSlotsummaryResource, sOperation, "", oClient, oRequest, response, true);
 
-                sResource = response.Content;
-                sXML = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = response.Content;
+                sXML = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sSlotsummaryResource, sOperation, "", sXML, true);
             }
@@ -1765,7 +1765,7 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "ListaSlotAgendaPerGiorno";
-            string sResource = "";
+            string sJSON = "";
 
             Parameters oParams = new Parameters();
             // Start and end are the same day, so this asks for a single day of slots.
@@ -1785,8 +1785,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sSlotSummaryResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1796,8 +1796,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sSlotSummaryResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                sXML = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                sXML = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sSlotSummaryResource, sOperation, "", sXML, true);
             }
@@ -2151,7 +2151,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "EliminaAppuntamento";
-            string sResource = "";
+            string sJSON = "";
 
             FHIRBookingBean oBooking = GetFHIRBookingFromXML(sBookingXML);
 
@@ -2178,7 +2178,7 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
+                sJSON = rep.Content;
 
                 LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
             }
@@ -2617,7 +2617,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "LeggiNotaDelGiorno";
-            string sResource = "";
+            string sJSON = "";
 
             {
                 RestClient oClient = new RestClient();
@@ -2642,8 +2642,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sSlotSummaryResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                xml = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                xml = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sSlotSummaryResource, sOperation, "", xml, true);
             }
@@ -2702,7 +2702,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "AggiungiNotaDelGiorno";
-            string sResource = "";
+            string sResponse = "";
 
             // The insert has no note id. The bean builds its own JSON for the FHIR daily notes
             // endpoint.
@@ -2727,8 +2727,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                xml = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sResponse = rep.Content;
+                xml = ConvertResponseWithXSLT(sResponse, sOperation, "");
 
                 LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
             }
@@ -2795,7 +2795,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "EliminaNotaDelGiorno";
-            string sResource = "";
+            string sJSON = "";
 
             FHIRAnnotationBean oAnnotation = new FHIRAnnotationBean(sNoteBookID, sAnnotationID, "", "");
 
@@ -2818,8 +2818,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                xml = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                xml = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
             }
@@ -2883,7 +2883,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "ModificaNotaDelGiorno";
-            string sResource = "";
+            string sResponse = "";
 
             FHIRAnnotationBean oAnnotation = new FHIRAnnotationBean(sNoteBookID, sAnnotationID, "", sAnnotation);
             string sJSON = oAnnotation.GetJSON(FHIRAnnotationBean.FHIRAnnotationOperation.Update);
@@ -2912,8 +2912,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                xml = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sResponse = rep.Content;
+                xml = ConvertResponseWithXSLT(sResponse, sOperation, "");
 
                 LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
             }
@@ -3011,7 +3011,7 @@ namespace HealthBook
             // The operation name here is the one used for log and replay file names, not this
             // method's name.
             string sOperation = "GetFHIRIDFromJWT";
-            string sResource = "";
+            string sJSON = "";
 
             Bundle? oBundle = null;
 
@@ -3041,8 +3041,8 @@ namespace HealthBook
 
             FhirJsonParser parser = new FhirJsonParser();
 
-            sResource = rep.Content;
-            oBundle = parser.Parse<Bundle>(sResource);
+            sJSON = rep.Content;
+            oBundle = parser.Parse<Bundle>(sJSON);
 
             // If several Practitioner entries come back, the last one wins. With none, the result
             // is "".
