@@ -790,7 +790,7 @@ namespace HealthBook
             string sOperation = "ListaAmbulatori";
             string sJSON = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Bundle? bBundle = null;
             XmlDocument oXML = new XmlDocument();
@@ -804,7 +804,7 @@ namespace HealthBook
             oParams.Add("practitioner-reference", new ResourceReference("Practitioner/" + sFHIRRefPractitioner));
 
             // The flag is a local constant set to false, so only the RestSharp block below runs.
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
                 FhirClient oClient = new FhirClient(FHIRBaseURL);
                 oClient.Settings.PreferredFormat = ResourceFormat.Json;
@@ -975,14 +975,14 @@ namespace HealthBook
             string sOperation = "ListaAgendePerAmbulatorio";
             string sResource = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Bundle? bBundle = null;
             XmlDocument oXML = new XmlDocument();
             XmlElement eListaAgende = oXML.CreateElement("AGENDE");
             oXML.AppendChild(eListaAgende);
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
                 FhirClient oClient = new FhirClient(FHIRBaseURL);
                 oClient.Settings.PreferredFormat = ResourceFormat.Json;
@@ -1159,7 +1159,7 @@ namespace HealthBook
             string sOperation = "ListaAgendePerMedico";
             string sJSON = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Bundle? bBundle = null;
             XmlDocument oXML = new XmlDocument();
@@ -1172,7 +1172,7 @@ namespace HealthBook
             Parameters oParams = new Parameters();
             oParams.Add("practitioner-reference", new ResourceReference("Practitioner/" + sFHIRRefPractitioner));
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
                 FhirClient oClient = new FhirClient(FHIRBaseURL);
                 oClient.Settings.PreferredFormat = ResourceFormat.Json;
@@ -1414,7 +1414,7 @@ namespace HealthBook
             string sOperation = "DistribuzioneAppuntamentiPerAgenda";
             string sJSON = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Parameters oParams = new Parameters();
             // The whole month around the given date is requested, not just the day.
@@ -1422,7 +1422,7 @@ namespace HealthBook
             oParams.Add("end", new FhirDateTime(LastDayOfMonth(sDate)));
             oParams.Add("schedule-reference", new ResourceReference("Schedule/" + sNoteBookID));
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
                 FhirClient oClient = new FhirClient(FHIRBaseURL);
 
@@ -1858,7 +1858,7 @@ namespace HealthBook
             string sOperation = "AggiungiAppuntamento";
             string json = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Bundle? oBundle;
             XmlDocument oXML = new XmlDocument();
@@ -1869,7 +1869,7 @@ namespace HealthBook
 
             FHIRBookingBean oBooking = GetFHIRBookingFromXML(sBookingXML);
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
             }
             else
@@ -2367,7 +2367,7 @@ namespace HealthBook
             string sOperation = "AggiungiAppuntamentoFuoriOrario";
             string json = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
             bool bPractitionerInForm = false;
 
             FHIRBookingBean oBooking = GetFHIRBookingFromXML(sBookingXML);
@@ -2479,7 +2479,7 @@ namespace HealthBook
             }
 
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
             }
             else
