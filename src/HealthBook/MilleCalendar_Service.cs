@@ -2164,23 +2164,23 @@ namespace HealthBook
 
                 // The cancel result XML is never filled, so the caller always gets "". Success or
                 // failure shows only through the logs and LastError.
-                string sResource2 = "Appointment/{BookingID}/$cancelByGp";
+                string sResource = "Appointment/{BookingID}/$cancelByGp";
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                oRequest.Resource = sResource2;
+                oRequest.Resource = sResource;
                 oRequest.AddUrlSegment("BookingID", oBooking.BookingID);
 
                 oRequest.RequestFormat = DataFormat.Json;
 
-                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource2, sOperation, "", true);
+                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource, sOperation, "", true);
 
                 HandleResponse(rep, false);
-                LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
+                LogXMLRequestAndResponse(sResource, sOperation, "", oClient, oRequest, rep, true);
 
                 sJSON = rep.Content;
 
-                LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
+                LogXMLReturnedToMW(sResource, sOperation, "", xml, true);
             }
 
             return xml;
@@ -2290,10 +2290,10 @@ namespace HealthBook
                 {
                     if (bEntry.Resource is Appointment)
                     {
-                        Appointment oBooking2 = (Appointment)bEntry.Resource;
+                        Appointment oAppointment = (Appointment)bEntry.Resource;
 
-                        string sID = oBooking2.Id;
-                        string sNota = oBooking2.Comment;
+                        string sID = oAppointment.Id;
+                        string sNota = oAppointment.Comment;
                         string sIDAgenda = oBooking.CalendarID;
 
                         XmlElement eElemento = oXML.CreateElement("APPUNTAMENTO");
@@ -2516,10 +2516,10 @@ namespace HealthBook
                     {
                         if (bEntry.Resource is Appointment)
                         {
-                            Appointment oBooking2 = (Appointment)bEntry.Resource;
+                            Appointment oAppointment = (Appointment)bEntry.Resource;
 
-                            string sID = oBooking2.Id;
-                            string sNote = oBooking2.Comment;
+                            string sID = oAppointment.Id;
+                            string sNote = oAppointment.Comment;
                             string sIDAgenda = oBooking.CalendarID;
 
                             XmlElement eElemento = oXML.CreateElement("APPUNTAMENTO");
@@ -2716,21 +2716,21 @@ namespace HealthBook
                 oClient.Options.MaxTimeout = 60000;
 
 
-                string sResource2 = "gp-api/DailyNotes";
-                RestRequest oRequest = new RestRequest(sResource2, Method.Post);
+                string sResource = "gp-api/DailyNotes";
+                RestRequest oRequest = new RestRequest(sResource, Method.Post);
                 oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.RequestFormat = DataFormat.Json;
 
-                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource2, sOperation, "", true);
+                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource, sOperation, "", true);
 
                 HandleResponse(rep, false);
-                LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
+                LogXMLRequestAndResponse(sResource, sOperation, "", oClient, oRequest, rep, true);
 
                 sResponse = rep.Content;
                 xml = ConvertResponseWithXSLT(sResponse, sOperation, "");
 
-                LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
+                LogXMLReturnedToMW(sResource, sOperation, "", xml, true);
             }
 
             return xml;
@@ -2805,23 +2805,23 @@ namespace HealthBook
                 oClient.Authenticator = new JwtAuthenticator(sJWTToken);
                 oClient.Options.Timeout = 60000;
 
-                string sResource2 = "gp-api/DailyNotes/{ID}";
-                RestRequest oRequest = new RestRequest(sResource2, Method.Delete);
+                string sResource = "gp-api/DailyNotes/{ID}";
+                RestRequest oRequest = new RestRequest(sResource, Method.Delete);
                 // The note id goes through the bean and its ID is used for the URL segment. The
                 // conversion is done by FHIRAnnotationBean.
                 oRequest.AddUrlSegment("ID", oAnnotation.ID.ToString());
 
                 oRequest.RequestFormat = DataFormat.Json;
 
-                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource2, sOperation, "", true);
+                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource, sOperation, "", true);
 
                 HandleResponse(rep, false);
-                LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
+                LogXMLRequestAndResponse(sResource, sOperation, "", oClient, oRequest, rep, true);
 
                 sJSON = rep.Content;
                 xml = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
-                LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
+                LogXMLReturnedToMW(sResource, sOperation, "", xml, true);
             }
 
             return xml;
@@ -2895,27 +2895,27 @@ namespace HealthBook
                 oClient.Options.MaxTimeout = 60000;
 
 
-                string sResource2 = "gp-api/DailyNotes/{ID}";
+                string sResource = "gp-api/DailyNotes/{ID}";
                 RestRequest oRequest = new RestRequest();
 
                 oRequest.Method = Method.Put;
 
-                oRequest.Resource = sResource2;
+                oRequest.Resource = sResource;
                 oRequest.AddUrlSegment("ID", oAnnotation.ID.ToString());
 
                 oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.RequestFormat = DataFormat.Json;
 
-                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource2, sOperation, "", true);
+                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource, sOperation, "", true);
 
                 HandleResponse(rep, false);
-                LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
+                LogXMLRequestAndResponse(sResource, sOperation, "", oClient, oRequest, rep, true);
 
                 sResponse = rep.Content;
                 xml = ConvertResponseWithXSLT(sResponse, sOperation, "");
 
-                LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
+                LogXMLReturnedToMW(sResource, sOperation, "", xml, true);
             }
 
             return xml;
