@@ -78,10 +78,7 @@ namespace HealthBook
         public static string FirstDayOfMonth(this string sDate)
         {
             DateTime dDate = DateTime.ParseExact(sDate, "yyyy-MM-dd", CultureInfo.InvariantCulture);
-            DateTime firstOfMonth = FirstDayOfMonth(dDate);
-
-            string sRet = firstOfMonth.ToString("yyyy-MM-dd");
-            return sRet;
+            return FirstDayOfMonth(dDate).ToString("yyyy-MM-dd");
         }
         /// <summary>
         /// Returns the month's last day with leap years handled, for example 29 for February of a
@@ -90,10 +87,7 @@ namespace HealthBook
         public static string LastDayOfMonth(this string sDate)
         {
             DateTime dDate = DateTime.ParseExact(sDate, "yyyy-MM-dd", CultureInfo.InvariantCulture);
-            DateTime firstOfMonth = LastDayOfMonth(dDate);
-
-            string sRet = firstOfMonth.ToString("yyyy-MM-dd");
-            return sRet;
+            return LastDayOfMonth(dDate).ToString("yyyy-MM-dd");
         }
 
         /// <summary>
@@ -163,9 +157,7 @@ namespace HealthBook
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(sXML);
-            string sRet = JsonConvert.SerializeXmlNode(doc, Newtonsoft.Json.Formatting.None, true);
-
-            return sRet;
+            return JsonConvert.SerializeXmlNode(doc, Newtonsoft.Json.Formatting.None, true);
         }
 
         /// <summary>
@@ -358,9 +350,7 @@ namespace HealthBook
             sbJSON.AppendLine("}");
             sbJSON.AppendLine("}");
 
-            string sJSONRet = sbJSON.ToString();
-
-            return sJSONRet;
+            return sbJSON.ToString();
         }
 
         private static string ConvertJSONToXML(string sJSON, string sOperation, string sOptionalPostFix, string sResource)
@@ -443,8 +433,7 @@ namespace HealthBook
         private static string MakeGetRequest(string sJWTToken, string sOperation, string sOptionalPostFix, string sResource, List<MParameter> aParams)
         {
             RestClient client = new RestClient();
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest();
             request.Method = Method.Get;
@@ -483,8 +472,7 @@ namespace HealthBook
         {
             RestClient client = new RestClient();
 
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest();
             request.Method = Method.Get;
@@ -522,8 +510,7 @@ namespace HealthBook
 
             RestClient client = new RestClient();
 
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest();
             request.Method = Method.Post;
@@ -574,8 +561,7 @@ namespace HealthBook
 
             RestClient client = new RestClient();
 
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest();
             request.Method = Method.Put;
@@ -616,8 +602,7 @@ namespace HealthBook
         {
             RestClient client = new RestClient();
 
-            string toSpecifiedServiceAddress = BaseURL;
-            client.Options.BaseUrl = new Uri(toSpecifiedServiceAddress);
+            client.Options.BaseUrl = new Uri(BaseURL);
 
             var request = new RestRequest(sResource, Method.Delete);
 
@@ -732,9 +717,7 @@ namespace HealthBook
         /// </summary>
         private static string MakeFHIROperationRequest(string sJWTToken, string sOperation, string sResource, params string[] aParams)
         {
-            string sRet = "";
-
-            return sRet;
+            return "";
         }
 
         /// <summary>
@@ -779,7 +762,6 @@ namespace HealthBook
 
         public static string GetLastError()
         {
-            string sRet = LastError;
             return LastError;
         }
 
@@ -806,9 +788,9 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "ListaAmbulatori";
-            string sResource = "";
+            string sJSON = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Bundle? bBundle = null;
             XmlDocument oXML = new XmlDocument();
@@ -822,7 +804,7 @@ namespace HealthBook
             oParams.Add("practitioner-reference", new ResourceReference("Practitioner/" + sFHIRRefPractitioner));
 
             // The flag is a local constant set to false, so only the RestSharp block below runs.
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
                 FhirClient oClient = new FhirClient(FHIRBaseURL);
                 oClient.Settings.PreferredFormat = ResourceFormat.Json;
@@ -875,8 +857,8 @@ namespace HealthBook
 
                 // The Parameters resource is serialized as FHIR JSON and sent as the raw body,
                 // with the media type passed as the parameter name.
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sLocationResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -888,10 +870,10 @@ namespace HealthBook
 
                 FhirJsonParser parser = new FhirJsonParser();
 
-                sResource = rep.Content;
+                sJSON = rep.Content;
                 // Parsing throws if the body is not a Bundle, for example an empty body after a
                 // transport error.
-                bBundle = parser.Parse<Bundle>(sResource);
+                bBundle = parser.Parse<Bundle>(sJSON);
 
                 foreach (var bEntry in bBundle.Entry)
                 {
@@ -993,14 +975,14 @@ namespace HealthBook
             string sOperation = "ListaAgendePerAmbulatorio";
             string sResource = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Bundle? bBundle = null;
             XmlDocument oXML = new XmlDocument();
             XmlElement eListaAgende = oXML.CreateElement("AGENDE");
             oXML.AppendChild(eListaAgende);
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
                 FhirClient oClient = new FhirClient(FHIRBaseURL);
                 oClient.Settings.PreferredFormat = ResourceFormat.Json;
@@ -1175,9 +1157,9 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "ListaAgendePerMedico";
-            string sResource = "";
+            string sJSON = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Bundle? bBundle = null;
             XmlDocument oXML = new XmlDocument();
@@ -1190,7 +1172,7 @@ namespace HealthBook
             Parameters oParams = new Parameters();
             oParams.Add("practitioner-reference", new ResourceReference("Practitioner/" + sFHIRRefPractitioner));
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
                 FhirClient oClient = new FhirClient(FHIRBaseURL);
                 oClient.Settings.PreferredFormat = ResourceFormat.Json;
@@ -1242,8 +1224,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sScheduleResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1255,8 +1237,8 @@ namespace HealthBook
 
                 FhirJsonParser parser = new FhirJsonParser();
 
-                sResource = response.Content;
-                bBundle = parser.Parse<Bundle>(sResource);
+                sJSON = response.Content;
+                bBundle = parser.Parse<Bundle>(sJSON);
 
                 foreach (var bEntry in bBundle.Entry)
                 {
@@ -1320,7 +1302,7 @@ namespace HealthBook
             string sRet = "";
 
             string sOperation = "DettagliAgenda";
-            string sResource = "";
+            string sJSON = "";
 
             {
                 RestClient oClient = new RestClient();
@@ -1341,8 +1323,8 @@ namespace HealthBook
                 HandleResponse(response, false);
                 LogXMLRequestAndResponse(sScheduleResource, sOperation, "", oClient, oRequest, response, true);
 
-                sResource = response.Content;
-                sRet = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = response.Content;
+                sRet = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sScheduleResource, sOperation, "", sRet, true);
             }
@@ -1371,7 +1353,7 @@ namespace HealthBook
             string sRet = "";
 
             string sOperation = "PartecipantiAgenda";
-            string sResource = "";
+            string sJSON = "";
 
             // parameters
             Parameters oParams = new Parameters();
@@ -1387,8 +1369,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sScheduleResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1398,8 +1380,8 @@ namespace HealthBook
                 HandleResponse(response, false);
                 LogXMLRequestAndResponse(sScheduleResource, sOperation, "", oClient, oRequest, response, true);
 
-                sResource = response.Content;
-                sRet = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = response.Content;
+                sRet = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sScheduleResource, sOperation, "", sRet, true);
             }
@@ -1430,9 +1412,9 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "DistribuzioneAppuntamentiPerAgenda";
-            string sResource = "";
+            string sJSON = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Parameters oParams = new Parameters();
             // The whole month around the given date is requested, not just the day.
@@ -1440,7 +1422,7 @@ namespace HealthBook
             oParams.Add("end", new FhirDateTime(LastDayOfMonth(sDate)));
             oParams.Add("schedule-reference", new ResourceReference("Schedule/" + sNoteBookID));
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
                 FhirClient oClient = new FhirClient(FHIRBaseURL);
 
@@ -1507,8 +1489,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sSlotSummaryResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1518,8 +1500,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sSlotSummaryResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                sXML = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                sXML = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sSlotSummaryResource, sOperation, "", sXML, true);
             }
@@ -1605,7 +1587,7 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "DistribuzioneNotePerAgenda";
-            string sResource = "";
+            string sJSON = "";
 
             {
                 RestClient oClient = new RestClient();
@@ -1630,8 +1612,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sDailyNotesResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                sXML = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                sXML = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sDailyNotesResource, sOperation, "", sXML, true);
             }
@@ -1693,7 +1675,7 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "DistribuzioneSlotPerAgenda";
-            string sResource = "";
+            string sJSON = "";
 
             Parameters oParams = new Parameters();
             oParams.Add("start", new FhirDateTime(FirstDayOfMonth(sDate)));
@@ -1711,8 +1693,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sSlotsummaryResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1722,8 +1704,8 @@ namespace HealthBook
                 HandleResponse(response, false);
                 LogXMLRequestAndResponse(sSlotsummaryResource, sOperation, "", oClient, oRequest, response, true);
 
-                sResource = response.Content;
-                sXML = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = response.Content;
+                sXML = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sSlotsummaryResource, sOperation, "", sXML, true);
             }
@@ -1783,7 +1765,7 @@ namespace HealthBook
             string sXML = "";
 
             string sOperation = "ListaSlotAgendaPerGiorno";
-            string sResource = "";
+            string sJSON = "";
 
             Parameters oParams = new Parameters();
             // Start and end are the same day, so this asks for a single day of slots.
@@ -1803,8 +1785,8 @@ namespace HealthBook
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                sResource = oParams.ToJson();
-                oRequest.AddParameter("application/json", sResource, ParameterType.RequestBody);
+                sJSON = oParams.ToJson();
+                oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.Resource = sSlotSummaryResource;
                 oRequest.RequestFormat = DataFormat.Json;
@@ -1814,8 +1796,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sSlotSummaryResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                sXML = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                sXML = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sSlotSummaryResource, sOperation, "", sXML, true);
             }
@@ -1876,7 +1858,7 @@ namespace HealthBook
             string sOperation = "AggiungiAppuntamento";
             string json = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
 
             Bundle? oBundle;
             XmlDocument oXML = new XmlDocument();
@@ -1887,7 +1869,7 @@ namespace HealthBook
 
             FHIRBookingBean oBooking = GetFHIRBookingFromXML(sBookingXML);
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
             }
             else
@@ -2144,9 +2126,7 @@ namespace HealthBook
 
             // The XML text is passed where JSON is expected, and AggiungiAppuntamento is not one
             // of the operations MakePostRequest sends, so the input comes back unchanged.
-            string json = MakePostRequest(sJWTToken, sOperation, "", resource, sXML);
-
-            return json;
+            return MakePostRequest(sJWTToken, sOperation, "", resource, sXML);
         }
 
         public static string EliminaAppuntamento(string sJWTToken, string sNoteBookID, string sBookingXML)
@@ -2171,7 +2151,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "EliminaAppuntamento";
-            string sResource = "";
+            string sJSON = "";
 
             FHIRBookingBean oBooking = GetFHIRBookingFromXML(sBookingXML);
 
@@ -2184,23 +2164,23 @@ namespace HealthBook
 
                 // The cancel result XML is never filled, so the caller always gets "". Success or
                 // failure shows only through the logs and LastError.
-                string sResource2 = "Appointment/{BookingID}/$cancelByGp";
+                string sResource = "Appointment/{BookingID}/$cancelByGp";
                 RestRequest oRequest = new RestRequest();
                 oRequest.Method = Method.Post;
 
-                oRequest.Resource = sResource2;
+                oRequest.Resource = sResource;
                 oRequest.AddUrlSegment("BookingID", oBooking.BookingID);
 
                 oRequest.RequestFormat = DataFormat.Json;
 
-                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource2, sOperation, "", true);
+                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource, sOperation, "", true);
 
                 HandleResponse(rep, false);
-                LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
+                LogXMLRequestAndResponse(sResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
+                sJSON = rep.Content;
 
-                LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
+                LogXMLReturnedToMW(sResource, sOperation, "", xml, true);
             }
 
             return xml;
@@ -2310,10 +2290,10 @@ namespace HealthBook
                 {
                     if (bEntry.Resource is Appointment)
                     {
-                        Appointment oBooking2 = (Appointment)bEntry.Resource;
+                        Appointment oAppointment = (Appointment)bEntry.Resource;
 
-                        string sID = oBooking2.Id;
-                        string sNota = oBooking2.Comment;
+                        string sID = oAppointment.Id;
+                        string sNota = oAppointment.Comment;
                         string sIDAgenda = oBooking.CalendarID;
 
                         XmlElement eElemento = oXML.CreateElement("APPUNTAMENTO");
@@ -2387,7 +2367,7 @@ namespace HealthBook
             string sOperation = "AggiungiAppuntamentoFuoriOrario";
             string json = "";
 
-            bool bUseRestSharp = false;
+            bool bUseFhirClient = false;
             bool bPractitionerInForm = false;
 
             FHIRBookingBean oBooking = GetFHIRBookingFromXML(sBookingXML);
@@ -2499,7 +2479,7 @@ namespace HealthBook
             }
 
 
-            if (bUseRestSharp == true)
+            if (bUseFhirClient == true)
             {
             }
             else
@@ -2536,10 +2516,10 @@ namespace HealthBook
                     {
                         if (bEntry.Resource is Appointment)
                         {
-                            Appointment oBooking2 = (Appointment)bEntry.Resource;
+                            Appointment oAppointment = (Appointment)bEntry.Resource;
 
-                            string sID = oBooking2.Id;
-                            string sNote = oBooking2.Comment;
+                            string sID = oAppointment.Id;
+                            string sNote = oAppointment.Comment;
                             string sIDAgenda = oBooking.CalendarID;
 
                             XmlElement eElemento = oXML.CreateElement("APPUNTAMENTO");
@@ -2637,7 +2617,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "LeggiNotaDelGiorno";
-            string sResource = "";
+            string sJSON = "";
 
             {
                 RestClient oClient = new RestClient();
@@ -2662,8 +2642,8 @@ namespace HealthBook
                 HandleResponse(rep, false);
                 LogXMLRequestAndResponse(sSlotSummaryResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                xml = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                xml = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
                 LogXMLReturnedToMW(sSlotSummaryResource, sOperation, "", xml, true);
             }
@@ -2722,7 +2702,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "AggiungiNotaDelGiorno";
-            string sResource = "";
+            string sResponse = "";
 
             // The insert has no note id. The bean builds its own JSON for the FHIR daily notes
             // endpoint.
@@ -2736,21 +2716,21 @@ namespace HealthBook
                 oClient.Options.MaxTimeout = 60000;
 
 
-                string sResource2 = "gp-api/DailyNotes";
-                RestRequest oRequest = new RestRequest(sResource2, Method.Post);
+                string sResource = "gp-api/DailyNotes";
+                RestRequest oRequest = new RestRequest(sResource, Method.Post);
                 oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.RequestFormat = DataFormat.Json;
 
-                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource2, sOperation, "", true);
+                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource, sOperation, "", true);
 
                 HandleResponse(rep, false);
-                LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
+                LogXMLRequestAndResponse(sResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                xml = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sResponse = rep.Content;
+                xml = ConvertResponseWithXSLT(sResponse, sOperation, "");
 
-                LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
+                LogXMLReturnedToMW(sResource, sOperation, "", xml, true);
             }
 
             return xml;
@@ -2815,7 +2795,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "EliminaNotaDelGiorno";
-            string sResource = "";
+            string sJSON = "";
 
             FHIRAnnotationBean oAnnotation = new FHIRAnnotationBean(sNoteBookID, sAnnotationID, "", "");
 
@@ -2825,23 +2805,23 @@ namespace HealthBook
                 oClient.Authenticator = new JwtAuthenticator(sJWTToken);
                 oClient.Options.Timeout = 60000;
 
-                string sResource2 = "gp-api/DailyNotes/{ID}";
-                RestRequest oRequest = new RestRequest(sResource2, Method.Delete);
+                string sResource = "gp-api/DailyNotes/{ID}";
+                RestRequest oRequest = new RestRequest(sResource, Method.Delete);
                 // The note id goes through the bean and its ID is used for the URL segment. The
                 // conversion is done by FHIRAnnotationBean.
                 oRequest.AddUrlSegment("ID", oAnnotation.ID.ToString());
 
                 oRequest.RequestFormat = DataFormat.Json;
 
-                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource2, sOperation, "", true);
+                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource, sOperation, "", true);
 
                 HandleResponse(rep, false);
-                LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
+                LogXMLRequestAndResponse(sResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                xml = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sJSON = rep.Content;
+                xml = ConvertResponseWithXSLT(sJSON, sOperation, "");
 
-                LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
+                LogXMLReturnedToMW(sResource, sOperation, "", xml, true);
             }
 
             return xml;
@@ -2903,7 +2883,7 @@ namespace HealthBook
             string xml = "";
 
             string sOperation = "ModificaNotaDelGiorno";
-            string sResource = "";
+            string sResponse = "";
 
             FHIRAnnotationBean oAnnotation = new FHIRAnnotationBean(sNoteBookID, sAnnotationID, "", sAnnotation);
             string sJSON = oAnnotation.GetJSON(FHIRAnnotationBean.FHIRAnnotationOperation.Update);
@@ -2915,27 +2895,27 @@ namespace HealthBook
                 oClient.Options.MaxTimeout = 60000;
 
 
-                string sResource2 = "gp-api/DailyNotes/{ID}";
+                string sResource = "gp-api/DailyNotes/{ID}";
                 RestRequest oRequest = new RestRequest();
 
                 oRequest.Method = Method.Put;
 
-                oRequest.Resource = sResource2;
+                oRequest.Resource = sResource;
                 oRequest.AddUrlSegment("ID", oAnnotation.ID.ToString());
 
                 oRequest.AddParameter("application/json", sJSON, ParameterType.RequestBody);
 
                 oRequest.RequestFormat = DataFormat.Json;
 
-                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource2, sOperation, "", true);
+                RestResponse rep = ExecuteRequest(ref oClient, ref oRequest, sResource, sOperation, "", true);
 
                 HandleResponse(rep, false);
-                LogXMLRequestAndResponse(sResource2, sOperation, "", oClient, oRequest, rep, true);
+                LogXMLRequestAndResponse(sResource, sOperation, "", oClient, oRequest, rep, true);
 
-                sResource = rep.Content;
-                xml = ConvertResponseWithXSLT(sResource, sOperation, "");
+                sResponse = rep.Content;
+                xml = ConvertResponseWithXSLT(sResponse, sOperation, "");
 
-                LogXMLReturnedToMW(sResource2, sOperation, "", xml, true);
+                LogXMLReturnedToMW(sResource, sOperation, "", xml, true);
             }
 
             return xml;
@@ -3031,7 +3011,7 @@ namespace HealthBook
             // The operation name here is the one used for log and replay file names, not this
             // method's name.
             string sOperation = "GetFHIRIDFromJWT";
-            string sResource = "";
+            string sJSON = "";
 
             Bundle? oBundle = null;
 
@@ -3061,8 +3041,8 @@ namespace HealthBook
 
             FhirJsonParser parser = new FhirJsonParser();
 
-            sResource = rep.Content;
-            oBundle = parser.Parse<Bundle>(sResource);
+            sJSON = rep.Content;
+            oBundle = parser.Parse<Bundle>(sJSON);
 
             // If several Practitioner entries come back, the last one wins. With none, the result
             // is "".
@@ -3102,9 +3082,7 @@ namespace HealthBook
                 sFiscalCode = oToken.Claims?.FirstOrDefault(c => c.Type.Equals("extension_CodiceFiscale"))?.Value;
             }
 
-            string sRet = GetFHIRIDFromFiscalCode(sFiscalCode, sJWTToken);
-
-            return sRet;
+            return GetFHIRIDFromFiscalCode(sFiscalCode, sJWTToken);
         }
 
         public static string ListaAppuntamentiPerAgenda(string sJWTToken, string sNoteBookID, string sDate)
@@ -3162,9 +3140,7 @@ namespace HealthBook
             RestResponse response = client.Execute(request);
             HandleResponse(response, false);
 
-            string json = response.Content;
-
-            return json;
+            return response.Content;
         }
 
         public static string ListaAgendePerAmbulatorio_old(string sJWTToken, string sSurgeryID, string sDate = "")
@@ -3250,9 +3226,7 @@ namespace HealthBook
             RestResponse response = client.Execute(request);
             HandleResponse(response, false);
 
-            string json = response.Content;
-
-            return json;
+            return response.Content;
         }
     }
 }

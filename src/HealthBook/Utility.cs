@@ -141,7 +141,7 @@ namespace HealthBook
             {
                 RestClient objclient = new RestClient();
 
-                objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+                objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
                 objclient.Authenticator = new JwtAuthenticator(sJWTToken);
                 objclient.Options.MaxTimeout = 60000;
                 RestRequest objRequest = new RestRequest();
@@ -219,7 +219,7 @@ namespace HealthBook
 
             RestClient objclient = new RestClient();
 
-            objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+            objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
             objclient.Authenticator = new JwtAuthenticator(sJWTToken);
             objclient.Options.MaxTimeout = 60000;
             String sResource = "Appointment/{idappointment}/$hb-appointment-create-link";
@@ -264,7 +264,7 @@ namespace HealthBook
 
             RestClient objclient = new RestClient();
 
-            objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+            objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
             objclient.Authenticator = new JwtAuthenticator(sJWTToken);
             objclient.Options.MaxTimeout = 60000;
             // The notebook id is placed directly into the path, so it must not contain '/' or
@@ -296,7 +296,7 @@ namespace HealthBook
         public static string LegacyGetNoteByDay(string sJWTToken, string sNoteBookID, string sDate)
         {
             string strReturn = "";
-            int iPify = 1;
+            int iParseResponse = 1;
 
             string sOperationID = "";
             string strResourceGroup = "Annotation/$getdaybyday";
@@ -307,7 +307,7 @@ namespace HealthBook
             AddParameterToList(ListParameters, "end", sDate, ParameterType.GetOrPost);
 
             string strJSON = GetResponsefromWCF(sJWTToken, sOperationID, "", strResourceGroup, ListParameters);
-            if (iPify != 0)
+            if (iParseResponse != 0)
             {
                 strReturn = ExtractXMLFromJson(strJSON, sOperationID, "");
             }
@@ -352,7 +352,7 @@ namespace HealthBook
             {
                 RestClient objclient = new RestClient();
 
-                objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+                objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
                 objclient.Authenticator = new JwtAuthenticator(sJWTToken);
                 objclient.Options.MaxTimeout = 60000;
                 String sResource = "Annotation";
@@ -379,7 +379,7 @@ namespace HealthBook
         public static string LegacyAddNoteByDay(string sJWTToken, string sNoteBookID, string sDate, string sAnnotation)
         {
             string strReturn = "";
-            int iPify = 1;
+            int iParseResponse = 1;
             string sOperationID = "";
             string strResourceGroup = "Annotation/$insert/";
 
@@ -393,7 +393,7 @@ namespace HealthBook
             // throws a JsonReaderException here, before the XML conversion.
             Newtonsoft.Json.JsonConvert.DeserializeObject(strJSONRess);
 
-            if (iPify != 0)
+            if (iParseResponse != 0)
             {
                 strReturn = ExtractXMLFromJson(strJSONRess, sOperationID, "");
             }
@@ -443,7 +443,7 @@ namespace HealthBook
 
                 RestClient objclient = new RestClient();
 
-                objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+                objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
                 objclient.Authenticator = new JwtAuthenticator(sJWTToken);
                 objclient.Options.Timeout = 60000;
                 String sResource = "Annotation/{id}";
@@ -470,7 +470,7 @@ namespace HealthBook
         public static string LegacyDeleteNoteByDay(string sJWTToken, string sNoteBookID, string sAnnotationID)
         {
             string strReturn = "";
-            int iPify = 1;
+            int iParseResponse = 1;
 
             string sOperationID = "";
             string strResourceGroup = "Annotation/$delete/";
@@ -484,7 +484,7 @@ namespace HealthBook
             // used.
             Newtonsoft.Json.JsonConvert.DeserializeObject(strJSONRess);
 
-            if (iPify != 0)
+            if (iParseResponse != 0)
             {
                 strReturn = ExtractXMLFromJson(strJSONRess, sOperationID, "");
             }
@@ -531,7 +531,7 @@ namespace HealthBook
             {
                 RestClient objclient = new RestClient();
 
-                objclient.Options.BaseUrl = new Uri(xHwbMvICfB);
+                objclient.Options.BaseUrl = new Uri(FHIRBaseURL);
                 objclient.Authenticator = new JwtAuthenticator(sJWTToken);
                 objclient.Options.MaxTimeout = 60000;
                 String sResource = "Annotation/{id}";
@@ -559,7 +559,7 @@ namespace HealthBook
         public static string LegacyUpdateNoteByDay(string sJWTToken, string sNoteBookID, string sAnnotationID, string sAnnotation)
         {
             string strReturn = "";
-            int iPify = 1;
+            int iParseResponse = 1;
 
             string sOperationID = "";
             string strResourceGroup = "Annotation/$update/";
@@ -573,7 +573,7 @@ namespace HealthBook
             // object is discarded.
             Newtonsoft.Json.JsonConvert.DeserializeObject(strJSONRess);
 
-            if (iPify != 0)
+            if (iParseResponse != 0)
             {
                 strReturn = ExtractXMLFromJson(strJSONRess, sOperationID, "");
             }

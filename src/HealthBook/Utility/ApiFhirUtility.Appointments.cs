@@ -7,9 +7,9 @@ using Hl7.Fhir.Model;
 using Hl7.Fhir.Serialization;
 using Newtonsoft.Json;
 
-namespace H4bvmxP7AChNUu0vdyF
+namespace HealthBook.Utility
 {
-    internal static partial class o8DZi5PfEK5R75o0INc
+    internal static partial class ApiFhirUtility
     {
         /// <summary>
         /// Reads one member by name from an object whose type is known only at run time, such as
@@ -20,11 +20,11 @@ namespace H4bvmxP7AChNUu0vdyF
             // Builds a late-bound member read through the C# runtime binder, the same lookup a
             // dynamic member access performs; reading a member that is absent from the object
             // throws at run time.
-            CallSite<Func<CallSite, object, object>> site = CallSite<Func<CallSite, object, object>>.Create(Binder.GetMember(CSharpBinderFlags.None, sMemberName, typeof(o8DZi5PfEK5R75o0INc), new[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+            CallSite<Func<CallSite, object, object>> site = CallSite<Func<CallSite, object, object>>.Create(Binder.GetMember(CSharpBinderFlags.None, sMemberName, typeof(ApiFhirUtility), new[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
             return site.Target(site, oTarget);
         }
 
-        public static String od1bZH5keV(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String AggiungiAppuntamentoLegacy(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             bool bParseResponse = true;
@@ -32,9 +32,9 @@ namespace H4bvmxP7AChNUu0vdyF
             String sResponse = "";
             String sMethodSuffix = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1979784921 ^ -1979803123);
             String sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1445420169 ^ -1445406645);
-            HealthBook.BookingBean booking = hAaP6yhARc(sBookingXML);
+            HealthBook.BookingBean booking = GetBookingFromXML(sBookingXML);
             String sBody = booking.GetJSON(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1555051383 + 367047431) ^ 1922080084));
-            sResponse = oeVP1CnpqT(sJWTToken, sMethodName + sMethodSuffix, "", sResource, sBody);
+            sResponse = executeRestPost(sJWTToken, sMethodName + sMethodSuffix, "", sResource, sBody);
             // A response that is not valid JSON throws here, before any logging, so the caller
             // receives the exception rather than an empty result.
             object oResult = JsonConvert.DeserializeObject(sResponse);
@@ -51,7 +51,7 @@ namespace H4bvmxP7AChNUu0vdyF
                 sMethodSuffix = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-913930111 ^ -913902607);
                 sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-579460916 >> 6 ^ -9067769);
                 sBody = booking.GetJSON(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(961983904 ^ 961990352));
-                sResponse = Pl5PcffsXV(sJWTToken, sMethodName + sMethodSuffix, "", sResource, sBody);
+                sResponse = executeRestPut(sJWTToken, sMethodName + sMethodSuffix, "", sResource, sBody);
                 // The parsed value is discarded; the call only makes malformed JSON throw before
                 // the response is converted into the result text.
                 JsonConvert.DeserializeObject(sResponse);
@@ -59,10 +59,10 @@ namespace H4bvmxP7AChNUu0vdyF
                 // once the second request has been sent.
                 if (bParseResponse)
                 {
-                    sRet = d1cPCA7Bmx(sResponse, sMethodName, "");
+                    sRet = GetTrimmedFhirResponse(sResponse, sMethodName, "");
                 }
             }
-            JBKPoTVB8K(sResource, sMethodName, "", sRet, true);
+            LogXMLReturnedToMW(sResource, sMethodName, "", sRet, true);
             return sRet;
         }
 
@@ -71,30 +71,30 @@ namespace H4bvmxP7AChNUu0vdyF
             String sRet = "";
 
             // Chooses between the FHIR path and the older JSON path on every call, using the flag
-            // checked by LfgPq9Qy3V.
-            if (LfgPq9Qy3V(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-1846627387 + -280475747) ^ -2127119030)))
+            // checked by IsFHIRMethod.
+            if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-1846627387 + -280475747) ^ -2127119030)))
             {
-                sRet = EQdbjL2fqj(sJWTToken, sNoteBookID, sBookingXML);
+                sRet = EliminaAppuntamentoFhir(sJWTToken, sNoteBookID, sBookingXML);
             }
             else
             {
-                sRet = fbvbOKOAdB(sJWTToken, sNoteBookID, sBookingXML);
+                sRet = EliminaAppuntamentoLegacy(sJWTToken, sNoteBookID, sBookingXML);
             }
 
             return sRet;
         }
 
-        public static String EQdbjL2fqj(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String EliminaAppuntamentoFhir(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-379620905 ^ -379635713);
             int iErr = 0;
-            HealthBook.FHIRBookingBean booking = YEuPH6Xicl(sBookingXML);
+            HealthBook.FHIRBookingBean booking = GetFHIRBookingFromXML(sBookingXML);
             // iErr is never changed after it is set to zero, so this block always runs.
             if (iErr == 0)
             {
                 RestClient client = new RestClient();
-                client.Options.BaseUrl = new Uri(xHwbMvICfB);
+                client.Options.BaseUrl = new Uri(FHIRBaseURL);
                 client.Authenticator = new RestSharp.Authenticators.JwtAuthenticator(sJWTToken);
                 // Timeout in milliseconds, 60000 being one minute; the FHIR paths set it on each
                 // new client.
@@ -109,61 +109,61 @@ namespace H4bvmxP7AChNUu0vdyF
                 // No body format is set and no body is added, so the operation is identified only
                 // by the resource path and the ID.
                 request.RequestFormat = RestSharp.DataFormat.None;
-                RestSharp.RestResponse response = LWYPuuvKor(ref client, ref request, sResource, sMethodName, "", true);
-                ikVbdsZ5S4(response, false);
-                XA0PaGhJjS(sResource, sMethodName, "", client, request, response, true);
+                RestSharp.RestResponse response = ExecuteRequest(ref client, ref request, sResource, sMethodName, "", true);
+                SaveLastError(response, false);
+                LogXMLRequestAndResponse(sResource, sMethodName, "", client, request, response, true);
                 client.Dispose();
-                JBKPoTVB8K(sResource, sMethodName, "", sRet, true);
+                LogXMLReturnedToMW(sResource, sMethodName, "", sRet, true);
             }
             // Always returns an empty string; the outcome of the request is visible only through
             // the calls made on the response.
             return sRet;
         }
 
-        public static String fbvbOKOAdB(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String EliminaAppuntamentoLegacy(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             int iParseResponse = 1;
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(868243143 >> 4 ^ 54281028);
             String sResponse = "";
-            HealthBook.BookingBean booking = hAaP6yhARc(sBookingXML);
+            HealthBook.BookingBean booking = GetBookingFromXML(sBookingXML);
             String sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1739051504 >> 6 ^ 27190453);
             String sBody = booking.GetJSON(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(802402955 ^ -1942282306 ^ -1545023211));
-            sResponse = ETRPh89Aww(sJWTToken, sMethodName, "", sResource, sBody);
+            sResponse = executeRestDelete(sJWTToken, sMethodName, "", sResource, sBody);
             // Result discarded; it serves only to throw on a response that is not JSON.
             JsonConvert.DeserializeObject(sResponse);
             // iParseResponse stays at 1, so this branch always runs.
             if (iParseResponse != 0)
             {
-                sRet = d1cPCA7Bmx(sResponse, sMethodName, "");
+                sRet = GetTrimmedFhirResponse(sResponse, sMethodName, "");
             }
 
-            JBKPoTVB8K(sResource, sMethodName, "", sRet, false);
+            LogXMLReturnedToMW(sResource, sMethodName, "", sRet, false);
             return sRet;
         }
 
         public static String ModificaAppuntamento(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
-            if (LfgPq9Qy3V(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(795520579 >> 2 ^ 198897090)))
+            if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(795520579 >> 2 ^ 198897090)))
             {
-                sRet = q6DbR69d6d(sJWTToken, sNoteBookID, sBookingXML);
+                sRet = ModificaAppuntamentoFhir(sJWTToken, sNoteBookID, sBookingXML);
             }
             else
             {
-                sRet = jsCbN3nYSr(sJWTToken, sNoteBookID, sBookingXML);
+                sRet = ModificaAppuntamentoLegacy(sJWTToken, sNoteBookID, sBookingXML);
             }
 
             return sRet;
         }
 
-        public static String q6DbR69d6d(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String ModificaAppuntamentoFhir(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(802402955 ^ -1942282306 ^ -1545016473);
             String sJson = "";
             int iErr = 0;
-            HealthBook.FHIRBookingBean booking = YEuPH6Xicl(sBookingXML);
+            HealthBook.FHIRBookingBean booking = GetFHIRBookingFromXML(sBookingXML);
             XmlDocument xmlDoc = new XmlDocument();
             XmlElement xmlRoot = xmlDoc.CreateElement(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1401700419 ^ 1401700663));
             xmlDoc.AppendChild(xmlRoot);
@@ -172,7 +172,7 @@ namespace H4bvmxP7AChNUu0vdyF
                 Hl7.Fhir.Model.Parameters parameters = new Hl7.Fhir.Model.Parameters();
                 parameters.Add(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(868243143 >> 4 ^ 54296540), new FhirString(booking.Note));
                 RestClient client = new RestClient();
-                client.Options.BaseUrl = new Uri(xHwbMvICfB);
+                client.Options.BaseUrl = new Uri(FHIRBaseURL);
                 client.Authenticator = new RestSharp.Authenticators.JwtAuthenticator(sJWTToken);
                 client.Options.MaxTimeout = 60000;
                 String sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(917457104 ^ 228792226 ^ 990651202);
@@ -185,9 +185,9 @@ namespace H4bvmxP7AChNUu0vdyF
                 // body.
                 sJson = parameters.ToJson();
                 request.AddParameter(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-926044777 << 2 ^ 590798902), sJson, RestSharp.ParameterType.RequestBody, true);
-                RestSharp.RestResponse response = LWYPuuvKor(ref client, ref request, sResource, sMethodName, "", true);
-                ikVbdsZ5S4(response, false);
-                XA0PaGhJjS(sResource, sMethodName, "", client, request, response, true);
+                RestSharp.RestResponse response = ExecuteRequest(ref client, ref request, sResource, sMethodName, "", true);
+                SaveLastError(response, false);
+                LogXMLRequestAndResponse(sResource, sMethodName, "", client, request, response, true);
                 client.Dispose();
                 FhirJsonParser parser = new FhirJsonParser();
                 sJson = response.Content;
@@ -216,29 +216,29 @@ namespace H4bvmxP7AChNUu0vdyF
                 // Serializes the root and every appended appointment element as one XML string,
                 // without an XML declaration.
                 sRet = xmlDoc.InnerXml;
-                JBKPoTVB8K(sResource, sMethodName, "", sRet, true);
+                LogXMLReturnedToMW(sResource, sMethodName, "", sRet, true);
             }
             return sRet;
         }
 
-        public static String jsCbN3nYSr(String sJWTToken, String sNoteBookID, String sBookingXML)
+        public static String ModificaAppuntamentoLegacy(String sJWTToken, String sNoteBookID, String sBookingXML)
         {
             String sRet = "";
             int iParseResponse = 1;
             String sMethodName = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~-581037572 ^ 581019729);
             String sResponse = "";
-            HealthBook.BookingBean booking = hAaP6yhARc(sBookingXML);
+            HealthBook.BookingBean booking = GetBookingFromXML(sBookingXML);
             String sResource = C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-848558565 >> 4 ^ -53036059);
             String sBody = booking.GetJSON(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-579460916 >> 6 ^ -9067533));
-            sResponse = Pl5PcffsXV(sJWTToken, sMethodName, "", sResource, sBody);
+            sResponse = executeRestPut(sJWTToken, sMethodName, "", sResource, sBody);
             // Result discarded; it serves only to throw on a response that is not JSON.
             JsonConvert.DeserializeObject(sResponse);
             if (iParseResponse != 0)
             {
-                sRet = d1cPCA7Bmx(sResponse, sMethodName, "");
+                sRet = GetTrimmedFhirResponse(sResponse, sMethodName, "");
             }
 
-            JBKPoTVB8K(sResource, sMethodName, "", sRet, false);
+            LogXMLReturnedToMW(sResource, sMethodName, "", sRet, false);
 
             return sRet;
         }
@@ -248,9 +248,9 @@ namespace H4bvmxP7AChNUu0vdyF
             String sRet = "";
             // When the flag is false nothing is sent and an empty string is returned, since this
             // method has no JSON fallback.
-            if (LfgPq9Qy3V(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-625810047 + -293081079) ^ -918907916)))
+            if (IsFHIRMethod(C3FDRDvsrBdfdf49r0E.ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-625810047 + -293081079) ^ -918907916)))
             {
-                sRet = lpbb4hbeGo(sJWTToken, sNoteBookID, sBookingXML, sFHIRRefPractitioner, sUserCF);
+                sRet = AggiungiAppuntamentoFuoriOrarioFhir(sJWTToken, sNoteBookID, sBookingXML, sFHIRRefPractitioner, sUserCF);
             }
             return sRet;
         }

@@ -13,15 +13,15 @@ using Hl7.Fhir.Serialization;
 using Hl7.Fhir.Model;
 using System.Xml;
 
-namespace H4bvmxP7AChNUu0vdyF
+namespace HealthBook.Utility
 {
-    static partial class o8DZi5PfEK5R75o0INc
+    static partial class ApiFhirUtility
     {
         public static string GetCdaConvertUrl(string sXSLsPath, string sClinicalContentId, string sCountryLanguage, string sEPOutputPath)
         {
             string sMyMimicConvertUrl = string.Empty;
 
-            sMyMimicConvertUrl = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "CDAConvertAndRender_ConvertWebService");
+            sMyMimicConvertUrl = DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "CDAConvertAndRender_ConvertWebService");
 
             // An empty or missing property falls back to the built-in address, so the placeholder
             // replacements below always work on a non-empty template.
@@ -80,7 +80,7 @@ namespace H4bvmxP7AChNUu0vdyF
                 ErrorException = response.ErrorException
             });
 
-            XA0PaGhJjS(sResource, sFHIRRefOrganization, sFHIRRefPractitioner, client, request, response, false);
+            LogXMLRequestAndResponse(sResource, sFHIRRefOrganization, sFHIRRefPractitioner, client, request, response, false);
             return sParameters;
         }
 
@@ -88,14 +88,14 @@ namespace H4bvmxP7AChNUu0vdyF
         {
             RestResponse response = null;
             
-            string mimicModeStatus = (string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(string.Empty, "MYMIMIC_MODE_STATUS");
+            string mimicModeStatus = DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForNation(string.Empty, "MYMIMIC_MODE_STATUS");
             string bindingFile = "";
 
             // Any non-empty mode status makes a live call. Only an empty status replays a recorded
             // binding file.
             if (!"".Equals(mimicModeStatus, StringComparison.OrdinalIgnoreCase))
             {
-                BTlb5P5Hdy?.LogLine("fhir call" + sCallName, HealthBook.SalutePersonale.DebugLevel.Info);
+                oSalutePersonale?.LogLine("fhir call" + sCallName, HealthBook.SalutePersonale.DebugLevel.Info);
                 System.Diagnostics.Stopwatch watch = new System.Diagnostics.Stopwatch();
                 watch.Start();
                 response = client.Execute(request);
@@ -125,9 +125,9 @@ namespace H4bvmxP7AChNUu0vdyF
                 // "ListaAmbulatori" and log true give
                 // "MyMimicBindings_log\binding_ListaAmbulatori_ListaAmbulatori.txt" under the base
                 // folder. Dots in the resource become underscores.
-                string bindingFilePath = dorbkpyg31() + "MyMimicBindings" + sType + @"\binding_" + replaceParameters + "_" + sResource.Replace(@".", @"_") + ".txt";
+                string bindingFilePath = GetApplicationDir() + "MyMimicBindings" + sType + @"\binding_" + replaceParameters + "_" + sResource.Replace(@".", @"_") + ".txt";
 
-                BTlb5P5Hdy?.LogLine("fhir call (mimic):" + sCallName + " " + bindingFilePath, HealthBook.SalutePersonale.DebugLevel.Info);
+                oSalutePersonale?.LogLine("fhir call (mimic):" + sCallName + " " + bindingFilePath, HealthBook.SalutePersonale.DebugLevel.Info);
 
                 // A missing file throws here, and so does a file with fewer than three lines when
                 // the header is read below.
@@ -151,7 +151,7 @@ namespace H4bvmxP7AChNUu0vdyF
                 response.Content = bindingFileReadedParsed.ToString();
             }
 
-            BTlb5P5Hdy?.LogLine("fhir call note" + sCallName + " time elapsed" + bindingFile + " ms", HealthBook.SalutePersonale.DebugLevel.Info);
+            oSalutePersonale?.LogLine("fhir call note" + sCallName + " time elapsed" + bindingFile + " ms", HealthBook.SalutePersonale.DebugLevel.Info);
 
             return response;
         }
@@ -167,13 +167,13 @@ namespace H4bvmxP7AChNUu0vdyF
             // successful call keeps the previous message.
             if (response.ErrorException != null)
             {
-                Sv3bQekB2N = response.ErrorMessage;
+                LastError = response.ErrorMessage;
             }
         }
 
         public static string GetLastError()
         {
-            return Sv3bQekB2N;
+            return LastError;
         }
 
         #region /* LISTA AMBULATORI */
@@ -185,13 +185,13 @@ namespace H4bvmxP7AChNUu0vdyF
         {
             string algo = "";
 
-            if (LfgPq9Qy3V("ricarica"))
+            if (IsFHIRMethod("ricarica"))
             {
                 algo = CaricaListaAmbulatori(sJWTToken, sFHIRRefOrganization, sFHIRRefPractitioner);
             }
             else
             {
-                algo = QWlbmghtIi(sJWTToken);
+                algo = ListaAmbulatoriLegacy(sJWTToken);
             }
 
             return algo;
@@ -214,7 +214,7 @@ namespace H4bvmxP7AChNUu0vdyF
             p.Add("fhirrefpractitioner", new ResourceReference("Practitioner/" + sFHIRRefPractitioner));
 
             RestClient client = new RestClient();
-            client.Options.BaseUrl = new Uri(xHwbMvICfB);
+            client.Options.BaseUrl = new Uri(FHIRBaseURL);
             client.Authenticator = new JwtAuthenticator(sJWTToken);
             client.Options.MaxTimeout = 60000;
 
@@ -231,7 +231,7 @@ namespace H4bvmxP7AChNUu0vdyF
             // mode status is set.
             RestResponse response = ExecuteRequest(ref client, ref request, sResource, resourceName, "", true);
             SaveLastError(response, false);
-            XA0PaGhJjS(sResource, resourceName, "", client, request, response, true);
+            LogXMLRequestAndResponse(sResource, resourceName, "", client, request, response, true);
 
             FhirJsonParser parser = new FhirJsonParser();
             sParameters = response.Content;
@@ -258,7 +258,7 @@ namespace H4bvmxP7AChNUu0vdyF
 
             sRetVal = xmlDoc.InnerXml;
 
-            JBKPoTVB8K(sResource, resourceName, "", sRetVal, true);
+            LogXMLReturnedToMW(sResource, resourceName, "", sRetVal, true);
             return sRetVal;
         }
         #endregion

@@ -1,4 +1,4 @@
-namespace H4bvmxP7AChNUu0vdyF
+namespace HealthBook.Utility
 {
 	using System;
 	using RestSharp;
@@ -6,18 +6,18 @@ namespace H4bvmxP7AChNUu0vdyF
 	using Hl7.Fhir.Model;
 	using System.IdentityModel.Tokens.Jwt;
     using Hl7.Fhir.Serialization;
-    using d0yaZyABfdoMgnQ6XtT;
+    using RequestParameters;
 	using C3FDRDvsrBdfdf49r0E;
     using System.Xml;
     using System.Collections.Generic;
     using System.Globalization;
 
-	internal static partial class o8DZi5PfEK5R75o0INc
+	internal static partial class ApiFhirUtility
 	{
         /// <summary>
         /// Return list of slot for the specific date
         /// </summary>
-        public static string GetSlotsByDay(string _JWTToken, string _CalendarID, string _Catergories)
+        public static string GetSlotsByDay(string _JWTToken, string _CalendarID, string _Date)
         {
             // Each entry point starts from an empty string, so a caller gets "" whenever no
             // response is parsed; AggiungiAppuntamentoFhir, for example, returns "" when the first
@@ -25,31 +25,31 @@ namespace H4bvmxP7AChNUu0vdyF
             string retvalue = "";
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-53037985 ^ -53022457);
-            string SoapMethodName = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1152660731 ^ 788784456 ^ -1807198019);
+            string RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1152660731 ^ 788784456 ^ -1807198019);
 
             // The ParseExact result is discarded; the call only makes a date string that does not
             // match the format throw a FormatException before any parameter is built or any
             // request is sent.
-            DateTime.ParseExact(_Catergories, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(1706055405)) ^ -1706045777), CultureInfo.InvariantCulture);
+            DateTime.ParseExact(_Date, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(1706055405)) ^ -1706045777), CultureInfo.InvariantCulture);
 
-            List<CkLvrDAomab4gmkfkfG> parmList = new List<CkLvrDAomab4gmkfkfG>();
+            List<RequestParameter> parmList = new List<RequestParameter>();
                                 
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985091), _CalendarID, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985091), _CalendarID, RestSharp.ParameterType.GetOrPost);
             // The same date string feeds two parameters here, each derived from it by its own
             // helper, so both values always come from one input day.
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-389462882 ^ -389467232), gcVPe4kN0B(_Catergories), RestSharp.ParameterType.GetOrPost);
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-785630011 >> 6 ^ -12269693), EYUP5oi4nA(_Catergories), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-389462882 ^ -389467232), GetDateStart(_Date), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-785630011 >> 6 ^ -12269693), GetDateEnd(_Date), RestSharp.ParameterType.GetOrPost);
 
             // The reply is handed straight to the parser below, and the result is logged whether
             // or not it is empty.
-            string response = leiPGSw5xR(_JWTToken, FUNCTIONNAME, "", SoapMethodName, parmList);
+            string response = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
             
             if (true)
             {
-                retvalue = d1cPCA7Bmx(response, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(response, FUNCTIONNAME, "");
             }
 
-            JBKPoTVB8K(SoapMethodName, FUNCTIONNAME, "", retvalue, false);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, false);
 
             return retvalue;
         }
@@ -64,7 +64,7 @@ namespace H4bvmxP7AChNUu0vdyF
             // The flag looked up by this key picks the transport for every call; the FHIR and
             // legacy variants take the same three arguments, so callers need not know which one
             // ran.
-            if (LfgPq9Qy3V(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(1895089356)) ^ -1895072092)))
+            if (IsFHIRMethod(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(1895089356)) ^ -1895072092)))
             {
                 retvalue = DistribuzioneSlotPerAgendaFhir(sJWTToken, sNoteBookID, sDate);
             }
@@ -79,19 +79,19 @@ namespace H4bvmxP7AChNUu0vdyF
         /// <summary>
         /// Return list of slot for the specific date
         /// </summary>
-        public static string DistribuzioneSlotPerAgendaFhir(string _JWTToken, string _CalendarID, string _Catergories)
+        public static string DistribuzioneSlotPerAgendaFhir(string _JWTToken, string _CalendarID, string _Date)
         {
             string retvalue = "";
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1641310660 ^ -1641294932);
-            string SoapMethodName = "";
+            string sJson = "";
 
             Parameters myParams = new Parameters();
             // Both date parameters come from the single date string, converted by two separate
             // helpers, so the FHIR request covers a range derived from one day rather than two
             // caller values.
-            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1452558366 >> 1 ^ 726290825), new FhirDateTime(gcVPe4kN0B(_Catergories)));
-            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(386858959 ^ 386828891), new FhirDateTime(EYUP5oi4nA(_Catergories)));
+            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1452558366 >> 1 ^ 726290825), new FhirDateTime(GetDateStart(_Date)));
+            myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(386858959 ^ 386828891), new FhirDateTime(GetDateEnd(_Date)));
             // The calendar id is appended to a fixed prefix to form a resource reference; an empty
             // id still produces a reference holding only the prefix.
             myParams.Add(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-247880912 ^ -247867850), new ResourceReference(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(797097380 ^ 797100170) + _CalendarID));
@@ -99,7 +99,7 @@ namespace H4bvmxP7AChNUu0vdyF
             var client = new RestClient();
             // Every FHIR call builds a new client with the same base address, JWT authenticator
             // and a 60000 ms (60 second) timeout, so no client state carries over between calls.
-            client.Options.BaseUrl = new Uri(xHwbMvICfB);
+            client.Options.BaseUrl = new Uri(FHIRBaseURL);
             client.Authenticator = new JwtAuthenticator(_JWTToken);
             client.Options.MaxTimeout = 60000;
 
@@ -110,24 +110,24 @@ namespace H4bvmxP7AChNUu0vdyF
 
             // The serialized Parameters JSON is kept in this variable so that the body sent to the
             // server is exactly the text logged with the request.
-            SoapMethodName = myParams.ToJson();
-            request_.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1739051504 >> 6 ^ 27183405), SoapMethodName, RestSharp.ParameterType.RequestBody);
+            sJson = myParams.ToJson();
+            request_.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1739051504 >> 6 ^ 27183405), sJson, RestSharp.ParameterType.RequestBody);
 
             request_.Resource = RESTUrl;
             request_.RequestFormat = RestSharp.DataFormat.Json;
 
-            var response_ = LWYPuuvKor(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
+            var response_ = ExecuteRequest(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
 
             // The response is passed on for checking and logging before its Content is read; the
             // Content is then parsed regardless of the status code.
-            ikVbdsZ5S4(response_, false);
-            XA0PaGhJjS(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
+            SaveLastError(response_, false);
+            LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
 
-            SoapMethodName = response_.Content;
+            sJson = response_.Content;
 
-            retvalue = d1cPCA7Bmx(SoapMethodName, FUNCTIONNAME, "");
+            retvalue = GetTrimmedFhirResponse(sJson, FUNCTIONNAME, "");
 
-            JBKPoTVB8K(RESTUrl, FUNCTIONNAME, "", retvalue, true);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, true);
 
             return retvalue;
         }
@@ -135,32 +135,32 @@ namespace H4bvmxP7AChNUu0vdyF
         /// <summary>
         /// Return list of slot for the specific date
         /// </summary>
-        public static string DistribuzioneSlotPerAgendaLegacy(string _JWTToken, string _CalendarID, string _Catergories)
+        public static string DistribuzioneSlotPerAgendaLegacy(string _JWTToken, string _CalendarID, string _Date)
         {
             string retvalue = "";
 
             // funcCode is fixed at 1, so the parsing branch below always runs.
             int funcCode = 1;
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(881372781 ^ 881388541);
-            string SoapMethodName = "";
+            string sJson = "";
             string RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~2138451199 ^ -2138463076);
 
-            List<CkLvrDAomab4gmkfkfG> parmList = new List<CkLvrDAomab4gmkfkfG>();
+            List<RequestParameter> parmList = new List<RequestParameter>();
 
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~2031441847 ^ -2031428000), _CalendarID, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(~2031441847 ^ -2031428000), _CalendarID, RestSharp.ParameterType.GetOrPost);
             // The second parameter carries a constant value, not caller input; only the calendar
             // id and the date come from the arguments.
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1354310552 ^ 1354323024), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368991239), RestSharp.ParameterType.GetOrPost);
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-132545645 ^ 1226440835 ^ -1325140656), _Catergories, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1354310552 ^ 1354323024), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368991239), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-132545645 ^ 1226440835 ^ -1325140656), _Date, RestSharp.ParameterType.GetOrPost);
             
-            SoapMethodName = leiPGSw5xR(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
+            sJson = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
 
             if (funcCode != 0)
             {
-                retvalue = d1cPCA7Bmx(SoapMethodName, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(sJson, FUNCTIONNAME, "");
             }
 
-            JBKPoTVB8K(RESTUrl, FUNCTIONNAME, "", retvalue, false);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, false);
 
             return retvalue;
         }
@@ -172,7 +172,7 @@ namespace H4bvmxP7AChNUu0vdyF
         {
             string retvalue = "";
 
-            if (LfgPq9Qy3V(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1004921088 ^ 1004905672)))
+            if (IsFHIRMethod(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1004921088 ^ 1004905672)))
             {
                 retvalue = ListaSlotAgendaPerGiornoFhir(sJWTToken, sNoteBookID, sDate, sFHIRRefPractitioner);
             }
@@ -194,8 +194,8 @@ namespace H4bvmxP7AChNUu0vdyF
             string retvalue = "";
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(444453431 ^ 444438527);
-            string SoapMethodName = "";
-            string xmldocslot = "";
+            string RESTUrl = "";
+            string sJson = "";
 
             // inHealthApp is fixed at 0, so the request block always runs; when no request is
             // made, retvalue stays empty and the operation name logged below stays "".
@@ -214,31 +214,31 @@ namespace H4bvmxP7AChNUu0vdyF
             if (inHealthApp == 0)
             {
                 var client = new RestClient();
-                client.Options.BaseUrl = new Uri(xHwbMvICfB);
+                client.Options.BaseUrl = new Uri(FHIRBaseURL);
                 client.Authenticator = new JwtAuthenticator(sJWTToken);
                 client.Options.MaxTimeout = 60000;
-                SoapMethodName = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985181);
+                RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-31708709 >> 4 ^ -1985181);
 
                 RestRequest request_ = new RestRequest();
                 request_.Method = RestSharp.Method.Post;
 
-                xmldocslot = myParams.ToJson();
+                sJson = myParams.ToJson();
 
-                request_.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368983473), xmldocslot, RestSharp.ParameterType.RequestBody);
-                request_.Resource = SoapMethodName;
+                request_.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368983473), sJson, RestSharp.ParameterType.RequestBody);
+                request_.Resource = RESTUrl;
                 request_.RequestFormat = RestSharp.DataFormat.Json;
 
-                var response_ = LWYPuuvKor(ref client, ref request_, SoapMethodName, FUNCTIONNAME, "", true);
+                var response_ = ExecuteRequest(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
 
-                ikVbdsZ5S4(response_, false);
-                XA0PaGhJjS(SoapMethodName, FUNCTIONNAME, "", client, request_, response_, true);
+                SaveLastError(response_, false);
+                LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
 
-                xmldocslot = response_.Content;
+                sJson = response_.Content;
 
-                retvalue = d1cPCA7Bmx(xmldocslot, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(sJson, FUNCTIONNAME, "");
             }
 
-            JBKPoTVB8K(SoapMethodName, FUNCTIONNAME, "", retvalue, true);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, true);
 
             return retvalue;
         }
@@ -246,7 +246,7 @@ namespace H4bvmxP7AChNUu0vdyF
         /// <summary>
         /// Return the list of available time table for the specific date
         /// </summary>
-        public static string ListaSlotAgendaPerGiornoLegacy(string _JWTToken, string _CalendarID, string _Catergories, string _FHIRRefPractitioner = "")
+        public static string ListaSlotAgendaPerGiornoLegacy(string _JWTToken, string _CalendarID, string _Date, string _FHIRRefPractitioner = "")
         {
             string retvalue = "";
 
@@ -254,23 +254,23 @@ namespace H4bvmxP7AChNUu0vdyF
             int inHealthApp = 1;
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(-(-1369002459)) ^ 1368986643);
-            string SoapMethodName = "";
+            string sJson = "";
             string RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(787677350 ^ 787707706);
 
-            List<CkLvrDAomab4gmkfkfG> parmList = new List<CkLvrDAomab4gmkfkfG>();
+            List<RequestParameter> parmList = new List<RequestParameter>();
 
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1518714461 ^ 1518717045), _CalendarID, RestSharp.ParameterType.GetOrPost);
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446766241), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1603215511 + 1254451697) ^ -1437270968), RestSharp.ParameterType.GetOrPost);
-            vlNPDf8RnW(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-926044777 << 2 ^ 590790684), _Catergories, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(1518714461 ^ 1518717045), _CalendarID, RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446766241), ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(unchecked(1603215511 + 1254451697) ^ -1437270968), RestSharp.ParameterType.GetOrPost);
+            AddOrUpdateAppendParameterString(parmList, ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-926044777 << 2 ^ 590790684), _Date, RestSharp.ParameterType.GetOrPost);
 
-            SoapMethodName = leiPGSw5xR(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
+            sJson = executeRestGet(_JWTToken, FUNCTIONNAME, "", RESTUrl, parmList);
 
             if (inHealthApp != 0)
             {
-                retvalue = d1cPCA7Bmx(SoapMethodName, FUNCTIONNAME, "");
+                retvalue = GetTrimmedFhirResponse(sJson, FUNCTIONNAME, "");
             }
 
-            JBKPoTVB8K(RESTUrl, FUNCTIONNAME, "", retvalue, false);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, false);
 
             return retvalue;
         }
@@ -282,13 +282,13 @@ namespace H4bvmxP7AChNUu0vdyF
         {
             string retvalue = "";
 
-            if (LfgPq9Qy3V(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(917457104 ^ 228792226 ^ 990648974)))
+            if (IsFHIRMethod(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(917457104 ^ 228792226 ^ 990648974)))
             {
                 retvalue = AggiungiAppuntamentoFhir(sJWTToken, sNoteBookID, sBookingXML);
             }
             else
             {
-                retvalue = od1bZH5keV(sJWTToken, sNoteBookID, sBookingXML);
+                retvalue = AggiungiAppuntamentoLegacy(sJWTToken, sNoteBookID, sBookingXML);
             }
 
             return retvalue;
@@ -302,7 +302,7 @@ namespace H4bvmxP7AChNUu0vdyF
             string retvalue = "";
 
             string FUNCTIONNAME = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(225050064 ^ 225032236);
-            string SoapMethodName = "";
+            string sJson = "";
 
             int funcCode = 0;
 
@@ -314,13 +314,13 @@ namespace H4bvmxP7AChNUu0vdyF
 
             // The booking XML is turned into a bean once; every field read below (BookingID, Code,
             // Categories, Services, Practitioner, Location, Note) comes from this one object.
-            HealthBook.FHIRBookingBean btnewAppointment = YEuPH6Xicl(sBookingXML);
+            HealthBook.FHIRBookingBean btnewAppointment = GetFHIRBookingFromXML(sBookingXML);
 
             if (funcCode == 0)
             {
                 RESTUrl = ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(444453431 ^ 444443163);
                 RestSharp.RestClient client = new RestSharp.RestClient();
-                client.Options.BaseUrl = new Uri(xHwbMvICfB);
+                client.Options.BaseUrl = new Uri(FHIRBaseURL);
                 client.Authenticator = new JwtAuthenticator(sJWTToken);
                 client.Options.MaxTimeout = 60000;
                 RestRequest request_ = new RestRequest();
@@ -333,16 +333,16 @@ namespace H4bvmxP7AChNUu0vdyF
 
                 request_.RequestFormat = RestSharp.DataFormat.Json;
 
-                var response_ = LWYPuuvKor(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
+                var response_ = ExecuteRequest(ref client, ref request_, RESTUrl, FUNCTIONNAME, "", true);
 
-                ikVbdsZ5S4(response_, false);
-                XA0PaGhJjS(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
+                SaveLastError(response_, false);
+                LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, request_, response_, true);
 
                 FhirJsonParser parser_ = new FhirJsonParser();
-                SoapMethodName = response_.Content;
+                sJson = response_.Content;
                 // The response must parse as a FHIR Bundle; a body that is not a Bundle makes the
                 // parser throw, and nothing is logged for that call.
-                Bundle bundle_ = parser_.Parse<Bundle>(SoapMethodName);
+                Bundle bundle_ = parser_.Parse<Bundle>(sJson);
                 string sAppointmentID = "";
 
                 foreach (Bundle.EntryComponent entry in bundle_.Entry)
@@ -352,7 +352,7 @@ namespace H4bvmxP7AChNUu0vdyF
                         // Every Appointment in the bundle triggers its own second request, and
                         // SetID overwrites the bean id each time, so with several appointments the
                         // last one wins.
-                        sAppointmentID = ((Hl7.Fhir.Model.Resource)((Appointment)entry.Resource)).Id;
+                        sAppointmentID = ((Appointment)entry.Resource).Id;
                         btnewAppointment.SetID(sAppointmentID);
                         var rs = new Parameters();
 
@@ -461,18 +461,18 @@ namespace H4bvmxP7AChNUu0vdyF
                         // the parameters built above as its body.
                         requestB.AddUrlSegment(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-1445420169 ^ -1445405947), btnewAppointment.BookingID);
 
-                        SoapMethodName = rs.ToJson();
-                        requestB.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446774531), SoapMethodName, RestSharp.ParameterType.RequestBody);
+                        sJson = rs.ToJson();
+                        requestB.AddParameter(ixZisavIZ0op6g4Dj7Y.rv6vCCw8l9(-446786409 ^ -446774531), sJson, RestSharp.ParameterType.RequestBody);
 
-                        response_ = LWYPuuvKor(ref client, ref requestB, RESTUrl, FUNCTIONNAME, "", true);
+                        response_ = ExecuteRequest(ref client, ref requestB, RESTUrl, FUNCTIONNAME, "", true);
 
-                        ikVbdsZ5S4(response_, false);
+                        SaveLastError(response_, false);
 
-                        XA0PaGhJjS(RESTUrl, FUNCTIONNAME, "", client, requestB, response_, true);
+                        LogXMLRequestAndResponse(RESTUrl, FUNCTIONNAME, "", client, requestB, response_, true);
 
                         FhirJsonParser parserb = new FhirJsonParser();
-                        SoapMethodName = response_.Content;
-                        Bundle bundleb = parserb.Parse<Bundle>(SoapMethodName);
+                        sJson = response_.Content;
+                        Bundle bundleb = parserb.Parse<Bundle>(sJson);
 
                         foreach (Bundle.EntryComponent enty in bundleb.Entry)
                         {
@@ -480,7 +480,7 @@ namespace H4bvmxP7AChNUu0vdyF
                             {
                                 Appointment ap = (Appointment)enty.Resource;
 
-                                string PLValue = ((Hl7.Fhir.Model.Resource)ap).Id;
+                                string PLValue = ap.Id;
                                 // The Comment of the returned appointment and the bean's
                                 // CalendarID become attributes of the reply element; the names
                                 // ststart and stend do not describe their content.
@@ -505,7 +505,7 @@ namespace H4bvmxP7AChNUu0vdyF
 
             // The last RESTUrl is logged: the second operation when an appointment was found,
             // otherwise the first.
-            JBKPoTVB8K(RESTUrl, FUNCTIONNAME, "", retvalue, true);
+            LogXMLReturnedToMW(RESTUrl, FUNCTIONNAME, "", retvalue, true);
 
             return retvalue;
         }
