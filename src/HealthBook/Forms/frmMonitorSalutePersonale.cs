@@ -601,7 +601,7 @@ namespace HealthBook.Forms
 
                     this.Cursor = Cursors.Default;
                     string message = string.Empty;
-                    if (DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForRegion(string.Empty, ResourceHubBeans.ResourceHubTag.CODEREGION.getTag(), _millewin.User.CodiceRegione) == UTConstants.MMG1)
+                    if ((string)DAO.Millewin.ManagerProxy.getInstance().PropertiesManager.getResourceForRegion(string.Empty, ResourceHubBeans.ResourceHubTag.CODEREGION.getTag(), _millewin.User.CodiceRegione) == UTConstants.MMG1)
                         message = "Benvenuto nella applicazione" + Environment.NewLine + "Utente :" + _millewin.User.Nome + ' ' + _millewin.User.Cognome + (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MEDICO ? Environment.NewLine + "Dottore" : string.Empty);
                     else
                         message = "Aggiornato Token di :" + Environment.NewLine + _millewin.User.Nome + ' ' + _millewin.User.Cognome + (_millewin.User.Tipo == Eu.Teltaza.MilleCommons.Beans.TipoUtente.MEDICO ? Environment.NewLine + "Medico di base" : string.Empty);
